@@ -1,0 +1,7 @@
+using GaldeRex.Extensions.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+
+public class PrintOutCaseInfo : MonoBehaviour {
+}

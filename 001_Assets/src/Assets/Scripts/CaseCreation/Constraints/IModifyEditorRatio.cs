@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+using Leads;
+
+namespace CaseCreation{
+    public interface IModifyEditorRatio{
+        Dictionary<RoleClassifications, int> getModification();
+    }
+}

@@ -1,0 +1,5 @@
+namespace Leads{
+    public interface IClueRemovalFilterEvent{
+        bool canClueBeRemoved(Clue _clue);
+    }
+}

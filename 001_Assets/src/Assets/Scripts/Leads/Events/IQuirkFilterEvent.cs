@@ -1,0 +1,5 @@
+namespace Leads{
+    public interface IQuirkFilterEvent{
+        bool canQuirkAppear(CaseQuirks _quirk);
+    }
+}

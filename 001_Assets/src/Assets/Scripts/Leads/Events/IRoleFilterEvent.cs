@@ -1,0 +1,5 @@
+namespace Leads{
+    public interface IRoleFilterEvent{
+        bool canRoleAppear(Roles _role);
+    }
+}

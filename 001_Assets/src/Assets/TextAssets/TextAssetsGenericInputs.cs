@@ -1,0 +1,21 @@
+public enum TextAssetsGenericInputs{
+    BUTTON_SOUTH_ON=0,
+    BUTTON_SOUTH_OFF = 1,
+
+
+    BUTTON_WEST_ON=2,
+    BUTTON_WEST_OFF = 3,
+
+
+    BUTTON_NORTH_ON=4,
+    BUTTON_NORTH_OFF = 5,
+
+    BUTTON_EAST_ON=6,
+    BUTTON_EAST_OFF = 7,
+
+    LEFT_JOY_DOWN = 8,
+    RIGHT_JOY_DOWN = 9,
+
+    LEFT_JOYSTICK = 148,
+    RIGHT_JOYSTICK = 149
+}

@@ -1,0 +1,53 @@
+using GaldeRex.Mono.CompileSettingsCheck;
+using GaldeRex.PropertyDrawers;
+using UnityEngine;
+
+public class CheatCompileSettingCheck : MonoBehaviour
+{
+    [SerializeField] private CompileSettingsBehaviour behaviour;
+
+    [SerializeField][ConditionalField("behaviour", false, CompileSettingsBehaviour.ALTERNATIVE)] 
+    private GameObject prefab;
+    [SerializeField] private bool on_awake = true;
+    [SerializeField] private bool trigger_not_cheat = true;
+
+    private void Awake()
+    {
+        if (on_awake)
+            checkDelete();
+    }
+
+    public void checkDelete()
+    {
+        switch (behaviour)
+        {
+            case CompileSettingsBehaviour.DELETE:
+                if (!checkSettings())
+                    break;
+
+                Destroy(gameObject);
+                break;
+            case CompileSettingsBehaviour.DEACTIVATE:
+                if (!checkSettings())
+                    break;
+
+                gameObject.SetActive(false);
+                break;
+            case CompileSettingsBehaviour.ALTERNATIVE:
+                if (checkSettings())
+                {
+                    Destroy(gameObject);
+                    break;
+                }
+
+                Instantiate(prefab, transform);
+
+                break;
+        }
+    }
+
+    public bool checkSettings()
+    {
+        return trigger_not_cheat;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class JiggleTarget : MonoBehaviour
+{
+    public RectTransform rect_trans => transform as RectTransform;
+}

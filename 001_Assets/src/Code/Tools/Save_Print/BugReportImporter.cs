@@ -1,0 +1,8 @@
+namespace SavePrint
+{
+    using UnityEngine;
+
+    public class BugReportImporter : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TransitionScene {
+    public class TransitionSceneDecor : MonoBehaviour {
+        public virtual void setUp() {
+        }
+    }
+}

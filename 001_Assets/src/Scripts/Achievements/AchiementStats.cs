@@ -1,0 +1,12 @@
+public enum AchiementStats {
+    INVESTIGATIONS,
+    ARRESTS,
+    DEATHS,
+    ABILITIES,
+    CHIPS_SPENT,
+    FUEL_USED,
+    ROLES_DREDGED,
+    STAMPS_PLACED,
+    CASES_SOLVED,
+    CASES_SOLVED_FLAWLESS
+}

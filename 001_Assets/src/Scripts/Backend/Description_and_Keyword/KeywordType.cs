@@ -1,0 +1,11 @@
+public enum KeywordType
+{
+    KEYWORD = 0,
+    ALIGNMENT,
+    ROLE_CLASSIFICATION,
+    ROLE,
+    CASE_QUIRK,
+    LOCATION,
+    REPUTATION_STATUS,
+    BA_ITEM_COLOURS
+}

@@ -1,0 +1,16 @@
+public enum LocationTypes
+{
+    CRIME_SCENE = 0,
+    CLOCK_TOWER,
+    BLOOD_TRACE,
+    BOMB = 9003,
+    BOMB_THREAT,
+    U_CLUE,
+    DOCKS = 100,
+    LIGHTHOUSE,
+    NAVAL_MINE,
+    OIL_PLATFORM,
+    ROULETTE_TABLE = 9200,
+    CARD_SHUFFLER,
+    SLOT_MACHINE = 202
+}

@@ -1,0 +1,1 @@
+public enum ReputationStatus { POOR = 0, NEUTRAL, EXCEPTIONAL }

@@ -1,0 +1,6 @@
+public interface IHaveAbility
+{
+    bool abilityExhausted { get; }
+    int numberTargets { get; }
+    string getAbilityPrompt();
+}

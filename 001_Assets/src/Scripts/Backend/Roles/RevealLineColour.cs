@@ -1,0 +1,9 @@
+public enum RevealLineColour
+{
+    WHITE = 0,
+    BLACK,
+    BLUE,
+    YELLOW,
+    RED,
+    PURPLE
+}

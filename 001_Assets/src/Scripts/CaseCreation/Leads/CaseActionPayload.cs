@@ -1,0 +1,4 @@
+public class CaseActionPayload
+{
+    public CaseActionPayload() { }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using GaldeRex.Extensions;
+using GaldeRex.Extensions.Random;
+
+public class BackAlleysBoardFactory
+{
+    // -- PROPERTIES & FIELDS --
+    protected BackAlleysPouch pouch;
+}
