@@ -1,0 +1,68 @@
+// Stand-in for UnityEngine.SceneManagement. Scenes are not written: loading one records its name,
+// destroys the objects that are not kept with DontDestroyOnLoad, and raises sceneLoaded.
+using System;
+using UnityEngine;
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+		public int buildIndex { get; internal set; }
+		public bool isLoaded => true;
+		public bool IsValid() => name != null;
+	}
+
+	public enum LoadSceneMode { Single, Additive }
+
+	public static class SceneManager
+	{
+		static Scene s_active = new Scene { name = "", buildIndex = 0 };
+
+		public static event Action<Scene, LoadSceneMode> sceneLoaded;
+		public static event Action<Scene> sceneUnloaded;
+		public static event Action<Scene, Scene> activeSceneChanged;
+
+		public static int sceneCount => 1;
+		public static Scene GetActiveScene() => s_active;
+
+		public static void LoadScene(string _name) => LoadScene(_name, LoadSceneMode.Single);
+		public static void LoadScene(string _name, LoadSceneMode _mode)
+		{
+			var old = s_active;
+			if (_mode == LoadSceneMode.Single) { Engine.unloadScene(); sceneUnloaded?.Invoke(old); }
+			s_active = new Scene { name = _name };
+			sceneLoaded?.Invoke(s_active, _mode);
+			activeSceneChanged?.Invoke(old, s_active);
+		}
+		public static void LoadScene(int _index) => LoadScene(_index.ToString());
+
+		public static AsyncOperation LoadSceneAsync(string _name) => LoadSceneAsync(_name, LoadSceneMode.Single);
+		public static AsyncOperation LoadSceneAsync(string _name, LoadSceneMode _mode) => new SceneLoadOperation(_name, _mode);
+		public static AsyncOperation UnloadSceneAsync(string _name) => new AsyncOperation();
+
+		/// <summary>A scene load that happens on the next frame once activation is allowed, as Unity's does.</summary>
+		sealed class SceneLoadOperation : AsyncOperation
+		{
+			public SceneLoadOperation(string _name, LoadSceneMode _mode)
+			{
+				isDone = false;
+				var runner = new GameObject("SceneLoader");
+				Object.DontDestroyOnLoad(runner);
+				runner.AddComponent<SceneLoadRunner>().run(this, () => { LoadScene(_name, _mode); isDone = true; });
+			}
+		}
+	}
+
+	sealed class SceneLoadRunner : MonoBehaviour
+	{
+		internal void run(AsyncOperation _operation, Action _load) => StartCoroutine(wait(_operation, _load));
+		System.Collections.IEnumerator wait(AsyncOperation _operation, Action _load)
+		{
+			yield return null;
+			while (!_operation.allowSceneActivation) yield return null;
+			_load();
+			Destroy(gameObject);
+		}
+	}
+}
