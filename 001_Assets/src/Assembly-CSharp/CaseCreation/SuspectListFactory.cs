@@ -76,7 +76,7 @@ namespace CaseCreation
                     {
                         return (_a.Item1.add(c.role_in_focus), _a.Item2, _a.Item3.add(c.role_in_focus));
                     }
-                    else if (c.clue_type == Leads.ClueTypes.ROLE_IS_SUSPECT)
+                    else if (c.clue_type == Leads.ClueTypes.ROLE_SUSPECTED)
                     {
                         return (_a.Item1.add(c.role_in_focus), _a.Item2, _a.Item3);
                     }

@@ -21,7 +21,7 @@ namespace Quirks
         public override void onDredgeRole(DocksCase _case, Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, 
             RoleData _dredged, Maybe<RoleData> _dredger, System.Random _rng)
         {
-            if(_dredged.getTrueClassification() != RoleClassifications.INNOCENCE)
+            if(_dredged.getTrueClassification() != RoleClassifications.INNOCENT)
             {
                 return;
             }

@@ -60,7 +60,7 @@ namespace Quirks
 
         private void tryKillRandomnInnocent(CasinoCase _case, Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, System.Random _rng)
         {
-            List<RoleData> valid_targets = _board.getRolesInPlayOfClass(RoleClassifications.INNOCENCE).Where(_r => !_r.getIsDead()).ToList();
+            List<RoleData> valid_targets = _board.getRolesInPlayOfClass(RoleClassifications.INNOCENT).Where(_r => !_r.getIsDead()).ToList();
             
             if(valid_targets.Count == 0)
             {

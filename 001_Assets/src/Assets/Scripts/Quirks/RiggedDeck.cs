@@ -33,7 +33,7 @@ namespace Quirks
                 return _board;
             }
 
-            List<RoleData> valid_roles = _board.getRolesInPlayOfClass(RoleClassifications.INNOCENCE);
+            List<RoleData> valid_roles = _board.getRolesInPlayOfClass(RoleClassifications.INNOCENT);
             
             if(valid_roles.Count == 0)
             {

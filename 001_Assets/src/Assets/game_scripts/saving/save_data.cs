@@ -160,7 +160,7 @@ namespace Save
 
         public LeadSaveData(Leads.Lead _lead)
         {
-            case_type = _lead is Leads.CaseToCaseLead ? CaseType.__NONE__ : _lead.case_type;
+            case_type = _lead is Leads.CaseToCaseLead ? CaseType.ALL_RANDOM : _lead.case_type;
             available_roles = _lead.lead_roles;
             grid_sizes = _lead.getGridSizes();
             lead_difficulty = _lead.lead_difficulty;

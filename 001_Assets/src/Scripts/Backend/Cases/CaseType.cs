@@ -19,4 +19,8 @@ public enum CaseType
     /// </summary>
     CASINO,
     BACK_ALLEYS,
+    /// <summary>
+    /// A lead whose cases are of any type (CaseToCaseLead)
+    /// </summary>
+    ALL_RANDOM = -1,
 }

@@ -11,5 +11,8 @@ public enum RoleGenerationMarkers
     INVESTIGATION_BLOCKER,
     OBSCURES,
     HIDES,
-    TAINTS
+    TAINTS,
+    LEADS,
+    IMPACTS_TOWN_KNOWLEDGE,
+    FISH
 }

@@ -1,5 +1,6 @@
 public enum Roles
 {
+    ERROR = -1,
     PRIVATE_INVESTIGATOR = 10000,
     REPORTER,
     ROMANTIC,

@@ -100,7 +100,7 @@ public class BackAlleysCase : Case
     protected override void onArrest(RoleData _arrested_role, List<RoleData> _ordered_roles_for_event_calls)
     {
         pouch.onArrest(board, this, _arrested_role.getAddress());
-        if (_arrested_role.getTrueAlignment() == Alignments.Innocent)
+        if (_arrested_role.getTrueAlignment() == Alignments.GOOD)
         {
             current_health -= 1;
         }

@@ -54,7 +54,7 @@ public class Detractor : RoleData
 
     public override RoleGenerationConstraints getGenerationConstraints()
     {
-        return new RoleGenerationConstraints(RoleGenerationMarkers.TAINTER,
+        return new RoleGenerationConstraints(RoleGenerationMarkers.TAINTS,
             new List<AdvancedGenerationConstraint>
             {
                 new PositionRoleGC(RoleClassifications.INNOCENT, GCPosition.ADJACENT,

@@ -58,7 +58,7 @@ public class QuirksStasisViewer : MonoBehaviour
                 Roles role = role_clue.role_in_focus;
                 stasis.setStasis(
                     roles_data[role],
-                    (role_clue.clue_type == Leads.ClueTypes.SUSPECT ? roles_data.getIconSuspectedColour() : (role_clue.clue_type == Leads.ClueTypes.ROLE_IN_PLAY ? roles_data[CaseHelper.getClassificationFromRoleType(role)].class_colour : roles_data.getIconNotInPlayColour())),
+                    (role_clue.clue_type == Leads.ClueTypes.ROLE_SUSPECTED ? roles_data.getIconSuspectedColour() : (role_clue.clue_type == Leads.ClueTypes.ROLE_IN_PLAY ? roles_data[CaseHelper.getClassificationFromRoleType(role)].class_colour : roles_data.getIconNotInPlayColour())),
                     role_clue);
             }
 

@@ -12,7 +12,7 @@ public abstract class AdvancedGenerationConstraint
 
     protected bool requireFurtherCheck(DisguiseConstraintType _disguise_constraint, bool _bad_info)
     {
-        if (_disguise_constraint == DisguiseConstraintType.NEVER_CHECK) return false;
+        if (_disguise_constraint == DisguiseConstraintType.ALWAYS_IGNORE) return false;
         if (_disguise_constraint == DisguiseConstraintType.IGNORE_WHEN_LYING && _bad_info) return false;
 
         return true;

@@ -65,7 +65,7 @@ public class AvoidInPlayRoleGC : AdvancedGenerationConstraint, IInPlayListGenera
 
     public override bool validateDisguise(RoleData _role, Vector2Int _board_size, bool _bad_info, Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, List<RoleData> _suspects)
     {
-        if (disguise == DisguiseConstraintType.NEVER_CHECK) return true;
+        if (disguise == DisguiseConstraintType.ALWAYS_IGNORE) return true;
         if (disguise == DisguiseConstraintType.IGNORE_WHEN_LYING && _bad_info) return true;
 
         return !_board.getRolesInPlay().Any(_i => roles_to_avoid.Contains(_i.Value.role));

@@ -69,7 +69,7 @@ public class AvoidInPlayRoleTypeGC : AdvancedGenerationConstraint, IInPlayListGe
 
     public override bool validateDisguise(RoleData _role, Vector2Int _board_size, bool _bad_info, Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, List<RoleData> _suspects)
     {
-        if (disguise == DisguiseConstraintType.NEVER_CHECK) return true;
+        if (disguise == DisguiseConstraintType.ALWAYS_IGNORE) return true;
         if (disguise == DisguiseConstraintType.IGNORE_WHEN_LYING && _bad_info) return true;
 
         return !_board.getRolesInPlay().Any(_i => _i.Value.generation_constraint.isOfMarker(to_avoid));

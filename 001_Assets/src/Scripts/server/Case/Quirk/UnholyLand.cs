@@ -28,7 +28,7 @@ namespace Quirks {
 		public override bool is_suspect_addition_quirk { get { return true; } }
 
 		public override Maybe<Roles> onSuspectAddition(Roles _adding, bool _force, List<Roles> _from) {
-			return _adding == Roles.PRIEST ? Roles.SKEPTIC.maybe() : Maybe<Roles>.none;
+			return _adding == Roles.PRIEST ? Roles.SKEPTIC.maybe() : new Maybe<Roles>();
 		}
 		
 		public override bool is_case_start_quirk { get { return true; } }

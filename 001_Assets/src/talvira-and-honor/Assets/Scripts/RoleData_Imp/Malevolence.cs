@@ -41,7 +41,7 @@ public class Assassin : RoleData
     public override bool hasInfo => false;
     protected override DisguiseCharacteristics generateDisguiseCharacteristics(Case _case_ref)
     {
-        const DisguiseTarget with = DisguiseTarget.IN_OR_NOT_IN_PLAY;
+        const DisguiseTarget with = DisguiseTarget.SUSPECTED;
         const bool reveals = true;
         List<RoleClassifications> classifications = new List<RoleClassifications>()
         {
@@ -108,7 +108,7 @@ public class Bomber : RoleData
 
     protected override DisguiseCharacteristics generateDisguiseCharacteristics(Case _case_ref)
     {
-        const DisguiseTarget with = DisguiseTarget.IN_OR_NOT_IN_PLAY;
+        const DisguiseTarget with = DisguiseTarget.SUSPECTED;
         const bool reveals = true;
         List<RoleClassifications> classifications = new List<RoleClassifications>()
         {

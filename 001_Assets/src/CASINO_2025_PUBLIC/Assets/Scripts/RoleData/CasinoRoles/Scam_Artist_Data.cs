@@ -23,11 +23,7 @@ public class ScamArtist : CasinoRoleData {
 		);
 
 	protected override DisguiseCharacteristics generateDisguiseCharacteristics(Case _case_ref) {
-		DisguiseTarget possible_disguises = (
-			DisguiseTarget.MIN
-			| DisguiseTarget.NOT_IN_PLAY
-			| DisguiseTarget.SURROUNDING
-		);
+		DisguiseTarget possible_disguises = DisguiseTarget.NOT_IN_PLAY;
 
 		return new(
 			possible_disguises, new() { RoleClassifications.INNOCENT, RoleClassifications.MEDDLER },

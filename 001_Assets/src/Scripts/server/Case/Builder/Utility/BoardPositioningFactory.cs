@@ -188,7 +188,7 @@ namespace CaseCreation {
 		}
 		
 		public Maybe<BoardMarker<Roles>> getLatestRoleToPosition() {
-			return roles_to_position.Count==0 ? Maybe<BoardMarker<Roles>>.none : roles_to_position.last().maybe();
+			return roles_to_position.Count==0 ? new Maybe<BoardMarker<Roles>>() : roles_to_position.last().maybe();
 		}
 
 		public Maybe<BoardMarker<Roles>> firstMatch(List<BoardMarker<Roles>> _from, Func<BoardMarker<Roles>, bool> _condition) {
