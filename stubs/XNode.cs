@@ -4,7 +4,8 @@
 // [Input]/[Output] (inherited and private ones too), keyed by field name, plus dynamic ports added by name
 // ("field 0", "field 1" ... for a dynamic port list); ports connect both ways, and a node reads an input's
 // value from the connected output's node (GetValue), else from the field behind the port, else a fallback.
-// Nothing is drawn: there is no editor, no menu and no node tint here.
+// Nothing is drawn: there is no editor, no menu and no node tint here; [NodeEnum] (global namespace, as in
+// XNode) only marks a field.
 // A graph's data (nodes, their fields, their connections) is built in code: graph.AddNode<T>() or
 // AddNode(Type), fields filled (e.g. JsonUtility.FromJsonOverwrite), AddDynamicInput/AddDynamicOutput for
 // ports that no field stands behind, then port.Connect(other). Ports are built lazily on first use;
@@ -416,3 +417,8 @@ namespace XNode
 
 	#endregion
 }
+
+/// <summary>XNode's marker for enum fields drawn inside a node; it is declared outside the XNode namespace,
+/// as the project's node files use it without importing XNode. Nothing is drawn here.</summary>
+[AttributeUsage(AttributeTargets.Field)]
+public sealed class NodeEnumAttribute : PropertyAttribute { }
