@@ -23,7 +23,7 @@ namespace BackAlleyItems
 
         public override void onArrest(System.Collections.Generic.Dictionary<UnityEngine.Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, BackAlleysCase _case, Int32 _arresting)
         {
-            if (CaseHelper.getRolesInPlay(_board)[_arresting].getTrueAlignment() == RoleDataHiddenStats.Role_Alignment.GOOD)
+            if (CaseHelper.getRolesInPlay(_board)[_arresting].getTrueAlignment() == Alignments.GOOD)
             {
                 this.triggering = true;
             }

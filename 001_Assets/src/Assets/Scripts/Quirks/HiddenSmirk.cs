@@ -4,7 +4,6 @@ using UnityEngine;
 using GaldeRex.Maybe;
 using System.Linq;
 using static Leads;
-using static Help.TMPro.SpriteAssetHelpData;
 
 namespace Quirks
 {

@@ -8,7 +8,6 @@ using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
 using static TextHelper;
-using static TranslationManager;
 using Random = System.Random;
 
 public class BountyHunter : RoleData {

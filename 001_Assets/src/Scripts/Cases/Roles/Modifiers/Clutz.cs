@@ -9,7 +9,6 @@ using Save;
 using UnityEngine;
 using static CaseHelper;
 using static TextHelper;
-using static TranslationManager;
 using Random = System.Random;
 
 public class Clutz : RoleData {
@@ -86,7 +85,7 @@ public class Clutz : RoleData {
     }
     
     private void killRandomRole(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board) {
-        RoleData kill_target = getRolesInPlay(_board)
+        RoleData kill_target = CaseHelper.getRolesInPlay(_board)
             .Where(_r => _r.Value.getAddress() != address && !_r.Value.getIsDead() && !_r.Value.getIsArrested())
             .ToList()
             .getRandomElementFromList(random).Value;

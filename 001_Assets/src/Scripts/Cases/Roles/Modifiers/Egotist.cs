@@ -6,7 +6,6 @@ using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
-using static Save.Global;
 using Random = System.Random;
 
 public class Egotist : RoleData {

@@ -303,7 +303,7 @@ namespace Visual
             //Continue quick case - Get a new quick case and reload the game scene
             if (case_handler.is_quick_case) 
             {
-                Generator.Data.Type quick_case_type = StaticHelper.fromType(case_handler.case_type);
+                Regions quick_case_type = StaticHelper.fromType(case_handler.case_type);
                 GameHandler.instance.setQuickCase(quick_case_type);
                 GameHandler.instance.moveToScene("GameScene");
                 return;
