@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 using UnityEngine;
-using static Leads;
+using Leads;
 
 namespace Quirks
 {

@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using GaldeRex.Maybe;
 using System.Linq;
-using static Leads;
+using Leads;
 
 namespace Quirks
 {

@@ -6,7 +6,7 @@ using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using UnityEngine;
 using XNode;
-using static Leads;
+using Leads;
 
 public class AvoidSuspectTypeGC : AdvancedGenerationConstraint, ISuspectListGenerationConstraint, IFilterRoleCluesGenerationConstraint
 {

@@ -25,7 +25,7 @@ public class Belfry : ClockRoleData {
     public override string english_name => "Belfry";
     public override string english_description => $"I make the {TextHelper.toString(LocationTypes.CLOCK_TOWER)} ring an extra time when I am {TextHelper.investigated}.\n" +
         $"I add a {TextHelper.toString(LocationTypes.CLOCK_TOWER)} on the {TextHelper.toString(Keywords.BOARD)} when I am {TextHelper.toString(Keywords.SUSPECTED)}.";
-    public override List<(DescriptionType description_type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             return new List<(DescriptionType, string)>() {
                 (DescriptionType.LYING_OR_TAINTED, $"{TextHelper.whenIAmLyingOrTainted} I do not cause the {TextHelper.toString(LocationTypes.CLOCK_TOWER)} to ring an extra time.")

@@ -18,7 +18,7 @@ public class ChatterBox : ClockRoleData {
     public override string english_name => "Chatter Box";
     public override string english_description => $"When {TextHelper.investigated} an extra {extra_normal} hours pass. " +
         $"If at least 1 {TextHelper.evilRole} is in the same row as me, an additional extra hour passes.";
-    public override List<(DescriptionType description_type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             return new List<(DescriptionType, string)>() {
                 (DescriptionType.LYING_OR_TAINTED, $"{TextHelper.whenIAmLyingOrTainted} no extra time passes when you {TextHelper.toString(Keywords.INVESTIGATE)} me."),

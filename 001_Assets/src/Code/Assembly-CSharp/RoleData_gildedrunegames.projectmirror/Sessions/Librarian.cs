@@ -30,7 +30,7 @@ public class Librarian : ClockRoleData {
     public override string english_name => "Librarian";
     public override string english_description => $"{TextHelper.whenInvestigated} and every {trigger_hour} hours after that, I {TextHelper.toString(Keywords.ANNOUNCE)} an {TextHelper.toString(Keywords.ADDRESS)} from the column containing the most {TextHelper.evilRoles}. " +
         $"I will {TextHelper.toString(Keywords.ANNOUNCE)} the {TextHelper.addresses} of the {TextHelper.goodRoles} in that column first.";
-    public override List<(DescriptionType description_type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             return new List<(DescriptionType, string)>() {
                 (DescriptionType.LYING_OR_TAINTED, $"{TextHelper.whenIAmLyingOrTainted} I {TextHelper.toString(Keywords.ANNOUNCE)} {TextHelper.addresses} from the column containing the most {TextHelper.goodRoles} starting with the {TextHelper.addresses} of the {TextHelper.evilRoles}."),

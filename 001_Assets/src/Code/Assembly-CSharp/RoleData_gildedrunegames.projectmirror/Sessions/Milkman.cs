@@ -19,7 +19,7 @@ public class Milkman : ClockRoleData {
     public override Roles role => Roles.MILKMAN;
     public override string english_name => "Milkman";
     public override string english_description => $"After the {hour_trigger}th hour I become {TextHelper.toString(Alignments.EVIL)}.";
-    public override List<(DescriptionType description_type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             return new List<(DescriptionType, string)>() {
                 (DescriptionType.LYING_OR_TAINTED, $"{TextHelper.whenIAmLyingOrTainted} I do not change my {TextHelper.toString(Keywords.ALIGNMENT)} after the 24th hour.")

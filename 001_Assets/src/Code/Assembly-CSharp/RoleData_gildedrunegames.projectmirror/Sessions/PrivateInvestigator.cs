@@ -23,7 +23,7 @@ public class PrivateInvestigator : ClockRoleData {
     public override Roles role => Roles.PRIVATE_INVESTIGATOR;
     public override string english_name => "Private Eye";
     public override string english_description => $"On the {trigger_hour}{StaticHelper.getOrdinalSuffix(trigger_hour)} hour, I {TextHelper.toString(Keywords.ANNOUNCE)} the {TextHelper.toString(Keywords.ADDRESS)} of an {TextHelper.toString(Keywords.UNINVESTIGATED)} {TextHelper.toString(RoleClassifications.UNDERLING)} if possible.";
-    public override List<(DescriptionType description_type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             return new List<(DescriptionType, string)>() {
                 (DescriptionType.SPECIAL, $"When there are no {TextHelper.toString(Keywords.UNINVESTIGATED)} {TextHelper.underlingRoles}, I will {TextHelper.toString(Keywords.ANNOUNCE)} \"{loc_marker_1}\""),

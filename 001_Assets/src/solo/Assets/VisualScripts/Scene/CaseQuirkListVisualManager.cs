@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Codex;
 using UnityEngine.UI;
-using static Quirks;
+using Quirks;
 using GaldeRex.Coroutines;
 
 namespace Visual

@@ -2,7 +2,7 @@ using GaldeRex.Coroutines;
 using BraleRo;
 using System;
 using UnityEngine;
-using static Quirks;
+using Quirks;
 using UnityEngine.UI;
 
 namespace Visual

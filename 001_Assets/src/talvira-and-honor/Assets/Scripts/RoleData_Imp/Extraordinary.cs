@@ -36,7 +36,7 @@ public class Wannabe : RoleData
 
     public override string english_description => $"I {TextHelper.toString(Keywords.PRETEND)} to be a {TextHelper.tainted} {TextHelper.toString(Keywords.IN_PLAY)} {TextHelper.revealed} {TextHelper.toString(RoleClassifications.UNDERLING)}.\nOne {TextHelper.toString(Keywords.IN_PLAY)} {TextHelper.toString(RoleClassifications.UNDERLING)} is {TextHelper.revealed}.";
 
-    public override List<(DescriptionType type, string description)> english_extra_descriptions
+    public override List<(DescriptionType type, string text)> english_extra_descriptions
     {
         get
         {

@@ -19,7 +19,7 @@ public class Youngster : RoleData
 
     public override string english_description => $"When {TextHelper.arrested} reduce your {TextHelper.toString(Keywords.REPUTATION)} by twice as much as normal.";
 
-    public override List<(DescriptionType type, string description)> english_extra_descriptions
+    public override List<(DescriptionType type, string text)> english_extra_descriptions
     {
         get
         {

@@ -11,10 +11,10 @@ using static Roles;
 using static CasinoCardInfo;
 using static RoleClassifications;
 using static GaldeRex.Extensions.StaticHelper;
-using static Quirks;
+using Quirks;
 using static GaldeRex.Extensions.Vector2IntExtensions;
 using static SteamHelper;
-using static GameStats;
+using GameStats;
 using GaldeRex;
 
 public class CasinoCase : Case {

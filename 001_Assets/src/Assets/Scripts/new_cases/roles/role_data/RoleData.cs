@@ -364,7 +364,7 @@ public abstract class RoleData: IAmLocalised
     // hidden snapshot data read-only no pass through
 
     public abstract bool hasInfo { get; }
-    public abstract string generateInfoString(CaseSnapshot _snap);
+    public virtual string generateInfoString(CaseSnapshot _snap) => "";
 
     public virtual string credits => "";
 

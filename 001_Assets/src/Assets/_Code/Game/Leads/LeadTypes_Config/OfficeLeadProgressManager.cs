@@ -15,7 +15,7 @@ namespace Leads
 	{
 		public OfficeLeadProgressionManager(RegionsSO _regions_data, in int _tier) : base(_regions_data[Regions.OFFICE], _tier) { }
 
-		public override List<Lead> createRegionLeads(Random _rng, in bool _force_new, int _wanted = 3)
+		public override List<Lead> createRegionLeads(Random _rng, bool _force_new, int _wanted = 3)
 		{
 			List<Lead> out_leads = new List<Lead>();
 			List<RoleSetInfoStruct> used_primes = new List<RoleSetInfoStruct>();

@@ -1,4 +1,4 @@
-using GaldeRex.Mono.CompileSettingsCheck;
+using GaldeRex.Mono;
 using GaldeRex.PropertyDrawers;
 using UnityEngine;
 

@@ -8,7 +8,7 @@ using GaldeRex.Maybe;
 using GaldeRex.Extensions;
 using GaldeRex.Extensions.Collections;
 
-using static GameStats;
+using GameStats;
 
 using static TextHelper;
 

@@ -11,7 +11,7 @@ using GaldeRex.Extensions;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.String;
 
-using static Save;
+using Save;
 
 
 public class GlobalStatsSection : StatsRegionSection

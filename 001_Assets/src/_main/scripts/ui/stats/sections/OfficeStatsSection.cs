@@ -4,7 +4,7 @@ using TMPro;
 
 using GaldeRex.Maybe;
 
-using static GameStats;
+using GameStats;
 
 
 public class OfficeStatsSection : StatsRegionSection

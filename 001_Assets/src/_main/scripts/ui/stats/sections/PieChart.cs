@@ -16,7 +16,7 @@ using BraleRo;
 
 using Localisation;
 
-using static GameStats;
+using GameStats;
 
 
 public class PieChart : MonoBehaviour, IAmLocalised

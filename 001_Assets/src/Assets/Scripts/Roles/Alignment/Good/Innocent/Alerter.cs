@@ -35,7 +35,7 @@ public class Alerter : RoleData, IHaveSpecialAbility {
             + TextHelper.toString(Keywords.ANNOUNCE) + " how many "
             + TextHelper.evilRoles + " are " + TextHelper.toString(Keywords.CARDINALLY_ADJACENT)
             + " to it.";
-    public override List<(DescriptionType type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             List<(DescriptionType, string)> __desc =
                 new List<(DescriptionType, string)>();

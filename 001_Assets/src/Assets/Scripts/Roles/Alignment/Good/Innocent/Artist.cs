@@ -39,7 +39,7 @@ public class Artist : RoleData {
     public override string english_description =>
         TextHelper.whenInvestigatedIAnnounce + " a " + TextHelper.toString(Keywords.ROLE)
             + " an " + TextHelper.evilRole + " is " + TextHelper.pretending + " to be.";
-    public override List<(DescriptionType type, string description)> english_extra_descriptions {
+    public override List<(DescriptionType type, string text)> english_extra_descriptions {
         get {
             List<(DescriptionType, string)> __desc =
                 new List<(DescriptionType, string)>();

@@ -38,7 +38,7 @@ public class TransformToClassPositionedGC : AdvancedGenerationConstraint, ITrans
     {
         return _lead_roles;
     }
-    public bool tryTransformation(List<CaseCreation.ChainMarker<Roles>> _can_transform, List<CaseCreation.ChainMarker<Roles>> _in_play_roles, System.Random _rng, CaseCreation.InPlayListFactory _factory, out Maybe<(CaseCreation.ChainMarker<Roles> to_change, Roles new_role)> _to_transform)
+    public bool tryTransformation(List<CaseCreation.ChainMarker<Roles>> _can_transform, List<CaseCreation.ChainMarker<Roles>> _in_play_roles, System.Random _rng, CaseCreation.InPlayListFactory _factory, out Maybe<(CaseCreation.ChainMarker<Roles>, Roles)> _to_transform)
     {
         List<Roles> available = _factory.getSuspectList().Where(
             _r =>

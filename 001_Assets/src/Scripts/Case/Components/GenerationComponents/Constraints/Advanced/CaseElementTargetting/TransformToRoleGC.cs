@@ -50,7 +50,7 @@ public class TransformToRoleGC : AdvancedGenerationConstraint, ITransformationGe
         return AvoidSuspectRoleGC.avoidSuspect(_forced, _from, _factory.forced_suspected, _current_list, _available_roles, to_add);
     }
 
-    public bool tryTransformation(List<ChainMarker<Roles>> _can_transform, List<ChainMarker<Roles>> _in_play_roles, System.Random _rng, InPlayListFactory _factory, out Maybe<(ChainMarker<Roles> to_change, Roles new_role)> _to_transform)
+    public bool tryTransformation(List<ChainMarker<Roles>> _can_transform, List<ChainMarker<Roles>> _in_play_roles, System.Random _rng, InPlayListFactory _factory, out Maybe<(ChainMarker<Roles>, Roles)> _to_transform)
     {
         Maybe<ChainMarker<Roles>> can_replace = StaticHelper.firstIfSome(_can_transform,
             _m =>
