@@ -145,6 +145,7 @@ namespace UnityEngine.InputSystem
 		public const string default_map_name = "Player";
 
 		readonly List<InputActionMap> m_maps = new List<InputActionMap>();
+		bool m_enabled;
 		internal Action<InputAction.CallbackContext> m_on_triggered;
 
 		public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(m_maps.ToArray());
@@ -171,11 +172,13 @@ namespace UnityEngine.InputSystem
 			if (found != null) return found;
 			found = new InputActionMap(_name) { asset = this };
 			m_maps.Add(found);
+			if (m_enabled) found.Enable();
 			return found;
 		}
 
-		public void Enable() { foreach (var m in m_maps) m.Enable(); }
-		public void Disable() { foreach (var m in m_maps) m.Disable(); }
+		/// <summary>Enables every map, and the maps made later.</summary>
+		public void Enable() { m_enabled = true; foreach (var m in m_maps) m.Enable(); }
+		public void Disable() { m_enabled = false; foreach (var m in m_maps) m.Disable(); }
 	}
 
 	#endregion
@@ -232,7 +235,7 @@ namespace UnityEngine.InputSystem
 		/// <summary>Disables the current map and enables the named one (made if absent).</summary>
 		public void SwitchCurrentActionMap(string _map_name_or_id)
 		{
-			m_current_map?.Disable();
+			actions.Disable();
 			m_current_map = actions.FindActionMap(_map_name_or_id);
 			if (isActiveAndEnabled) m_current_map.Enable();
 		}
