@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using BraleRo;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.Rendering;
 
 public static class BugReporterHelper

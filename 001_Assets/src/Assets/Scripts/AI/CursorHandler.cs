@@ -3,7 +3,6 @@ using GaldeRex.Coroutines;
 using GaldeRex.Experimental;
 using GaldeRex.Extensions.Unity;
 using UnityEngine;
-using UnityEngine.Windows;
 
 public class CursorController : MonoBehaviour
 {

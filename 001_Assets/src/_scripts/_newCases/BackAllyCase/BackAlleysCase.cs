@@ -7,7 +7,6 @@ using GaldeRex.Maybe;
 using UnityEngine;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.Random;
-using UnityEngine.UIElements;
 
 public class BackAlleysCase : Case
 {

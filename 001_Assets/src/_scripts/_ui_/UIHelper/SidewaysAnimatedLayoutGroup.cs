@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.UIElements;
 
 public class SidewaysAnimatedLayoutGroup : AnimatedLayoutGroup
 {

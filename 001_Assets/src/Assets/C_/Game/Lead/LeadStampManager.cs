@@ -1,4 +1,3 @@
-using DG.Tweening;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Unity;
 using GaldeRex.Maybe;

@@ -1,5 +1,4 @@
 using CaseSelection;
-using DG.Tweening;
 using GestureRecognition;
 using GaldeRex.Extensions.RectTransform;
 using GaldeRex.Helpers;

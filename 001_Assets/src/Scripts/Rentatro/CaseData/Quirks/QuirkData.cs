@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GaldeRex.Extensions.Random;
-using SimpleJSON;
 using CaseCreation;
 using Leads;
 using Localisation;
