@@ -151,7 +151,7 @@ public abstract partial class Case
             //it should not be able to have any invalid options
             if(_pos.Value.value.is_a) 
             {
-                board[_pos.Key] = CaseHelper.fromSave(_pos.Value.value.maybe_a.value.toSave(), random).toEitherA().maybe();
+                board[_pos.Key] = CaseHelper.fromSave(_pos.Value.value.maybe_a.value.toSave(), random).toEitherA<RoleData, LocationData>().maybe();
                 
                 if(board[_pos.Key].value.maybe_a.value.getDisguise().is_some)
                 {
@@ -160,7 +160,7 @@ public abstract partial class Case
             } 
             else if(_pos.Value.value.is_b) 
             {
-                board[_pos.Key] = CaseHelper.fromSave(_pos.Value.value.maybe_b.value.toSave(), random).toEitherB().maybe();
+                board[_pos.Key] = CaseHelper.fromSave(_pos.Value.value.maybe_b.value.toSave(), random).toEitherB<RoleData, LocationData>().maybe();
             }
         }
 
@@ -207,7 +207,7 @@ public abstract partial class Case
             RoleSave _role_save = _save.board_roles[i];
             RoleData _rd = CaseHelper.fromSave(_role_save, random);
             _rd.setCaseRef(this);
-            board[_role_save.info.board_position] = _rd.toEitherA().maybe();
+            board[_role_save.info.board_position] = _rd.toEitherA<RoleData, LocationData>().maybe();
         }
 
         foreach (LocationDataSave _location_save in _save.board_locations)
@@ -217,7 +217,7 @@ public abstract partial class Case
             {
                 _ld.setDisguiseFromSave(_save.location_disguises[_ld.location_type]);
             }
-            board[new Vector2Int(_location_save.board_position.Item1, _location_save.board_position.Item2)] = _ld.toEitherB().maybe();
+            board[new Vector2Int(_location_save.board_position.Item1, _location_save.board_position.Item2)] = _ld.toEitherB<RoleData, LocationData>().maybe();
         }
 
         if(_save.visual_suspect_list.is_some)
@@ -252,11 +252,11 @@ public abstract partial class Case
         board = CaseHelper.getEmptyBoard(board_size);
         foreach(RoleData _rd in _board_roles)
         {
-            board[_rd.getBoardPosition()] = _rd.toEitherA().maybe();
+            board[_rd.getBoardPosition()] = _rd.toEitherA<RoleData, LocationData>().maybe();
         }
         foreach(LocationData _ld in _board_locations)
         {
-            board[_ld.getBoardPosition()] = _ld.toEitherB().maybe();
+            board[_ld.getBoardPosition()] = _ld.toEitherB<RoleData, LocationData>().maybe();
         }
     }
     public Case(Vector2Int _board_size, List<Roles> _suspect_list, List<RoleData> _board_roles,
@@ -274,7 +274,7 @@ public abstract partial class Case
         board = CaseHelper.getEmptyBoard(board_size);
         foreach(RoleData _rd in _board_roles)
         {
-            board[_rd.getBoardPosition()] = _rd.toEitherA().maybe();
+            board[_rd.getBoardPosition()] = _rd.toEitherA<RoleData, LocationData>().maybe();
             classification_ratio[CaseHelper.getClassificationFromRoleType(_rd.role)] += 1;
         }
 
@@ -282,7 +282,7 @@ public abstract partial class Case
 
         foreach(LocationData _ld in _board_locations)
         {
-            board[_ld.getBoardPosition()] = _ld.toEitherB().maybe();
+            board[_ld.getBoardPosition()] = _ld.toEitherB<RoleData, LocationData>().maybe();
         }
     }
 

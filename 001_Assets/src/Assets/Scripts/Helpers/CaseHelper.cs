@@ -236,6 +236,8 @@ public static class CaseHelper
         return data;
     }
 
+    public static RoleData createRole (this Roles _role, int _address, UnityEngine.Vector2Int _board_pos, System.Random _rand) => createRole(_role, _address, _board_pos, _rand, new GaldeRex.Maybe.Maybe<RoleData>());
+
     public static RoleData createRole (this Roles _role, int _address, UnityEngine.Vector2Int _board_pos, System.Random _rand, GaldeRex.Maybe.Maybe<RoleData> _true_self)
     {
         switch (_role) {

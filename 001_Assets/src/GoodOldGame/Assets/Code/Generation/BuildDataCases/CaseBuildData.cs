@@ -101,12 +101,20 @@ public class CaseBuildData
         {
             switch (case_type)
             {
-                case CaseType.OFFICE: // this case used to build clock case as tutorial
+                case CaseType.CLOCK: // this case used to build clock case as tutorial
                     var office_lead = GameHandler.State.current_lead.value as Leads.OfficeLead;
                     built_case =
                         new Maybe<Case>(new ClockCase(office_lead.reputation, this,
                             _available_roles));
                     // not tutorial anymore, just leftover name
+                    break;
+                case CaseType.DOCKS:
+                    var docks_lead = GameHandler.State.current_lead.value as Leads.DocksLead;
+                    built_case = new Maybe<Case>(new DocksCase(docks_lead.reputation, this, _available_roles));
+                    break;
+                case CaseType.CASINO:
+                    var casino_lead = GameHandler.State.current_lead.value as Leads.CasinoLead;
+                    built_case = new Maybe<Case>(new CasinoCase(casino_lead.chips, casino_lead.cost_multi, this, _available_roles));
                     break;
                 default:
                     UnityEngine.Debug.LogError($"No build case function set up for case type {case_type}!");

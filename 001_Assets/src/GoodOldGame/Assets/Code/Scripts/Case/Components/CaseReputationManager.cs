@@ -69,7 +69,7 @@ public class CaseReputationManager : IAmLocalised
 
     public static int max_reputation = 6;
 
-    public void hideReputation(string _headline)
+    public void hideReputation(string _headline = "")
     {
         hidden_reputation = true;
         reputation_comment = _headline;
