@@ -538,7 +538,7 @@ namespace TextAnimation
         public static Maybe<TextAnimationManager> tryGetPresetAnimationManagers(string _link, TMP_Text _text){
             var curve = tryGetPresetAnimationCurve(_link);
             if(curve.is_some)
-                return new CurveTextAnimationManager(_text, curve.value, 1,1,2,0,-1).maybe();
+                return new CurveTextAnimationManager(_text, curve.value, 1,1,2,0,-1).maybe<TextAnimationManager>();
             return new Maybe<TextAnimationManager>();
         }
 
@@ -555,7 +555,7 @@ namespace TextAnimation
         static void updateTextMesh(this TMP_Text _text, int _index){
             _text.mesh.vertices = _text.textInfo.meshInfo[_index].vertices;
             _text.mesh.triangles = _text.textInfo.meshInfo[_index].triangles;
-            _text.mesh.uv = _text.textInfo.meshInfo[_index].uvs0;
+            _text.mesh.uv = System.Array.ConvertAll(_text.textInfo.meshInfo[_index].uvs0, _uv => (Vector2)_uv);
             _text.mesh.uv2 = _text.textInfo.meshInfo[_index].uvs2; //not sure this does anything, uv2 should be the distance to the converted world space of the text. (mesh uv2 seems to be used for lightmaps, so might be intended)
             _text.mesh.colors32 = _text.textInfo.meshInfo[_index].colors32;
         }

@@ -201,7 +201,7 @@ namespace GaldeRex.TextAnimation{
                 
                 time += step;
                 
-                keyframes.add(new(time, e/charCount));
+                keyframes.add(new Keyframe(time, e/charCount));
                 e++;
             }
             
