@@ -1,6 +1,7 @@
 using GaldeRex.Coroutines;
 using GaldeRex.Maybe;
 using GaldeRex.UI;
+using GaldeRex.Extensions.Unity;
 using BraleRo;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -130,7 +130,7 @@ namespace Visual
                     target_position = calculateTargetPosition(_suspect.transform);
                     return;
                }
-               else if (this.current_state == MenuState.closing)
+               else if (this.current_state == MenuState.CLOSING)
                {
                     role_description.text = _explanation;
                     role_description.ForceMeshUpdate();
