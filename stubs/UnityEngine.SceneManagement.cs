@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement. Scenes are not written: loading one records its name,
 // destroys the objects that are not kept with DontDestroyOnLoad, and raises sceneLoaded.
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace UnityEngine.SceneManagement
@@ -10,6 +11,8 @@ namespace UnityEngine.SceneManagement
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
 		public bool isLoaded => true;
+		/// <summary>The objects at the top of the hierarchy: every object lives in the one loaded scene.</summary>
+		public int rootCount => Engine.rootObjects().Count();
 		public bool IsValid() => name != null;
 	}
 
