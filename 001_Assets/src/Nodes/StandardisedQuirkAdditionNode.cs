@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GaldeRex.Maybe;
 using GaldeRex.Helpers;
-using Nodes.ConditionNodes;
 
 namespace Nodes.Logic
 {

@@ -24,6 +24,43 @@ namespace TransitionScene {
             }), coroutine_mono);
         }
 
+        public void doEvents(List<StoryEventNodeBase> _nodes, EventTrigger _trigger, System.Action _callback) {
+            CoroutineLibrary.start(doEvents(_nodes, _trigger).addCallback(_callback), coroutine_mono);
+        }
+
+        private IEnumerator doEvents(List<StoryEventNodeBase> _nodes, EventTrigger _trigger) {
+            switch (_trigger) {
+                case EventTrigger.ALL_IMMIDIATE:
+                    _nodes.ForEach(_e => _e.immidiateEvent(this));
+                    break;
+                case EventTrigger.ALL_NO_WAIT:
+                    _nodes.ForEach(_e => _e.doEvent(this));
+                    break;
+                case EventTrigger.SEQUENTIAL:
+                    foreach (StoryEventNodeBase _e in _nodes) {
+                        yield return CoroutineLibrary.start(_e.eventCoroutine(this), coroutine_mono);
+                    }
+                    break;
+                case EventTrigger.ALL_WAIT_FIRST_FINISH:
+                    bool _first_done = _nodes.Count == 0;
+                    _nodes.ForEach(_e => startEvent(_e, _e.eventCoroutine(this).addCallback(() => _first_done = true)));
+                    while (!_first_done) {
+                        yield return null;
+                    }
+                    break;
+                case EventTrigger.ALL_WAIT_ALL_FINISH:
+                    int _left = _nodes.Count;
+                    _nodes.ForEach(_e => startEvent(_e, _e.eventCoroutine(this).addCallback(() => _left--)));
+                    while (_left > 0) {
+                        yield return null;
+                    }
+                    break;
+                default:
+                    Debug.LogError($"No doEvents function set up for trigger type {_trigger}!");
+                    break;
+            }
+        }
+
         public bool ignoreSpeacher(DialogueSpeachers _speacher) {
             return false;
         }

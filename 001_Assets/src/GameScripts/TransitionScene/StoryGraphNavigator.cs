@@ -16,6 +16,7 @@ namespace TransitionScene {
         private System.Action on_story_finish;
         private Maybe<System.Action> on_click = new Maybe<System.Action>();
         private Maybe<System.Action<IStoryGraphNavigator>> continue_story = new Maybe<System.Action<IStoryGraphNavigator>>();
+        private Dictionary<string, string> variables = new Dictionary<string, string>();
 
         public StoryGraphNavigator(MonoBehaviour _mono, System.Random _rng, Visual.TextBox _text_box,
             TransitionSceneDecor _decor, System.Action _on_finish) {
@@ -62,6 +63,21 @@ namespace TransitionScene {
         public void onStoryFinish() {
             Debug.Log("STORY FINISHED!");
             on_story_finish();
+        }
+
+        public void resetStory() {
+            variables.Clear();
+            on_click = new Maybe<System.Action>();
+            continue_story = new Maybe<System.Action<IStoryGraphNavigator>>();
+            closeText();
+        }
+
+        public void setVariable(string _key, string _value) {
+            variables[_key] = _value;
+        }
+
+        public Maybe<string> getVariable(string _key) {
+            return variables.TryGetValue(_key, out string _value) ? _value.maybe() : new Maybe<string>();
         }
 
         public void waitForClick(System.Action _callback) {

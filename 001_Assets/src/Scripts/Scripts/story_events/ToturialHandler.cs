@@ -449,7 +449,7 @@ namespace Tutorial {
         public void writeDialogue(DialogueSpeachers _speacher, string _content, List<StoryEventNodeBase> _events, Action<IStoryGraphNavigator> _callback, bool _can_skip, bool _wait_for_click)
         {
             closeExcept(_speacher);
-            text_boxes[_speacher].writeDialogue(_content, () => _callback(this),_can_skip,_wait_for_click);
+            text_boxes[_speacher].writeDialogue(_content, () => _callback(this),_can_skip,_wait_for_click,false);
             text_box_selectable.Select();
             _events = _events.OrderBy((_e) => _e.at_char).ToList();
             _events.ForEach((_e) => _e.doEvent(events_runner));
@@ -457,6 +457,7 @@ namespace Tutorial {
 
         public void onClick()
         {
+            if (tryEndClickWait()) return;
             foreach (var b in text_boxes)
             {
                 if (b.Value.is_open)
@@ -507,7 +508,7 @@ namespace Tutorial {
         }
 
         private void setToolTipText(){
-            text.text = checkTransalte().Replace("{1}",input.getText(player_input));
+            text.text = checkTransalte().Replace("{1}",input.getText(player_input, false));
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ public class RegionDataGraphNavigator
         catch (Exception _e)
         {
             Debug.LogError($"Loading RegionDataGraphNavigator failed!! Save: {_node_id} || Error: {_e}");
-            last_actioned = _graph.fetchStartNode().maybe();
+            last_actioned = _graph.fetchStartNode().maybe<Nodes.Logic.RegionDataNodeBase>();
         }
     }
 

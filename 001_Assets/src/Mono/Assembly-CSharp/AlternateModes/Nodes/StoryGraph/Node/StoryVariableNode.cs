@@ -13,6 +13,12 @@ namespace Nodes
         public override void progress(IStoryGraphNavigator _navigator)
         {
             _navigator.setVariable(key, value);
+            progressNextAction(_navigator);
+        }
+
+        public override void progressImmidiate(IStoryGraphNavigator _navigator)
+        {
+            _navigator.setVariable(key, value);
         }
 
     }

@@ -1,0 +1,5 @@
+namespace Nodes{
+    // marks a region node that offers a choice of role sets
+    public interface INodeRoleSets{
+    }
+}

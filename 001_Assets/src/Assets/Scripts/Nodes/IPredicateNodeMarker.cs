@@ -1,0 +1,5 @@
+namespace Nodes{
+    // marks a node that answers a gate node's question
+    public interface IPredicateNodeMarker{
+    }
+}
