@@ -17,6 +17,8 @@ namespace BraleRo {
 		[Header("Sprite Assets"), SerializeField]
 		private SerializableDictionary<SpriteAssetKey, LocalisationSpriteBank> sprite_banks;
 
+		public bool hasAsset(AssetKey _id) => assets != null && assets.ContainsKey(_id) && assets[_id] != null;
+
 		public Dictionary<string, string> loadCSV(AssetKey _id) => CSVFileHandler.readFromCSVAsDictionary(assets[_id], translation_column - 1, 1, true);
 
 		public Sprite getSprite(SpriteAssetKey _asset, string _key) => sprite_banks[_asset][_key];

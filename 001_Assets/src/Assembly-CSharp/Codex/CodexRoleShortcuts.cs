@@ -142,7 +142,7 @@ namespace Codex
 
         private void checkSpacing()
         {
-            if(BraleRoHandler.instance.current_language == Languages.chau)
+            if(BraleRoHandler.instance.current_language == Languages.CHINESE_TRADITIONAL)
             {
                 short_cut_text.lineSpacing = -5;
                 short_cut_text_2.lineSpacing = -5;

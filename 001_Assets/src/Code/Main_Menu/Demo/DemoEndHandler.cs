@@ -24,7 +24,7 @@ namespace Demo
         public void openUrl(string _url)
             => StaticHelper.openUrl(_url);
         public void openCommunityLink() {
-            if (BraleRoHandler.instance.current_language == Languages.qq) {
+            if (BraleRoHandler.instance.current_language == Languages.CHINESE_SIMPLIFIED) {
                 StaticHelper.openUrl("https://community-qq.example/q/group");
             }
             else {

@@ -233,8 +233,8 @@ public static class TextHelper
             case BraleRo.Languages.ENGLISH:
                 return _class == RoleClassifications.MEDDLER || _class == RoleClassifications.TRAITOR;
 
-            case BraleRo.Languages.LatAm_SPANISH:
-            case BraleRo.Languages.IBERIAN_SPANISH:
+            case BraleRo.Languages.SPANISH_LATIN_AMERICA:
+            case BraleRo.Languages.SPANISH:
             case BraleRo.Languages.GERMAN:
             case BraleRo.Languages.DUTCH:
             case BraleRo.Languages.CATALAN:
@@ -253,8 +253,8 @@ public static class TextHelper
             case BraleRo.Languages.ENGLISH:
                 return _status != ReputationStatus.EXCEPTIONAL;
 
-            case BraleRo.Languages.LatAm_SPANISH:
-            case BraleRo.Languages.IBERIAN_SPANISH:
+            case BraleRo.Languages.SPANISH_LATIN_AMERICA:
+            case BraleRo.Languages.SPANISH:
             case BraleRo.Languages.GERMAN:
             case BraleRo.Languages.DUTCH:
             case BraleRo.Languages.CATALAN:                

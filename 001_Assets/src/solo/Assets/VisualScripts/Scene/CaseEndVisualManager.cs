@@ -114,7 +114,7 @@ namespace Visual
                 case_end_title_text.fontStyle = FontStyles.Bold;
 
                 //Change text to lower contrast material for the correct langauge
-                if(BraleRoHandler.instance.current_language == Languages.English)
+                if(BraleRoHandler.instance.current_language == Languages.ENGLISH)
                     case_end_title_text.fontMaterial = english_loss_mat;
                 else
                     case_end_title_text.fontMaterial = other_loss_mat;
