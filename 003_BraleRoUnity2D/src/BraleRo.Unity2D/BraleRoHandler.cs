@@ -179,7 +179,7 @@ namespace BraleRo {
 		/// </summary>
 		public void tryTranslate(SpriteAssetKey _asset, string _key, Action<Sprite> _on_translated) {
 			Maybe<LocalisationLanguageSO> language = getLanguageData();
-			if(!language.is_some) {
+			if(!language.is_some || !language.value.hasSpriteBank(_asset)) {
 				return;
 			}
 

@@ -21,6 +21,8 @@ namespace BraleRo {
 
 		public Dictionary<string, string> loadCSV(AssetKey _id) => CSVFileHandler.readFromCSVAsDictionary(assets[_id], translation_column - 1, 1, true);
 
+		public bool hasSpriteBank(SpriteAssetKey _asset) => sprite_banks != null && sprite_banks.ContainsKey(_asset) && sprite_banks[_asset] != null;
+
 		public Sprite getSprite(SpriteAssetKey _asset, string _key) => sprite_banks[_asset][_key];
 
 		private void Reset() {

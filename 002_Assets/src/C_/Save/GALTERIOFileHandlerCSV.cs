@@ -174,7 +174,7 @@ namespace GaldeRex.Save
                 bool add_rest_of_line = false;
 
                 Dictionary<string, string> result = new Dictionary<string, string>();
-                while (to_read.Length > 1)
+                while (to_read.Length > 0)
                 {
                     bool quote_start = to_read[0] == '\"';
                     int offset = quote_start ? 1 : 0;
