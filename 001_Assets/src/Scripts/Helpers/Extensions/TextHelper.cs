@@ -174,8 +174,8 @@ public static class TextHelper
 
     public static string toString( this LocationTypes _loc ) => GameHandler.Text.getLocationNameTagged( _loc );
 
-    public static string toString( this Roles _role ) => GameHandler.Text.getRoleNameColoured( createRole( _role, -1, new Vector2Int( -1, -1 ), RandomExtensions.freshRandom(), new Maybe<RoleData>() ) );
-    public static string toStringPlain( this Roles _role ) => createRole( _role, -1, new Vector2Int( -1, -1 ), RandomExtensions.freshRandom(), new Maybe<RoleData>() ).name;
+    public static string toString( this Roles _role ) => GameHandler.Text.getRoleNameColoured( CaseHelper.createRole( _role, -1, new Vector2Int( -1, -1 ), RandomExtensions.freshRandom(), new Maybe<RoleData>() ) );
+    public static string toStringPlain( this Roles _role ) => CaseHelper.createRole( _role, -1, new Vector2Int( -1, -1 ), RandomExtensions.freshRandom(), new Maybe<RoleData>() ).name;
 
     public static string toString( this ReputationStatus _rep ) => GameHandler.Text.getKeyword( _rep );
     public static string toStringCap( this ReputationStatus _rep ) => GameHandler.Text.getKeywordCap( _rep );
@@ -513,33 +513,33 @@ public static class TextHelper
 
     private static string englishTaintedMany( string _data ) => $"I tainted {_data}.";
     public static string taintedManyLocalised( List<int> _tainted ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_tainted_many_key, englishTaintedMany, _tainted.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_tainted_many_key, englishTaintedMany, getSimpleMultiAddress(_tainted), true );
     public static string taintedOneLocalised( int _tainted ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_tainted_many_key, englishTaintedMany, $"{address_prefix}{_tainted}", true );
 
 
     private static string englishKilledMany( string _data ) => $"I killed {_data}.";
     public static string killedManyLocalised( List<int> _killed ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_killed_many_key, englishKilledMany, _killed.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_killed_many_key, englishKilledMany, getSimpleMultiAddress(_killed), true );
     public static string killedOneLocalised( int _killed ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_killed_many_key, englishKilledMany, $"{address_prefix}{_killed}", true );
 
     private static string englishObscuredMany( string _data ) => $"I obscured {_data}.";
     public static string obscuredManyLocalised( List<int> _obs ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_obscured_many_key, englishObscuredMany, _obs.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_obscured_many_key, englishObscuredMany, getSimpleMultiAddress(_obs), true );
     public static string obscuredOneLocalised( int _obs ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_obscured_many_key, englishObscuredMany, $"{address_prefix}{_obs}", true );
 
     private static string englishHidMany( string _data ) => $"I hid {_data}.";
     public static string hidManyLocalised( List<int> _hid ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_hid_many_key, englishHidMany, _hid.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_hid_many_key, englishHidMany, getSimpleMultiAddress(_hid), true );
     public static string hidOneLocalised( int _hid ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_hid_many_key, englishHidMany, $"{address_prefix}{_hid}", true );
 
 
     private static string englishBlockedMany( string _data ) => $"I stopped you from investigating {_data}.";
     public static string blockedManyLocalised( List<int> _blocked ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_blocked_many_key, englishBlockedMany, _blocked.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_blocked_many_key, englishBlockedMany, getSimpleMultiAddress(_blocked), true );
     public static string blockedOneLocalised( int _blocked ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_blocked_many_key, englishBlockedMany, $"{address_prefix}{_blocked}", true );
 
@@ -547,13 +547,13 @@ public static class TextHelper
 
     private static string englishMadeEvilMany( string _data ) => $"I made {_data} evil.";
     public static string madeEvilManyLocalised( List<int> _evil ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_made_evil_many_key, englishMadeEvilMany, _evil.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_made_evil_many_key, englishMadeEvilMany, getSimpleMultiAddress(_evil), true );
     public static string madeEvilOneLocalised( int _evil ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_made_evil_many_key, englishMadeEvilMany, $"{address_prefix}{_evil}", true );
 
     private static string englishMadeGoodMany( string _data ) => $"I made {_data} good.";
     public static string madeGoodManyLocalised( List<int> _good ) =>
-         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_made_good_many_key, englishMadeGoodMany, _good.getSimpleMultiAddress(), true );
+         Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_made_good_many_key, englishMadeGoodMany, getSimpleMultiAddress(_good), true );
     public static string madeGoodOneLocalised( int _good ) =>
          Localisation.LocalisationHelper.checkTranslationWithData( localisation_asset, loc_made_good_many_key, englishMadeGoodMany, $"{address_prefix}{_good}", true );
 

@@ -61,7 +61,7 @@ public class GameTextHandler : BraleRo.IAmLocalised
 
 	public string getQuirkNameColoured(CaseQuirks _quirk)
 	{
-		CaseQuirkData caseQuirkData = CaseQuirkHelper.createQuirk(_quirk);
+		Quirks.CaseQuirkData caseQuirkData = CaseQuirkHelper.createQuirk(_quirk);
 		return caseQuirkData.name.colour(quirks_visual_data.text_colour).bold();
 	}
 

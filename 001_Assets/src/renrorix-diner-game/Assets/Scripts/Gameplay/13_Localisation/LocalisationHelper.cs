@@ -427,7 +427,7 @@ namespace Localisation{
                 return new List<(DescriptionType, string)>();
 
             if(!BraleRoHandler.needs_translation)
-                return _role.english_extra_descriptions.Select(_d => (_d.type, _fill(_d.description, _d.type))).ToList();
+                return _role.english_extra_descriptions.Select(_d => (_d.type, _fill(_d.text, _d.type))).ToList();
 
             Dictionary<DescriptionType, int> dcio = new();
 
@@ -451,11 +451,11 @@ namespace Localisation{
         #endregion
 
         #region CustomLanugageChecks
-        public static string checkPlural(string _text, int _nb)
+        public static string checkPlural(this string _text, int _nb)
             => checkPlural(_text, _nb == 1);
-        public static string checkPlural(string _text, bool _singular)
+        public static string checkPlural(this string _text, bool _singular)
             => checkOption(_text, _singular);
-        public static string checkOption(string _text, bool _first_option)
+        public static string checkOption(this string _text, bool _first_option)
             => BraleRoHelper.checkOption(_text, _first_option);
 
 
@@ -464,6 +464,8 @@ namespace Localisation{
                 return _text;
             return checkOption(_text, _first_option);
         }
+        public static string checkOptionIfNotAsian(this string _text, bool _first_option)
+            => checkOptionIfNotLanguage(_text, _first_option, Languages.CHINESE_SIMPLIFIED, Languages.CHINESE_TRADITIONAL, Languages.JAPANESE, Languages.KOREAN, Languages.THAI);
         #endregion
 
         #region Languages
