@@ -9,13 +9,42 @@ namespace UnityEngine.UI
 {
 	public abstract class Graphic : UIBehaviour
 	{
+		protected static Material s_DefaultUI;
+		protected static Texture2D s_WhiteTexture => Texture2D.whiteTexture;
+		public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = new Material((Shader)null) { name = "Default UI Material" });
+
 		public virtual Color color { get; set; } = Color.white;
 		public virtual Material material { get; set; }
-		public bool raycastTarget { get; set; } = true;
+		public virtual Material materialForRendering => material;
+		public virtual Material defaultMaterial => defaultGraphicMaterial;
+		public virtual Texture mainTexture => s_WhiteTexture;
+		public virtual bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform => transform as RectTransform;
-		public virtual void SetAllDirty() { }
+		public Canvas canvas => GetComponentInParent<Canvas>();
+		public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
+		public int depth => -1;
+		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
+		public virtual void SetLayoutDirty() { }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
+		public virtual void SetNativeSize() { }
+		public virtual void Rebuild(CanvasUpdate _update) { }
+
+		/// Unity fills the mesh from here when the graphic is dirty; nothing is drawn here, the
+		/// subclasses' override is kept for whoever calls it.
+		protected virtual void OnPopulateMesh(VertexHelper _vh)
+		{
+			var r = rectTransform != null ? rectTransform.rect : new Rect(0, 0, 0, 0);
+			_vh.Clear();
+			_vh.AddVert(new Vector3(r.xMin, r.yMin), color, new Vector2(0f, 0f));
+			_vh.AddVert(new Vector3(r.xMin, r.yMax), color, new Vector2(0f, 1f));
+			_vh.AddVert(new Vector3(r.xMax, r.yMax), color, new Vector2(1f, 1f));
+			_vh.AddVert(new Vector3(r.xMax, r.yMin), color, new Vector2(1f, 0f));
+			_vh.AddTriangle(0, 1, 2);
+			_vh.AddTriangle(2, 3, 0);
+		}
+		protected virtual void UpdateGeometry() { using (var vh = new VertexHelper()) OnPopulateMesh(vh); }
+		protected virtual void UpdateMaterial() { }
 		public virtual void CrossFadeAlpha(float _alpha, float _duration, bool _ignore_time_scale) => color = new Color(color.r, color.g, color.b, _alpha);
 		public virtual void CrossFadeColor(Color _colour, float _duration, bool _ignore_time_scale, bool _use_alpha) => color = _colour;
 	}
@@ -46,6 +75,10 @@ namespace UnityEngine.UI
 		public bool interactable { get => m_interactable; set => m_interactable = value; }
 		public Graphic targetGraphic { get; set; }
 		public Navigation navigation { get; set; } = Navigation.defaultNavigation;
+		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public Transition transition { get; set; } = Transition.ColorTint;
+		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+		public SpriteState spriteState { get; set; }
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 		public virtual bool IsInteractable() => m_interactable;
 		public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
@@ -80,5 +113,305 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 		public virtual void OnPointerClick(PointerEventData _event_data) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
 		public virtual void OnSubmit(BaseEventData _event_data) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
+	}
+
+	[Serializable]
+	public struct ColorBlock : IEquatable<ColorBlock>
+	{
+		public Color normalColor { get; set; }
+		public Color highlightedColor { get; set; }
+		public Color pressedColor { get; set; }
+		public Color selectedColor { get; set; }
+		public Color disabledColor { get; set; }
+		public float colorMultiplier { get; set; }
+		public float fadeDuration { get; set; }
+		public static ColorBlock defaultColorBlock => new ColorBlock
+		{
+			normalColor = new Color(1f, 1f, 1f, 1f),
+			highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+			pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
+			selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+			disabledColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 0.5f),
+			colorMultiplier = 1f,
+			fadeDuration = 0.1f,
+		};
+		public bool Equals(ColorBlock _o) => normalColor == _o.normalColor && highlightedColor == _o.highlightedColor && pressedColor == _o.pressedColor
+			&& selectedColor == _o.selectedColor && disabledColor == _o.disabledColor && colorMultiplier == _o.colorMultiplier && fadeDuration == _o.fadeDuration;
+		public override bool Equals(object _o) => _o is ColorBlock b && Equals(b);
+		public override int GetHashCode() => HashCode.Combine(normalColor, highlightedColor, pressedColor, selectedColor, disabledColor, colorMultiplier, fadeDuration);
+		public static bool operator ==(ColorBlock _a, ColorBlock _b) => _a.Equals(_b);
+		public static bool operator !=(ColorBlock _a, ColorBlock _b) => !_a.Equals(_b);
+	}
+
+	[Serializable]
+	public struct SpriteState
+	{
+		public Sprite highlightedSprite { get; set; }
+		public Sprite pressedSprite { get; set; }
+		public Sprite selectedSprite { get; set; }
+		public Sprite disabledSprite { get; set; }
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		public enum ToggleTransition { None, Fade }
+		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
+
+		bool m_is_on;
+		public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
+		public Graphic graphic { get; set; }
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+		/// Setting a new value shows it on the graphic and raises onValueChanged.
+		public bool isOn { get => m_is_on; set => set(value, true); }
+		public void SetIsOnWithoutNotify(bool _value) => set(_value, false);
+
+		void set(bool _value, bool _send_callback)
+		{
+			if (m_is_on == _value) return;
+			m_is_on = _value;
+			if (graphic != null) graphic.canvasRenderer?.SetAlpha(m_is_on ? 1f : 0f);
+			if (_send_callback) onValueChanged.Invoke(m_is_on);
+		}
+
+		public virtual void OnPointerClick(PointerEventData _event_data)
+		{
+			if (_event_data.button != PointerEventData.InputButton.Left) return;
+			if (IsActive() && IsInteractable()) isOn = !isOn;
+		}
+		public virtual void OnSubmit(BaseEventData _event_data) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+	}
+
+	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
+	{
+		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+		[Serializable] public class SliderEvent : UnityEvent<float> { }
+
+		float m_min_value = 0f;
+		float m_max_value = 1f;
+		bool m_whole_numbers;
+		protected float m_Value;
+
+		public RectTransform fillRect { get; set; }
+		public RectTransform handleRect { get; set; }
+		public Direction direction { get; set; }
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+		public float minValue { get => m_min_value; set { m_min_value = value; set(m_Value, true); } }
+		public float maxValue { get => m_max_value; set { m_max_value = value; set(m_Value, true); } }
+		public bool wholeNumbers { get => m_whole_numbers; set { m_whole_numbers = value; set(m_Value, true); } }
+
+		/// Setting the value clamps it to [minValue, maxValue] (rounded when wholeNumbers) and raises
+		/// onValueChanged when it changed.
+		public virtual float value { get => wholeNumbers ? Mathf.Round(m_Value) : m_Value; set => set(value, true); }
+		public virtual void SetValueWithoutNotify(float _input) => set(_input, false);
+
+		public float normalizedValue
+		{
+			get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
+			set => this.value = Mathf.Lerp(minValue, maxValue, value);
+		}
+
+		protected virtual void set(float _input, bool _send_callback)
+		{
+			float v = Mathf.Clamp(_input, Mathf.Min(minValue, maxValue), Mathf.Max(minValue, maxValue));
+			if (wholeNumbers) v = Mathf.Round(v);
+			if (m_Value == v) return;
+			m_Value = v;
+			if (_send_callback) onValueChanged.Invoke(v);
+		}
+
+		public virtual void OnDrag(PointerEventData _event_data) { }
+		public virtual void OnInitializePotentialDrag(PointerEventData _event_data) => _event_data.useDragThreshold = false;
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		public Texture texture { get; set; }
+		public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public override Texture mainTexture => texture != null ? texture : s_WhiteTexture;
+	}
+
+	#region [Layout]
+
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		public RectOffset padding { get; set; } = new RectOffset();
+		public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
+		protected RectTransform rectTransform => transform as RectTransform;
+		public virtual void CalculateLayoutInputHorizontal() { }
+		public virtual void CalculateLayoutInputVertical() { }
+		public virtual void SetLayoutHorizontal() { }
+		public virtual void SetLayoutVertical() { }
+		protected void SetDirty() { }
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		public float spacing { get; set; }
+		public bool childForceExpandWidth { get; set; } = true;
+		public bool childForceExpandHeight { get; set; } = true;
+		public bool childControlWidth { get; set; } = true;
+		public bool childControlHeight { get; set; } = true;
+		public bool childScaleWidth { get; set; }
+		public bool childScaleHeight { get; set; }
+		public bool reverseArrangement { get; set; }
+	}
+
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+	#endregion
+
+	#region [Mesh]
+
+	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
+
+	[Serializable]
+	public struct UIVertex
+	{
+		public Vector3 position;
+		public Vector3 normal;
+		public Vector4 tangent;
+		public Color32 color;
+		public Vector4 uv0;
+		public Vector4 uv1;
+		public Vector4 uv2;
+		public Vector4 uv3;
+
+		public static UIVertex simpleVert => new UIVertex
+		{
+			position = Vector3.zero,
+			normal = new Vector3(0f, 0f, -1f),
+			tangent = new Vector4(1f, 0f, 0f, -1f),
+			color = new Color32(255, 255, 255, 255),
+			uv0 = Vector4.zero, uv1 = Vector4.zero, uv2 = Vector4.zero, uv3 = Vector4.zero,
+		};
+	}
+
+	/// The vertices and triangles a graphic fills; held, never drawn.
+	public class VertexHelper : IDisposable
+	{
+		readonly List<UIVertex> m_vertices = new List<UIVertex>();
+		readonly List<int> m_indices = new List<int>();
+
+		public int currentVertCount => m_vertices.Count;
+		public int currentIndexCount => m_indices.Count;
+
+		public void Clear() { m_vertices.Clear(); m_indices.Clear(); }
+		public void AddVert(UIVertex _v) => m_vertices.Add(_v);
+		public void AddVert(Vector3 _position, Color32 _color, Vector4 _uv0)
+		{
+			var v = UIVertex.simpleVert;
+			v.position = _position; v.color = _color; v.uv0 = _uv0;
+			m_vertices.Add(v);
+		}
+		public void AddTriangle(int _idx0, int _idx1, int _idx2) { m_indices.Add(_idx0); m_indices.Add(_idx1); m_indices.Add(_idx2); }
+		public void AddUIVertexQuad(UIVertex[] _verts)
+		{
+			int start = m_vertices.Count;
+			for (int i = 0; i < 4; i++) m_vertices.Add(_verts[i]);
+			AddTriangle(start, start + 1, start + 2);
+			AddTriangle(start + 2, start + 3, start);
+		}
+		public void PopulateUIVertex(ref UIVertex _vertex, int _i) => _vertex = m_vertices[_i];
+		public void SetUIVertex(UIVertex _vertex, int _i) => m_vertices[_i] = _vertex;
+		public void GetUIVertexStream(List<UIVertex> _stream) { _stream.Clear(); foreach (int i in m_indices) _stream.Add(m_vertices[i]); }
+		public void Dispose() => Clear();
+	}
+
+	#endregion
+}
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode { get; set; }
+		public Camera worldCamera { get; set; }
+		public float scaleFactor { get; set; } = 1f;
+		public float referencePixelsPerUnit { get; set; } = 100f;
+		public bool overrideSorting { get; set; }
+		public int sortingOrder { get; set; }
+		public int sortingLayerID { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public float planeDistance { get; set; } = 100f;
+		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
+		public Canvas rootCanvas
+		{
+			get
+			{
+				Canvas root = this;
+				for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; }
+				return root;
+			}
+		}
+		public static void ForceUpdateCanvases() { }
+	}
+
+	/// Alpha, interactable and blocksRaycasts of a group; interactable is read by the group's
+	/// selectables through Selectable.IsInteractable.
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha { get => m_alpha; set => m_alpha = Mathf.Clamp01(value); }
+		float m_alpha = 1f;
+		public bool interactable { get; set; } = true;
+		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; }
+	}
+
+	public sealed class CanvasRenderer : Component
+	{
+		float m_alpha = 1f;
+		public Color color { get; private set; } = Color.white;
+		public bool cull { get; set; }
+		public void SetAlpha(float _alpha) => m_alpha = _alpha;
+		public float GetAlpha() => m_alpha;
+		public void SetColor(Color _color) => color = _color;
+		public Color GetColor() => color;
+		public void Clear() { }
+	}
+
+	public static class RectTransformUtility
+	{
+		/// With no camera (an overlay canvas) screen and world points are one; with a camera the point
+		/// goes through the camera's ScreenToWorldPoint on the rectangle's plane.
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform _rect, Vector2 _screen_point, Camera _camera, out Vector2 _local_point)
+		{
+			ScreenPointToWorldPointInRectangle(_rect, _screen_point, _camera, out Vector3 world);
+			_local_point = _rect.InverseTransformPoint(world);
+			return true;
+		}
+		public static bool ScreenPointToWorldPointInRectangle(RectTransform _rect, Vector2 _screen_point, Camera _camera, out Vector3 _world_point)
+		{
+			if (_camera == null) { _world_point = new Vector3(_screen_point.x, _screen_point.y, _rect.position.z); return true; }
+			float depth = _rect.position.z - _camera.transform.position.z;
+			_world_point = _camera.ScreenToWorldPoint(new Vector3(_screen_point.x, _screen_point.y, depth));
+			_world_point.z = _rect.position.z;
+			return true;
+		}
+		public static bool RectangleContainsScreenPoint(RectTransform _rect, Vector2 _screen_point, Camera _camera)
+		{
+			ScreenPointToLocalPointInRectangle(_rect, _screen_point, _camera, out Vector2 local);
+			return _rect.rect.Contains(local);
+		}
+		public static Vector2 WorldToScreenPoint(Camera _camera, Vector3 _world_point) =>
+			_camera == null ? new Vector2(_world_point.x, _world_point.y) : (Vector2)_camera.WorldToScreenPoint(_world_point);
+	}
+
+	[Serializable]
+	public class RectOffset
+	{
+		public int left { get; set; }
+		public int right { get; set; }
+		public int top { get; set; }
+		public int bottom { get; set; }
+		public int horizontal => left + right;
+		public int vertical => top + bottom;
+		public RectOffset() { }
+		public RectOffset(int _left, int _right, int _top, int _bottom) { left = _left; right = _right; top = _top; bottom = _bottom; }
 	}
 }

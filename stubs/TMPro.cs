@@ -1,0 +1,708 @@
+// Stand-in for TMPro (TextMeshPro): text components hold their text, colour, font settings and
+// raise their events. The rich text is parsed for real (tags stripped, <link="id"> ranges found),
+// so that textInfo.characterCount, textInfo.linkInfo and GetParsedText answer as TextMeshPro does.
+// Nothing is laid out or drawn: character positions and mesh vertices are held, all zero.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+	#region [Enums]
+
+	[Flags]
+	public enum FontStyles
+	{
+		Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32,
+		Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512
+	}
+
+	public enum TextAlignmentOptions
+	{
+		TopLeft = 257, Top = 258, TopRight = 260, TopJustified = 264, TopFlush = 272, TopGeoAligned = 288,
+		Left = 513, Center = 514, Right = 516, Justified = 520, Flush = 528, CenterGeoAligned = 544,
+		BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, BottomJustified = 1032, BottomFlush = 1040, BottomGeoAligned = 1056,
+		BaselineLeft = 2049, Baseline = 2050, BaselineRight = 2052, BaselineJustified = 2056, BaselineFlush = 2064, BaselineGeoAligned = 2080,
+		MidlineLeft = 4097, Midline = 4098, MidlineRight = 4100, MidlineJustified = 4104, MidlineFlush = 4112, MidlineGeoAligned = 4128,
+		CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196, CaplineJustified = 8200, CaplineFlush = 8208, CaplineGeoAligned = 8224,
+		Converted = 65535
+	}
+
+	public enum TextRenderFlags { DontRender = 0, Render = 255 }
+	public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
+	public enum TextWrappingModes { NoWrap = 0, Normal = 1, PreserveWhitespace = 2, PreserveWhitespaceNoWrap = 3 }
+
+	[Flags]
+	public enum TMP_VertexDataUpdateFlags
+	{
+		None = 0, Vertices = 1, Uv0 = 2, Uv2 = 4, Uv4 = 8, Colors32 = 16, All = 255
+	}
+
+	#endregion
+
+	#region [Assets]
+
+	public class TMP_Asset : ScriptableObject { }
+
+	public class TMP_FontAsset : TMP_Asset
+	{
+		public Material material { get; set; }
+		public List<TMP_FontAsset> fallbackFontAssetTable { get; set; } = new List<TMP_FontAsset>();
+	}
+
+	public class TMP_SpriteAsset : TMP_Asset { }
+
+	#endregion
+
+	#region [Text info]
+
+	public struct TMP_CharacterInfo
+	{
+		public char character;
+		public int index;
+		public int stringLength;
+		public bool isVisible;
+		public int vertexIndex;
+		public int materialReferenceIndex;
+		public int lineNumber;
+		public int pageNumber;
+		public float pointSize;
+		public Color32 color;
+		public FontStyles style;
+		public Vector3 bottomLeft, topLeft, topRight, bottomRight;
+		public float origin, xAdvance, ascender, baseLine, descender;
+	}
+
+	public struct TMP_LinkInfo
+	{
+		public TMP_Text textComponent;
+		public int hashCode;
+		public int linkIdFirstCharacterIndex;
+		public int linkIdLength;
+		public int linkTextfirstCharacterIndex;
+		public int linkTextLength;
+		internal string m_id;
+
+		public string GetLinkID() => m_id ?? "";
+		public string GetLinkText()
+		{
+			if (textComponent == null) return "";
+			var info = textComponent.textInfo;
+			var sb = new StringBuilder();
+			for (int i = linkTextfirstCharacterIndex; i < linkTextfirstCharacterIndex + linkTextLength && i < info.characterCount; i++)
+				sb.Append(info.characterInfo[i].character);
+			return sb.ToString();
+		}
+	}
+
+	public struct TMP_WordInfo
+	{
+		public TMP_Text textComponent;
+		public int firstCharacterIndex;
+		public int lastCharacterIndex;
+		public int characterCount;
+		public string GetWord()
+		{
+			if (textComponent == null) return "";
+			var info = textComponent.textInfo;
+			var sb = new StringBuilder();
+			for (int i = firstCharacterIndex; i <= lastCharacterIndex && i < info.characterCount; i++) sb.Append(info.characterInfo[i].character);
+			return sb.ToString();
+		}
+	}
+
+	public struct TMP_MeshInfo
+	{
+		public int vertexCount;
+		public Vector3[] vertices;
+		public Vector3[] normals;
+		public Vector4[] tangents;
+		public Vector2[] uvs0;
+		public Vector2[] uvs2;
+		public Color32[] colors32;
+		public int[] triangles;
+		public Material material;
+		public Mesh mesh;
+
+		internal TMP_MeshInfo(int _visible_characters)
+		{
+			vertexCount = _visible_characters * 4;
+			vertices = new Vector3[vertexCount];
+			normals = new Vector3[vertexCount];
+			tangents = new Vector4[vertexCount];
+			uvs0 = new Vector2[vertexCount];
+			uvs2 = new Vector2[vertexCount];
+			colors32 = new Color32[vertexCount];
+			triangles = new int[_visible_characters * 6];
+			for (int c = 0; c < _visible_characters; c++)
+			{
+				int v = c * 4, t = c * 6;
+				triangles[t] = v; triangles[t + 1] = v + 1; triangles[t + 2] = v + 2;
+				triangles[t + 3] = v + 2; triangles[t + 4] = v + 3; triangles[t + 5] = v;
+			}
+			material = null;
+			mesh = new Mesh();
+		}
+	}
+
+	public class TMP_TextInfo
+	{
+		public TMP_Text textComponent;
+		public int characterCount;
+		public int spriteCount;
+		public int spaceCount;
+		public int wordCount;
+		public int linkCount;
+		public int lineCount;
+		public int pageCount;
+		public int materialCount;
+		public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
+		public TMP_WordInfo[] wordInfo = new TMP_WordInfo[0];
+		public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
+		public TMP_MeshInfo[] meshInfo = new TMP_MeshInfo[] { new TMP_MeshInfo(0) };
+
+		public TMP_TextInfo() { }
+		public TMP_TextInfo(TMP_Text _text_component) { textComponent = _text_component; }
+
+		public void ClearMeshInfo(bool _update_mesh) { for (int i = 0; i < meshInfo.Length; i++) meshInfo[i] = new TMP_MeshInfo(0); }
+		public TMP_MeshInfo[] CopyMeshInfoVertexData()
+		{
+			var copy = new TMP_MeshInfo[meshInfo.Length];
+			for (int i = 0; i < meshInfo.Length; i++)
+			{
+				copy[i] = meshInfo[i];
+				copy[i].vertices = (Vector3[])meshInfo[i].vertices.Clone();
+				copy[i].colors32 = (Color32[])meshInfo[i].colors32.Clone();
+			}
+			return copy;
+		}
+	}
+
+	/// The rich-text parse of TextMeshPro: which characters show, where links start and end.
+	static class TMP_RichText
+	{
+		static readonly HashSet<string> s_tags = new HashSet<string>
+		{
+			"b", "i", "u", "s", "color", "size", "link", "sprite", "font", "font-weight", "align", "alpha", "mark",
+			"sup", "sub", "style", "voffset", "cspace", "mspace", "indent", "line-height", "line-indent", "nobr",
+			"noparse", "lowercase", "uppercase", "smallcaps", "allcaps", "pos", "margin", "margin-left", "margin-right",
+			"width", "rotate", "gradient", "material", "page", "space", "br", "cr", "zwsp", "nbsp", "shy", "zwj",
+			"strikethrough", "underline", "a", "action", "class", "table", "tr", "th", "td"
+		};
+
+		/// Fills _info from _raw: one character per glyph (tags removed, <br> and the like turned into
+		/// their character, a sprite into one character), and the links with their ids and ranges.
+		public static void parse(TMP_Text _owner, string _raw, bool _rich, TMP_TextInfo _info)
+		{
+			var chars = new List<TMP_CharacterInfo>();
+			var links = new List<TMP_LinkInfo>();
+			int open_link = -1;
+			bool no_parse = false;
+			_raw = _raw ?? "";
+
+			void add(char _c, int _index, int _length)
+			{
+				chars.Add(new TMP_CharacterInfo
+				{
+					character = _c, index = _index, stringLength = _length,
+					isVisible = !char.IsWhiteSpace(_c) && _c != '\u200B' && _c != '\u00AD' && _c != '\u200D',
+					pointSize = _owner != null ? _owner.fontSize : 36f,
+					color = _owner != null ? (Color32)_owner.color : new Color32(255, 255, 255, 255),
+					style = _owner != null ? _owner.fontStyle : FontStyles.Normal,
+				});
+			}
+
+			for (int i = 0; i < _raw.Length; i++)
+			{
+				char c = _raw[i];
+				if (c == '\\' && i + 1 < _raw.Length && (_owner == null || _owner.parseCtrlCharacters))
+				{
+					char n = _raw[i + 1];
+					if (n == 'n') { add('\n', i, 2); i++; continue; }
+					if (n == 'r') { add('\r', i, 2); i++; continue; }
+					if (n == 't') { add('\t', i, 2); i++; continue; }
+				}
+				if (c == '<' && _rich)
+				{
+					int close = _raw.IndexOf('>', i + 1);
+					if (close > i)
+					{
+						string tag = _raw.Substring(i + 1, close - i - 1);
+						if (no_parse)
+						{
+							if (tag.Trim().ToLowerInvariant() == "/noparse") { no_parse = false; i = close; continue; }
+						}
+						else if (handleTag(tag, i + 1, chars.Count, ref open_link, ref no_parse, links, _owner, out char glyph))
+						{
+							if (glyph != '\0') add(glyph, i, close - i + 1);
+							i = close;
+							continue;
+						}
+					}
+				}
+				add(c, i, 1);
+			}
+			if (open_link >= 0)
+			{
+				var l = links[open_link];
+				l.linkTextLength = chars.Count - l.linkTextfirstCharacterIndex;
+				links[open_link] = l;
+			}
+
+			int visible = 0, spaces = 0, sprites = 0, lines = chars.Count > 0 ? 1 : 0;
+			for (int k = 0; k < chars.Count; k++)
+			{
+				var ci = chars[k];
+				ci.lineNumber = lines - 1;
+				if (ci.isVisible) { ci.vertexIndex = visible * 4; visible++; }
+				if (ci.character == ' ') spaces++;
+				if (ci.character == '\uE000') sprites++;
+				if (ci.character == '\n' && k < chars.Count - 1) lines++;
+				chars[k] = ci;
+			}
+
+			var words = new List<TMP_WordInfo>();
+			int start = -1;
+			for (int k = 0; k <= chars.Count; k++)
+			{
+				bool letter = k < chars.Count && (char.IsLetterOrDigit(chars[k].character) || chars[k].character == '\'' || chars[k].character == '-');
+				if (letter && start < 0) start = k;
+				if (!letter && start >= 0)
+				{
+					words.Add(new TMP_WordInfo { textComponent = _owner, firstCharacterIndex = start, lastCharacterIndex = k - 1, characterCount = k - start });
+					start = -1;
+				}
+			}
+
+			_info.textComponent = _owner;
+			_info.characterInfo = chars.ToArray();
+			_info.characterCount = chars.Count;
+			_info.spaceCount = spaces;
+			_info.spriteCount = sprites;
+			_info.linkInfo = links.ToArray();
+			_info.linkCount = links.Count;
+			_info.wordInfo = words.ToArray();
+			_info.wordCount = words.Count;
+			_info.lineCount = lines;
+			_info.pageCount = chars.Count > 0 ? 1 : 0;
+			_info.materialCount = 1;
+			_info.meshInfo = new TMP_MeshInfo[] { new TMP_MeshInfo(visible) };
+		}
+
+		/// True when _tag (the text between '<' and '>') is a tag TextMeshPro knows; _glyph is the
+		/// character it stands for ('\0' for none).
+		static bool handleTag(string _tag, int _tag_start, int _char_count, ref int _open_link, ref bool _no_parse,
+			List<TMP_LinkInfo> _links, TMP_Text _owner, out char _glyph)
+		{
+			_glyph = '\0';
+			if (_tag.Length == 0) return false;
+			bool closing = _tag[0] == '/';
+			string body = closing ? _tag.Substring(1) : _tag;
+			if (body.Length > 0 && body[0] == '#') return !closing && isHexColour(body.Substring(1));
+			int end = 0;
+			while (end < body.Length && body[end] != '=' && body[end] != ' ') end++;
+			string name = body.Substring(0, end).ToLowerInvariant();
+			if (closing && name.Length == 0) return true;
+			if (!s_tags.Contains(name)) return false;
+
+			if (closing)
+			{
+				if (name == "link" && _open_link >= 0)
+				{
+					var l = _links[_open_link];
+					l.linkTextLength = _char_count - l.linkTextfirstCharacterIndex;
+					_links[_open_link] = l;
+					_open_link = -1;
+				}
+				return true;
+			}
+			switch (name)
+			{
+				case "br": _glyph = '\n'; break;
+				case "cr": _glyph = '\r'; break;
+				case "zwsp": _glyph = '\u200B'; break;
+				case "nbsp": _glyph = '\u00A0'; break;
+				case "shy": _glyph = '\u00AD'; break;
+				case "zwj": _glyph = '\u200D'; break;
+				case "sprite": _glyph = '\uE000'; break;
+				case "noparse": _no_parse = true; break;
+				case "link":
+				{
+					if (_open_link >= 0)
+					{
+						var prev = _links[_open_link];
+						prev.linkTextLength = _char_count - prev.linkTextfirstCharacterIndex;
+						_links[_open_link] = prev;
+					}
+					int id_start = end < body.Length && body[end] == '=' ? end + 1 : body.Length;
+					int id_length = body.Length - id_start;
+					if (id_length >= 2 && (body[id_start] == '"' || body[id_start] == '\'') && body[body.Length - 1] == body[id_start])
+					{
+						id_start++;
+						id_length -= 2;
+					}
+					string id = body.Substring(id_start, Math.Max(0, id_length));
+					_links.Add(new TMP_LinkInfo
+					{
+						textComponent = _owner,
+						hashCode = id.GetHashCode(),
+						linkIdFirstCharacterIndex = _tag_start + id_start,
+						linkIdLength = id.Length,
+						linkTextfirstCharacterIndex = _char_count,
+						linkTextLength = 0,
+						m_id = id,
+					});
+					_open_link = _links.Count - 1;
+					break;
+				}
+			}
+			return true;
+		}
+
+		static bool isHexColour(string _hex)
+		{
+			if (_hex.Length != 3 && _hex.Length != 4 && _hex.Length != 6 && _hex.Length != 8) return false;
+			foreach (char h in _hex) if (!Uri.IsHexDigit(h)) return false;
+			return true;
+		}
+	}
+
+	#endregion
+
+	#region [Text components]
+
+	public abstract class TMP_Text : MaskableGraphic
+	{
+		protected string m_text = "";
+		TMP_TextInfo m_text_info;
+		bool m_dirty = true;
+
+		/// Raised by ForceMeshUpdate with the fresh text info, before the (absent) mesh would be drawn.
+		public event Action<TMP_TextInfo> OnPreRenderText;
+
+		public virtual string text
+		{
+			get => m_text;
+			set
+			{
+				if (m_text == value) return;
+				m_text = value ?? "";
+				m_dirty = true;
+				havePropertiesChanged = true;
+				TMPro_EventManager.ON_TEXT_CHANGED(this);
+			}
+		}
+
+		public TMP_TextInfo textInfo
+		{
+			get
+			{
+				if (m_text_info == null) m_text_info = new TMP_TextInfo(this);
+				if (m_dirty) parseText();
+				return m_text_info;
+			}
+		}
+
+		public bool richText { get => m_rich_text; set { m_rich_text = value; m_dirty = true; } }
+		bool m_rich_text = true;
+		public bool parseCtrlCharacters { get => m_parse_ctrl; set { m_parse_ctrl = value; m_dirty = true; } }
+		bool m_parse_ctrl = true;
+
+		public TMP_FontAsset font { get; set; }
+		public Material fontSharedMaterial { get; set; }
+		public Material fontMaterial { get => fontSharedMaterial; set => fontSharedMaterial = value; }
+		public float fontSize { get; set; } = 36f;
+		public float fontSizeMin { get; set; } = 18f;
+		public float fontSizeMax { get; set; } = 72f;
+		public bool enableAutoSizing { get; set; }
+		public FontStyles fontStyle { get; set; }
+		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+		public TextWrappingModes textWrappingMode { get; set; } = TextWrappingModes.Normal;
+		public bool enableWordWrapping
+		{
+			get => textWrappingMode == TextWrappingModes.Normal || textWrappingMode == TextWrappingModes.PreserveWhitespace;
+			set => textWrappingMode = value ? TextWrappingModes.Normal : TextWrappingModes.NoWrap;
+		}
+		public TextOverflowModes overflowMode { get; set; }
+		public float characterSpacing { get; set; }
+		public float wordSpacing { get; set; }
+		public float lineSpacing { get; set; }
+		public float paragraphSpacing { get; set; }
+		public Vector4 margin { get; set; }
+		public int maxVisibleCharacters { get; set; } = 99999;
+		public int maxVisibleWords { get; set; } = 99999;
+		public int maxVisibleLines { get; set; } = 99999;
+		public int firstVisibleCharacter { get; set; }
+		public int pageToDisplay { get; set; } = 1;
+		public bool isRightToLeftText { get; set; }
+		public bool havePropertiesChanged { get; set; }
+		public bool autoSizeTextContainer { get; set; }
+		public TMP_SpriteAsset spriteAsset { get; set; }
+		public TextRenderFlags renderMode { get; set; } = TextRenderFlags.Render;
+		public Mesh mesh { get; } = new Mesh();
+
+		public float alpha
+		{
+			get => color.a;
+			set => color = new Color(color.r, color.g, color.b, value);
+		}
+
+		/// Nothing is laid out: the text overflows nothing.
+		public bool isTextOverflowing => false;
+		public float preferredWidth => 0f;
+		public float preferredHeight => 0f;
+		public float renderedWidth => 0f;
+		public float renderedHeight => 0f;
+		public Bounds bounds => new Bounds(Vector3.zero, Vector3.zero);
+		public Bounds textBounds => new Bounds(Vector3.zero, Vector3.zero);
+
+		public Vector2 GetPreferredValues() => Vector2.zero;
+		public Vector2 GetPreferredValues(float _width, float _height) => Vector2.zero;
+		public Vector2 GetPreferredValues(string _text) => Vector2.zero;
+		public Vector2 GetPreferredValues(string _text, float _width, float _height) => Vector2.zero;
+		public Vector2 GetRenderedValues() => Vector2.zero;
+		public Vector2 GetRenderedValues(bool _only_visible_characters) => Vector2.zero;
+
+		public void SetText(string _text) => text = _text;
+		public void SetText(string _text, bool _sync_text_input_box) => text = _text;
+		public void SetText(StringBuilder _text) => text = _text.ToString();
+		public void SetText(string _format, float _arg0) => text = formatText(_format, _arg0);
+		public void SetText(string _format, float _arg0, float _arg1) => text = formatText(_format, _arg0, _arg1);
+		public void SetText(string _format, float _arg0, float _arg1, float _arg2) => text = formatText(_format, _arg0, _arg1, _arg2);
+
+		/// TextMeshPro's SetText format: {n} or {n:d} where d is the count of decimals.
+		static string formatText(string _format, params float[] _args)
+		{
+			var sb = new StringBuilder();
+			for (int i = 0; i < _format.Length; i++)
+			{
+				int close = _format[i] == '{' ? _format.IndexOf('}', i) : -1;
+				if (close > i)
+				{
+					string inner = _format.Substring(i + 1, close - i - 1);
+					string[] parts = inner.Split(':');
+					if (int.TryParse(parts[0], out int arg) && arg < _args.Length)
+					{
+						int decimals = parts.Length > 1 && int.TryParse(parts[1], out int d) ? d : 0;
+						sb.Append(_args[arg].ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture));
+						i = close;
+						continue;
+					}
+				}
+				sb.Append(_format[i]);
+			}
+			return sb.ToString();
+		}
+
+		/// The text as shown: rich-text tags removed.
+		public string GetParsedText()
+		{
+			var info = textInfo;
+			var sb = new StringBuilder(info.characterCount);
+			for (int i = 0; i < info.characterCount; i++) sb.Append(info.characterInfo[i].character);
+			return sb.ToString();
+		}
+
+		public virtual void ForceMeshUpdate() => ForceMeshUpdate(false, false);
+		public virtual void ForceMeshUpdate(bool _ignore_active_state, bool _force_text_reparsing = false)
+		{
+			parseText();
+			havePropertiesChanged = false;
+			OnPreRenderText?.Invoke(m_text_info);
+		}
+
+		public virtual void UpdateVertexData() { }
+		public virtual void UpdateVertexData(TMP_VertexDataUpdateFlags _flags) { }
+		public virtual void UpdateMeshPadding() { }
+		public virtual void UpdateGeometry(Mesh _mesh, int _index) { }
+		public override void SetVerticesDirty() => havePropertiesChanged = true;
+		public override void SetAllDirty() { havePropertiesChanged = true; m_dirty = true; }
+
+		void parseText()
+		{
+			if (m_text_info == null) m_text_info = new TMP_TextInfo(this);
+			TMP_RichText.parse(this, m_text, m_rich_text, m_text_info);
+			m_dirty = false;
+		}
+	}
+
+	/// TextMeshPro on a canvas.
+	public class TextMeshProUGUI : TMP_Text { }
+
+	/// TextMeshPro in the world (a mesh renderer in Unity).
+	public class TextMeshPro : TMP_Text
+	{
+		public int sortingOrder { get; set; }
+		public int sortingLayerID { get; set; }
+	}
+
+	public static class TMP_TextUtilities
+	{
+		/// There is no pointer and no layout here: no link is ever under a position.
+		public static int FindIntersectingLink(TMP_Text _text, Vector3 _position, Camera _camera) => -1;
+		public static int FindIntersectingCharacter(TMP_Text _text, Vector3 _position, Camera _camera, bool _visible_only) => -1;
+		public static int FindIntersectingWord(TMP_Text _text, Vector3 _position, Camera _camera) => -1;
+		public static bool IsIntersectingRectTransform(RectTransform _rect_transform, Vector3 _position, Camera _camera) => false;
+	}
+
+	public static class TMPro_EventManager
+	{
+		public sealed class TextChangedEvent
+		{
+			readonly List<Action<UnityEngine.Object>> m_calls = new List<Action<UnityEngine.Object>>();
+			public void Add(Action<UnityEngine.Object> _call) => m_calls.Add(_call);
+			public void Remove(Action<UnityEngine.Object> _call) => m_calls.Remove(_call);
+			public void Call(UnityEngine.Object _obj) { foreach (var c in m_calls.ToArray()) c(_obj); }
+		}
+		public static readonly TextChangedEvent TEXT_CHANGED_EVENT = new TextChangedEvent();
+		public static void ON_TEXT_CHANGED(UnityEngine.Object _obj) => TEXT_CHANGED_EVENT.Call(_obj);
+	}
+
+	#endregion
+
+	#region [Input field and dropdown]
+
+	public class TMP_InputField : Selectable, ISubmitHandler
+	{
+		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+		public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
+
+		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
+		[Serializable] public class SubmitEvent : UnityEvent<string> { }
+		[Serializable] public class SelectionEvent : UnityEvent<string> { }
+		[Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
+		public delegate char OnValidateInput(string _text, int _char_index, char _added_char);
+
+		string m_text = "";
+
+		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+		public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
+		public SelectionEvent onSelect { get; set; } = new SelectionEvent();
+		public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
+		public OnValidateInput onValidateInput { get; set; }
+
+		public TMP_Text textComponent { get; set; }
+		public Graphic placeholder { get; set; }
+		public ContentType contentType { get; set; }
+		public LineType lineType { get; set; }
+		public CharacterValidation characterValidation { get; set; }
+		public int characterLimit { get; set; }
+		public bool readOnly { get; set; }
+		public bool isFocused { get; private set; }
+		public int caretPosition { get; set; }
+		public int stringPosition { get; set; }
+		public TMP_FontAsset fontAsset { get; set; }
+		public float pointSize { get; set; } = 14f;
+
+		/// Setting the text cuts it to characterLimit, shows it and raises onValueChanged when it changed.
+		public string text { get => m_text; set => setText(value, true); }
+		public void SetTextWithoutNotify(string _input) => setText(_input, false);
+
+		void setText(string _value, bool _send_callback)
+		{
+			_value = _value ?? "";
+			if (characterLimit > 0 && _value.Length > characterLimit) _value = _value.Substring(0, characterLimit);
+			if (_value == m_text) return;
+			m_text = _value;
+			if (textComponent != null) textComponent.text = m_text;
+			caretPosition = stringPosition = Math.Min(caretPosition, m_text.Length);
+			if (_send_callback) onValueChanged.Invoke(m_text);
+		}
+
+		public void ActivateInputField() { isFocused = true; onSelect.Invoke(m_text); }
+		public void DeactivateInputField(bool _clear_selection = false)
+		{
+			if (!isFocused) return;
+			isFocused = false;
+			onEndEdit.Invoke(m_text);
+			onDeselect.Invoke(m_text);
+		}
+		public override void OnSelect(BaseEventData _event_data) { base.OnSelect(_event_data); ActivateInputField(); }
+		public override void OnDeselect(BaseEventData _event_data) { DeactivateInputField(); base.OnDeselect(_event_data); }
+		public virtual void OnSubmit(BaseEventData _event_data)
+		{
+			if (!IsActive() || !IsInteractable()) return;
+			onSubmit.Invoke(m_text);
+			DeactivateInputField();
+		}
+		public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_text; }
+	}
+
+	public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		[Serializable]
+		public class OptionData
+		{
+			public string text { get; set; }
+			public Sprite image { get; set; }
+			public Color color { get; set; } = Color.white;
+			public OptionData() { }
+			public OptionData(string _text) { text = _text; }
+			public OptionData(Sprite _image) { image = _image; }
+			public OptionData(string _text, Sprite _image) { text = _text; image = _image; }
+			public OptionData(string _text, Sprite _image, Color _color) { text = _text; image = _image; color = _color; }
+		}
+
+		[Serializable]
+		public class OptionDataList
+		{
+			public List<OptionData> options { get; set; } = new List<OptionData>();
+		}
+
+		[Serializable] public class DropdownEvent : UnityEvent<int> { }
+
+		readonly OptionDataList m_options = new OptionDataList();
+		int m_value;
+
+		public RectTransform template { get; set; }
+		public TMP_Text captionText { get; set; }
+		public Image captionImage { get; set; }
+		public Graphic placeholder { get; set; }
+		public TMP_Text itemText { get; set; }
+		public Image itemImage { get; set; }
+		public float alphaFadeSpeed { get; set; } = 0.15f;
+		public bool IsExpanded { get; private set; }
+		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+
+		public List<OptionData> options { get => m_options.options; set { m_options.options = value; RefreshShownValue(); } }
+
+		/// Setting the value clamps it to the options and raises onValueChanged when it changed; with no
+		/// options it is ignored, as in Unity.
+		public int value { get => m_value; set => setValue(value, true); }
+		public void SetValueWithoutNotify(int _input) => setValue(_input, false);
+
+		void setValue(int _value, bool _send_callback)
+		{
+			if (_value == m_value || options.Count == 0) return;
+			m_value = Mathf.Clamp(_value, 0, options.Count - 1);
+			RefreshShownValue();
+			if (_send_callback) onValueChanged.Invoke(m_value);
+		}
+
+		public void RefreshShownValue()
+		{
+			var data = options.Count > 0 && m_value >= 0 && m_value < options.Count ? options[m_value] : null;
+			if (captionText != null) captionText.text = data != null && data.text != null ? data.text : "";
+			if (captionImage != null) { captionImage.sprite = data?.image; captionImage.enabled = captionImage.sprite != null; }
+		}
+
+		public void AddOptions(List<OptionData> _options) { options.AddRange(_options); RefreshShownValue(); }
+		public void AddOptions(List<string> _options) { foreach (var o in _options) options.Add(new OptionData(o)); RefreshShownValue(); }
+		public void AddOptions(List<Sprite> _options) { foreach (var o in _options) options.Add(new OptionData(o)); RefreshShownValue(); }
+		public void ClearOptions() { options.Clear(); m_value = 0; RefreshShownValue(); }
+
+		public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
+		public void Hide() => IsExpanded = false;
+		public virtual void OnPointerClick(PointerEventData _event_data) => Show();
+		public virtual void OnSubmit(BaseEventData _event_data) => Show();
+		public virtual void OnCancel(BaseEventData _event_data) => Hide();
+	}
+
+	#endregion
+}
