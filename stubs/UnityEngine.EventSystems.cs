@@ -49,8 +49,14 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData : AbstractEventData
 	{
-		public BaseEventData(EventSystem _event_system) { }
-		public GameObject selectedObject { get; set; }
+		readonly EventSystem m_event_system;
+		public BaseEventData(EventSystem _event_system) { m_event_system = _event_system; }
+		/// The event system's selection: setting it selects the object.
+		public GameObject selectedObject
+		{
+			get => m_event_system != null ? m_event_system.currentSelectedGameObject : null;
+			set { if (m_event_system != null) m_event_system.SetSelectedGameObject(value, this); }
+		}
 	}
 
 	public class PointerEventData : BaseEventData

@@ -66,10 +66,27 @@ namespace UnityEngine.UI
 		public bool fillClockwise { get; set; } = true;
 		public int fillOrigin { get; set; }
 		public bool preserveAspect { get; set; }
-		public void SetNativeSize() { }
+		public float pixelsPerUnitMultiplier { get; set; } = 1f;
+		/// Sprite pixels per canvas unit, as Unity works it out (the canvas's reference is 100 by default).
+		public float pixelsPerUnit
+		{
+			get
+			{
+				float reference = canvas != null ? canvas.referencePixelsPerUnit : 100f;
+				return (sprite != null ? sprite.pixelsPerUnit : 100f) / reference;
+			}
+		}
+		/// The rectangle takes the sprite's size in canvas units.
+		public override void SetNativeSize()
+		{
+			if (sprite == null || rectTransform == null) return;
+			float ppu = pixelsPerUnit;
+			rectTransform.anchorMax = rectTransform.anchorMin;
+			rectTransform.sizeDelta = new Vector2(sprite.rect.width / ppu, sprite.rect.height / ppu);
+		}
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
 		bool m_interactable = true;
 		public bool interactable { get => m_interactable; set => m_interactable = value; }
@@ -80,7 +97,34 @@ namespace UnityEngine.UI
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 		public SpriteState spriteState { get; set; }
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-		public virtual bool IsInteractable() => m_interactable;
+		/// Interactable when the selectable is, and every CanvasGroup above it (up to one that ignores
+		/// its parents) is.
+		public virtual bool IsInteractable()
+		{
+			if (!m_interactable) return false;
+			for (var t = transform; t != null; t = t.parent)
+			{
+				foreach (var g in t.GetComponents<CanvasGroup>())
+				{
+					if (!g.enabled) continue;
+					if (!g.interactable) return false;
+					if (g.ignoreParentGroups) return true;
+				}
+			}
+			return true;
+		}
+		public virtual void OnMove(AxisEventData _event_data)
+		{
+			Selectable next = null;
+			switch (_event_data.moveDir)
+			{
+				case MoveDirection.Up: next = FindSelectableOnUp(); break;
+				case MoveDirection.Down: next = FindSelectableOnDown(); break;
+				case MoveDirection.Left: next = FindSelectableOnLeft(); break;
+				case MoveDirection.Right: next = FindSelectableOnRight(); break;
+			}
+			if (next != null && next.IsActive()) { _event_data.selectedObject = next.gameObject; }
+		}
 		public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
 		public virtual void OnSelect(BaseEventData _event_data) { }
 		public virtual void OnDeselect(BaseEventData _event_data) { }
@@ -236,8 +280,6 @@ namespace UnityEngine.UI
 
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		public RectOffset padding { get; set; } = new RectOffset();
-		public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
 		protected RectTransform rectTransform => transform as RectTransform;
 		public virtual void CalculateLayoutInputHorizontal() { }
 		public virtual void CalculateLayoutInputVertical() { }
@@ -326,7 +368,6 @@ namespace UnityEngine.UI
 namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public sealed class Canvas : Behaviour
 	{
@@ -400,18 +441,5 @@ namespace UnityEngine
 		}
 		public static Vector2 WorldToScreenPoint(Camera _camera, Vector3 _world_point) =>
 			_camera == null ? new Vector2(_world_point.x, _world_point.y) : (Vector2)_camera.WorldToScreenPoint(_world_point);
-	}
-
-	[Serializable]
-	public class RectOffset
-	{
-		public int left { get; set; }
-		public int right { get; set; }
-		public int top { get; set; }
-		public int bottom { get; set; }
-		public int horizontal => left + right;
-		public int vertical => top + bottom;
-		public RectOffset() { }
-		public RectOffset(int _left, int _right, int _top, int _bottom) { left = _left; right = _right; top = _top; bottom = _bottom; }
 	}
 }
