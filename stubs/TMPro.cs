@@ -63,24 +63,19 @@ namespace TMPro
 	public struct TMP_CharacterInfo
 	{
 		public char character;
+		/// Index of the character's first source character in the raw text.
 		public int index;
-		public int stringLength;
 		public bool isVisible;
 		public int vertexIndex;
 		public int materialReferenceIndex;
 		public int lineNumber;
-		public int pageNumber;
-		public float pointSize;
-		public Color32 color;
-		public FontStyles style;
-		public Vector3 bottomLeft, topLeft, topRight, bottomRight;
-		public float origin, xAdvance, ascender, baseLine, descender;
+		public Vector3 bottomLeft, topRight;
+		public float baseLine;
 	}
 
 	public struct TMP_LinkInfo
 	{
 		public TMP_Text textComponent;
-		public int hashCode;
 		public int linkIdFirstCharacterIndex;
 		public int linkIdLength;
 		public int linkTextfirstCharacterIndex;
@@ -117,26 +112,20 @@ namespace TMPro
 
 	public struct TMP_MeshInfo
 	{
-		public int vertexCount;
 		public Vector3[] vertices;
-		public Vector3[] normals;
-		public Vector4[] tangents;
 		public Vector2[] uvs0;
 		public Vector2[] uvs2;
 		public Color32[] colors32;
 		public int[] triangles;
-		public Material material;
-		public Mesh mesh;
 
+		/// Four vertices and two triangles a visible character, all at zero.
 		internal TMP_MeshInfo(int _visible_characters)
 		{
-			vertexCount = _visible_characters * 4;
-			vertices = new Vector3[vertexCount];
-			normals = new Vector3[vertexCount];
-			tangents = new Vector4[vertexCount];
-			uvs0 = new Vector2[vertexCount];
-			uvs2 = new Vector2[vertexCount];
-			colors32 = new Color32[vertexCount];
+			int vertex_count = _visible_characters * 4;
+			vertices = new Vector3[vertex_count];
+			uvs0 = new Vector2[vertex_count];
+			uvs2 = new Vector2[vertex_count];
+			colors32 = new Color32[vertex_count];
 			triangles = new int[_visible_characters * 6];
 			for (int c = 0; c < _visible_characters; c++)
 			{
@@ -144,8 +133,6 @@ namespace TMPro
 				triangles[t] = v; triangles[t + 1] = v + 1; triangles[t + 2] = v + 2;
 				triangles[t + 3] = v + 2; triangles[t + 4] = v + 3; triangles[t + 5] = v;
 			}
-			material = null;
-			mesh = new Mesh();
 		}
 	}
 
@@ -153,13 +140,9 @@ namespace TMPro
 	{
 		public TMP_Text textComponent;
 		public int characterCount;
-		public int spriteCount;
-		public int spaceCount;
 		public int wordCount;
 		public int linkCount;
 		public int lineCount;
-		public int pageCount;
-		public int materialCount;
 		public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
 		public TMP_WordInfo[] wordInfo = new TMP_WordInfo[0];
 		public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
@@ -167,19 +150,6 @@ namespace TMPro
 
 		public TMP_TextInfo() { }
 		public TMP_TextInfo(TMP_Text _text_component) { textComponent = _text_component; }
-
-		public void ClearMeshInfo(bool _update_mesh) { for (int i = 0; i < meshInfo.Length; i++) meshInfo[i] = new TMP_MeshInfo(0); }
-		public TMP_MeshInfo[] CopyMeshInfoVertexData()
-		{
-			var copy = new TMP_MeshInfo[meshInfo.Length];
-			for (int i = 0; i < meshInfo.Length; i++)
-			{
-				copy[i] = meshInfo[i];
-				copy[i].vertices = (Vector3[])meshInfo[i].vertices.Clone();
-				copy[i].colors32 = (Color32[])meshInfo[i].colors32.Clone();
-			}
-			return copy;
-		}
 	}
 
 	/// The rich-text parse of TextMeshPro: which characters show, where links start and end.
@@ -204,15 +174,12 @@ namespace TMPro
 			bool no_parse = false;
 			_raw = _raw ?? "";
 
-			void add(char _c, int _index, int _length)
+			void add(char _c, int _index)
 			{
 				chars.Add(new TMP_CharacterInfo
 				{
-					character = _c, index = _index, stringLength = _length,
+					character = _c, index = _index,
 					isVisible = !char.IsWhiteSpace(_c) && _c != '\u200B' && _c != '\u00AD' && _c != '\u200D',
-					pointSize = _owner != null ? _owner.fontSize : 36f,
-					color = _owner != null ? (Color32)_owner.color : new Color32(255, 255, 255, 255),
-					style = _owner != null ? _owner.fontStyle : FontStyles.Normal,
 				});
 			}
 
@@ -222,9 +189,9 @@ namespace TMPro
 				if (c == '\\' && i + 1 < _raw.Length && (_owner == null || _owner.parseCtrlCharacters))
 				{
 					char n = _raw[i + 1];
-					if (n == 'n') { add('\n', i, 2); i++; continue; }
-					if (n == 'r') { add('\r', i, 2); i++; continue; }
-					if (n == 't') { add('\t', i, 2); i++; continue; }
+					if (n == 'n') { add('\n', i); i++; continue; }
+					if (n == 'r') { add('\r', i); i++; continue; }
+					if (n == 't') { add('\t', i); i++; continue; }
 				}
 				if (c == '<' && _rich)
 				{
@@ -238,13 +205,13 @@ namespace TMPro
 						}
 						else if (handleTag(tag, i + 1, chars.Count, ref open_link, ref no_parse, links, _owner, out char glyph))
 						{
-							if (glyph != '\0') add(glyph, i, close - i + 1);
+							if (glyph != '\0') add(glyph, i);
 							i = close;
 							continue;
 						}
 					}
 				}
-				add(c, i, 1);
+				add(c, i);
 			}
 			if (open_link >= 0)
 			{
@@ -253,14 +220,12 @@ namespace TMPro
 				links[open_link] = l;
 			}
 
-			int visible = 0, spaces = 0, sprites = 0, lines = chars.Count > 0 ? 1 : 0;
+			int visible = 0, lines = chars.Count > 0 ? 1 : 0;
 			for (int k = 0; k < chars.Count; k++)
 			{
 				var ci = chars[k];
 				ci.lineNumber = lines - 1;
 				if (ci.isVisible) { ci.vertexIndex = visible * 4; visible++; }
-				if (ci.character == ' ') spaces++;
-				if (ci.character == '\uE000') sprites++;
 				if (ci.character == '\n' && k < chars.Count - 1) lines++;
 				chars[k] = ci;
 			}
@@ -281,15 +246,11 @@ namespace TMPro
 			_info.textComponent = _owner;
 			_info.characterInfo = chars.ToArray();
 			_info.characterCount = chars.Count;
-			_info.spaceCount = spaces;
-			_info.spriteCount = sprites;
 			_info.linkInfo = links.ToArray();
 			_info.linkCount = links.Count;
 			_info.wordInfo = words.ToArray();
 			_info.wordCount = words.Count;
 			_info.lineCount = lines;
-			_info.pageCount = chars.Count > 0 ? 1 : 0;
-			_info.materialCount = 1;
 			_info.meshInfo = new TMP_MeshInfo[] { new TMP_MeshInfo(visible) };
 		}
 
@@ -349,7 +310,6 @@ namespace TMPro
 					_links.Add(new TMP_LinkInfo
 					{
 						textComponent = _owner,
-						hashCode = id.GetHashCode(),
 						linkIdFirstCharacterIndex = _tag_start + id_start,
 						linkIdLength = id.Length,
 						linkTextfirstCharacterIndex = _char_count,
@@ -392,7 +352,6 @@ namespace TMPro
 				if (m_text == value) return;
 				m_text = value ?? "";
 				m_dirty = true;
-				havePropertiesChanged = true;
 				TMPro_EventManager.ON_TEXT_CHANGED(this);
 			}
 		}
@@ -413,8 +372,7 @@ namespace TMPro
 		bool m_parse_ctrl = true;
 
 		public TMP_FontAsset font { get; set; }
-		public Material fontSharedMaterial { get; set; }
-		public Material fontMaterial { get => fontSharedMaterial; set => fontSharedMaterial = value; }
+		public Material fontMaterial { get; set; }
 		public float fontSize { get; set; } = 36f;
 		public float fontSizeMin { get; set; } = 18f;
 		public float fontSizeMax { get; set; } = 72f;
@@ -428,22 +386,9 @@ namespace TMPro
 			set => textWrappingMode = value ? TextWrappingModes.Normal : TextWrappingModes.NoWrap;
 		}
 		public TextOverflowModes overflowMode { get; set; }
-		public float characterSpacing { get; set; }
-		public float wordSpacing { get; set; }
 		public float lineSpacing { get; set; }
-		public float paragraphSpacing { get; set; }
-		public Vector4 margin { get; set; }
 		public int maxVisibleCharacters { get; set; } = 99999;
-		public int maxVisibleWords { get; set; } = 99999;
-		public int maxVisibleLines { get; set; } = 99999;
-		public int firstVisibleCharacter { get; set; }
-		public int pageToDisplay { get; set; } = 1;
-		public bool isRightToLeftText { get; set; }
-		public bool havePropertiesChanged { get; set; }
-		public bool autoSizeTextContainer { get; set; }
-		public TMP_SpriteAsset spriteAsset { get; set; }
 		public TextRenderFlags renderMode { get; set; } = TextRenderFlags.Render;
-		public Mesh mesh { get; } = new Mesh();
 
 		public float alpha
 		{
@@ -458,18 +403,13 @@ namespace TMPro
 		public float renderedWidth => 0f;
 		public float renderedHeight => 0f;
 		public Bounds bounds => new Bounds(Vector3.zero, Vector3.zero);
-		public Bounds textBounds => new Bounds(Vector3.zero, Vector3.zero);
 
 		public Vector2 GetPreferredValues() => Vector2.zero;
 		public Vector2 GetPreferredValues(float _width, float _height) => Vector2.zero;
 		public Vector2 GetPreferredValues(string _text) => Vector2.zero;
 		public Vector2 GetPreferredValues(string _text, float _width, float _height) => Vector2.zero;
-		public Vector2 GetRenderedValues() => Vector2.zero;
-		public Vector2 GetRenderedValues(bool _only_visible_characters) => Vector2.zero;
 
 		public void SetText(string _text) => text = _text;
-		public void SetText(string _text, bool _sync_text_input_box) => text = _text;
-		public void SetText(StringBuilder _text) => text = _text.ToString();
 		public void SetText(string _format, float _arg0) => text = formatText(_format, _arg0);
 		public void SetText(string _format, float _arg0, float _arg1) => text = formatText(_format, _arg0, _arg1);
 		public void SetText(string _format, float _arg0, float _arg1, float _arg2) => text = formatText(_format, _arg0, _arg1, _arg2);
@@ -511,16 +451,11 @@ namespace TMPro
 		public virtual void ForceMeshUpdate(bool _ignore_active_state, bool _force_text_reparsing = false)
 		{
 			parseText();
-			havePropertiesChanged = false;
 			OnPreRenderText?.Invoke(m_text_info);
 		}
 
 		public virtual void UpdateVertexData() { }
 		public virtual void UpdateVertexData(TMP_VertexDataUpdateFlags _flags) { }
-		public virtual void UpdateMeshPadding() { }
-		public virtual void UpdateGeometry(Mesh _mesh, int _index) { }
-		public override void SetVerticesDirty() => havePropertiesChanged = true;
-		public override void SetAllDirty() { havePropertiesChanged = true; m_dirty = true; }
 
 		void parseText()
 		{
@@ -534,19 +469,12 @@ namespace TMPro
 	public class TextMeshProUGUI : TMP_Text { }
 
 	/// TextMeshPro in the world (a mesh renderer in Unity).
-	public class TextMeshPro : TMP_Text
-	{
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-	}
+	public class TextMeshPro : TMP_Text { }
 
 	public static class TMP_TextUtilities
 	{
 		/// There is no pointer and no layout here: no link is ever under a position.
 		public static int FindIntersectingLink(TMP_Text _text, Vector3 _position, Camera _camera) => -1;
-		public static int FindIntersectingCharacter(TMP_Text _text, Vector3 _position, Camera _camera, bool _visible_only) => -1;
-		public static int FindIntersectingWord(TMP_Text _text, Vector3 _position, Camera _camera) => -1;
-		public static bool IsIntersectingRectTransform(RectTransform _rect_transform, Vector3 _position, Camera _camera) => false;
 	}
 
 	public static class TMPro_EventManager
@@ -566,142 +494,74 @@ namespace TMPro
 
 	#region [Input field and dropdown]
 
-	public class TMP_InputField : Selectable, ISubmitHandler
+	public class TMP_InputField : Selectable
 	{
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-		public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
-
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
-		[Serializable] public class SubmitEvent : UnityEvent<string> { }
-		[Serializable] public class SelectionEvent : UnityEvent<string> { }
-		[Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
-		public delegate char OnValidateInput(string _text, int _char_index, char _added_char);
 
 		string m_text = "";
 
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
-		public SelectionEvent onSelect { get; set; } = new SelectionEvent();
-		public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
-		public OnValidateInput onValidateInput { get; set; }
-
 		public TMP_Text textComponent { get; set; }
-		public Graphic placeholder { get; set; }
-		public ContentType contentType { get; set; }
-		public LineType lineType { get; set; }
-		public CharacterValidation characterValidation { get; set; }
-		public int characterLimit { get; set; }
-		public bool readOnly { get; set; }
-		public bool isFocused { get; private set; }
-		public int caretPosition { get; set; }
-		public int stringPosition { get; set; }
-		public TMP_FontAsset fontAsset { get; set; }
-		public float pointSize { get; set; } = 14f;
 
-		/// Setting the text cuts it to characterLimit, shows it and raises onValueChanged when it changed.
+		/// Setting the text shows it on the text component and raises onValueChanged when it changed.
 		public string text { get => m_text; set => setText(value, true); }
 		public void SetTextWithoutNotify(string _input) => setText(_input, false);
 
 		void setText(string _value, bool _send_callback)
 		{
 			_value = _value ?? "";
-			if (characterLimit > 0 && _value.Length > characterLimit) _value = _value.Substring(0, characterLimit);
 			if (_value == m_text) return;
 			m_text = _value;
 			if (textComponent != null) textComponent.text = m_text;
-			caretPosition = stringPosition = Math.Min(caretPosition, m_text.Length);
 			if (_send_callback) onValueChanged.Invoke(m_text);
 		}
-
-		public void ActivateInputField() { isFocused = true; onSelect.Invoke(m_text); }
-		public void DeactivateInputField(bool _clear_selection = false)
-		{
-			if (!isFocused) return;
-			isFocused = false;
-			onEndEdit.Invoke(m_text);
-			onDeselect.Invoke(m_text);
-		}
-		public override void OnSelect(BaseEventData _event_data) { base.OnSelect(_event_data); ActivateInputField(); }
-		public override void OnDeselect(BaseEventData _event_data) { DeactivateInputField(); base.OnDeselect(_event_data); }
-		public virtual void OnSubmit(BaseEventData _event_data)
-		{
-			if (!IsActive() || !IsInteractable()) return;
-			onSubmit.Invoke(m_text);
-			DeactivateInputField();
-		}
-		public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_text; }
 	}
 
-	public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
+	public class TMP_Dropdown : Selectable
 	{
 		[Serializable]
 		public class OptionData
 		{
 			public string text { get; set; }
 			public Sprite image { get; set; }
-			public Color color { get; set; } = Color.white;
 			public OptionData() { }
 			public OptionData(string _text) { text = _text; }
 			public OptionData(Sprite _image) { image = _image; }
 			public OptionData(string _text, Sprite _image) { text = _text; image = _image; }
-			public OptionData(string _text, Sprite _image, Color _color) { text = _text; image = _image; color = _color; }
-		}
-
-		[Serializable]
-		public class OptionDataList
-		{
-			public List<OptionData> options { get; set; } = new List<OptionData>();
 		}
 
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-		readonly OptionDataList m_options = new OptionDataList();
+		List<OptionData> m_options = new List<OptionData>();
 		int m_value;
 
-		public RectTransform template { get; set; }
 		public TMP_Text captionText { get; set; }
-		public Image captionImage { get; set; }
-		public Graphic placeholder { get; set; }
-		public TMP_Text itemText { get; set; }
-		public Image itemImage { get; set; }
-		public float alphaFadeSpeed { get; set; } = 0.15f;
-		public bool IsExpanded { get; private set; }
 		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+		public List<OptionData> options { get => m_options; set { m_options = value; RefreshShownValue(); } }
 
-		public List<OptionData> options { get => m_options.options; set { m_options.options = value; RefreshShownValue(); } }
-
-		/// Setting the value clamps it to the options and raises onValueChanged when it changed; with no
-		/// options it is ignored, as in Unity.
+		/// Setting the value clamps it to the options, shows the option's text on the caption and raises
+		/// onValueChanged when it changed; with no options it is ignored, as in Unity.
 		public int value { get => m_value; set => setValue(value, true); }
 		public void SetValueWithoutNotify(int _input) => setValue(_input, false);
 
 		void setValue(int _value, bool _send_callback)
 		{
-			if (_value == m_value || options.Count == 0) return;
-			m_value = Mathf.Clamp(_value, 0, options.Count - 1);
+			if (_value == m_value || m_options.Count == 0) return;
+			m_value = Mathf.Clamp(_value, 0, m_options.Count - 1);
 			RefreshShownValue();
 			if (_send_callback) onValueChanged.Invoke(m_value);
 		}
 
 		public void RefreshShownValue()
 		{
-			var data = options.Count > 0 && m_value >= 0 && m_value < options.Count ? options[m_value] : null;
-			if (captionText != null) captionText.text = data != null && data.text != null ? data.text : "";
-			if (captionImage != null) { captionImage.sprite = data?.image; captionImage.enabled = captionImage.sprite != null; }
+			var data = m_value >= 0 && m_value < m_options.Count ? m_options[m_value] : null;
+			if (captionText != null) captionText.text = data?.text ?? "";
 		}
 
-		public void AddOptions(List<OptionData> _options) { options.AddRange(_options); RefreshShownValue(); }
-		public void AddOptions(List<string> _options) { foreach (var o in _options) options.Add(new OptionData(o)); RefreshShownValue(); }
-		public void AddOptions(List<Sprite> _options) { foreach (var o in _options) options.Add(new OptionData(o)); RefreshShownValue(); }
-		public void ClearOptions() { options.Clear(); m_value = 0; RefreshShownValue(); }
-
-		public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
-		public void Hide() => IsExpanded = false;
-		public virtual void OnPointerClick(PointerEventData _event_data) => Show();
-		public virtual void OnSubmit(BaseEventData _event_data) => Show();
-		public virtual void OnCancel(BaseEventData _event_data) => Hide();
+		public void AddOptions(List<OptionData> _options) { m_options.AddRange(_options); RefreshShownValue(); }
+		public void AddOptions(List<string> _options) { foreach (var o in _options) m_options.Add(new OptionData(o)); RefreshShownValue(); }
+		public void AddOptions(List<Sprite> _options) { foreach (var o in _options) m_options.Add(new OptionData(o)); RefreshShownValue(); }
+		public void ClearOptions() { m_options.Clear(); m_value = 0; RefreshShownValue(); }
 	}
 
 	#endregion

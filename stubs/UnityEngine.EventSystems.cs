@@ -29,15 +29,11 @@ namespace UnityEngine.EventSystems
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData _event_data); }
 	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData _event_data); }
 	public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData _event_data); }
-	public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData _event_data); }
-	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData _event_data); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData _event_data); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData _event_data); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData _event_data); }
 	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData _event_data); }
 	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData _event_data); }
-
-	public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
 
 	public class AbstractEventData
 	{
@@ -69,28 +65,6 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public Vector2 scrollDelta { get; set; }
-		public bool dragging { get; set; }
-		public bool useDragThreshold { get; set; } = true;
-		public bool eligibleForClick { get; set; }
-		public int pointerId { get; set; }
-		public GameObject pointerDrag { get; set; }
-		public GameObject rawPointerPress { get; set; }
-		public Camera enterEventCamera { get; set; }
-		public Camera pressEventCamera { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
-		public List<GameObject> hovered { get; } = new List<GameObject>();
-		public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-		public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
-	}
-
-	public class AxisEventData : BaseEventData
-	{
-		public AxisEventData(EventSystem _event_system) : base(_event_system) { }
-		public Vector2 moveVector { get; set; }
-		public MoveDirection moveDir { get; set; }
 	}
 
 	public class EventSystem : UIBehaviour

@@ -9,42 +9,21 @@ namespace UnityEngine.UI
 {
 	public abstract class Graphic : UIBehaviour
 	{
-		protected static Material s_DefaultUI;
 		protected static Texture2D s_WhiteTexture => Texture2D.whiteTexture;
-		public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = new Material((Shader)null) { name = "Default UI Material" });
 
 		public virtual Color color { get; set; } = Color.white;
 		public virtual Material material { get; set; }
-		public virtual Material materialForRendering => material;
-		public virtual Material defaultMaterial => defaultGraphicMaterial;
 		public virtual Texture mainTexture => s_WhiteTexture;
 		public virtual bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform => transform as RectTransform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
-		public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
-		public int depth => -1;
-		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
-		public virtual void SetLayoutDirty() { }
+		public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
 		public virtual void SetNativeSize() { }
-		public virtual void Rebuild(CanvasUpdate _update) { }
 
-		/// Unity fills the mesh from here when the graphic is dirty; nothing is drawn here, the
-		/// subclasses' override is kept for whoever calls it.
-		protected virtual void OnPopulateMesh(VertexHelper _vh)
-		{
-			var r = rectTransform != null ? rectTransform.rect : new Rect(0, 0, 0, 0);
-			_vh.Clear();
-			_vh.AddVert(new Vector3(r.xMin, r.yMin), color, new Vector2(0f, 0f));
-			_vh.AddVert(new Vector3(r.xMin, r.yMax), color, new Vector2(0f, 1f));
-			_vh.AddVert(new Vector3(r.xMax, r.yMax), color, new Vector2(1f, 1f));
-			_vh.AddVert(new Vector3(r.xMax, r.yMin), color, new Vector2(1f, 0f));
-			_vh.AddTriangle(0, 1, 2);
-			_vh.AddTriangle(2, 3, 0);
-		}
-		protected virtual void UpdateGeometry() { using (var vh = new VertexHelper()) OnPopulateMesh(vh); }
-		protected virtual void UpdateMaterial() { }
+		/// Unity fills the mesh from here when the graphic is dirty; nothing is drawn here.
+		protected virtual void OnPopulateMesh(VertexHelper _vh) => _vh.Clear();
 		public virtual void CrossFadeAlpha(float _alpha, float _duration, bool _ignore_time_scale) => color = new Color(color.r, color.g, color.b, _alpha);
 		public virtual void CrossFadeColor(Color _colour, float _duration, bool _ignore_time_scale, bool _use_alpha) => color = _colour;
 	}
@@ -86,7 +65,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
 		bool m_interactable = true;
 		public bool interactable { get => m_interactable; set => m_interactable = value; }
@@ -95,7 +74,7 @@ namespace UnityEngine.UI
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		public Transition transition { get; set; } = Transition.ColorTint;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-		public SpriteState spriteState { get; set; }
+
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 		/// Interactable when the selectable is, and every CanvasGroup above it (up to one that ignores
 		/// its parents) is.
@@ -112,18 +91,6 @@ namespace UnityEngine.UI
 				}
 			}
 			return true;
-		}
-		public virtual void OnMove(AxisEventData _event_data)
-		{
-			Selectable next = null;
-			switch (_event_data.moveDir)
-			{
-				case MoveDirection.Up: next = FindSelectableOnUp(); break;
-				case MoveDirection.Down: next = FindSelectableOnDown(); break;
-				case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-				case MoveDirection.Right: next = FindSelectableOnRight(); break;
-			}
-			if (next != null && next.IsActive()) { _event_data.selectedObject = next.gameObject; }
 		}
 		public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
 		public virtual void OnSelect(BaseEventData _event_data) { }
@@ -187,23 +154,11 @@ namespace UnityEngine.UI
 		public static bool operator !=(ColorBlock _a, ColorBlock _b) => !_a.Equals(_b);
 	}
 
-	[Serializable]
-	public struct SpriteState
-	{
-		public Sprite highlightedSprite { get; set; }
-		public Sprite pressedSprite { get; set; }
-		public Sprite selectedSprite { get; set; }
-		public Sprite disabledSprite { get; set; }
-	}
-
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
 	{
-		public enum ToggleTransition { None, Fade }
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
 		bool m_is_on;
-		public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
-		public Graphic graphic { get; set; }
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
 		/// Setting a new value shows it on the graphic and raises onValueChanged.
@@ -214,7 +169,6 @@ namespace UnityEngine.UI
 		{
 			if (m_is_on == _value) return;
 			m_is_on = _value;
-			if (graphic != null) graphic.canvasRenderer?.SetAlpha(m_is_on ? 1f : 0f);
 			if (_send_callback) onValueChanged.Invoke(m_is_on);
 		}
 
@@ -226,9 +180,8 @@ namespace UnityEngine.UI
 		public virtual void OnSubmit(BaseEventData _event_data) { if (IsActive() && IsInteractable()) isOn = !isOn; }
 	}
 
-	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
+	public class Slider : Selectable, IDragHandler
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
 		float m_min_value = 0f;
@@ -236,9 +189,6 @@ namespace UnityEngine.UI
 		bool m_whole_numbers;
 		protected float m_Value;
 
-		public RectTransform fillRect { get; set; }
-		public RectTransform handleRect { get; set; }
-		public Direction direction { get; set; }
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
 		public float minValue { get => m_min_value; set { m_min_value = value; set(m_Value, true); } }
@@ -266,48 +216,29 @@ namespace UnityEngine.UI
 		}
 
 		public virtual void OnDrag(PointerEventData _event_data) { }
-		public virtual void OnInitializePotentialDrag(PointerEventData _event_data) => _event_data.useDragThreshold = false;
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture { get; set; }
-		public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public override Texture mainTexture => texture != null ? texture : s_WhiteTexture;
 	}
 
 	#region [Layout]
 
-	public abstract class LayoutGroup : UIBehaviour
-	{
-		protected RectTransform rectTransform => transform as RectTransform;
-		public virtual void CalculateLayoutInputHorizontal() { }
-		public virtual void CalculateLayoutInputVertical() { }
-		public virtual void SetLayoutHorizontal() { }
-		public virtual void SetLayoutVertical() { }
-		protected void SetDirty() { }
-	}
+	/// Layout groups hold their settings; nothing is laid out.
+	public abstract class LayoutGroup : UIBehaviour { }
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
 		public float spacing { get; set; }
-		public bool childForceExpandWidth { get; set; } = true;
-		public bool childForceExpandHeight { get; set; } = true;
-		public bool childControlWidth { get; set; } = true;
-		public bool childControlHeight { get; set; } = true;
-		public bool childScaleWidth { get; set; }
-		public bool childScaleHeight { get; set; }
-		public bool reverseArrangement { get; set; }
 	}
 
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	#endregion
 
 	#region [Mesh]
-
-	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
 
 	[Serializable]
 	public struct UIVertex
@@ -338,27 +269,10 @@ namespace UnityEngine.UI
 		readonly List<int> m_indices = new List<int>();
 
 		public int currentVertCount => m_vertices.Count;
-		public int currentIndexCount => m_indices.Count;
 
 		public void Clear() { m_vertices.Clear(); m_indices.Clear(); }
 		public void AddVert(UIVertex _v) => m_vertices.Add(_v);
-		public void AddVert(Vector3 _position, Color32 _color, Vector4 _uv0)
-		{
-			var v = UIVertex.simpleVert;
-			v.position = _position; v.color = _color; v.uv0 = _uv0;
-			m_vertices.Add(v);
-		}
 		public void AddTriangle(int _idx0, int _idx1, int _idx2) { m_indices.Add(_idx0); m_indices.Add(_idx1); m_indices.Add(_idx2); }
-		public void AddUIVertexQuad(UIVertex[] _verts)
-		{
-			int start = m_vertices.Count;
-			for (int i = 0; i < 4; i++) m_vertices.Add(_verts[i]);
-			AddTriangle(start, start + 1, start + 2);
-			AddTriangle(start + 2, start + 3, start);
-		}
-		public void PopulateUIVertex(ref UIVertex _vertex, int _i) => _vertex = m_vertices[_i];
-		public void SetUIVertex(UIVertex _vertex, int _i) => m_vertices[_i] = _vertex;
-		public void GetUIVertexStream(List<UIVertex> _stream) { _stream.Clear(); foreach (int i in m_indices) _stream.Add(m_vertices[i]); }
 		public void Dispose() => Clear();
 	}
 
@@ -367,30 +281,10 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
-		public float scaleFactor { get; set; } = 1f;
 		public float referencePixelsPerUnit { get; set; } = 100f;
-		public bool overrideSorting { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public float planeDistance { get; set; } = 100f;
-		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas root = this;
-				for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; }
-				return root;
-			}
-		}
-		public static void ForceUpdateCanvases() { }
 	}
 
 	/// Alpha, interactable and blocksRaycasts of a group; interactable is read by the group's
@@ -404,17 +298,8 @@ namespace UnityEngine
 		public bool ignoreParentGroups { get; set; }
 	}
 
-	public sealed class CanvasRenderer : Component
-	{
-		float m_alpha = 1f;
-		public Color color { get; private set; } = Color.white;
-		public bool cull { get; set; }
-		public void SetAlpha(float _alpha) => m_alpha = _alpha;
-		public float GetAlpha() => m_alpha;
-		public void SetColor(Color _color) => color = _color;
-		public Color GetColor() => color;
-		public void Clear() { }
-	}
+	/// Draws a graphic in Unity; here only required by the line renderers.
+	public sealed class CanvasRenderer : Component { }
 
 	public static class RectTransformUtility
 	{
@@ -434,12 +319,5 @@ namespace UnityEngine
 			_world_point.z = _rect.position.z;
 			return true;
 		}
-		public static bool RectangleContainsScreenPoint(RectTransform _rect, Vector2 _screen_point, Camera _camera)
-		{
-			ScreenPointToLocalPointInRectangle(_rect, _screen_point, _camera, out Vector2 local);
-			return _rect.rect.Contains(local);
-		}
-		public static Vector2 WorldToScreenPoint(Camera _camera, Vector3 _world_point) =>
-			_camera == null ? new Vector2(_world_point.x, _world_point.y) : (Vector2)_camera.WorldToScreenPoint(_world_point);
 	}
 }
