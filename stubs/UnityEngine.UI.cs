@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI (uGUI): the components hold their values (text, sprite, colour,
-// interactable) and raise their events; nothing is drawn.
+// interactable) and raise their events; nothing is drawn. At the end, the UI module's types of namespace
+// UnityEngine (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility).
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
