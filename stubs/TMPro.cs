@@ -112,6 +112,7 @@ namespace TMPro
 
 	public struct TMP_MeshInfo
 	{
+		public Mesh mesh;
 		public Vector3[] vertices;
 		public Vector2[] uvs0;
 		public Vector2[] uvs2;
@@ -447,6 +448,8 @@ namespace TMPro
 			return sb.ToString();
 		}
 
+		public Mesh mesh { get; } = new Mesh();
+		public virtual void UpdateGeometry(Mesh _mesh, int _index) { }
 		public virtual void ForceMeshUpdate() => ForceMeshUpdate(false, false);
 		public virtual void ForceMeshUpdate(bool _ignore_active_state, bool _force_text_reparsing = false)
 		{
