@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using GaldeRex.Serializable.Dictionary;
-using GaldeRex.Serializable.Tupple;
-using GaldeRex.Serializable.Vector;
 using UnityEngine;
 
 namespace GaldeRex.Serializable {
