@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using GaldeRex.Coroutines;
-using GaldeRex.Extensions.Misc;
 using Visual;
 using Audio;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GaldeRex.Coroutines;
-using GaldeRex.Extensions.Maths;
 using System.Collections;
 using UnityEngine.InputSystem.UI;
 using Visual;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GaldeRex.Maybe;
-using GaldeRex.Helpers;
 using Nodes.ConditionNodes;
 
 namespace Nodes.Logic

@@ -8,8 +8,6 @@ using UnityEngine.InputSystem.XInput;
 using UnityEngine;
 using Localisation;
 using GaldeRex.Extensions.String;
-using GaldeRex.Extensions.Array;
-using GaldeRex.Screen;
 
 public static class InputsHelper
 {

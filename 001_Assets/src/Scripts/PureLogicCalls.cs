@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using GaldeRex.Pure;
-using SM = GaldeRex.Pure.StateManipulator;
 
 
 public struct PureLogicCalls {

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using GaldeRex.Comparisons;
 using GaldeRex.Maybe;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.Random;
-using GaldeRex.Extensions.System;
 using GaldeRex.Maybe;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GaldeRex.Comparisons;
 using GaldeRex.Maybe;
 using Visual;
 using UnityEngine;

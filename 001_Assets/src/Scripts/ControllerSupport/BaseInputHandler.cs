@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GaldeRex.Comparisons;
 using GaldeRex.Coroutines;
 using GaldeRex.Maybe;
 using Visual;

@@ -1,4 +1,3 @@
-using GaldeRex.Comparisons;
 using GaldeRex.Maybe;
 using Visual;
 using UnityEngine;

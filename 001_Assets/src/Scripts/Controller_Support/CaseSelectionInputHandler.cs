@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GaldeRex.Comparisons;
 using GaldeRex.Maybe;
 using Visual;
 using UnityEngine;

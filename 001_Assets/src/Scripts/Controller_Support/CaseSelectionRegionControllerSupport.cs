@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GaldeRex.Comparisons;
 using GaldeRex.Maybe;
 using Visual;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using CaseSelection;
-using GaldeRex.Comparisons;
 using GaldeRex.Maybe;
 using Lineup;
 using Visual;

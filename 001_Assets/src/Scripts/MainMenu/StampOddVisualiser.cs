@@ -1,5 +1,4 @@
 using GaldeRex.Coroutines;
-using GaldeRex.Enums;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 using Leads;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Mono;
-using GaldeRex.Mono.ExtraComponent;
 using GaldeRex.Generic;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Random;

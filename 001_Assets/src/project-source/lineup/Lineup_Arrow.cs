@@ -1,5 +1,4 @@
 using GaldeRex.Coroutines;
-using GaldeRex.Shake;
 using UnityEngine;
 
 namespace Lineup {

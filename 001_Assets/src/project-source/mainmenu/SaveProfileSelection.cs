@@ -1,5 +1,4 @@
 using System;
-using GaldeRex.Audio;
 using BraleRo;
 using Localisation;
 using Save;

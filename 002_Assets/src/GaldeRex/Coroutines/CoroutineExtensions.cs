@@ -1,10 +1,16 @@
 using System;
+using System.Collections;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace GaldeRex.Coroutines {
-	/// <summary> The easing curves and time sources that the coroutines of CoroutineLibrary take.
+	/// <summary> The easing curves and time sources that the coroutines of CoroutineLibrary take, and plain
+	/// (non-extension) entry points to those coroutines, so that a file with `using static` of this class can
+	/// call them by their bare name (C# does not bring extension methods in by bare name).
 	/// Each ease maps a progress in [0, 1] to a value that starts at 0 and ends at 1 (the back and
-	/// elastic ones overshoot on the way). The coroutines themselves are in CoroutineLibrary. </summary>
+	/// elastic ones overshoot on the way). The coroutines themselves are in CoroutineLibrary; the eases as
+	/// extensions on float (`t.easeInOutFunc()`) are in EaseExtensions. </summary>
 	public static class CoroutineExtensions {
 		#region [Time Sources]
 		/// <summary> The scaled time of the last frame. </summary>
@@ -18,27 +24,27 @@ namespace GaldeRex.Coroutines {
 		private const float BACK_OVERSHOOT = 1.70158f;
 
 		/// <summary> Linear: no easing. </summary>
-		public static float noEaseFunc(this float _t) => _t;
+		public static float noEaseFunc(float _t) => _t;
 
 		/// <summary> Quadratic ease in: starts slow. </summary>
-		public static float easeInFunc(this float _t) => _t * _t;
+		public static float easeInFunc(float _t) => _t * _t;
 
 		/// <summary> Quadratic ease out: ends slow. </summary>
-		public static float easeOutFunc(this float _t) => 1f - (1f - _t) * (1f - _t);
+		public static float easeOutFunc(float _t) => 1f - (1f - _t) * (1f - _t);
 
 		/// <summary> Quadratic ease in and out: starts and ends slow. </summary>
-		public static float easeInOutFunc(this float _t) =>
+		public static float easeInOutFunc(float _t) =>
 			_t < 0.5f ? 2f * _t * _t : 1f - Mathf.Pow(-2f * _t + 2f, 2f) / 2f;
 
 		/// <summary> Pulls back below 0 before going to 1. </summary>
-		public static float easeInBackFunc(this float _t) =>
+		public static float easeInBackFunc(float _t) =>
 			(BACK_OVERSHOOT + 1f) * _t * _t * _t - BACK_OVERSHOOT * _t * _t;
 
 		/// <summary> Overshoots above 1 before settling. </summary>
-		public static float easeOutBackFunc(this float _t) => backOut(_t, BACK_OVERSHOOT);
+		public static float easeOutBackFunc(float _t) => backOut(_t, BACK_OVERSHOOT);
 
 		/// <summary> Pulls back at the start and overshoots at the end. </summary>
-		public static float easeInOutBackFunc(this float _t) {
+		public static float easeInOutBackFunc(float _t) {
 			float c2 = BACK_OVERSHOOT * 1.525f;
 			return _t < 0.5f
 				? (Mathf.Pow(2f * _t, 2f) * ((c2 + 1f) * 2f * _t - c2)) / 2f
@@ -46,7 +52,7 @@ namespace GaldeRex.Coroutines {
 		}
 
 		/// <summary> Springs past 1 and wobbles back to it. </summary>
-		public static float easeOutElasticFunc(this float _t) {
+		public static float easeOutElasticFunc(float _t) {
 			if (_t <= 0f)
 				return 0f;
 			if (_t >= 1f)
@@ -56,7 +62,7 @@ namespace GaldeRex.Coroutines {
 		}
 
 		/// <summary> Falls to 1 and bounces three times (the usual bounce: each bounce a quarter as high). </summary>
-		public static float easeOutBounceFunc(this float _t) => bounceOut(_t, 3, 0.25f);
+		public static float easeOutBounceFunc(float _t) => bounceOut(_t, 3, 0.25f);
 
 		/// <summary> An ease out back with the given overshoot (0 gives no overshoot). </summary>
 		public static Func<float, float> getCustomEaseOutBackFunc(float _overshoot) => _t => backOut(_t, _overshoot);
@@ -102,6 +108,32 @@ namespace GaldeRex.Coroutines {
 			}
 			return 1f;
 		}
+		#endregion
+
+		#region [Coroutines By Bare Name]
+		public static Coroutine start<T>(IEnumerator _coroutine, T _mono) where T : MonoBehaviour => CoroutineLibrary.start(_coroutine, _mono);
+
+		public static IEnumerator wait(float _duration) => CoroutineLibrary.wait(_duration);
+		public static IEnumerator wait(float _duration, Action _callback) => CoroutineLibrary.wait(_duration, _callback);
+
+		public static IEnumerator addCallback(IEnumerator _coroutine, Action _callback) => CoroutineLibrary.addCallback(_coroutine, _callback);
+
+		public static IEnumerator fade(CanvasGroup _group, float _target, float _duration) => CoroutineLibrary.fade(_group, _target, _duration);
+		public static IEnumerator fade(CanvasGroup _group, float _target, float _duration, Func<float, float> _ease_func) => CoroutineLibrary.fade(_group, _target, _duration, _ease_func);
+
+		public static IEnumerator fadeToColour(Image _img, Color _target, float _duration, Func<float, float> _ease_func) => CoroutineLibrary.fadeToColour(_img, _target, _duration, _ease_func);
+
+		public static IEnumerator moveTransform(Transform _trans, Vector3 _target, float _duration, Func<float, float> _ease_func) => CoroutineLibrary.moveTransform(_trans, _target, _duration, _ease_func);
+
+		public static IEnumerator moveTransformToMovingTarget(Transform _trans, Func<Vector3> _get_pos, float _duration, Func<float, float> _ease_func) =>
+			CoroutineLibrary.moveTransformToMovingTarget(_trans, _get_pos, _duration, _ease_func);
+
+		public static IEnumerator scaleTransform(Transform _trans, float _target, float _duration, Func<float, float> _ease_func) => CoroutineLibrary.scaleTransform(_trans, _target, _duration, _ease_func);
+
+		public static IEnumerator shake(Transform _transform, float _duration, float _power) => CoroutineLibrary.shake(_transform, _duration, _power);
+
+		public static IEnumerator countDown(TMP_Text _text, string _before, string _after, int _start_number, int _end_number, float _duration, Func<float, float> _ease) =>
+			CoroutineLibrary.countDown(_text, _before, _after, _start_number, _end_number, _duration, _ease);
 		#endregion
 	}
 }

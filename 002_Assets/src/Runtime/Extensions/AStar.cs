@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GaldeRex.PriorityQueue;
 using GaldeRex.Maybe;
 
 namespace GaldeRex.Extensions.AStar {
+using GaldeRex.PriorityQueue; // inside the namespace, so that it wins over System.Collections.Generic.PriorityQueue (.NET 6+)
 public class AStarSearch {
     public Dictionary<Vector3Int, Vector3Int> came_from { get; private set; } = new Dictionary<Vector3Int, Vector3Int>();
     public Dictionary<Vector3Int, int> cost_so_far { get; private set; } = new Dictionary<Vector3Int, int>();

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using GaldeRex.PriorityQueue;
 using GaldeRex.Maybe;
 
 namespace GaldeRex.Extensions.AStar {
+using GaldeRex.PriorityQueue; // inside the namespace, so that it wins over System.Collections.Generic.PriorityQueue (.NET 6+)
 public class AStarSearch2D {
     public Dictionary<Vector2Int, Vector2Int> came_from { get; private set; } = new Dictionary<Vector2Int, Vector2Int>();
     public Dictionary<Vector2Int, int> cost_so_far { get; private set; } = new Dictionary<Vector2Int, int>();

@@ -5,7 +5,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;
-using GaldeRex.Mono.ExtraComponent;
 using GaldeRex.Coroutines;
 using GaldeRex.Menus;
 using BraleRo;

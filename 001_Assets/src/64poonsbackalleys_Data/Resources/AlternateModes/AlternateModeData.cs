@@ -7,7 +7,6 @@ using UnityEngine;
 using Leads;
 using Save;
 using Visual;
-using GaldeRex.ModularRegistry;
 using GaldeRexLocalisation = BraleRo;
 using Random = System.Random;
 using GaldeRex.Generic;

@@ -1,6 +1,5 @@
 using GaldeRex;
 using GaldeRex.Coroutines;
-using GaldeRex.Experimental;
 using GaldeRex.Extensions.Unity;
 using UnityEngine;
 using UnityEngine.Windows;

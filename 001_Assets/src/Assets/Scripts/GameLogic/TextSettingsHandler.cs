@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using GaldeRex.Constants;
 using GaldeRex.Generic;
 
 using TMPro;

@@ -5,7 +5,6 @@ using System.Linq;
 
 using GaldeRex.Generic;
 using GaldeRex.Maybe;
-using GaldeRex.Params;
 
 using UnityEngine;
 

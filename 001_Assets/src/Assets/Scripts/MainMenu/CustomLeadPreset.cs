@@ -5,14 +5,11 @@ using UnityEngine;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Generic;
 using GaldeRex;
-using GaldeRex.Extensions.Maths;
 using GaldeRex.Save.Json;
 using GaldeRex.UI;
-using GaldeRex.SelectionScreenElements;
 using TMPro;
 
 using CollectionExtension = GaldeRex.Extensions.Collections.CollectionsExtension;
-using MathsExtension = GaldeRex.Extensions.Maths.MathsExtension;
 
 namespace MainMenu
 {

@@ -1,6 +1,5 @@
 using GaldeRex;
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Maths;
 using GaldeRex.Save;
 using GaldeRex.Save.Json;
 using GaldeRex.UI;

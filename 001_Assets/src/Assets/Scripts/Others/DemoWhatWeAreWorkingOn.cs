@@ -6,8 +6,6 @@ using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Unity;
 using TMPro;
 using GaldeRex.Extensions;
-using GaldeRex.Experimental;
-using GaldeRex.Extensions.Localised;
 
 public class DemoWhatWeAreWorkingOn : MonoBehaviour
 {

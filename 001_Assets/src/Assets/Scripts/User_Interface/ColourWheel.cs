@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Extension;
-using GaldeRex.Constants;
 
 
 public class ColourWheel : MenuBase {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GaldeRex.Maybe;
-using GaldeRex.Extensions.Tuple;
-using GaldeRex.Extensions.GameObjects;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.Vector;
 using GaldeRex.Extensions.Random;

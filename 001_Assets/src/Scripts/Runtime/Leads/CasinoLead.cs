@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GaldeRex.Generic;
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Assets.Localisation;
 
 using UnityEngine;
 

@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Range;
 using GaldeRex.Extensions.Random;
-using GaldeRex.Extensions.Maybe;
 using GaldeRex.Maybe;
 using GaldeRex.Generic;
 

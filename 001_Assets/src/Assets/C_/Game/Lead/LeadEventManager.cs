@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
-using GaldeRex.Helpers;
 using GaldeRex.Coroutines;
 
 using Leads;
@@ -20,9 +19,7 @@ using Save;
 using System;
 using Libraries;
 using Localisation;
-using GaldeRex.Serializable.ReferenceToEnum;
 using Visual;
-using GaldeRex.Simplifiers;
 
 public class LeadEventManager : MonoBehaviour
 {

@@ -6,7 +6,6 @@ using Drawing;
 using UnityEngine;
 using UnityEngine.UI;
 using GaldeRex.Coroutines;
-using GaldeRex.Extensions.GameObject;
 using GaldeRex.Extensions.Unity;
 
 using Views;

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ControllerSupport;
 using GaldeRex.Extensions.Vector;
-using GaldeRex.Helpers;
 using Leads;
 using UnityEngine;
 using UnityEngine.UI;

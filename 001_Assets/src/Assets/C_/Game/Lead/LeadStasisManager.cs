@@ -10,7 +10,6 @@ using GaldeRex.Serializable;
 using Leads;
 using Libraries;
 using System;
-using GaldeRex.Helpers;
 using UnityEngine.InputSystem;
 using CaseSelection;
 using Visual;

@@ -1,8 +1,6 @@
 using CaseSelection;
 using DG.Tweening;
 using GestureRecognition;
-using GaldeRex.Extensions.RectTransform;
-using GaldeRex.Helpers;
 using Leads;
 using UnityEngine;
 using Visual;

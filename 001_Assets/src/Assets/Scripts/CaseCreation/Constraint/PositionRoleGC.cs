@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using static CaseCreation.RelationTransitions;
 using GaldeRex.Maybe;
-using GaldeRex.GrgTools.HelpBubble;
 
 namespace CaseCreation
 {

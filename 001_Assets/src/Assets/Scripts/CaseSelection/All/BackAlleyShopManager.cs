@@ -4,7 +4,6 @@ namespace CaseSelection {
   using GaldeRex.Serializable;
   using UnityEngine.UI;
   using GaldeRex.Coroutines;
-  using GaldeRex.Audio.FMOD;
   using Audio;
   using TMPro;
   using System;

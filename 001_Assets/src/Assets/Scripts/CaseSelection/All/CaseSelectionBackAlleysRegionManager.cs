@@ -12,7 +12,6 @@ namespace CaseSelection {
   using GaldeRex.Maybe;
   using GaldeRex.Coroutines;
   using System.Collections;
-  using GaldeRex.Audio.FMOD;
   using Audio;
   using XNode;
   using Localisation;

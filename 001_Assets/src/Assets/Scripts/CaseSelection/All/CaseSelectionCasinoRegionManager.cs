@@ -6,10 +6,8 @@ namespace CaseSelection {
   using GaldeRex.UI;
   using GaldeRex.Coroutines;
   using ControllerSupport;
-  using GaldeRex.Audio.FMOD;
   using Audio;
   using System;
-  using GaldeRex.RuneVariables;
   using TMPro;
 
   using Localisation;

@@ -7,7 +7,6 @@ namespace CaseSelection {
   using GaldeRex.Maybe;
   using GaldeRex.Coroutines;
   using System.Collections;
-  using GaldeRex.Audio.FMOD;
   using Audio;
 
   public class CaseSelectionClockRegionManager : CaseSelectionRegionSpecificManager {

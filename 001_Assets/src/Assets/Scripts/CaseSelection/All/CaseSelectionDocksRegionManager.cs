@@ -7,9 +7,7 @@ namespace CaseSelection {
   using GaldeRex.Maybe;
   using GaldeRex.Coroutines;
   using System.Collections;
-  using GaldeRex.Audio.FMOD;
   using Audio;
-  using GaldeRex.RuneVariables;
 
   public class CaseSelectionDocksRegionManager : CaseSelectionRegionSpecificManager {
     #region Inner

@@ -7,7 +7,6 @@ using GaldeRex.Coroutines;
 using GaldeRex.TextAnimation;
 using GaldeRex.Extensions.Vector;
 using GaldeRex.UI;
-using GaldeRex.Extensions.Color;
 using UnityEngine.EventSystems;
 using TMPro;
 using GaldeRex.Maybe;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using GaldeRex.Collections;
 using GaldeRex.Extensions.String;
 
 using Nodes.Logic;

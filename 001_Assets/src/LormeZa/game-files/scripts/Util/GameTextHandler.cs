@@ -1,6 +1,5 @@
 using GaldeRex.Extensions.String;
 using GaldeRex.Maybe;
-using GaldeRex.UI.String;
 using Localisation;
 using System;
 using System.Collections.Generic;

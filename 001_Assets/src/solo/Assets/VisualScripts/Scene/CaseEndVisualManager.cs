@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GaldeRex.Menus;
 using GaldeRex.Maybe;
-using GaldeRex.Extensions.Color;
 using GaldeRex.Extensions.String;
 
 namespace Visual

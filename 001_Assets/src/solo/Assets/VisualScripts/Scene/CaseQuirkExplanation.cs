@@ -5,9 +5,7 @@ using GaldeRex.Coroutines;
 using GaldeRex.Menus;
 using BraleRo;
 using GaldeRex.PropertyDrawers;
-using GaldeRex.Performance;
 using static GaldeRex.Extensions.Vector.VectorExtensions;
-using GaldeRex.Extensions.Coroutine;
 
 namespace Visual
 {

@@ -1,6 +1,5 @@
 using GaldeRex.Extensions.Vector;
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Array;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Coroutines;
 

@@ -6,7 +6,6 @@ namespace CaseSelection  {
   using UnityEngine;
   using ControllerSupport;
 
-  using GaldeRex.Items;
   using GaldeRex.Extensions.Collections;
 
   public abstract class CaseSelectionRegionSpecificManager : MonoBehaviour {

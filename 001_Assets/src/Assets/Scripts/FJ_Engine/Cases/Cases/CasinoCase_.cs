@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.TransformExtesnion;
 using System;
 using System.Globalization;
 using GaldeRex.Maybe;
@@ -10,9 +9,8 @@ using static LevelEditor.LevelEditorManager;
 using static Roles;
 using static CasinoCardInfo;
 using static RoleClassifications;
-using static GaldeRex.Extensions.StaticHelper;
+using static StaticHelper;
 using static Quirks;
-using static GaldeRex.Extensions.Vector2IntExtensions;
 using static SteamHelper;
 using static GameStats;
 using GaldeRex;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.String;
-using GaldeRex.Extensions.Transform;
 using GaldeRex.Extensions.Vector;
 using GaldeRex.Maybe;
 using GaldeRex.Menus;

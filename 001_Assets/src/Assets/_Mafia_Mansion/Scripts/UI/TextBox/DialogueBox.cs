@@ -1,10 +1,8 @@
 using GaldeRex;
-using GaldeRex.Collections;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 using GaldeRex.Mono;
-using GaldeRex.Mono.Audio;
 using GaldeRex.TextAnimation;
 using BraleRo;
 using System;

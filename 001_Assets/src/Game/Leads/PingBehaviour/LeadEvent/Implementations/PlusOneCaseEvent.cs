@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Data;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Localisation;

@@ -1,4 +1,3 @@
-using GaldeRex.Extensions.Data;
 using System.Collections.Generic;
 using System.Linq;
 using Localisation;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Data;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Localisation;

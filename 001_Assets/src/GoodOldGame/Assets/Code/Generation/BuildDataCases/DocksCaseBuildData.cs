@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using GaldeRex.Extensions.Generic;
 using GaldeRex.Generic;
 using Save;
 using UnityEngine;

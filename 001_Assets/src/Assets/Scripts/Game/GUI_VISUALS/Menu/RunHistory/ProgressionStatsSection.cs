@@ -8,7 +8,6 @@ using GaldeRex.Generic;
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Collections;
 using BraleRo;
-using GaldeRex.Extensions.Strings;
 
 public class ProgressionStatsSection : StatsRegionSection
 {

@@ -10,7 +10,6 @@ using TMPro;
 using GaldeRex.Maybe;
 using GaldeRex.UI;
 using GaldeRex.Menus;
-using GaldeRex.Sounds;
 
 public class RunHistoryManager : MenuBase
 {

@@ -8,7 +8,7 @@ using System.Linq;
 
 using System;
 using UnityEngine.InputSystem;
-using static GaldeRex.Serializable;
+using GaldeRex.Serializable;
 
 namespace Visual {
   public class BackAlleysPouchVisualManager: MonoBehaviour {

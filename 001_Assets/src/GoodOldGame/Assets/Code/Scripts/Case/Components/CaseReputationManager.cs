@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GaldeRex.Extensions.Generic;
 using BraleRo;
 using Leads;
 using LevelEditor;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
-using GaldeRex.Extensions.GameObjectExtensions;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.String;
 

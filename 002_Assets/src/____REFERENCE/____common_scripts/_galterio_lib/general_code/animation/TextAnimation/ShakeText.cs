@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using GaldeRex.Extensions.GameObjectExtensions;
 using GaldeRex.Extensions.Collections;
 using TMPro;
 

@@ -9,7 +9,6 @@ using GaldeRex.Generic;
 using GaldeRex.Extensions.Numbers;
 using GaldeRex.Extensions.Collections;
 using BraleRo;
-using GaldeRex.Extensions.Strings;
 using GaldeRex.UI;
 
 public class PieSlice : MonoBehaviour
