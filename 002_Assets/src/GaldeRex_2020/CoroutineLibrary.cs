@@ -496,6 +496,7 @@ namespace GaldeRex.Coroutines {
 	}
 
 	// Smart type finds it's own way to get there
+	public static IEnumerator rotateTransformSmart(this Transform _trans, float _target, float _duration) => rotateTransformSmart(_trans, _target, _duration, _a => _a);
 	public static IEnumerator rotateTransformSmart(this Transform _trans, float _target, float _duration, Func<float, float> _ease) => rotateTransformSmart(_trans, _target, _duration, _ease, getDeltaTime);
 
 	public static IEnumerator rotateTransformSmart(this Transform _trans, float _target, float _duration, Func<float, float> _ease, Func<float> _delta_time) {
@@ -639,6 +640,7 @@ namespace GaldeRex.Coroutines {
 		_trans.localPosition = _centre + new Vector2(_distance, _end_theta).polarToCartesian();
 	}
 
+	public static IEnumerator moveTransformToMovingTarget(this Transform _trans, Func<Vector3> _get_pos, float _duration) => moveTransformToMovingTarget(_trans, _get_pos, _duration, _a => _a);
 	public static IEnumerator moveTransformToMovingTarget(this Transform _trans, Func<Vector3> _get_pos, float _duration, Func<float, float> _ease_func) => moveTransformToMovingTarget(_trans, _get_pos, _duration, _ease_func, getDeltaTime);
 
 	public static IEnumerator moveTransformToMovingTarget(this Transform _trans, Func<Vector3> _get_pos, float _duration, Func<float, float> _ease_func, Func<float> _delta_time) {

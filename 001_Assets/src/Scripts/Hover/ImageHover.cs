@@ -9,6 +9,7 @@ using static GaldeRex.Maybe.MaybeExtensions;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Extensions.String.StringExtensions;
 using static GaldeRex.Extensions.Unity.UnityExtensions;
+using static GaldeRex.Coroutines.CoroutineExtensions;
 
 namespace Hover {
     public class ImageHover : BaseHover {

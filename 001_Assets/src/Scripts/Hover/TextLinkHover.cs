@@ -16,6 +16,7 @@ using GaldeRex.Coroutines;
 using static GaldeRex.Maybe.MaybeExtensions;
 using GaldeRex.Generic;
 using GaldeRex.Extensions.Unity;
+using static GaldeRex.Coroutines.CoroutineExtensions;
 // TMP_Text := The Text component that has the info
 // int := The index of the character that is the first characterIndex of the link
 using LinkIDInfo = System.ValueTuple<TMPro.TMP_Text, int>;

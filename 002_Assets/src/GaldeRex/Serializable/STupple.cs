@@ -15,6 +15,9 @@ namespace GaldeRex.Serializable {
 			Item2 = _item2;
 		}
 
+		/// <summary> The pair as a value tuple. </summary>
+		public (T1, T2) get() => (Item1, Item2);
+
 		public override string ToString() => $"({Item1}, {Item2})";
 	}
 

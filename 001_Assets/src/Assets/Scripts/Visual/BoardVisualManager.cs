@@ -9,6 +9,7 @@ using GaldeRex.Extensions.Vector;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Coroutines;
 using static GaldeRex.Coroutines.CoroutineLibrary;
+using static GaldeRex.Coroutines.CoroutineExtensions;
 using Visual.Utility;
 using TutorialSystem;
 using ControllerSupport;

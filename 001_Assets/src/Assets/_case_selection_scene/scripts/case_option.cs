@@ -17,6 +17,8 @@ using TMPro;
 using Hit = GameHandler.Hit;
 using GaldeRex.Menus;
 using GaldeRex.UI;
+using GaldeRex.Extensions.Random;
+using GaldeRex.Extensions.String;
 using Visual;
 using GameHandler;
 using GameHandler.Text.Assets;

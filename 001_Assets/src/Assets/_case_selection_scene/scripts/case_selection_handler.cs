@@ -19,6 +19,7 @@ using GaldeRex.UI;
 using GaldeRex.Menus;
 using UnityEngine.InputSystem;
 using GaldeRex.Maybe;
+using GaldeRex.Extensions.Random;
 using Visual;
 using UnityEngine.EventSystems;
 

@@ -6,6 +6,7 @@ using Random = System.Random;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using GaldeRex;
 using GaldeRex.Coroutines;
+using static GaldeRex.Coroutines.CoroutineExtensions;
 
 namespace Visual
 {

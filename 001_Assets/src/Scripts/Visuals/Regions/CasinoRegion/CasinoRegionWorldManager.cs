@@ -8,7 +8,6 @@ using Tutorial;
 using static GameHandler;
 using static UnityEngine.InputSystem.PlayerInput;
 using static UnityEngine.Debug;
-using static GaldeRex.GRGExtensions;
 using UnityEngine.InputSystem;
 using static Tutorial.TutorialReferences;
 using static GaldeRex.Maybe.MaybeExtensions;

@@ -14,6 +14,7 @@ using static Quirks;
 using static SteamHelper;
 using static GameStats;
 using GaldeRex;
+using GaldeRex.Extensions.Random;
 
 public class CasinoCase : Case {
     #region --SET UP--

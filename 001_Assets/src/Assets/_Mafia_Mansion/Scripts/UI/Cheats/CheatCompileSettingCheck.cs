@@ -1,4 +1,4 @@
-using GaldeRex.Mono.CompileSettingsCheck;
+using static GaldeRex.Mono.CompileSettingsCheck;
 using GaldeRex.PropertyDrawers;
 using UnityEngine;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using GaldeRex.Extensions;
 using GaldeRex.Maybe;
+using GaldeRex.Extensions.Random;
 using Save;
 
 public class Barista : CasinoRoleData, IHaveRoleAbility, IHaveAbility
