@@ -2,7 +2,6 @@ using GaldeRex;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Unity;
 using UnityEngine;
-using UnityEngine.Windows;
 
 public class CursorController : MonoBehaviour
 {

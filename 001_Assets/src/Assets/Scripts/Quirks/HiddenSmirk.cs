@@ -3,8 +3,7 @@ using System;
 using UnityEngine;
 using GaldeRex.Maybe;
 using System.Linq;
-using static Leads;
-using static Help.TMPro.SpriteAssetHelpData;
+using Leads;
 
 namespace Quirks
 {

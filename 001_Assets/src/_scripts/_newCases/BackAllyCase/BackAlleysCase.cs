@@ -7,7 +7,6 @@ using GaldeRex.Maybe;
 using UnityEngine;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.Random;
-using UnityEngine.UIElements;
 
 public class BackAlleysCase : Case
 {
@@ -100,7 +99,7 @@ public class BackAlleysCase : Case
     protected override void onArrest(RoleData _arrested_role, List<RoleData> _ordered_roles_for_event_calls)
     {
         pouch.onArrest(board, this, _arrested_role.getAddress());
-        if (_arrested_role.getTrueAlignment() == Alignments.Innocent)
+        if (_arrested_role.getTrueAlignment() == Alignments.GOOD)
         {
             current_health -= 1;
         }

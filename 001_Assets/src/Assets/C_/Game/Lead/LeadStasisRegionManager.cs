@@ -1,5 +1,4 @@
 using CaseSelection;
-using DG.Tweening;
 using GestureRecognition;
 using Leads;
 using UnityEngine;

@@ -10,9 +10,9 @@ using static Roles;
 using static CasinoCardInfo;
 using static RoleClassifications;
 using static StaticHelper;
-using static Quirks;
+using Quirks;
 using static SteamHelper;
-using static GameStats;
+using GameStats;
 using GaldeRex;
 using GaldeRex.Extensions.Random;
 

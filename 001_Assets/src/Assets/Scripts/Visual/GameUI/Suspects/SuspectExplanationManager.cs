@@ -129,7 +129,7 @@ namespace Visual
                     target_position = calculateTargetPosition(_suspect.transform);
                     return;
                }
-               else if (this.current_state == MenuState.closing)
+               else if (this.current_state == MenuState.CLOSING)
                {
                     role_description.text = _explanation;
                     role_description.ForceMeshUpdate();
