@@ -20,6 +20,7 @@ using GaldeRex.Menus;
 using UnityEngine.InputSystem;
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
+using GaldeRex.Extensions.Collections;
 using Visual;
 using UnityEngine.EventSystems;
 

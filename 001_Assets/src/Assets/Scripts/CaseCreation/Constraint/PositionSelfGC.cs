@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Extensions;
 using GaldeRex.Maybe;
+using GaldeRex.Extensions.Collections;
 
 namespace CaseCreation
 {

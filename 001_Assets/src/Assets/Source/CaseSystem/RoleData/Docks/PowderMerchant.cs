@@ -4,6 +4,7 @@ using System.Linq;
 
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
+using GaldeRex.Extensions;
 
 using CaseCreation;
 

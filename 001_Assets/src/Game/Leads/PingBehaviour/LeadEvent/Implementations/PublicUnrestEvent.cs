@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Localisation;
+using GaldeRex.Extensions.Collections;
 
 namespace Leads {
   public class PublicUnresetEvent : LeadEvent {
