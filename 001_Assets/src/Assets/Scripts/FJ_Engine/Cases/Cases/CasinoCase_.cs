@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.TransformExtesnion;
 using System;
 using System.Globalization;
 using GaldeRex.Maybe;
@@ -10,12 +9,12 @@ using static LevelEditor.LevelEditorManager;
 using static Roles;
 using static CasinoCardInfo;
 using static RoleClassifications;
-using static GaldeRex.Extensions.StaticHelper;
+using static StaticHelper;
 using Quirks;
-using static GaldeRex.Extensions.Vector2IntExtensions;
 using static SteamHelper;
 using GameStats;
 using GaldeRex;
+using GaldeRex.Extensions.Random;
 
 public class CasinoCase : Case {
     #region --SET UP--

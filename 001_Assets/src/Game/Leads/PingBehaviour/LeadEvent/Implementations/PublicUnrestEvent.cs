@@ -1,7 +1,7 @@
-using GaldeRex.Extensions.Data;
 using System.Collections.Generic;
 using System.Linq;
 using Localisation;
+using GaldeRex.Extensions.Collections;
 
 namespace Leads {
   public class PublicUnresetEvent : LeadEvent {
