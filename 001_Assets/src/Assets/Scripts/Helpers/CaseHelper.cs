@@ -2841,7 +2841,7 @@ public static class CaseHelper
         }
     }
 
-    public static System.Collections.Generic.List<CasinoCard> getCards (System.Collections.Generic.List<CasinoCard> _drawn, GaldeRex.Maybe.Maybe<CasinoCardInfo.Suit> _suit)
+    public static System.Collections.Generic.List<CasinoCard> getCards (this System.Collections.Generic.List<CasinoCard> _drawn, GaldeRex.Maybe.Maybe<CasinoCardInfo.Suit> _suit)
     {
         if (!_suit.is_some) {
             return getCards (_drawn);               
@@ -2856,7 +2856,7 @@ public static class CaseHelper
             , _suit);
     }
 
-    public static System.Collections.Generic.List<CasinoCard> getCards (System.Collections.Generic.List<CasinoCard> _drawn)
+    public static System.Collections.Generic.List<CasinoCard> getCards (this System.Collections.Generic.List<CasinoCard> _drawn)
     {
         return getCards(_i => _drawn.Any(_c => _c.info == _i) == false
             , CasinoCardInfo.Suit.DIAMONDS, CasinoCardInfo.Suit.CLUBS, CasinoCardInfo.Suit.HEARTS, CasinoCardInfo.Suit.SPADES);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Logic;
 using System;
 using GaldeRex.Maybe;
 

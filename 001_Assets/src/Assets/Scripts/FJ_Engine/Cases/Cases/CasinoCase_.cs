@@ -241,7 +241,7 @@ public class CasinoCase : Case {
     /// <param name="_arrested_role">The role that was arrested</param>
     /// <param name="_ordered_roles_for_event_calls">The case board sorted by priority for Event Calls</param>
     protected override void onArrest(RoleData _arrested_role, List<RoleData> _ordered_roles_for_event_calls) {
-        int costs = _arrested_role.getTrueAlignment() == Alignment.GOOD ? arrest_cost : 0;
+        int costs = _arrested_role.getTrueAlignment() == Alignments.GOOD ? arrest_cost : 0;
         for (int i = 0; i < _ordered_roles_for_event_calls.Count; ++i) {
             if (_ordered_roles_for_event_calls[i] is IAmCasinoRole r)
                 costs = Mathf.Max(0, r.fetchArrestCost(_arrested_role.getAddress(), costs, board, getPayload() as CasinoCaseActionPayload));

@@ -1,5 +1,3 @@
-using Cases;
-using Cases.Casino;
 using System;
 using UnityEngine;
 using GaldeRex.Maybe;
@@ -77,7 +75,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(1, 2)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 1);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 1.maybe());
     }
 
     public static Case createOfficeTutorial2(System.Random _rng, int _reputation = 5) {
@@ -94,7 +92,7 @@ public static class TutorialHelper {
         var _locDatas = new List<LocationData>{
             new CrimeScene(_rng, new Vector2Int(0, 2)),
         };
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 2);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 2.maybe());
     }
 
     public static Case createOfficeTutorial3(System.Random _rng, int _reputation = 5) {
@@ -123,7 +121,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(1, 0)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 3);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 3.maybe());
     }
 
     public static Case createOfficeTutorial4(System.Random _rng, int _reputation = 5) {
@@ -146,7 +144,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(1, 1)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 4);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 4.maybe());
     }
 
     public static Case createOfficeTutorial5(System.Random _rng, int _reputation = 5) {
@@ -174,7 +172,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(0, 1)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 5);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 5.maybe());
     }
 
     public static Case createOfficeTutorial6(System.Random _rng, int _reputation = 5) {
@@ -214,7 +212,7 @@ public static class TutorialHelper {
             {RoleClassifications.UNDERLING, 2},
             {RoleClassifications.TRAITOR, 0}
         };
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, _day, _alignmentCounts);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, _day.maybe(), _alignmentCounts);
     }
 
     public static Case createOfficeTutorial7(System.Random _rng, int _reputation = 5) {
@@ -258,7 +256,7 @@ public static class TutorialHelper {
         
         _locDatas.Add(_clockTower);
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 7);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 7.maybe());
     }
 
     public static Case createOfficeTutorial8(System.Random _rng, int _reputation = 5) {
@@ -286,7 +284,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(1, 1)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 8);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 8.maybe());
     }
     
     
@@ -322,7 +320,7 @@ public static class TutorialHelper {
             new Docks(_rng, new Vector2Int(0, 0)),
         };
         
-        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 1);
+        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 1.maybe());
     }
     
     public static DocksCase createDockTutorial2(System.Random _rng, int _reputation = 5) {
@@ -350,7 +348,7 @@ public static class TutorialHelper {
             new Docks(_rng, new Vector2Int(1, 2)),
         };
          
-        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 2);
+        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 2.maybe());
     }
     
     public static DocksCase createDockTutorial3(System.Random _rng, int _reputation = 5) {
@@ -376,7 +374,7 @@ public static class TutorialHelper {
             new Docks(_rng, new Vector2Int(1, 2)),
         };
         
-        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 3);
+        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 3.maybe());
     }
     
     public static DocksCase createDockTutorial4(System.Random _rng, int _reputation = 5) {
@@ -414,7 +412,7 @@ public static class TutorialHelper {
             new NavalMine(_rng, new Vector2Int(1, 2))
         };
         
-        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 4);
+        return new DocksCase(_size, _evidence, _days, _rolesInGame, _faceDatas, _locDatas, 4.maybe());
     }
     
     /*
@@ -450,7 +448,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(2, 0)),
         };
         
-        return new CasinoCase(_size, _chip, _lossRatio, _card, _rolesInGame, _faceDatas, _locDatas, 1, null);
+        return new CasinoCase(_size, _chip, _lossRatio, _card, _rolesInGame, _faceDatas, _locDatas, 1.maybe(), null);
     }
 
     
@@ -489,7 +487,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(0, 1)),
         };
         
-        return new CasinoCase(_size, _chip, _lossRatio, _card, _rolesInGame, _faceDatas, _locDatas, 3, null);
+        return new CasinoCase(_size, _chip, _lossRatio, _card, _rolesInGame, _faceDatas, _locDatas, 3.maybe(), null);
     }
     /*
      * =============================================
@@ -519,7 +517,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(0, 0)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 2);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 2.maybe());
     }
 
     public static Case dep_createTutorial6(System.Random _rng, int _reputation = 5) {
@@ -559,7 +557,7 @@ public static class TutorialHelper {
             {RoleClassifications.TRAITOR, 0}
         };
         
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, _day, _alignmentCounts);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, _day.maybe(), _alignmentCounts);
     }
 
     public static Case dep_createTutorial7(System.Random _rng, int _reputation = 5) {
@@ -589,7 +587,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(0, 2)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 7);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 7.maybe());
     }
 
     public static Case dep_createOfficeTutorial7(System.Random _rng, int _reputation = 5) {
@@ -630,7 +628,7 @@ public static class TutorialHelper {
             {RoleClassifications.TRAITOR, 0}
         };
         
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, _day, _alignmentCounts);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, _day.maybe(), _alignmentCounts);
     }
 
     public static Case dep_createOfficeTutorial10(System.Random _rng, int _reputation = 5) {
@@ -660,7 +658,7 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(0, 2)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 7);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, 7.maybe());
     }
 
     public static Case createTestCase(System.Random _rng, int _reputation = 5) {
@@ -742,6 +740,6 @@ public static class TutorialHelper {
             new CrimeScene(_rng, new Vector2Int(2, 0)),
         };
 
-        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas);
+        return new ClockCase(_size, _evidence, _rolesInGame, _faceDatas, _locDatas, new Maybe<int>());
     }
 }

@@ -88,7 +88,7 @@ namespace CaseCreation {
 				if (!positioned_locations.Any((_l) => _l.data==location)) {
 					Vector2Int pos=available_positions[0];
 					available_positions.RemoveAt(0);
-					positioned_locations.Add(new BoardMarker<LocationTypes>(location, pos));
+					positioned_locations.Add(new BoardMarker<LocationTypes>(location, pos, false));
 				}
 			}
 			

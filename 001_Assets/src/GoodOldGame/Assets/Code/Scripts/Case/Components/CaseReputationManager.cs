@@ -44,7 +44,7 @@ public class CaseReputationManager : IAmLocalised
     {
         if (!_arrested_role.getIsArrested()) return;
 
-        if (_arrested_role.getTrueAlignment() == RoleClassifications.INNOCENT)
+        if (_arrested_role.getTrueAlignment() == Alignments.GOOD)
         {
             int additional_losses = CaseHelper.getRolesInPlay(_board).Values.Any(_e =>
                 _e.role == Roles.S_LAWYER && _e.getIsInvestigated() && !_e.getIsDead() && !_e.getIsArrested())
