@@ -449,6 +449,7 @@ public abstract partial class Case
     }
 
     public CaseSnapshot killAddress(int _address, RoleData _killer) => killAddress(_address, _killer.maybe());
+    public CaseSnapshot killAddress<T>(int _address, Maybe<T> _killer) where T : RoleData => killAddress(_address, _killer.fmap(_k => (RoleData)_k));
     public virtual CaseSnapshot killAddress(int _address, Maybe<RoleData> _killer)
     {
         List<RoleData> _ordered_roles = CaseHelper.getOrderdRolesForEventCalls(board);

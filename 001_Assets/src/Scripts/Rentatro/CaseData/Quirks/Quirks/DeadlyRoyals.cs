@@ -43,7 +43,7 @@ namespace Quirks
                                                                           Mathf.Min(potential_killed.Count,
                                                                                     face_count)) )
             {
-                _case.killAddress(r.getAddress());
+                _case.killAddress(r.getAddress(), new Maybe<RoleData>());
             }
         }
     }
