@@ -27,6 +27,13 @@ namespace UnityEngine.EventSystems
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData _event_data); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData _event_data); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData _event_data); }
+	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData _event_data); }
+	public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData _event_data); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData _event_data); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData _event_data); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData _event_data); }
+	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData _event_data); }
+	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData _event_data); }
 
 	public class AbstractEventData
 	{
@@ -38,8 +45,14 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData : AbstractEventData
 	{
-		public BaseEventData(EventSystem _event_system) { }
-		public GameObject selectedObject { get; set; }
+		readonly EventSystem m_event_system;
+		public BaseEventData(EventSystem _event_system) { m_event_system = _event_system; }
+		/// The event system's selection: setting it selects the object.
+		public GameObject selectedObject
+		{
+			get => m_event_system != null ? m_event_system.currentSelectedGameObject : null;
+			set { if (m_event_system != null) m_event_system.SetSelectedGameObject(value, this); }
+		}
 	}
 
 	public class PointerEventData : BaseEventData

@@ -19,6 +19,8 @@ using GaldeRex.UI;
 using GaldeRex.Menus;
 using UnityEngine.InputSystem;
 using GaldeRex.Maybe;
+using GaldeRex.Extensions.Random;
+using GaldeRex.Extensions.Collections;
 using Visual;
 using UnityEngine.EventSystems;
 

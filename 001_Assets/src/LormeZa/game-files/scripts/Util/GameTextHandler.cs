@@ -1,6 +1,5 @@
 using GaldeRex.Extensions.String;
 using GaldeRex.Maybe;
-using GaldeRex.UI.String;
 using Localisation;
 using System;
 using System.Collections.Generic;
@@ -61,7 +60,7 @@ public class GameTextHandler : BraleRo.IAmLocalised
 
 	public string getQuirkNameColoured(CaseQuirks _quirk)
 	{
-		CaseQuirkData caseQuirkData = CaseQuirkHelper.createQuirk(_quirk);
+		Quirks.CaseQuirkData caseQuirkData = CaseQuirkHelper.createQuirk(_quirk);
 		return caseQuirkData.name.colour(quirks_visual_data.text_colour).bold();
 	}
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GaldeRex.Menus;
 using GaldeRex.Maybe;
-using GaldeRex.Extensions.Color;
 using GaldeRex.Extensions.String;
 
 namespace Visual
@@ -114,7 +113,7 @@ namespace Visual
                 case_end_title_text.fontStyle = FontStyles.Bold;
 
                 //Change text to lower contrast material for the correct langauge
-                if(BraleRoHandler.instance.current_language == Languages.English)
+                if(BraleRoHandler.instance.current_language == Languages.ENGLISH)
                     case_end_title_text.fontMaterial = english_loss_mat;
                 else
                     case_end_title_text.fontMaterial = other_loss_mat;

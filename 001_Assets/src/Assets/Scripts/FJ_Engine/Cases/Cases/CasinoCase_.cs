@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.TransformExtesnion;
 using System;
 using System.Globalization;
 using GaldeRex.Maybe;
@@ -10,12 +9,12 @@ using static LevelEditor.LevelEditorManager;
 using static Roles;
 using static CasinoCardInfo;
 using static RoleClassifications;
-using static GaldeRex.Extensions.StaticHelper;
+using static StaticHelper;
 using Quirks;
-using static GaldeRex.Extensions.Vector2IntExtensions;
 using static SteamHelper;
 using GameStats;
 using GaldeRex;
+using GaldeRex.Extensions.Random;
 
 public class CasinoCase : Case {
     #region --SET UP--
@@ -241,7 +240,7 @@ public class CasinoCase : Case {
     /// <param name="_arrested_role">The role that was arrested</param>
     /// <param name="_ordered_roles_for_event_calls">The case board sorted by priority for Event Calls</param>
     protected override void onArrest(RoleData _arrested_role, List<RoleData> _ordered_roles_for_event_calls) {
-        int costs = _arrested_role.getTrueAlignment() == Alignment.GOOD ? arrest_cost : 0;
+        int costs = _arrested_role.getTrueAlignment() == Alignments.GOOD ? arrest_cost : 0;
         for (int i = 0; i < _ordered_roles_for_event_calls.Count; ++i) {
             if (_ordered_roles_for_event_calls[i] is IAmCasinoRole r)
                 costs = Mathf.Max(0, r.fetchArrestCost(_arrested_role.getAddress(), costs, board, getPayload() as CasinoCaseActionPayload));

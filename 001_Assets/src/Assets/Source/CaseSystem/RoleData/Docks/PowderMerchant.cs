@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using GaldeRex.Maybe;
-using GaldeRex.Extensions.Generic;
 using GaldeRex.Extensions.Random;
+using GaldeRex.Extensions;
 
 using CaseCreation;
 
