@@ -244,7 +244,7 @@ public class DocksRegionStatev0_5_19 : RegionStatev0_5_19 {
 /// <summary> The current state/stats of the player's game </summary>
 public class GameState {
     /// <summary> Tutorial case data (case,option) - Will be none when not in the tutorial </summary>
-    public Maybe<(CaseType, int)> tutorial_case = new Maybe<(CaseType, int)>();
+    public Maybe<(CaseType case_type, int tutorial_level)> tutorial_case = new Maybe<(CaseType, int)>();
     public GameStats.RunStats run_stats;
     public Regions current_region;
     public bool in_lead;

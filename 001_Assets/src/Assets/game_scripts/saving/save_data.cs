@@ -45,7 +45,7 @@ namespace Save
         public Maybe<LinesSave> lines_data = new Maybe<LinesSave>();
         public Maybe<StringSave> strings_data = new Maybe<StringSave>();
 
-        public Maybe<STupple<Save.AlternateModes.AlternateModeTypes, string>> alt_mode;
+        public Maybe<STupple<AlternateModes.AlternateModeTypes, string>> alt_mode;
 
         public SaveData(string _scene, GameState _state)
             : base(_scene)

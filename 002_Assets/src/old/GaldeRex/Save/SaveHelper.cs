@@ -19,18 +19,18 @@ namespace Save
 			SAFE,
 		}
 
-		public static bool isSaveVersionSafe(string _version_number, string _earliest_safe_verion = "current")
+		public static bool isSaveVersionSafe(this string _version_number, string _earliest_safe_verion = "current")
 		{
 			return SaveHelper.getSaveVersionState(_version_number, _earliest_safe_verion, _earliest_safe_verion) == SaveVersionState.SAFE;
 		}
 
 		//If version invalid then user needs to be warned or the save needs to be changed in some way, such as adding defaults.
-		public static bool isSaveVersionInvalid(string _version_number, string _earliest_valid_version = "current")
+		public static bool isSaveVersionInvalid(this string _version_number, string _earliest_valid_version = "current")
 		{
 			return SaveHelper.getSaveVersionState(_version_number, _earliest_valid_version, "current") == SaveVersionState.INVALID;
 		}
 
-		public static SaveVersionState getSaveVersionState(string _version_number, string _earliest_valid_version = "current", string _earliest_safe_version = "current")
+		public static SaveVersionState getSaveVersionState(this string _version_number, string _earliest_valid_version = "current", string _earliest_safe_version = "current")
 		{
 			string earliest_valid_version = _earliest_valid_version == "current" ? Application.version : _earliest_valid_version;
 			string earliest_safe_version = _earliest_safe_version == "current" ? Application.version : _earliest_safe_version;

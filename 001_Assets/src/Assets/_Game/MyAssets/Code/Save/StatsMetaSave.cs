@@ -38,6 +38,8 @@ namespace Save
 
         public Difficulty difficulty;
 
+        public GameMetaData() : this(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(1, 0) } }) { }
+
         public GameMetaData(Dictionary<Regions, RegionProgressionSaveData> _prog)
         {
             region_progression = _prog.makeSerializable();
