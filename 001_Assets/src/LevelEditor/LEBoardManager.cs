@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GaldeRex;
-using HeXSL;
 using UnityEngine.EventSystems;
 using GaldeRex.Maybe;
 

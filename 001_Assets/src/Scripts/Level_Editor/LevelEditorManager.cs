@@ -2,7 +2,6 @@ using CaseCreation;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 using GaldeRex.Save;
-using Main;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,6 @@ using GaldeRex;
 using GaldeRex.Extensions.Maths;
 using GaldeRex.Save.Json;
 using GaldeRex.UI;
-using GaldeRex.SelectionScreenElements;
 using TMPro;
 
 using CollectionExtension = GaldeRex.Extensions.Collections.CollectionsExtension;

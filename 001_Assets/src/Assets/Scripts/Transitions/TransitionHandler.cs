@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using GaldeRex.Coroutines;
-using GaldeRex.Constants;
 using GaldeRex.Mono;
 using Audio;
 

@@ -11,17 +11,12 @@ using GaldeRex.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
-using StaticHelper = GameHandler.RoleHelper;
 using TMPro;
 
-using Hit = GameHandler.Hit;
 using GaldeRex.Menus;
 using GaldeRex.UI;
 using Visual;
-using GameHandler;
-using GameHandler.Text.Assets;
-using GameHandler.Localisation;
-using GameHandler.Text;
+using static GameHandler;
 
 namespace CaseSelection
 {

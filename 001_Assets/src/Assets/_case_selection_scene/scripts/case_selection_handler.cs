@@ -13,7 +13,6 @@ using GaldeRex.Extensions;
 using GaldeRex.Serializable;
 using GaldeRex.Generic;
 
-using StaticHelper = GameHandler.RoleHelper;
 
 using GaldeRex.UI;
 using GaldeRex.Menus;
@@ -23,7 +22,6 @@ using Visual;
 using UnityEngine.EventSystems;
 
 
-using Hit = GameHandler.Hit;
 
 namespace CaseSelection
 {

@@ -1,6 +1,6 @@
 using System;
 
-using GameHandler;
+using static GameHandler;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions;
 using GaldeRex.Maybe;

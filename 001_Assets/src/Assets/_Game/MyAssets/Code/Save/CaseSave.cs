@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Structure;
-using GaldeRex.Helpers;
 using GaldeRex.Maybe;
 using GaldeRex.Serializable;
 using Leads;

@@ -1,5 +1,4 @@
 using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Structure;
 using GaldeRex.Serializable;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using GaldeRex.Extensions.Structure;
 using GaldeRex.Maybe;
 using Save;
 

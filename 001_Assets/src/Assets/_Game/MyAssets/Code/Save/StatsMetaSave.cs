@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GaldeRex.Extensions.Structure;
 using GaldeRex.Serializable;
 using Save;
 using UnityEngine;
