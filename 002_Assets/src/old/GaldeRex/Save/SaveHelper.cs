@@ -1,4 +1,3 @@
-using GaldeRex.Levels;
 
 
 using System.Linq;
