@@ -20,7 +20,7 @@ namespace Save {
         public List<Roles> prime_suspects_won = new List<Roles>();
 
         public SerializableDictionary<AlternateModes.AlternateModeTypes, AlternateModes.AlternateModeStatsData>
-            alt_modes_stats;
+            alt_modes_stats = new SerializableDictionary<AlternateModes.AlternateModeTypes, AlternateModes.AlternateModeStatsData>();
 
         public GameStats.RunStats Combined {
             get {
@@ -182,7 +182,9 @@ namespace Save {
         public CaseStatsSaveData(GameStats.CaseStats _stats) {
             investigated = _stats.investigated.makeSerializable();
             arrested = _stats.arrested.makeSerializable();
+            arrested_align = _stats.arrested_align.makeSerializable();
             died = _stats.died.makeSerializable();
+            died_align = _stats.died_align.makeSerializable();
             ability_used = _stats.ability_used.makeSerializable();
 
             region_data = _stats.getRegionSaveData();

@@ -100,7 +100,8 @@ namespace Save
 
                 }
 
-                save_data.value.onLoaded();
+                if (save_data.is_some)
+                    save_data.value.onLoaded();
 
                 return save_data.is_some;
             }
