@@ -15,6 +15,8 @@ using TMPro;
 
 using GaldeRex.Menus;
 using GaldeRex.UI;
+using GaldeRex.Extensions.Random;
+using GaldeRex.Extensions.String;
 using Visual;
 using static GameHandler;
 
