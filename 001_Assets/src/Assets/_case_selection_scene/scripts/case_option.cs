@@ -11,19 +11,14 @@ using GaldeRex.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
-using StaticHelper = GameHandler.RoleHelper;
 using TMPro;
 
-using Hit = GameHandler.Hit;
 using GaldeRex.Menus;
 using GaldeRex.UI;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Extensions.String;
 using Visual;
-using GameHandler;
-using GameHandler.Text.Assets;
-using GameHandler.Localisation;
-using GameHandler.Text;
+using static GameHandler;
 
 namespace CaseSelection
 {
