@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using CaseCreation;
 
 public class BigBlind : CasinoRoleData
 {

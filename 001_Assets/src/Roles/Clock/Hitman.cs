@@ -68,14 +68,14 @@ public class Hitman : ClockRoleData
             if (case_ref.hasMarkerQuirk(CaseQuirks.DEADLY_AIM))
             {
                 random_target = roles.getRandomElementFromList(random).getAddress();
-                _board = case_ref.killAddress(random_target, this.maybe()).board;
+                _board = case_ref.killAddress(random_target, this.maybe<RoleData>()).board;
             }
             else
             {
                 random_target = roles.Select(_e => (_e, CaseHelper.getClassificationFromRoleType(_e.role) == RoleClassifications.INNOCENT || CaseHelper.getClassificationFromRoleType(_e.role) == RoleClassifications.MEDDLER ? 20 :
                                                                                                                                       CaseHelper.getClassificationFromRoleType(_e.role) == RoleClassifications.UNDERLING ? 5 : 1 ))
                                                       .ToList().weightedChoose(random).value.getAddress();
-                _board = case_ref.killAddress(random_target, this.maybe()).board;
+                _board = case_ref.killAddress(random_target, this.maybe<RoleData>()).board;
             }
 
             

@@ -7,6 +7,7 @@ using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
 
 using Save;
+using CaseCreation;
 
 public class SerialKiller : ClockRoleData
 {
@@ -93,7 +94,7 @@ public class SerialKiller : ClockRoleData
 
             RoleData target = possible_targets.getRandomElementFromList(random);
 
-            case_ref.killAddress(target.getAddress(), this.maybe());
+            case_ref.killAddress(target.getAddress(), this.maybe<RoleData>());
 
             killed_targets.Add(target.getAddress());
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Maybe;
+using CaseCreation;
 
 public class IneptCadet : DocksRoleData
 {

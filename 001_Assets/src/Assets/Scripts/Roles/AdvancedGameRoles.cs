@@ -7,6 +7,7 @@ using GaldeRex.Extensions;
 using Save;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
+using CaseCreation;
 
 public class Submariner : DocksRoleData
 {

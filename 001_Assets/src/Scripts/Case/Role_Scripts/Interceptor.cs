@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GaldeRex.Maybe;
 using UnityEngine;
 using Save;
+using CaseCreation;
 
 public class Interceptor : RoleData
 {

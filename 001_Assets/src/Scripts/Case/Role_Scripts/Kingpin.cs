@@ -5,6 +5,7 @@ using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
 using Save;
 using UnityEngine;
+using CaseCreation;
 
 public class Kingpin : RoleData
 {

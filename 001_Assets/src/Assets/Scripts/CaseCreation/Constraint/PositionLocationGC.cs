@@ -4,7 +4,6 @@ using GaldeRex.Maybe;
 using GaldeRex.Extensions;
 using System.Linq;
 using UnityEngine;
-using static CaseCreation.ConstraintTransitions;
 
 namespace CaseCreation
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static CaseCreation.RelationTransitions;
 using GaldeRex.Maybe;
-using GaldeRex.GrgTools.HelpBubble;
 
 namespace CaseCreation
 {

@@ -6,6 +6,7 @@ using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
 using Random = System.Random;
+using CaseCreation;
 
 public class Detractor : RoleData
 {

@@ -5,6 +5,7 @@ using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
 using Random = System.Random;
+using CaseCreation;
 
 public class Mole : RoleData
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using UnityEngine;
+using CaseCreation;
 
 public class Hipster : RoleData
 {

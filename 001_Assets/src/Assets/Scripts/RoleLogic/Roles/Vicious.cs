@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using UnityEngine;
+using CaseCreation;
 
 public class Vicious : RoleData
 {

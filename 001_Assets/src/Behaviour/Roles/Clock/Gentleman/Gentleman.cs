@@ -7,6 +7,7 @@ using GaldeRex.Serializable;
 using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
+using CaseCreation;
 
 public class Gentleman : ClockRoleData {
 

@@ -7,6 +7,7 @@ using Save;
 
 using System;
 using System.Collections.Generic;
+using CaseCreation;
 
 /// <summary>
 /// Role Card for the Casino - <see cref="Roles.DEBT_COLLECTOR"/>

@@ -90,7 +90,7 @@ public class Clutz : RoleData {
             .ToList()
             .getRandomElementFromList(random).Value;
         
-        case_ref.killAddress(kill_target.getAddress(), this.maybe());
+        case_ref.killAddress(kill_target.getAddress(), this.maybe<RoleData>());
         killed_target = kill_target.getAddress();
     }
 }

@@ -7,6 +7,7 @@ using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
 using Random = System.Random;
+using CaseCreation;
 
 public class Extravert : RoleData {
     public Extravert(RoleDataSave _save, Maybe<RoleInfoSave> _info, Maybe<RoleDataSave> _disguise, Random _random, Func<RoleDataSave, RoleData> _from_save) : base(_save, _info, _disguise, _random, _from_save) { }

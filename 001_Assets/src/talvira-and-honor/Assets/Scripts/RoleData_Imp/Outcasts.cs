@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using CaseCreation;
 
 public class CostumeMaker : RoleData
 {

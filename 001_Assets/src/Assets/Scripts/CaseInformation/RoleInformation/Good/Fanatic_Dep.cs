@@ -57,7 +57,7 @@ public class Fanatic_dep : RoleData
     {
         if (_arrested_address == fanatic_num && !has_bad_info && !getIsDead() && !getIsArrested())
         {
-            _board = case_ref.killAddress(address, this.maybe()).board;
+            _board = case_ref.killAddress(address, this.maybe<RoleData>()).board;
         }
         return base.onArrestAction(_board, _payload, _arrested_address);
     }
@@ -72,7 +72,7 @@ public class Fanatic_dep : RoleData
 
         if (_murdered_address == fanatic_num && !has_bad_info && !getIsDead() && !getIsArrested())
         {
-            _board = case_ref.killAddress(address, this.maybe()).board;
+            _board = case_ref.killAddress(address, this.maybe<RoleData>()).board;
         }
         return base.onKillAction(_board, _payload, _murdered_address, _killer);
     }

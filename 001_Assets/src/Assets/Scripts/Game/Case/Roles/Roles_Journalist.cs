@@ -7,6 +7,7 @@ using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
 using static Localisation.LocalisationHelper;
+using CaseCreation;
 
 public class GoodCop : RoleData, IHaveRoleAbility
 {
@@ -73,8 +74,7 @@ public class GoodCop : RoleData, IHaveRoleAbility
             RoleGenerationMarkers.HAS_ABILITY,
             new InPlayRequireRoleGC(
                 Roles.BAD_COP,
-                DisguiseConstraintType.ALWAYS_IGNORE,
-                suspect_needed: true
+                DisguiseConstraintType.ALWAYS_IGNORE
             )
         );
 

@@ -5,6 +5,7 @@ using GaldeRex.Extensions.Random;
 using UnityEngine;
 using GaldeRex.Maybe;
 using Save;
+using CaseCreation;
 
 public class Milkman_v2 : ClockRoleData
 {

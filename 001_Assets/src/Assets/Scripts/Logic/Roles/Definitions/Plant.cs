@@ -77,7 +77,7 @@ public class Plant : ClockRoleData
         available.shuffle(random);
 
         RoleData alias = CaseHelper.createRole(available[0].getVisualRole().role, address, board_position, random,
-            this.maybe());
+            this.maybe<RoleData>());
 
         alias.setTainted(true);
 

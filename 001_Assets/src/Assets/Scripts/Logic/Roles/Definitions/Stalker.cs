@@ -4,6 +4,7 @@ using UnityEngine;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Save;
+using CaseCreation;
 
 public class Stalker : RoleData, IHaveRoleAbility
 {
@@ -91,7 +92,7 @@ public class Stalker : RoleData, IHaveRoleAbility
         {
             if (roleData.getIsTainted() || random.Next(0, 100) <= default_kill_chance)
             {
-                case_ref.killAddress(visualRole.getAddress(), this.maybe());
+                case_ref.killAddress(visualRole.getAddress(), this.maybe<RoleData>());
             }
         }
 

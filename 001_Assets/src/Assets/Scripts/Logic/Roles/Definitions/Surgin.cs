@@ -84,7 +84,7 @@ public class Surgin : ClockRoleData
 
                     victim = victims.getRandomElementFromList(random).getAddress();
 
-                    return case_ref.killAddress(victim, this.maybe()).board;
+                    return case_ref.killAddress(victim, this.maybe<RoleData>()).board;
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GaldeRex.Maybe;
 using UnityEngine;
+using CaseCreation;
 
 public class Mutt : CasinoRoleData {
 	private CasinoCardInfo left_card;

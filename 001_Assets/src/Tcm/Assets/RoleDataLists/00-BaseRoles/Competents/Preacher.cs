@@ -41,9 +41,7 @@ public class Preacher : RoleData
 
     public override RoleGenerationConstraints getGenerationConstraints()
     => new RoleGenerationConstraints(new SuspectRequireRoleGC(RoleClassifications.TRAITOR,
-                                                              2,
-                                                              ignore_applies_to_self: true,
-                                                              exclude_truth: true));
+                                                              2));
 
     public override Roles role => Roles.PREACHER;
     public override Roles reveal_as => override_reveal_as;

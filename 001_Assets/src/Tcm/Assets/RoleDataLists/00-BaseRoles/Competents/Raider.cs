@@ -62,7 +62,7 @@ public class Raider : RoleData
     public override string credits => "Community Designer One";
 
     public override RoleGenerationConstraints getGenerationConstraints()
-    => new RoleGenerationConstraints(new InPlayRequireRoleGC(_r => CaseHelper.createEmptyRole(_r).getHasRoleAbility(), new RequirementEEB(RoleGenerationMarkers.HAS_ABILITY), 1, DisguiseConstraintType.ALWAYS_IGNORE, ignore_applies_to_self: true));
+    => new RoleGenerationConstraints(new InPlayRequireRoleGC(_r => CaseHelper.createEmptyRole(_r).getHasRoleAbility(), new RequirementEEB(RoleGenerationMarkers.HAS_ABILITY), 1, DisguiseConstraintType.ALWAYS_IGNORE));
 
     protected override DisguiseCharacteristics generateDisguiseCharacteristics(Case _case_ref)
     => CaseHelper.getGoodDisguise(DisguiseTarget.SUSPECTED);
@@ -88,7 +88,7 @@ public class Raider : RoleData
     => throw new System.NotImplementedException();
 
     public override string getTruthString()
-    => (killed_targets.Count > 0 ? killed_targets.killedManyLocalised() + "\n" : "") + base.getTruthString();
+    => (killed_targets.Count > 0 ? TextHelper.killedManyLocalised(killed_targets) + "\n" : "") + base.getTruthString();
 
     public override bool has_truth_hover_focus => killed_targets.Count > 0;
 

@@ -62,7 +62,7 @@ public class Strangler : RoleData
     public override bool hasInfo => false;
 
     public override RoleGenerationConstraints getGenerationConstraints()
-    => new RoleGenerationConstraints(new SuspectRequireRoleGC(_r => CaseHelper.getClassificationFromRoleType(_r) == RoleClassifications.INNOCENT && CaseHelper.createEmptyRole(_r).getHasRoleAbility(), new RequirementEEB(RoleGenerationMarkers.HAS_ABILITY), 1, ignore_applies_to_self: true));
+    => new RoleGenerationConstraints(new SuspectRequireRoleGC(_r => CaseHelper.getClassificationFromRoleType(_r) == RoleClassifications.INNOCENT && CaseHelper.createEmptyRole(_r).getHasRoleAbility(), new RequirementEEB(RoleGenerationMarkers.HAS_ABILITY), 1));
 
     protected override DisguiseCharacteristics generateDisguiseCharacteristics(Case _case_ref)
     {
@@ -83,7 +83,7 @@ public class Strangler : RoleData
         {
             if(random.Next(0, 2) == 1)
             {
-                case_ref.killAddress(address, this.maybe());
+                case_ref.killAddress(address, this.maybe<RoleData>());
                 killed.Add(address);
             }
         }
@@ -94,7 +94,7 @@ public class Strangler : RoleData
     => throw new System.NotImplementedException();
 
     public override string getTruthString()
-    => (killed.Count > 0 ? killed.killedManyLocalised() + "\n" : "") + base.getTruthString();
+    => (killed.Count > 0 ? TextHelper.killedManyLocalised(killed) + "\n" : "") + base.getTruthString();
 
     public override bool has_truth_hover_focus => killed.Count > 0;
 

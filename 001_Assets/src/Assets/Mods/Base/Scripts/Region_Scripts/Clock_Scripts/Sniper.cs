@@ -5,6 +5,7 @@ using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
+using CaseCreation;
 
 public class Sniper : ClockRoleData
 {

@@ -4,6 +4,7 @@ using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
+using CaseCreation;
 
 public class Squid : DocksRoleData
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using GaldeRex.Extensions.Random;
+using CaseCreation;
 
 public class Enthusiast : BackAlleyRoleData
 {

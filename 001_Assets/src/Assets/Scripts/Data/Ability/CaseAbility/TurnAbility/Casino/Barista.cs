@@ -5,6 +5,7 @@ using UnityEngine;
 using GaldeRex.Extensions;
 using GaldeRex.Maybe;
 using Save;
+using CaseCreation;
 
 public class Barista : CasinoRoleData, IHaveRoleAbility, IHaveAbility
 {
