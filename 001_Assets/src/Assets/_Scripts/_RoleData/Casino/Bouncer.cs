@@ -104,7 +104,7 @@ public class Bouncer : CasinoRoleData, IHaveRoleAbility
         B_InfoType info_type;
         if (has_bad_info)
         {
-            info_type = new List<B_InfoType>().addAll(B_InfoType.TRUSTWORTHY, B_InfoType.PRETENDING, B_InfoType.LYING,
+            info_type = new List<B_InfoType>().add(B_InfoType.TRUSTWORTHY, B_InfoType.PRETENDING, B_InfoType.LYING,
                 B_InfoType.TAINTED).removeRange(possible_info_types).getRandomElementFromList(random);
         }
         else

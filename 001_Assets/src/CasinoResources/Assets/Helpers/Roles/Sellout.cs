@@ -107,10 +107,10 @@ public class Sellout : CasinoRoleData
     }
 
     /// <inheritdoc cref="RoleData.getGenerationConstraints"/>
-    public override RoleGenerationConstraints getGenerationConstraints() => new RoleGenerationConstraints(
+    public override RoleGenerationConstraints getGenerationConstraints() => new RoleGenerationConstraints(new List<AdvancedGenerationConstraint> {
         new ClassificationRatioGC(RoleClassifications.MEDDLER, 1, DisguiseConstraintType.ALWAYS_IGNORE),
         new AvoidSuspectRoleGC(Roles.RECRUITER)
-    );
+    });
 
     /// <inheritdoc cref="RoleData.generateDisguiseCharacteristics"/>
     protected override DisguiseCharacteristics generateDisguiseCharacteristics(Case _case_ref) => CaseHelper.getGoodDisguise(DisguiseTarget.SUSPECTED);

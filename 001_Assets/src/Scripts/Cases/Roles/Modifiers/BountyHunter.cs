@@ -83,7 +83,7 @@ public class BountyHunter : RoleData {
             return checkTranslation(loc_info_late_key, getInfoLateEnglish);
         }
         
-        List<RoleData> roles_in_play = _snap.address_occupents.Values.Where(_r => _r.getVisualClassification() != RoleClassifications.UNKNOWN).ToList();
+        List<RoleData> roles_in_play = _snap.address_occupents.Values.Where(_r => _r.getVisualClassification() != RoleClassifications.INNOCENT).ToList();
         if (roles_in_play.Count > 2) roles_in_play.RemoveAll(_r => _r.getAddress() == address);
         
         roles_in_play.shuffle(random);

@@ -144,13 +144,13 @@ public class Bomber : RoleData
         empty_spaces = empty_spaces.shuffle(random);
 
         selected_space = empty_spaces.Dequeue();
-        _board[selected_space] = CaseHelper.createLocation(LocationTypes.BOMB, selected_space, random).toEitherB().maybe();
+        _board[selected_space] = CaseHelper.createLocation(LocationTypes.BOMB, selected_space, random).toEitherB<RoleData, LocationData>().maybe();
 
 
         if (empty_spaces.Count != 0)
         {
             Vector2Int threat_space = empty_spaces.Dequeue();
-            _board[threat_space] = CaseHelper.createLocation(LocationTypes.BOMB_THREAT, threat_space, random).toEitherB().maybe();
+            _board[threat_space] = CaseHelper.createLocation(LocationTypes.BOMB_THREAT, threat_space, random).toEitherB<RoleData, LocationData>().maybe();
         }
         else
         {
@@ -204,7 +204,7 @@ public class Bomber : RoleData
         List<RoleData> adj_roles = CaseHelper.getAdjacentRolesFromGridPos(_board, locations[LocationTypes.BOMB].getBoardPosition(), case_ref.board_size);
         foreach (RoleData r in adj_roles)
         {
-            _board = case_ref.killAddress(r.getAddress()).board;
+            _board = case_ref.killAddress(r.getAddress(), this).board;
         }
         (locations[LocationTypes.BOMB] as Bomb).explode();
         Debug.Log("BOOOOOMMMMM....?");

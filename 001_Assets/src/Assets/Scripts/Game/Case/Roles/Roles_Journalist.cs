@@ -500,7 +500,7 @@ public class Iconographer : RoleData
     }
 
     private string getInfo(int _nb) =>
-        checkPlural(checkTranslationWithData(getInfoEnglish, _nb), _nb);
+        checkPlural(checkTranslationWithData(getInfoEnglish, _nb), _nb == 1);
 
     private string getInfoEnglish(string _data) => "I've made " + _data + " icon{#/s}";
 

@@ -1203,14 +1203,14 @@ public abstract class RoleData: IAmLocalised
         Languages _language = (Languages)BraleRoHandler.instance.current_language;
         switch (_language)
         {
-            case Languages.English:
+            case Languages.ENGLISH:
                 return getEnglishNamePrefixOption();
-            case Languages.Danish:
-            case Languages.Swedish:
-            case Languages.German:
-            case Languages.Portuguese:
-            case Languages.Russian:
-            case Languages.French:
+            case Languages.DANISH:
+            case Languages.SWEDISH:
+            case Languages.GERMAN:
+            case Languages.PORTUGUESE:
+            case Languages.RUSSIAN:
+            case Languages.FRENCH:
                 return true;
         }
         Debug.LogError($"No prefix option set up for language {BraleRoHandler.instance.current_language}!");

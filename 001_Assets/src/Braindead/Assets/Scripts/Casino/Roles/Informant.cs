@@ -38,7 +38,7 @@ public class Informant : CasinoRoleData
     public override bool has_hover_focus { get { return true; } }
 
     public override bool checkHoverFocus(CaseSnapshot _snap, Vector2Int _position, Either<RoleData, LocationData> _occupent) {
-        return _occupent.is_a && (new int[]{target_1, target_2}).equalToAny(_occupent.maybe_a.value.getAddress());
+        return _occupent.is_a && _occupent.maybe_a.value.getAddress().equalToAny(target_1, target_2);
     }
 
     protected override string generateCasinoInfoString(CasinoCaseSnapshot _snap) {
@@ -124,7 +124,7 @@ public class Informant : CasinoRoleData
     }
     ///                     Casino Only
     public override int fetchInvistigationCost (int _investigating_address, int _cost, Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, CasinoCaseActionPayload _payload) {
-        if ( !has_bad_info && _payload.chips < chips_threshold && (new int[]{target_1, target_2}).equalToAny(_investigating_address) )
+        if ( !has_bad_info && _payload.chips < chips_threshold && _investigating_address.equalToAny(target_1, target_2) )
             return 0;
         return _cost;
     }

@@ -81,6 +81,6 @@ public class VisualClassificationRatioGC : ClassificationRatioGC
         if (requireFurtherCheck(disguise_constraint, _bad_info) == false)
             return true;
 
-        return ratioFits(CaseHelper.getOnBoardRatio(_board));
+        return ratioFits(CaseHelper.getOnBoardRatio(_board, false));
     }
 }

@@ -57,7 +57,7 @@ public class CasanovaGC : InPlayRequireRoleGC, CaseCreation.IPositioningGenerati
             _factory.hasSomethingAtPosition(_from, _p) ? _a : _a.addRange(_p.getAdjacentPositions()));
         positions.Remove(_position);
         
-        return _factory.externalPositionRole(this.other_role, positions.ToList(), _from);
+        return _factory.externalPositionRole(this.other_role, positions.ToList(), _from, true);
     }
 
     public override bool validateDisguise(RoleData _role, Vector2Int _board_size, bool _bad_info,
