@@ -356,7 +356,7 @@ public class Hermit : RoleData
     public override RoleGenerationConstraints getGenerationConstraints() =>
         new RoleGenerationConstraints(
             RoleGenerationMarkers.INVESTIGATION_BLOCKER,
-            new PositionRoleGC(GCPosition.SURROUNDING, suspect_needed: true)
+            new PositionRoleGC(GCPosition.SURROUNDING, DisguiseConstraintType.NEVER_IGNORE)
         );
 
     public override bool hasInfo => false;
