@@ -1,6 +1,5 @@
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
-using GaldeRex.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

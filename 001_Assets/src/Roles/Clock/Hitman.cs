@@ -5,7 +5,6 @@ using System.Linq;
 
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
-using GaldeRex.Extensions.IEnumerator;
 
 using Save;
 

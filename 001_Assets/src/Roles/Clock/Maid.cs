@@ -4,7 +4,6 @@ using UnityEngine;
 
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
-using GaldeRex.Extensions.IEnumerator;
 
 using Save;
 

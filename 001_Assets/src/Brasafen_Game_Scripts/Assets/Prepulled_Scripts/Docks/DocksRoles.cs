@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GaldeRex.Helpers;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
-using GaldeRex.Pair;
 using Localisation;
 using UnityEngine;
 

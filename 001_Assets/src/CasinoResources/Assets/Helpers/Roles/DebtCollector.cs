@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GaldeRex.Maybe;
-using GaldeRex.DataStructures;
 
 using Save;
 

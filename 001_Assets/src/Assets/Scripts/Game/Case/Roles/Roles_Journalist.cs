@@ -617,7 +617,7 @@ public class Journalist : RoleData
         else
             _rep = _visual_rep;
 
-        return checkOptionIfNotAsian(
+        return Localisation.LocalisationHelper.checkOptionIfNotAsian(
             checkTranslationWithData(englishInfo, TextHelper.toString(_rep)),
             TextHelper.getPrefixOption(_rep)
         );

@@ -1,5 +1,3 @@
-using GaldeRex.Extensions.GameObjects;
-using GaldeRex.Extensions.ObjectExtensions;
 using GaldeRex.Maybe;
 using System;
 using System.Collections.Generic;

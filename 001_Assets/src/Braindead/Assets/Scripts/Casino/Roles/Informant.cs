@@ -1,6 +1,4 @@
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.GameObjects;
-using GaldeRex.Extensions.ObjectExtensions;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using System;

@@ -1,6 +1,4 @@
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.GameObjects;
-using GaldeRex.Extensions.ObjectExtensions;
 using GaldeRex.Maybe;
 using System;
 using System.Collections.Generic;

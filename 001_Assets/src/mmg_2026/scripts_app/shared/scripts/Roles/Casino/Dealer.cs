@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using GaldeRex.Maybe;
-using Extensions.RandomHelper;
 using System.Collections.Generic;
 using System.Linq;
 
