@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Extensions;
+using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 
 namespace CaseCreation

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using GaldeRex.Maybe;
-using GaldeRex.Extensions.Generic;
+using GaldeRex.Extensions;
 using GaldeRex.Extensions.Random;
 
 using CaseCreation;
