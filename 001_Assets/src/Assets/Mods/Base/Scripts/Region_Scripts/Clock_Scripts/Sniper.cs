@@ -105,7 +105,7 @@ public class Sniper : ClockRoleData
         var _chosen = _furthest_roles.getRandomElementFromList(random);
 
         killed.Add(_chosen.getAddress());
-        case_ref.killAddress(_chosen.getAddress(), this.maybe());
+        case_ref.killAddress(_chosen.getAddress(), this.maybe<RoleData>());
 
         return base.onLocationTriggeredAction(_board, _payload, _suspects, _location);
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GaldeRex.Extensions;
+using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using Save;
 using CaseCreation;
