@@ -1,7 +1,5 @@
 using CaseSelection;
 using GestureRecognition;
-using GaldeRex.Extensions.RectTransform;
-using GaldeRex.Helpers;
 using Leads;
 using UnityEngine;
 using Visual;

@@ -4,6 +4,7 @@ using UnityEngine;
 using GaldeRex.Extensions;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
+using GaldeRex.Extensions.Collections;
 
 namespace CaseCreation
 {

@@ -5,6 +5,7 @@ using UnityEngine;
 using GaldeRex.Extensions;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
+using GaldeRex.Extensions.Random;
 using Save;
 
 public class Visionary : CasinoRoleData, IHaveRoleAbility, IHaveAbility
