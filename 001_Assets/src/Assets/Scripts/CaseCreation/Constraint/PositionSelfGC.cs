@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Collections;
 

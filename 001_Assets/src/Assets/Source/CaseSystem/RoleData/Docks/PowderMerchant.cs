@@ -35,7 +35,7 @@ public class PowderMerchant : DocksRoleData
 		List<AdvancedGenerationConstraint> constraints = new List<AdvancedGenerationConstraint>();
 		constraints.Add(new PositionLocationGC(LocationTypes.NAVAL_MINE, GCPosition.SURROUNDING, DisguiseConstraintType.ALWAYS_IGNORE));
 		constraints.Add(new AddPositionalConstraintToRoleGC(new List<RoleClassifications>() {RoleClassifications.INNOCENT, RoleClassifications.MEDDLER},
-			new PositionLocationGC(LocationTypes.NAVAL_MINE, GCPosition.ADJACENT), false, DisguiseConstraintType.ALWAYS_IGNORE));
+			new PositionLocationGC(LocationTypes.NAVAL_MINE, GCPosition.ADJACENT, DisguiseConstraintType.ALWAYS_IGNORE), false, DisguiseConstraintType.ALWAYS_IGNORE));
 		return new RoleGenerationConstraints(constraints);
 	}
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GaldeRex.Extensions;
-using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
 using Save;
