@@ -7,6 +7,7 @@ using GaldeRex.Maybe;
 using Save;
 using UnityEngine;
 using static Localisation.LocalisationHelper;
+using CaseCreation;
 
 public class GoodCop : RoleData, IHaveRoleAbility
 {
@@ -73,8 +74,7 @@ public class GoodCop : RoleData, IHaveRoleAbility
             RoleGenerationMarkers.HAS_ABILITY,
             new InPlayRequireRoleGC(
                 Roles.BAD_COP,
-                DisguiseConstraintType.ALWAYS_IGNORE,
-                suspect_needed: true
+                DisguiseConstraintType.ALWAYS_IGNORE
             )
         );
 
@@ -356,7 +356,7 @@ public class Hermit : RoleData
     public override RoleGenerationConstraints getGenerationConstraints() =>
         new RoleGenerationConstraints(
             RoleGenerationMarkers.INVESTIGATION_BLOCKER,
-            new PositionRoleGC(GCPosition.SURROUNDING, suspect_needed: true)
+            new PositionRoleGC(GCPosition.SURROUNDING, DisguiseConstraintType.NEVER_IGNORE)
         );
 
     public override bool hasInfo => false;
@@ -500,7 +500,7 @@ public class Iconographer : RoleData
     }
 
     private string getInfo(int _nb) =>
-        checkPlural(checkTranslationWithData(getInfoEnglish, _nb), _nb);
+        checkPlural(checkTranslationWithData(getInfoEnglish, _nb), _nb == 1);
 
     private string getInfoEnglish(string _data) => "I've made " + _data + " icon{#/s}";
 
@@ -617,7 +617,7 @@ public class Journalist : RoleData
         else
             _rep = _visual_rep;
 
-        return checkOptionIfNotAsian(
+        return Localisation.LocalisationHelper.checkOptionIfNotAsian(
             checkTranslationWithData(englishInfo, TextHelper.toString(_rep)),
             TextHelper.getPrefixOption(_rep)
         );
