@@ -108,8 +108,8 @@ namespace Leads
                     case4.Add(new AddSingleRandomRoleEvent(_lead, new List<LeadEvent>(), _rng, true, new List<ClueTypes> { ClueTypes.ROLE_IN_PLAY }, new RoleClassifications[1]));
                     case4.Add(new AddSingleRandomQuirkEvent(_rng, _lead, new List<LeadEvent>(), region_data.getAvailableQuirks(tier), (_q) => CaseQuirkHelper.isGoodQuirk(_q), true));
                     case4.Add(new AddSingleRandomRoleEvent(_lead, new List<LeadEvent>(), _rng, true, new List<ClueTypes> { ClueTypes.ROLE_NOT_IN_PLAY }, new RoleClassifications[] { RoleClassifications.UNDERLING }));
-                    case4.Add(new AddSingleRandomRoleWithAbilityEvent(_rng, _lead, new List<LeadEvent>()));
-                    case4.Add(new RemoveRandomClueEvent(_rng, _lead, new List<LeadEvent>()));
+                    case4.Add(new AddSingleRandomRoleWithAbilityEvent(_rng, _lead, new List<LeadEvent>(), true));
+                    case4.Add(new RemoveRandomClueEvent(_rng, _lead, new List<LeadEvent>(), true));
 
                     return case4.Where(_e => _e.isValidForCurrentLead(_lead)).ToList().removeAllAfterIndex(3);
                 case 5:

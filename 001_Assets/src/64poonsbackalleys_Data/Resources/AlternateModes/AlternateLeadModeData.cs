@@ -23,7 +23,7 @@ namespace AlternateModes {
         public override void onModeCompleted(GameState _state, bool _success) {
             if (!_success) { return; }
             
-            GameHandler.StatsData.onAltModeFinished(mode_type, _state.current_lead.is_some ? StaticHelper.fromType(_state.current_lead.value.case_type) : Regions.random);
+            GameHandler.StatsData.onAltModeFinished(mode_type, _state.current_lead.is_some ? StaticHelper.fromType(_state.current_lead.value.case_type) : Regions.NONE);
         }
 
 

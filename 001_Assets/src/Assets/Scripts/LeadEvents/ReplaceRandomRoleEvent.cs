@@ -26,7 +26,7 @@ namespace Leads
                 ReplaceMultipleRandomRolesEvent _replace = new ReplaceMultipleRandomRolesEvent(_rng, _lead, _events, _to_replace, _show_exact);
 
                 if (_replace.isValidForCurrentLead(_lead))
-                    return _replace.maybe();
+                    return _replace.maybe<LeadEvent>();
                 return new Maybe<LeadEvent>();
             }
             catch

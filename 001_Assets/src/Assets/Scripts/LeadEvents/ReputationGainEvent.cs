@@ -20,7 +20,7 @@ namespace Leads
                 ReputationGainEvent _event = new ReputationGainEvent(_rng, _lead, _show_exact, _rep_gain);
 
                 if (_event.isValidForCurrentLead(_lead))
-                    return _event.maybe();
+                    return _event.maybe<LeadEvent>();
                 return new Maybe<LeadEvent>();
             }
             catch

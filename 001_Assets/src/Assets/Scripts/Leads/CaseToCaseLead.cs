@@ -31,7 +31,7 @@ namespace Leads
                 region_data = _data;
             }
         }
-        public CaseToCaseLead(List<CaseSave> _cases, CaseType _case_type, string _starting_data) : base(new(), new(), new MinMaxFloat(0f, 1f), _cases.Count, new RoleSetInfoStruct("", "", new(), RoleSetsGraph.SetsType.NONE))
+        public CaseToCaseLead(List<CaseSave> _cases, CaseType _case_type, string _starting_data) : base(new(), new List<Vector2Int>(), new MinMaxFloat(0f, 1f), _cases.Count, new RoleSetInfoStruct("", "", new(), RoleSetsGraph.SetsType.NONE))
         {
             lead_data = new CTCLeadData(_case_type, _cases, _starting_data);
         }

@@ -3,7 +3,6 @@ using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Generic;
 using GaldeRex.Maybe;
-using gridSystem.serialization;
 using System;
 using System.Collections.Generic;
 using System.Linq;

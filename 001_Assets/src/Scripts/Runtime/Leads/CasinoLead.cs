@@ -61,7 +61,7 @@ public class CasinoLead : Lead
     {
         current_case = _rng.Next(0, max_case);
         if (current_board_size.x == 3 && _rng.Next(0, 7) > 1) {
-            setBoardSize(new Vector2Int(4, 4), invert_clues:true);
+            setBoardSize(new Vector2Int(4, 4), _force:true);
         }
         chips = (current_board_size.x + current_board_size.y) * 4 + _rng.Next(0, 60);
         return new CasinoCase(this, chips, 1, case_difficulty, createCaseRatioBuilder());

@@ -45,11 +45,11 @@ public class CasinoLeadProgressionManager : LeadProgressionManager
             prime_suspects = _forced_prime.value;
         } else {
             prime_suspects = new RoleSetInfoStruct(region_data.getTierSets(tier, true,
-                                                                     include_innocent_setup: false).getRandomElementFromList(_rng));
+                                                                     _include_non_prime_sets: false).getRandomElementFromList(_rng));
 
             while (_other_primes.Any(_p => _p.set_roles.Count == prime_suspects.set_roles.Count && _p.set_roles.All(_sr => prime_suspects.set_roles.Contains(_sr)))) {
                 prime_suspects = new RoleSetInfoStruct(region_data.getTierSets(tier, true,
-                                                            include_innocent_setup: false).getRandomElementFromList(_rng));
+                                                            _include_non_prime_sets: false).getRandomElementFromList(_rng));
             }
         }
 
@@ -123,12 +123,12 @@ public class CasinoLeadProgressionManager : LeadProgressionManager
 
         case 4:
             return new List<LeadEvent>() {
-                new CasinoChipsGainEvent(_lead, new MinMaxInt(61 - tier, 77 - tier*2), _rng),
+                new CasinoChipsGainEvent(_lead, new MinMaxInt(61 - tier, 77 - tier*2), _rng, true),
                 new AddSingleRandomRoleEvent(_lead, new List<LeadEvent>(), _rng, true, new List<ClueTypes>() { ClueTypes.ROLE_IN_PLAY }, default(RoleClassifications)),
                 new AddSingleRandomQuirkEvent(_rng, _lead, new List<LeadEvent>() {}, region_data.getAvailableQuirks(tier), _q => CaseQuirkHelper.isGoodQuirk(_q), true),
-                new AddSingleRandomRoleWithAbilityEvent(_rng, _lead, new List<LeadEvent>() {}),
+                new AddSingleRandomRoleWithAbilityEvent(_rng, _lead, new List<LeadEvent>() {}, true),
                 new AddSingleRandomRoleEvent(_lead, new List<LeadEvent>() {}, _rng, true, ClueTypes.ROLE_NOT_IN_PLAY.makeListFromItem(), RoleClassifications.UNDERLING),
-                new RemoveRandomClueEvent(_rng, _lead, new List<LeadEvent>() {}),
+                new RemoveRandomClueEvent(_rng, _lead, new List<LeadEvent>() {}, true),
             }.Where(_e => _e.isValidForCurrentLead(_lead)).ToList().removeAllAfterIndex(3);
 
         case 5: // unclue (negative stuff allowed)
@@ -185,7 +185,7 @@ public class CasinoLeadProgressionManager : LeadProgressionManager
         }
 
         List<LeadEvent> events = getEventChoicesFromWeightedList(_choice, _lead, _rng, true, 2);
-        events.Add(new CasinoChipsGainEvent(_lead, getMinMaxChipsGainFromDiff(_lead), _rng));
+        events.Add(new CasinoChipsGainEvent(_lead, getMinMaxChipsGainFromDiff(_lead), _rng, true));
         return events;
     }
 

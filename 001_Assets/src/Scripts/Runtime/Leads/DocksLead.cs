@@ -57,7 +57,7 @@ public class DocksLead : Lead
     {
         current_case = _rng.Next(0, max_case);
         if (current_board_size.x == 3 && _rng.Next(0, 7) > 1) {
-            setBoardSize(new Vector2Int(4, 4), invert_clues:true);
+            setBoardSize(new Vector2Int(4, 4), _force:true);
         }
         return new DocksCase(this, reputation, calculateStartingFuel(), case_difficulty, createCaseRatioBuilder());
     }

@@ -170,7 +170,7 @@ namespace Leads
             case RoleClassifications.TRAITOR:
                 return 8;
             default:
-                return _class.ThrowSwitchExpressionException<int>();
+                throw new ArgumentException($"No progression set for role class {_class}!");
             }
         }
         
@@ -187,7 +187,7 @@ namespace Leads
             case RoleClassifications.TRAITOR:
                 return 0;
             default:
-                return _class.ThrowSwitchExpressionException<int>();
+                throw new ArgumentException($"No progression set for role class {_class}!");
             }
         }
         
@@ -204,7 +204,7 @@ namespace Leads
             case RoleClassifications.TRAITOR:
                 return 4;
             default:
-                return _class.ThrowSwitchExpressionException<int>();
+                throw new ArgumentException($"No progression set for role class {_class}!");
             }
         }
 
@@ -648,6 +648,8 @@ namespace Leads
         public Maybe<Clue>[] getClueArray()
         {
             Maybe<Clue>[] array = new Maybe<Clue>[]{
+                new Maybe<Clue>(),
+                new Maybe<Clue>(),
                 new Maybe<Clue>(),
                 new Maybe<Clue>(),
                 new Maybe<Clue>(),

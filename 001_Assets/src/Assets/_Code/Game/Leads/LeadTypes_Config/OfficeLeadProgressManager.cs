@@ -107,7 +107,7 @@ namespace Leads
 					pos.Add(new AddSingleRandomRoleEvent(_lead, new List<LeadEvent>(), _rng, true, new List<ClueTypes> { ClueTypes.ROLE_IN_PLAY }, default(RoleClassifications)));
 					pos.Add(new AddSingleRandomQuirkEvent(_rng, _lead, new List<LeadEvent>(), region_data.getAvailableQuirks(tier), _q => CaseQuirkHelper.isGoodQuirk(_q), true));
 					pos.Add(new AddSingleRandomRoleEvent(_lead, new List<LeadEvent>(), _rng, true, new List<ClueTypes> { ClueTypes.ROLE_NOT_IN_PLAY }, RoleClassifications.UNDERLING));
-					pos.Add(new AddSingleRandomRoleWithAbilityEvent(_rng, _lead, new List<LeadEvent>()));
+					pos.Add(new AddSingleRandomRoleWithAbilityEvent(_rng, _lead, new List<LeadEvent>(), true));
 					pos.Add(new RemoveRandomClueEvent(_rng, _lead, new List<LeadEvent>(), true));
 					return pos.Where(_e => _e.isValidForCurrentLead(_lead)).ToList().removeAllAfterIndex(3);
 				case 5:

@@ -144,7 +144,7 @@ namespace Leads {
     public override List<StampReference> getStamps(Lead _lead) {
       var stamps = new List<StampReference>();
 
-      stamps.Add(new StampReference(selected_clue.clue_type == ClueTypes.ROLE_IN_PLAY ? StampType.NOT_IN_PLAY_ROLE : StampType.IN_PLAY_ROLE, selected_clue.role_in_focus));
+      stamps.Add(new StampReference(selected_clue.clue_type == ClueTypes.ROLE_IN_PLAY ? StampType.ROLE_NOT_IN_PLAY : StampType.ROLE_IN_PLAY, selected_clue.role_in_focus));
 
       return stamps;
     }

@@ -73,7 +73,7 @@ namespace Lineup {
 				if(i == correct_mastermind) {
 					createAndConfigureSuspect(mastermind_info, stop_name_dupl+i);
 				}else {
-					var conform_type = completely_wrong.Contains(i) ? LineupSuspectInfo.ClueConformType.CONFORM_NONE : (partially_wrong.Contains(i) ? LineupSuspectInfo.ClueConformType.CONFORM_FEW : LineupSuspectInfo.ClueConformType.CONFORM_SOME);
+					var conform_type = completely_wrong.Contains(i) ? LineupSuspectInfo.ClueConformType.CONFORM_NONE : (partially_wrong.Contains(i) ? LineupSuspectInfo.ClueConformType.RANDOM_NOT_ALL : LineupSuspectInfo.ClueConformType.CONFORM_SOME);
 					createAndConfigureSuspect(new LineupSuspectInfo(random, clues, conform_type), stop_name_dupl+i);
 				}
 			}
