@@ -1,6 +1,7 @@
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Extensions.Unity;
 using System;
+using Localisation;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -325,6 +325,7 @@ public static class TextHelper
     public static string quirks => "quirks".asKeyword( Keywords.QUIRK );
     public static string events => "events".asKeyword( Keywords.EVENT );
     public static string stamps => "stamps".asKeyword( Keywords.STAMP );
+    public static string pluralReplace => "{#/s}";
 
     #endregion
 

@@ -1,4 +1,4 @@
-using GaldeRex.Mono;
+using static GaldeRex.Mono.CompileSettingsCheck;
 using GaldeRex.PropertyDrawers;
 using UnityEngine;
 
@@ -6,7 +6,7 @@ public class CheatCompileSettingCheck : MonoBehaviour
 {
     [SerializeField] private CompileSettingsBehaviour behaviour;
 
-    [SerializeField][ConditionalField("behaviour", false, CompileSettingsBehaviour.ALTERNATIVE)] 
+    [SerializeField][ConditionalField("behaviour", false, CompileSettingsBehaviour.CREATE)] 
     private GameObject prefab;
     [SerializeField] private bool on_awake = true;
     [SerializeField] private bool trigger_not_cheat = true;
@@ -21,19 +21,19 @@ public class CheatCompileSettingCheck : MonoBehaviour
     {
         switch (behaviour)
         {
-            case CompileSettingsBehaviour.DELETE:
+            case CompileSettingsBehaviour.DESTROY:
                 if (!checkSettings())
                     break;
 
                 Destroy(gameObject);
                 break;
-            case CompileSettingsBehaviour.DEACTIVATE:
+            case CompileSettingsBehaviour.INACTIVE:
                 if (!checkSettings())
                     break;
 
                 gameObject.SetActive(false);
                 break;
-            case CompileSettingsBehaviour.ALTERNATIVE:
+            case CompileSettingsBehaviour.CREATE:
                 if (checkSettings())
                 {
                     Destroy(gameObject);
