@@ -22,7 +22,7 @@ namespace Audio
         {
             return _param switch
             {
-                GlobalParams.GAME_PAUSED => "GamePause",
+                GlobalParams.GAME_PAUSE => "GamePause",
                 _ => throw new ArgumentException($"No toFmodParamName set up for GlobalParam {_param}"),
             };
         }

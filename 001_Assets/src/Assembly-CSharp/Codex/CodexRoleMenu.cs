@@ -59,16 +59,16 @@ namespace Codex
             public bool tryToggleRole(int _role, bool _to) => tryToggleRole((Roles)_role, _to);
             public bool tryToggleRole(Roles _role, bool _to)
             {
-                var classification = getClassificationFromRoleType(_role);
+                var classification = _role.getClassificationFromRoleType();
                 if (_to)
                 { 
                     selected.addIfNotDuplicate(_role);
-                    info.setUpAsSelection(min_required[classification], selected.Count(_r => getClassificationFromRoleType(_r) == classification), true);
+                    info.setUpAsSelection(min_required[classification], selected.Count(_r => _r.getClassificationFromRoleType() == classification), true);
                     return true;
                 }
                 else
                 {
-                    var c = selected.Count(_r => getClassificationFromRoleType(_r) == classification);
+                    var c = selected.Count(_r => _r.getClassificationFromRoleType() == classification);
                     if (c <= min_required[classification])
                         return false;
                     selected.Remove(_role);
@@ -175,10 +175,10 @@ namespace Codex
             class_buttons[RoleClassifications.INNOCENT].Item1.addUpSelectable(_close_button);
             class_buttons[RoleClassifications.MEDDLER].Item1.addUpSelectable(_close_button);
 
-            class_buttons[RoleClassifications.INNOCENT].Item2.text = toStringPlain(RoleClassifications.INNOCENT);
-            class_buttons[RoleClassifications.MEDDLER].Item2.text = toStringPlain(RoleClassifications.MEDDLER);
-            class_buttons[RoleClassifications.UNDERLING].Item2.text = toStringPlain(RoleClassifications.UNDERLING);
-            class_buttons[RoleClassifications.TRAITOR].Item2.text = toStringPlain(RoleClassifications.TRAITOR);
+            class_buttons[RoleClassifications.INNOCENT].Item2.text = RoleClassifications.INNOCENT.toStringPlain();
+            class_buttons[RoleClassifications.MEDDLER].Item2.text = RoleClassifications.MEDDLER.toStringPlain();
+            class_buttons[RoleClassifications.UNDERLING].Item2.text = RoleClassifications.UNDERLING.toStringPlain();
+            class_buttons[RoleClassifications.TRAITOR].Item2.text = RoleClassifications.TRAITOR.toStringPlain();
 
             _close_button.addDownSelectables(class_buttons[RoleClassifications.INNOCENT].Item1, class_buttons[RoleClassifications.MEDDLER].Item1);
 
@@ -241,7 +241,7 @@ namespace Codex
             {
                 buttons = codex_role_selection.setUpClassForSelection(_classification, role_selection.value.locked, role_selection.value.selected, role_selection.value.tryToggleRole, getButtons());
                 
-                codex_class_info.setUpAsSelection(role_selection.value.min_required[_classification], role_selection.value.selected.Count(_r => getClassificationFromRoleType(_r) == _classification), true);
+                codex_class_info.setUpAsSelection(role_selection.value.min_required[_classification], role_selection.value.selected.Count(_r => _r.getClassificationFromRoleType() == _classification), true);
             }
             else
             {

@@ -21,12 +21,12 @@ namespace Codex
 
         public void setUpPage(Roles _role, Maybe<CaseSnapshot> _snap)
         {
-            var role = createEmptyRole(_role);
-            RoleVisualDataSO.ClassificationVisualData role_classification = role_data[getClassificationFromRoleType(_role)];
+            var role = _role.createEmptyRole();
+            RoleVisualDataSO.ClassificationVisualData role_classification = role_data[_role.getClassificationFromRoleType()];
             setUp(role_data[_role], role.name, role.description, role.extra_descriptions, role.credits.Length > 1 ? new Maybe<(string, Color)>((role.credits, role_classification.class_colour)) : new Maybe<(string, Color)>());
             
             icon_image.color = role_classification.class_colour;
-            classification_text.text = toString(getClassificationFromRoleType(_role)) + " | " + toStringCap(getAlignmentFromRoleType(_role));
+            classification_text.text = _role.getClassificationFromRoleType().toString() + " | " + _role.getAlignmentFromRoleType().toStringCap();
 
             setUpWithSampleRole(role, _snap);
             golden_star.gameObject.SetActive(GameHandler.StatsData.hasWonWithSuspect(_role));

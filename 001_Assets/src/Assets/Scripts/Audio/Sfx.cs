@@ -13,6 +13,8 @@ namespace Audio{
         CHARACTER_HOVER = 1005,
 
         POP = 1006,
+        EMBER_RIPPLE = 1007,
+        EMBER_RIPPLE_2 = 1008,
 
         DOOR_KNOCK = 2000,
         CHAINS_END = 2001,
@@ -42,6 +44,12 @@ namespace Audio{
         MATT_ARR = 8953,
         LYDIA_INV = 8954,
         LYDIA_ARR = 8955,
+        FENLANIX_INV = 8956,
+        FENLANIX_ARR = 8957,
+        ZENRODOR_INV = 8958,
+        ZENRODOR_ARR = 8959,
+        DALBEDEX_INV = 8960,
+        DALBEDEX_ARR = 8961,
 
         MAIN_MENU_CLOCKTOWER = 9000,
         LINEUP_MOVE = 9001        

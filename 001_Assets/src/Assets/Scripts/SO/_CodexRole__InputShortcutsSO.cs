@@ -36,15 +36,15 @@ public class InputShortcutsSO : ScriptableObject
         {
             CodexRoleShortcuts.ShortcutType.INVESTIGATE => investigate.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.ARREST => arrest.getInputText(_input),
-            CodexRoleShortcuts.ShortcutType.TOOL_COLOUR => _input == InputType.KEYBOARD_MOUSE ? kbm_colour_tool.getInputText(_input) :
+            CodexRoleShortcuts.ShortcutType.TOOL_COLOUR => _input == InputType.KBM ? kbm_colour_tool.getInputText(_input) :
                                                            controller_colour.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.BOAT_LEVER_TOGGLE => boat_lever.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.LOCK_KEYWORD_HOVER => lock_keyword.getInputText(_input),
-            CodexRoleShortcuts.ShortcutType.ROTATE_STAMP => _input == InputType.KEYBOARD_MOUSE ? rotate_stamp.getInputText(_input) :
+            CodexRoleShortcuts.ShortcutType.ROTATE_STAMP => _input == InputType.KBM ? rotate_stamp.getInputText(_input) :
                                                             rotate_stamp.getInputText(InputType.G_UNKNOWN),
             CodexRoleShortcuts.ShortcutType.PAUSE => pause.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.CROSS_OUT_SUSPECT => cross_out_suspect.getInputText(_input),
-            CodexRoleShortcuts.ShortcutType.PLACE_PIN => _input == InputType.KEYBOARD_MOUSE ? place_pin_kbm.getInputText(_input) : place_pin.getInputText(_input),
+            CodexRoleShortcuts.ShortcutType.PLACE_PIN => _input == InputType.KBM ? place_pin_kbm.getInputText(_input) : place_pin.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.PEN_TOGGLE => toggle_pen.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.ERASER_TOGGLE => toggle_rubber.getInputText(_input),
             CodexRoleShortcuts.ShortcutType.TICK_SUSPECT => tick_suspect.getInputText(_input),
@@ -128,7 +128,7 @@ public class InputShortcutsSO : ScriptableObject
         {
             string r = main.getTextAsset(_input);
 
-            if (_input == InputType.KEYBOARD_MOUSE)
+            if (_input == InputType.KBM)
             {
                 for (int i = 0; i < keyboard_inputs.Count; i++)
                 {

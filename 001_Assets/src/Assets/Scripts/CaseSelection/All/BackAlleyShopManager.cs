@@ -63,7 +63,7 @@ namespace CaseSelection {
 
     private void updateMoney(int _previous, int _current) {
       credits_runner.run(
-        CoroutineLibrary.countdownReplace(money_text, LocalisationHelper.checkTranslation (localisation_asset, loc_credits_key , () => englishCredits(LocalisationHelper.text_marker_1)), LocalisationHelper.text_marker_1, _previous, _current, 0.5f, (_i) => (_i.ToString() + TextHelper.credits_sprite_link))
+        CoroutineLibrary.countdownReplace(money_text, LocalisationHelper.checkTranslation (localisation_asset, loc_credits_key , () => englishCredits(LocalisationHelper.text_marker_1)), LocalisationHelper.text_marker_1, _previous, _current, 0.5f, (_i) => (_i.ToString() + TextHelper.credits_sprite_link), CoroutineExtensions.easeInOutFunc)
       );
     }
 

@@ -62,7 +62,7 @@ namespace CaseSelection {
 
     private void setChipsText(int _chips) {
       chips_text_runner.run(
-        CoroutineLibrary.countdownReplace (chips, LocalisationHelper.checkTranslation (localisation_asset, loc_chips_key, () => englishChips(LocalisationHelper.text_marker_1)), LocalisationHelper.text_marker_1, previous_chips, _chips, 1f));
+        CoroutineLibrary.countdownReplace (chips, LocalisationHelper.checkTranslation (localisation_asset, loc_chips_key, () => englishChips(LocalisationHelper.text_marker_1)), LocalisationHelper.text_marker_1, previous_chips, _chips, 1f, CoroutineExtensions.easeInOutFunc));
       previous_chips = _chips;
     }
 

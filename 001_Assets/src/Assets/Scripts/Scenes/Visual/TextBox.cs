@@ -109,12 +109,12 @@ namespace Visual {
                         this.audio_runner.run(this.checkDialogueAudio());
                     }
                     yield return DialogueTextWriter.writeDialogueToText(
-                        text: this.dialogue_text,
-                        fetchAnimation: TextHelper.fetchAnimationFromLink,
-                        writing_speed: this.write_speed,
-                        write_nearly_instantly: false,
-                        fade: this.fade_text,
-                        fade_speed: this.fade_speed
+                        _body_text: this.dialogue_text,
+                        _preset_animation_manager_getter: TextHelper.fetchAnimationFromLink,
+                        _write_speed: this.write_speed,
+                        _bake_text: false,
+                        _fade: this.fade_text,
+                        _fade_strength: this.fade_speed
                     );
                     this.dialogue_text.maxVisibleCharacters = this.dialogue_text.textInfo.characterCount;
                     if (this.stop_all_after_text) {
@@ -130,13 +130,13 @@ namespace Visual {
                         this.audio_runner.run(this.checkDialogueAudio());
                     }
                     yield return DialogueTextWriter.writeDialogueToText(
-                        text: this.dialogue_text,
-                        events: _events,
-                        fetchAnimation: TextHelper.fetchAnimationFromLink,
-                        writing_speed: this.write_speed,
-                        write_nearly_instantly: false,
-                        fade: this.fade_text,
-                        fade_speed: this.fade_speed
+                        _body_text: this.dialogue_text,
+                        _events: _events,
+                        _preset_animation_manager_getter: TextHelper.fetchAnimationFromLink,
+                        _write_speed: this.write_speed,
+                        _bake_text: false,
+                        _fade: this.fade_text,
+                        _fade_strength: this.fade_speed
                     );
                     _events.ForEach(_e => {
                         if (_e.Item1 >= this.dialogue_text.maxVisibleCharacters) { _e.Item2(); }

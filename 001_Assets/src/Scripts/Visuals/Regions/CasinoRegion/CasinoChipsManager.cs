@@ -4,7 +4,6 @@ using Audio;
 using TMPro;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Coroutines.CoroutineExtensions;
-using static Audio.AudioHandler.Sfx;
 using BraleRo;
 using static Localisation.LocalisationHelper;
 using GaldeRex.Coroutines;

@@ -59,7 +59,7 @@ namespace Codex {
                 CodexRoleMenu page = Instantiate(role_menu_prefab, page_parent);
                 page.setUpCodexWithSelection(this, _classification, close_button, _region, _locked, _selected, _min_needed, _callback);
                 inspect_tooltip.close();
-                override_close = maybe<Action>(() => {
+                override_close = new Maybe<Action>(() => {
                     _callback(page.role_selection.value.selected);
                     closeMenu();
                     override_close = new Maybe<Action>();
@@ -70,7 +70,7 @@ namespace Codex {
         public void openRegionPage(Regions _region, RoleClassifications _class, bool _open_codex = true) {
             openPage(false, _open_codex, () => {
                 CodexRoleMenu page = Instantiate(role_menu_prefab, page_parent);
-                page.setUpCodex(this, _class, close_button, maybe(_region));
+                page.setUpCodex(this, _class, close_button, _region.maybe());
                 inspect_tooltip.close();
                 return page;
             });
@@ -90,7 +90,7 @@ namespace Codex {
                 CodexRoleMenu page = Instantiate(role_menu_prefab, page_parent);
                 page.setUpCodexWithSelection(this, close_button, _region, _locked, _selected, _required, _callback);
                 inspect_tooltip.close();
-                override_close = maybe<Action>(() => {
+                override_close = new Maybe<Action>(() => {
                     _callback(page.quirk_selection.value.selected);
                     closeMenu();
                     override_close = new Maybe<Action>();
@@ -158,7 +158,7 @@ namespace Codex {
 
         private void openPage(bool _select_button, bool _open_codex, Func<CodexPage> _create_page) {
             if (controller_support != null && controller_support.selected_suspect.is_some) {
-                return_suspect = maybe(controller_support.selected_suspect.value);
+                return_suspect = controller_support.selected_suspect.value.maybe();
             }
 
             if (_open_codex) {
@@ -175,7 +175,7 @@ namespace Codex {
             } else {
                 new_page.immidiateFadeIn();
             }
-            open_page = maybe(new_page);
+            open_page = new_page.maybe();
 
             if (_select_button && GameHandler.instance.using_gamepad) {
                 close_button.Select();
@@ -237,7 +237,7 @@ namespace Codex {
 
         public void changeCloseButtonToBackWithCallback(Action _on_back) {
             close_button_image.sprite = back_button_sprite;
-            override_close = maybe(_on_back);
+            override_close = _on_back.maybe();
         }
 
         public override void onDeviceChange(PlayerInput _input) {

@@ -19,7 +19,7 @@ public class MapExtension : MonoBehaviour
 
     public void setInputAction(InputType _input)
     {
-        if (_input == InputType.NONE)
+        if (_input == InputType.UNKNOWN)
         {
             input_action.text = "";
 
