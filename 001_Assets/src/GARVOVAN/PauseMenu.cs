@@ -1,5 +1,4 @@
 using Audio;
-using GameCamera;
 using GaldeRex.Coroutines;
 using BraleRo;
 using System;

@@ -1,7 +1,5 @@
 using System;
 using Audio;
-using Cutscenes;
-using Energy;
 using GaldeRex;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Numbers;
@@ -11,7 +9,6 @@ using GaldeRex.Menus;
 using BraleRo;
 using Localisation;
 using Save;
-using Settings;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;

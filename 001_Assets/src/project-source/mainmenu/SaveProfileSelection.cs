@@ -27,7 +27,7 @@ namespace MainMenu {
 			SettingsHandler.save_number += _direction ? 1 : -1;
 			profile_number = Mathf.Clamp(SaveHandler.instance.save_file_number + 1, 1, SaveHandler.max_save_files);
 
-			if(InputsHelper.getInputType(input) != InputsType.KEYBOARD_MOUSE) {
+			if(InputsHelper.getInputType(input) != InputType.KBM) {
 				if(profile_number == 1) 
 					right_button.Select();
 				else if(profile_number == SaveHandler.max_save_files)

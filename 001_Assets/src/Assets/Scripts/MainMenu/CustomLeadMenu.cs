@@ -124,7 +124,7 @@ namespace MainMenu
 												   board_size,
 												   diff,
 												   lead_length,
-												   available_sets[0]);
+												   available_sets[0], CasinoLead.starting_chips);
 					break;
 				case Regions.DOCKS:
 					creating_lead = new DocksLead(all_available_roles.copy(),

@@ -9,7 +9,6 @@ using GaldeRex.Serializable;
 using Leads;
 using Localisation;
 using Save;
-using Stamps;
 using UnityEngine;
 
 namespace AlternateModes

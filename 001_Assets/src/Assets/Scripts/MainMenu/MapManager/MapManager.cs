@@ -6,7 +6,6 @@ using Save;
 using GaldeRex.Maybe;
 using UnityEngine.InputSystem;
 
-using Extensions.Collections;
 using GaldeRex.Extensions.Collections;
 using GaldeRex.Coroutines;
 using MainMenu;

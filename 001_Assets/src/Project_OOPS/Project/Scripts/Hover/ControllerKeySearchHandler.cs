@@ -165,7 +165,7 @@ namespace Hover
             selector_runner.run(CoroutineLibrary.moveTransform(selector.rectTransform, _target_position, 0.25f).addCallback(() => { 
                 background.material.SetVector("_Position", selector.rectTransform.localPosition);
             }),
-                CoroutineLibrary.expandSizeDelta(selector.rectTransform, _keyword.size, 0.25f).addCallback(() => {
+                CoroutineLibrary.expandSizeDelta(selector.rectTransform, _keyword.size, 0.25f, CoroutineExtensions.noEaseFunc).addCallback(() => {
                     background.material.SetVector("_Size", selector.rectTransform.sizeDelta);
                 }),
                 updateMaterial());
