@@ -289,7 +289,7 @@ namespace AlternateModes
         public override void startMode(Regions _region, RegionsSO _regions_data, Save.RegionProgressionSaveData _progression, System.Random _rng)
         {
             GameHandler.instance.startMode(this, createBasicLead(_region, _regions_data, _progression.using_tier, new Vector2Int(4, 4),
-                new MinMaxFloat(0f, 1f), 12, _rng));
+                new MinMaxFloat(0f, 1f), 12, _rng), new GaldeRex.Maybe.Maybe<LeadProgressionManager>());
         }
 
         public override void onModeCompleted(GameState _state, bool _success)
