@@ -117,7 +117,7 @@ public static class TextHelper
         if( _link.Contains( TextAnimationType.LINEUP_TITLE_WIGGLE.toTag() ) )
             return createWiggleTextAnimation( _text, 0.7f, 12f ).maybe();
 
-        return _link.tryGetPresetAnimationManagers( _text );
+        return TextAnimationHelper.tryGetPresetAnimationManagers( _link, _text );
     }
 
     private static TextAnimationManager createCombinedManager(TMP_Text _text, params TextAnimationManager[] _managers)
