@@ -534,7 +534,7 @@ namespace TextAnimation
         }
 
 
-        public static Maybe<TextAnimationManager> tryGetPresetAnimationManagers(this string _link, TMP_Text _text){
+        public static Maybe<TextAnimationManager> tryGetPresetAnimationManagers(string _link, TMP_Text _text){
             var curve = tryGetPresetAnimationCurve(_link);
             if(curve.is_some)
                 return new CurveTextAnimationManager(_text, curve.value, 1,1,2,0,-1).maybe<TextAnimationManager>();
