@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using HeXSL;
 using Visual;
 using UnityEngine.EventSystems;
 

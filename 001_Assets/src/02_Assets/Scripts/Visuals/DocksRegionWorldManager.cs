@@ -10,7 +10,6 @@ using GaldeRex.Menus;
 using BraleRo;
 using Localisation;
 using static GaldeRex.Coroutines.CoroutineExtensions;
-using static Visual.VisualCase;
 using Audio;
 
 namespace Visual

@@ -8,7 +8,6 @@ using GaldeRex.Coroutines;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
-using Extension;
 
 
 public class ColourWheel : MenuBase {

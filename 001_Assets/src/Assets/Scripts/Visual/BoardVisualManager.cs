@@ -10,8 +10,6 @@ using GaldeRex.Extensions.Random;
 using GaldeRex.Coroutines;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Coroutines.CoroutineExtensions;
-using Visual.Utility;
-using TutorialSystem;
 using ControllerSupport;
 
 namespace Visual {

@@ -681,7 +681,7 @@ namespace Visual
             if (_test_true_alignment && _custom_reveal == _data.role && _data.getTrueAlignment() != _data.role.getAlignmentFromRoleType())
             {
                 icon.color = roles_visuals_so[_data.getTrueAlignment() == Alignments.EVIL ?
-                    RoleClassifications.Evil : RoleClassifications.Good].class_colour;
+                    Alignments.EVIL : Alignments.GOOD];
             }
             else
             {

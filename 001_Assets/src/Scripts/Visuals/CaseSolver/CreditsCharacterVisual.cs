@@ -684,7 +684,7 @@ namespace Visual {
 
             if(_test_true_alignment && _custom_reveal == _data.role && _data.getTrueAlignment() != CaseHelper.getAlignmentFromRoleType(_data.role)) {
                 
-                icon.color = roles_visuals_so[(_data.getTrueAlignment() == Alignments.EVIL ? RoleClassifications.EVIL : RoleClassifications.GOOD)].class_colour;
+                icon.color = roles_visuals_so[(_data.getTrueAlignment() == Alignments.EVIL ? Alignments.EVIL : Alignments.GOOD)];
             }
             else {
                 icon.color = roles_visuals_so[CaseHelper.getClassificationFromRoleType(_custom_reveal)].class_colour;

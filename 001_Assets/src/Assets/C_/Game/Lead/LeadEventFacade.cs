@@ -9,7 +9,6 @@ using GaldeRex.Extensions.Unity;
 
 using System;
 
-using Drawing;
 using Save;
 using GaldeRex.Maybe;
 using Visual;

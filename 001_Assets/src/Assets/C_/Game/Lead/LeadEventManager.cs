@@ -12,12 +12,9 @@ using GaldeRex.Extensions.Random;
 using GaldeRex.Extensions.Unity;
 
 using Hover;
-using Hover.HoverTexts;
-using Visual.VisualSettings;
 using ControllerSupport;
 using Save;
 using System;
-using Libraries;
 using Localisation;
 using Visual;
 

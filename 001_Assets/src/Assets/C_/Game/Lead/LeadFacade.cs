@@ -2,14 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 
-using Drawing;
 using UnityEngine;
 using UnityEngine.UI;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Unity;
 
-using Views;
-using Gestures;
 using Save;
 using ControllerSupport;
 using GaldeRex.Extensions.Vector;
@@ -21,7 +18,6 @@ using FMOD;
 using Audio;
 using GaldeRex.Serializable;
 using Hover;
-using Libraries;
 using GaldeRex.Extensions.String;
 using BraleRo;
 using Localisation;

@@ -3,12 +3,10 @@ using UnityEngine;
 using Save;
 using ControllerSupport;
 using UnityEngine.UI;
-using Gestures;
 
 using GaldeRex.Extensions.Random;
 using GaldeRex.Serializable;
 using Leads;
-using Libraries;
 using System;
 using UnityEngine.InputSystem;
 using CaseSelection;

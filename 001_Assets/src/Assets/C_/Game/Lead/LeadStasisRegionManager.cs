@@ -1,5 +1,4 @@
 using CaseSelection;
-using GestureRecognition;
 using Leads;
 using UnityEngine;
 using Visual;

@@ -181,7 +181,7 @@ namespace Visual {
         public void checkRoleAnimation(IHaveAnimation _role_animation_data) {
             if (_role_animation_data.play_animation_immediate.is_some) {
                 switch (_role_animation_data.play_animation_immediate.value) {
-                    case IHaveAnimation.RoleAnimations.Shake:
+                    case IHaveAnimation.RoleAnimations.JUDGE_SUSPECT_SHAKE:
                         this.role_animation_runner.run(this.shakeContinuous());
                         break;
                 }

@@ -1,7 +1,6 @@
 using System;
 using GaldeRex.Coroutines;
 using GaldeRex.Maybe;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

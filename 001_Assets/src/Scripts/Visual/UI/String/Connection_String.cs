@@ -1,6 +1,5 @@
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Vector;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

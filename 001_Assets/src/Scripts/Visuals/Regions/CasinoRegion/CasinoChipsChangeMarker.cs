@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using TMPro;
 using GaldeRex;
 using static GaldeRex.Extensions.Random.RandomExtensions;
-using PlayerInputLib;
 using static Audio.AudioHandler;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Coroutines.CoroutineExtensions;

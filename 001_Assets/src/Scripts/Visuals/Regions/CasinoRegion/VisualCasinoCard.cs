@@ -4,11 +4,9 @@ using UnityEngine.Events;
 using GaldeRex;
 using GaldeRex.Coroutines;
 using GaldeRex.Extensions.Unity;
-using PlayerInputLib;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Coroutines.CoroutineExtensions;
 using static GaldeRex.Maybe.MaybeExtensions;
-using static SettingsLibrary;
 using static Audio.AudioHandler;
 using Audio;
 

@@ -7,7 +7,6 @@ using Quirks;
 using Tutorial;
 using static UnityEngine.InputSystem.PlayerInput;
 using static UnityEngine.Debug;
-using PlayerInputLib;
 using UnityEngine.InputSystem;
 using static Tutorial.TutorialReferences;
 using GaldeRex;

@@ -1,5 +1,4 @@
 using GaldeRex.Extensions.Unity;
-using UI;
 using UnityEngine;
 using UnityEngine.InputSystem;
 
