@@ -117,8 +117,8 @@ namespace LevelEditor
 
         // BOARD ADDRESSES ---------------------------------------------------------------------------------------------
 
-        private void addRoleToBoard(RoleData _role, Vector2Int _slot) => addRoleToBoard(_role.toEitherB(), _slot);
-        private void addRoleToBoard(Roles _role, Vector2Int _slot) => addRoleToBoard(_role.toEitherA(), _slot);
+        private void addRoleToBoard(RoleData _role, Vector2Int _slot) => addRoleToBoard(_role.toEitherB<Roles, RoleData>(), _slot);
+        private void addRoleToBoard(Roles _role, Vector2Int _slot) => addRoleToBoard(_role.toEitherA<Roles, RoleData>(), _slot);
         private void addRoleToBoard(Either<Roles, RoleData> _role, Vector2Int _slot)
         {
             LEBoardRole role = Instantiate(character_prefab, characters_parent);
@@ -131,8 +131,8 @@ namespace LevelEditor
             manager.setBoard(board);
         }
 
-        private void addLocationToBoard(LocationData _location, Vector2Int _slot) => addLocationToBoard(_location.toEitherB(), _slot);
-        private void addLocationToBoard(LocationTypes _location, Vector2Int _slot) => addLocationToBoard(_location.toEitherA(), _slot);
+        private void addLocationToBoard(LocationData _location, Vector2Int _slot) => addLocationToBoard(_location.toEitherB<LocationTypes, LocationData>(), _slot);
+        private void addLocationToBoard(LocationTypes _location, Vector2Int _slot) => addLocationToBoard(_location.toEitherA<LocationTypes, LocationData>(), _slot);
         private void addLocationToBoard(Either<LocationTypes, LocationData> _location, Vector2Int _slot)
         {
             LEBoardLocation location = Instantiate(location_prefab, characters_parent);

@@ -2,6 +2,7 @@ using System;
 
 using System.Collections.Generic;
 using System.Linq;
+using GaldeRex.Extensions.Collections;
 
 
 using GaldeRex.Serializable;
@@ -141,7 +142,7 @@ namespace CaseSelection
 			case_description.text = "";
 			var _pregame_snap = _case_data.buildCase().pregameSnap();
 
-			var _rng = Rng.freshRandom();
+			var _rng = RandomExtensions.freshRandom();
 
 			RoleData _selected_role;
 			if(_pregame_snap.classification_ratio[RoleClassifications.TRAITOR] > 0)

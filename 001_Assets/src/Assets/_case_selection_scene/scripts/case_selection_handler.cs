@@ -119,7 +119,7 @@ namespace CaseSelection
 			else
 			{ 
 				if(_available.Exists((_r)=>RoleHelper.isTraitor(_r)) == false)
-				{ _available.Add(RoleHelper.getTraitorRoleList(false).getRandomElementFromList(Rng.freshRandom())); }
+				{ _available.Add(RoleHelper.getTraitorRoleList(false).getRandomElementFromList(RandomExtensions.freshRandom())); }
 
 				return setUpFinalCase(_case_selected); 
 			}
@@ -136,7 +136,7 @@ namespace CaseSelection
 
 			yield return CoroutineLibrary.wait(0.25f);
 
-			var _rng = Rng.freshRandom();
+			var _rng = RandomExtensions.freshRandom();
 		}
 
 		void spawnCaseAnimation(CaseOption _option, STupple<Vector2, float> _target_pos)

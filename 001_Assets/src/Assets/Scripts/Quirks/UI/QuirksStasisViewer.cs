@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.UI;
 
-using Extensions.Collections;
+using GaldeRex.Extensions.Collections;
 using GaldeRex.Coroutines;
 using UnityEngine.UI;
 using GaldeRex.Extensions.Unity;

@@ -41,7 +41,7 @@ namespace CaseSelection
 
 			var _new_item = Instantiate(item_prefab, item_parent);
 			_new_item.transform.localPosition = new Vector3(0,0,0);
-			_new_item.setUp(_item, items_data[_item], Rng.freshRandom());
+			_new_item.setUp(_item, items_data[_item], GaldeRex.Extensions.Random.RandomExtensions.freshRandom());
 			item = _new_item.maybe();
 		}
 

@@ -34,7 +34,7 @@ namespace Visual
         public void checkBulbSettings()
         {
             bulbs.ForEach(_b => _b.checkSettings());
-            if (SettingsHandler.casino_lights == Setting.CASINO_LIGHTS__OFF)
+            if (SettingsHandler.casino_lights == CasinoBulb.Settings.DEFAULT)
             {
                 playPattern(CasinoLightsPatterns.SWAP_HALF);
             }

@@ -108,7 +108,7 @@ namespace Visual
           {
                if (this.add_tooltip && SettingsHandler.display_tooltips)
                {
-                    _explanation = $"{_explanation}\n{this.getTooltipText(codex_input.getText(player_input, Color.black)).italics().sizeRelative(85)}";
+                    _explanation = $"{_explanation}\n{this.getTooltipText(codex_input.getText(player_input, Color.black, true)).italics().sizeRelative(85)}";
                }
 
                if (previous_suspect.is_some && previous_suspect.value != _suspect)

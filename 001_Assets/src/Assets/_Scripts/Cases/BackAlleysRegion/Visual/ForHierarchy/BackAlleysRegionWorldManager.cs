@@ -26,7 +26,7 @@ namespace Visual {
       
       this.pouch_manager.setUp((_p, _a) => {this.board_manager.getAbilityManager().attemptAbility(_a, _ras => {
         _renew_world(_logic_calls.do_item_ability(_p, _ras.Select(_a2 => new AddressAbilityData(_a2) as AbilityData).ToList()));}, 
-        _ad => {_renew_world(_logic_calls.do_item_ability(_p, _ad));});
+        _ad => {_renew_world(_logic_calls.do_item_ability(_p, _ad));}, () => { });
       }, (_p1, _p2) => {
         _renew_world(_logic_calls.exchange_items(_p1, _p2));
       }, this.transform as RectTransform, this.board_manager);

@@ -16,10 +16,10 @@ namespace Visual
         private TMP_Text instruction_text = null;
 
         [SerializeField]
-        private InputAssetPerType select_input = null;
+        private InputAssetPerType select_input = default;
 
         [SerializeField]
-        private InputAssetPerType cancel_input = null;
+        private InputAssetPerType cancel_input = default;
 
         private PlayerInput player_input;
 
