@@ -3,6 +3,7 @@ using GaldeRex.Extensions.Unity;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Localisation;
 
 namespace LeadSelection
 {
