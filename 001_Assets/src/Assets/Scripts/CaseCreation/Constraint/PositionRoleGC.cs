@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static CaseCreation.RelationTransitions;
 using GaldeRex.Maybe;
 
 namespace CaseCreation

@@ -6,6 +6,7 @@ using GaldeRex.Extensions;
 using GaldeRex.Maybe;
 using GaldeRex.Extensions.Random;
 using Save;
+using CaseCreation;
 
 public class Barista : CasinoRoleData, IHaveRoleAbility, IHaveAbility
 {
