@@ -167,7 +167,7 @@ namespace CaseSelection
 			{
 				var _non_traitors = _pregame_snap.address_occupents.Values.Where((_e)=> _e.role.isTraitor() == false).ToList();
 				var _role = _non_traitors.getRandomElementFromList(_rng);
-				case_description.text += checkTranslation(loc_in_play_key, getInPlayTextEnglish, _role.getRoleNameColoured()) + "\n";
+				case_description.text += checkTranslation(loc_in_play_key, getInPlayTextEnglish, _role.name_coloured) + "\n";
 
 				_selected_role = _role;
 			}
@@ -175,7 +175,7 @@ namespace CaseSelection
 			else
 			{
 				var _role = _pregame_snap.true_suspect_list.getRandomElement(_rng);
-				case_description.text += checkTranslation(loc_suspected_key, getSuspectedTextEnglish, _role.getRoleNameColoured()) + "\n";
+				case_description.text += checkTranslation(loc_suspected_key, getSuspectedTextEnglish, _role.name_coloured) + "\n";
 
 				_selected_role = _role;
 			}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GaldeRex.UI;
 
-using GaldeRex.Extensions.Collections;
 using GaldeRex.Coroutines;
 using UnityEngine.UI;
 using GaldeRex.Extensions.Unity;
