@@ -4,6 +4,7 @@ using System;
 using Localisation;
 using UnityEngine;
 using UnityEngine.UI;
+using Localisation;
 
 namespace LeadSelection
 {

@@ -2,6 +2,7 @@ using System;
 
 using System.Collections.Generic;
 using System.Linq;
+using GaldeRex.Extensions.Collections;
 
 
 using GaldeRex.Serializable;
@@ -136,7 +137,7 @@ namespace CaseSelection
 			case_description.text = "";
 			var _pregame_snap = _case_data.buildCase().pregameSnap();
 
-			var _rng = Rng.freshRandom();
+			var _rng = RandomExtensions.freshRandom();
 
 			RoleData _selected_role;
 			if(_pregame_snap.classification_ratio[RoleClassifications.TRAITOR] > 0)
@@ -166,7 +167,7 @@ namespace CaseSelection
 			{
 				var _non_traitors = _pregame_snap.address_occupents.Values.Where((_e)=> _e.role.isTraitor() == false).ToList();
 				var _role = _non_traitors.getRandomElementFromList(_rng);
-				case_description.text += checkTranslation(loc_in_play_key, getInPlayTextEnglish, _role.getRoleNameColoured()) + "\n";
+				case_description.text += checkTranslation(loc_in_play_key, getInPlayTextEnglish, _role.name_coloured) + "\n";
 
 				_selected_role = _role;
 			}
@@ -174,7 +175,7 @@ namespace CaseSelection
 			else
 			{
 				var _role = _pregame_snap.true_suspect_list.getRandomElement(_rng);
-				case_description.text += checkTranslation(loc_suspected_key, getSuspectedTextEnglish, _role.getRoleNameColoured()) + "\n";
+				case_description.text += checkTranslation(loc_suspected_key, getSuspectedTextEnglish, _role.name_coloured) + "\n";
 
 				_selected_role = _role;
 			}
