@@ -21,6 +21,7 @@ namespace UnityEngine.UI
 		public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
+		protected virtual void UpdateMaterial() { }
 		public virtual void SetNativeSize() { }
 
 		/// Unity fills the mesh from here when the graphic is dirty; nothing is drawn here.
