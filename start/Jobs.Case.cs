@@ -62,7 +62,7 @@ namespace Start
 						if (hours != 1 || (i + 1 < _moves.Count && _moves[i + 1] == "1")) i++;
 						snap = clock.waitTime(hours);
 						break;
-					default: throw new UsageException($"Unknown move {move}");
+					default: if (!regionMove(_case, move, _moves, ref i, ref snap)) throw new UsageException($"Unknown move {move}"); break;
 				}
 				printBoard(_case, snap);
 			}
@@ -70,6 +70,6 @@ namespace Start
 			return snap;
 		}
 
-		public static void printBoard(Case _case, CaseSnapshot _snap) => Console.WriteLine(_snap.debugPrintExtra(_case.quirk_markers));
+		public static void printBoard(Case _case, CaseSnapshot _snap) { Console.WriteLine(_snap.debugPrintExtra(_case.quirk_markers)); printRegion(_case); }
 	}
 }
