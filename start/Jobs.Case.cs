@@ -39,7 +39,7 @@ namespace Start
 			for (int i = 0; i < _moves.Count && !snap.case_over; i++)
 			{
 				string move = _moves[i];
-				int address() => int.Parse(_moves[++i]);
+				int address() => snap.address_occupents.ContainsKey(int.Parse(_moves[++i])) ? int.Parse(_moves[i]) : throw new UsageException($"No role at address {_moves[i]}");
 				Console.WriteLine($"\n> {move} {(i + 1 < _moves.Count && int.TryParse(_moves[i + 1], out _) ? _moves[i + 1] : "")}");
 				switch (move)
 				{

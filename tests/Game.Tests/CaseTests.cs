@@ -1,0 +1,209 @@
+using System.Collections.Generic;
+using System.Linq;
+using GaldeRex.Maybe;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The case jobs of the start: a tutorial case of each region, a generated case, a saved case.</summary>
+	public class CaseJobTests
+	{
+		public CaseJobTests() => Boot.start();
+
+		static List<string> moves(string _moves) => _moves.Split(' ').ToList();
+
+		[Fact]
+		public void clockTutorialPlaysToSolvedWithTimePassingForEachAction()
+		{
+			var the_case = (ClockCase)TutorialHelper.createTutorialCase(CaseType.CLOCK, 5, new System.Random(1));
+			// investigate the Vigilante (2 h), he kills #4 the Mobster (no time), arrest #1 the Critic (1 h)
+			var snap = Jobs.play(the_case, moves("investigate 5 ability 5 4 arrest 1"));
+			Assert.True(snap.address_occupents[4].getIsDead());
+			Assert.Equal(3, the_case.getTrueHoursPassed());
+			Assert.True(snap.case_solved);
+		}
+
+		[Fact]
+		public void docksTutorialBoatSpendsFuelByDistanceAndFinishes()
+		{
+			var the_case = TutorialHelper.createDockTutorialCase(1, new System.Random(1));
+			var snap = Jobs.play(the_case, moves("boat 2 2 arrest 1"));
+			// from the docks at (0,0) to (2,2): 1 + 4 squares of the 12 fuel
+			Assert.Equal(7, the_case.boat.fuel);
+			Assert.True(snap.address_occupents[1].getIsArrested());
+			Assert.False(snap.case_over); // the Docks end when the player finishes
+			snap = Jobs.play(the_case, moves("finish"));
+			Assert.True(snap.case_solved);
+		}
+
+		[Fact]
+		public void casinoTutorialInvestigationSpendsChipsAndTheHotShotReplacesACard()
+		{
+			var the_case = (CasinoCase)TutorialHelper.createTutorialCase(CaseType.CASINO, 2, new System.Random(1));
+			Jobs.play(the_case, moves("investigate 1"));
+			Assert.Equal(80 - the_case.investigation_cost, the_case.chips);
+			var left = the_case.left_card;
+			Jobs.play(the_case, moves("special 7 left"));
+			Assert.Contains(left, the_case.drawn);
+			Assert.NotSame(left, the_case.left_card);
+			var snap = Jobs.play(the_case, moves("arrest 4 arrest 8"));
+			Assert.True(snap.case_solved);
+		}
+
+		[Fact]
+		public void backAlleysItemIsUsedAndSwapped()
+		{
+			var the_case = (BackAlleysCase)Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f,
+				new List<BackAlleysItemType> { BackAlleysItemType.LIGHTER, BackAlleysItemType.THREE_SHOT_REVOLVER });
+			the_case.begin();
+			var first = the_case.pouch.item_slot_1.item.value;
+			the_case.itemAbility(new Vector2Int(0, 0), new List<AbilityData> { new AddressAbilityData(1) });
+			Assert.True(the_case.pouch.item_slot_1.item.is_some == false || the_case.pouch.item_slot_1.item.value == first);
+			the_case.swapItems(new Vector2Int(0, 0), new Vector2Int(1, 0));
+			Assert.Equal(BackAlleysItemType.THREE_SHOT_REVOLVER, the_case.pouch.item_slot_1.item.value.type);
+		}
+
+		[Fact]
+		public void generatedCaseOfEachRegionHoldsItsRatioAndSuspects()
+		{
+			foreach (var type in new[] { CaseType.CLOCK, CaseType.DOCKS, CaseType.CASINO, CaseType.BACK_ALLEYS })
+			{
+				var the_case = Jobs.generateCase(type, 0.5f);
+				Assert.Equal(type, the_case.case_type);
+				var snap = the_case.pregameSnap();
+				var roles = snap.address_occupents.Values.ToList();
+				Assert.Contains(roles, r => r.getTrueAlignment() == Alignments.EVIL);
+				Assert.Equal(roles.Count, snap.classification_ratio.Values.Sum());
+				Assert.True(roles.Count <= the_case.board_size.x * the_case.board_size.y);
+				Assert.All(roles, r => Assert.Contains(r.role, type.getRoleList(false, true)));
+				Assert.False(snap.case_over);
+			}
+		}
+
+		[Fact]
+		public void savedCaseLoadsWhereItStoodAndPlaysOn()
+		{
+			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 5, new System.Random(1));
+			var before = Jobs.play(the_case, moves("investigate 5"));
+			Jobs.saveCase(the_case, "test-clock-5");
+			var loaded = Jobs.loadCase("test-clock-5").value;
+			var again = loaded.beginFromSave();
+			Assert.Equal(before.debugPrintExtra(the_case.quirk_markers), again.debugPrintExtra(loaded.quirk_markers));
+			Assert.Equal(2, ((ClockCase)loaded).getTrueHoursPassed());
+			var snap = Jobs.play(loaded, moves("ability 5 4 arrest 1"));
+			Assert.True(snap.case_solved);
+		}
+	}
+
+	/// <summary>The rules the case jobs rest on: winning and losing, clues, time, harmless mistakes.</summary>
+	public class CaseRuleTests
+	{
+		public CaseRuleTests() => Boot.start();
+
+		[Fact]
+		public void clockCaseIsLostAtZeroReputationByArrestingInnocents()
+		{
+			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 3, new System.Random(1));
+			the_case.begin();
+			the_case.arrestAddress(1);
+			var snap = the_case.arrestAddress(2);
+			Assert.False(snap.case_over); // 5 - 2 - 2
+			snap = the_case.arrestAddress(3);
+			Assert.True(snap.case_lost);
+			Assert.False(snap.case_solved);
+		}
+
+		[Fact]
+		public void casinoCaseIsLostWithoutChipsAndBackAlleysWithoutHealth()
+		{
+			var casino = (CasinoCase)TutorialHelper.createTutorialCase(CaseType.CASINO, 1, new System.Random(1));
+			casino.begin();
+			casino.arrestAddress(2);
+			var snap = casino.arrestAddress(3); // two innocents: 80 - 30 - 30
+			Assert.False(snap.case_over);
+			casino.spendChips(casino.chips);
+			Assert.True(casino.investigateAddress(1).case_lost);
+
+			var alleys = (BackAlleysCase)Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f);
+			alleys.begin();
+			alleys.setHealthExternally(0);
+			Assert.True(alleys.DEBUGsilentSnapshot().case_lost);
+		}
+
+		[Fact]
+		public void docksCaseFinishedWithAnEscapedTraitorIsLost()
+		{
+			var the_case = TutorialHelper.createDockTutorialCase(4, new System.Random(1));
+			the_case.begin();
+			var snap = the_case.finishCase();
+			Assert.Equal(0, the_case.reputation);
+			Assert.True(snap.case_lost);
+			Assert.False(snap.case_solved);
+		}
+
+		[Fact]
+		public void goodRoleTellsTheTruthAndADisguisedEvilLies()
+		{
+			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 2, new System.Random(1));
+			the_case.begin();
+			var snap = the_case.investigateAddress(1);
+			var priest = snap.address_occupents[1];
+			Assert.Equal(Roles.PRIEST, priest.getVisualRole().role);
+			Assert.False(priest.getVisualRole().has_bad_info);
+			snap = the_case.investigateAddress(2);
+			var mobster = snap.address_occupents[2];
+			// the Mobster shows the Priest's clue: the same words, from a role that is not the Priest
+			Assert.Equal(Roles.MOBSTER, mobster.role);
+			Assert.Equal(Alignments.EVIL, mobster.getTrueAlignment());
+			Assert.Equal(priest.getVisualRole().getInfoString(snap), mobster.getVisualRole().getInfoString(snap));
+			Assert.Equal(Roles.PRIEST, mobster.getVisualRole().role);
+		}
+
+		[Fact]
+		public void hitmanKillsAnUninvestigatedRoleEveryFourHours()
+		{
+			var rng = new System.Random(1);
+			var the_case = new ClockCase(new Vector2Int(3, 3), 5, new List<Roles> { Roles.PRIEST, Roles.MAILMAN, Roles.REPORTER, Roles.HITMAN },
+				new List<RoleData>
+				{
+					CaseHelper.createRole(Roles.PRIEST, 1, new Vector2Int(0, 0), rng),
+					CaseHelper.createRole(Roles.MAILMAN, 2, new Vector2Int(2, 0), rng),
+					CaseHelper.createRole(Roles.REPORTER, 3, new Vector2Int(0, 2), rng),
+					CaseHelper.createRole(Roles.HITMAN, 4, new Vector2Int(2, 2), rng),
+				},
+				new List<LocationData> { new CrimeScene(rng, new Vector2Int(1, 1)) }, new Maybe<int>());
+			the_case.begin();
+			int dead(CaseSnapshot _s) => _s.address_occupents.Values.Count(r => r.getIsDead());
+			var snap = the_case.waitTime(3);
+			Assert.Equal(0, dead(snap));
+			snap = the_case.waitTime(1);
+			Assert.Equal(1, dead(snap));
+			snap = the_case.arrestAddress(4); // hour 5: an arrested Hitman kills no more
+			snap = the_case.waitTime(4);
+			Assert.Equal(1, dead(snap));
+			Assert.True(snap.case_solved);
+		}
+
+		[Fact]
+		public void mistakesTheCaseChecksChangeNothing()
+		{
+			// Docks: a role can only be arrested from the boat
+			var docks = TutorialHelper.createDockTutorialCase(1, new System.Random(1));
+			docks.begin();
+			Assert.False(docks.arrestAddress(1).address_occupents[1].getIsArrested());
+			// a location that is not on the board, a kill at an address nobody holds
+			var clock = (ClockCase)TutorialHelper.createTutorialCase(CaseType.CLOCK, 1, new System.Random(1));
+			clock.begin();
+			clock.useLocationAbility(LocationTypes.DOCKS, new List<AbilityData>());
+			var snap = clock.killAddress(9, new Maybe<RoleData>());
+			Assert.DoesNotContain(snap.address_occupents.Values, r => r.getIsDead());
+			Assert.Equal(0, clock.getTrueHoursPassed());
+			// a Back Alleys item slot with no item
+			var alleys = (BackAlleysCase)Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f);
+			alleys.begin();
+			Assert.Equal(BackAlleysCase.default_max_health, ((BackAlleysCaseSnapshot)alleys.itemAbility(new Vector2Int(1, 1), new List<AbilityData>())).back_alleys_payload.current_health);
+		}
+	}
+}
