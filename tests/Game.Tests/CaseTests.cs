@@ -44,10 +44,10 @@ namespace Game.Tests
 			var the_case = (CasinoCase)TutorialHelper.createTutorialCase(CaseType.CASINO, 2, new System.Random(1));
 			Jobs.play(the_case, moves("investigate 1"));
 			Assert.Equal(80 - the_case.investigation_cost, the_case.chips);
-			var left = the_case.left_card;
+			var (left, chips) = (the_case.left_card, the_case.chips);
 			Jobs.play(the_case, moves("special 7 left"));
-			Assert.Contains(left, the_case.drawn);
 			Assert.NotSame(left, the_case.left_card);
+			Assert.True(the_case.chips > chips); // a truthful Hot Shot wins chips by the card's value
 			var snap = Jobs.play(the_case, moves("arrest 4 arrest 8"));
 			Assert.True(snap.case_solved);
 		}
@@ -58,9 +58,9 @@ namespace Game.Tests
 			var the_case = (BackAlleysCase)Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f,
 				new List<BackAlleysItemType> { BackAlleysItemType.LIGHTER, BackAlleysItemType.THREE_SHOT_REVOLVER });
 			the_case.begin();
-			var first = the_case.pouch.item_slot_1.item.value;
-			the_case.itemAbility(new Vector2Int(0, 0), new List<AbilityData> { new AddressAbilityData(1) });
-			Assert.True(the_case.pouch.item_slot_1.item.is_some == false || the_case.pouch.item_slot_1.item.value == first);
+			// the Lighter lifts the obscurity from the role it is used on
+			var snap = the_case.itemAbility(new Vector2Int(0, 0), new List<AbilityData> { new AddressAbilityData(1) });
+			Assert.False(snap.address_occupents[1].getIsObscured());
 			the_case.swapItems(new Vector2Int(0, 0), new Vector2Int(1, 0));
 			Assert.Equal(BackAlleysItemType.THREE_SHOT_REVOLVER, the_case.pouch.item_slot_1.item.value.type);
 		}
@@ -154,11 +154,12 @@ namespace Game.Tests
 			Assert.False(priest.getVisualRole().has_bad_info);
 			snap = the_case.investigateAddress(2);
 			var mobster = snap.address_occupents[2];
-			// the Mobster shows the Priest's clue: the same words, from a role that is not the Priest
+			// the evil Mobster shows a Priest that lies: one of the Priest's false clues, not the true one
 			Assert.Equal(Roles.MOBSTER, mobster.role);
 			Assert.Equal(Alignments.EVIL, mobster.getTrueAlignment());
-			Assert.Equal(priest.getVisualRole().getInfoString(snap), mobster.getVisualRole().getInfoString(snap));
 			Assert.Equal(Roles.PRIEST, mobster.getVisualRole().role);
+			Assert.True(mobster.getVisualRole().has_bad_info);
+			Assert.NotEqual(priest.getVisualRole().getInfoString(snap), mobster.getVisualRole().getInfoString(snap));
 		}
 
 		[Fact]
