@@ -46,7 +46,7 @@ namespace Start
 		/// What a scene wires by hand: a reference to another object of the scene, or to a part of the object's own
 		/// hierarchy (a text, an image, a canvas group), which is made here as a blank child.
 		/// </summary>
-		static void fillReferences(object _target, List<Component> _in_scene)
+		public static void fillReferences(object _target, List<Component> _in_scene)
 		{
 			var go = (_target as Component)?.gameObject;
 			for (var t = _target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -67,7 +67,11 @@ namespace Start
 						f.SetValue(_target, found);
 					}
 					else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType))
-						f.SetValue(_target, data.find(f.FieldType) ?? ScriptableObject.CreateInstance(f.FieldType));
+						{
+						var asset = data.find(f.FieldType) ?? ScriptableObject.CreateInstance(f.FieldType);
+						DataLoader.createSerializedDefaults(asset);
+						f.SetValue(_target, asset);
+					}
 				}
 		}
 	}

@@ -123,6 +123,7 @@ namespace TMPro
 		internal TMP_MeshInfo(int _visible_characters)
 		{
 			int vertex_count = _visible_characters * 4;
+			mesh = new Mesh();
 			vertices = new Vector3[vertex_count];
 			uvs0 = new Vector2[vertex_count];
 			uvs2 = new Vector2[vertex_count];
