@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BraleRo;
+using GaldeRex.Serializable;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The game's text: the story between regions, the codex, keyword hovers, localisation.</summary>
+	public class TextTests
+	{
+		[Fact]
+		public void storyWalksTheDialogueThenTheGateOnItsVariableToTheEnd()
+		{
+			var dialogues = Jobs.playStory(Regions.OFFICE);
+			// start -> dialogue (its BasicStringNode) -> variable met_lieutenant -> gate: pass -> dialogue -> end
+			Assert.Equal(new[] { "Another case closed. The rain keeps falling on the office window.", "The lieutenant nods: the next lead is on your desk." }, dialogues);
+			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
+		}
+
+		[Fact]
+		public void codexShowsTheRoleClassEnglishText()
+		{
+			Boot.start();
+			var hitman = new Hitman(0, Vector2Int.zero, new System.Random(1), new GaldeRex.Maybe.Maybe<RoleData>());
+			var page = Jobs.codexText(Roles.HITMAN);
+			Assert.Equal(hitman.english_name, hitman.name);
+			Assert.Equal(hitman.english_description, hitman.description);
+			Assert.StartsWith("Hitman\n", page);
+			Assert.Contains(hitman.english_description, page);
+			Assert.Contains(TextHelper.getHoverLink(RoleClassifications.TRAITOR), page.Split('\n')[1]);
+		}
+
+		[Fact]
+		public void aKeywordLinkReadsBackToTheSameKeyword()
+		{
+			Boot.start();
+			var written = new (string name, KeywordInfo info)[]
+			{
+				("ability", new KeywordInfo(Keywords.ABILITY)), ("evil", new KeywordInfo(Alignments.EVIL)),
+				("meddler", new KeywordInfo(RoleClassifications.MEDDLER)), ("hitman", new KeywordInfo(Roles.HITMAN)),
+			};
+			foreach (var (name, info) in written)
+			{
+				var ids = Jobs.linkIds(Jobs.keywordLink(name));
+				var read = TextHelper.getKeywordFromLink(Assert.Single(ids.Distinct()));
+				Assert.Equal(info.keyword_type, read.keyword_type);
+				Assert.Equal(info.enum_value, read.enum_value);
+			}
+			Assert.EndsWith(new KeywordInfo(Keywords.ABILITY).description, Jobs.hoverText(TextHelper.getHoverLink(Keywords.ABILITY)));
+			Assert.Throws<ArgumentException>(() => TextHelper.getKeywordFromLink(TextHelper.hover_link_start + "XX12"));
+		}
+
+		static void setField(object _target, string _name, object _value) =>
+			_target.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(_target, _value);
+
+		[Fact]
+		public void aTranslationFileReplacesTheEnglishTextOfItsKeys()
+		{
+			Boot.start();
+			var hitman = new Hitman(0, Vector2Int.zero, new System.Random(1), new GaldeRex.Maybe.Maybe<RoleData>());
+			string csv = Path.Combine(Path.GetTempPath(), "text-tests-" + Guid.NewGuid().ToString("N") + ".csv");
+			File.WriteAllText(csv, "Key,French\n\"HITMAN [name]\",\"Tueur à gages\"\n");
+			var language = ScriptableObject.CreateInstance<LocalisationLanguageSO>();
+			setField(language, "assets", new SerializableDictionary<AssetKey, TextAsset>(new[] { new KeyValuePair<AssetKey, TextAsset>(Localisation.LocalisationHelper.getAssetForRole(hitman), new TextAsset(File.ReadAllText(csv))) }));
+			var data = ScriptableObject.CreateInstance<LocalisationDataSO>();
+			setField(data, "languages", new SerializableDictionary<LanguageKey, LocalisationLanguageSO>(new[] { new KeyValuePair<LanguageKey, LocalisationLanguageSO>(Languages.FRENCH, language) }));
+			var handler = BraleRoHandler.instance;
+			var field = typeof(BraleRoHandler).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic);
+			var before = field.GetValue(handler);
+			try
+			{
+				field.SetValue(handler, data);
+				handler.setNewLanguage(Languages.FRENCH);
+				Assert.True(BraleRoHandler.needs_translation);
+				Assert.Equal("Tueur à gages", hitman.name);
+				// a key the file doesn't hold keeps the English text of the class
+				Assert.Equal(hitman.english_description, hitman.description);
+			}
+			finally
+			{
+				handler.setNewLanguage(Languages.ENGLISH);
+				field.SetValue(handler, before);
+				File.Delete(csv);
+			}
+			Assert.Equal("Hitman", hitman.name);
+		}
+	}
+}
