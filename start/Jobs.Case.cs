@@ -32,7 +32,7 @@ namespace Start
 		/// Begins the case, prints its board, then plays the moves: investigate N, arrest N, ability N [T...],
 		/// wait [H] (clock), and prints the board, the clues and the end after each.
 		/// </summary>
-		public static CaseSnapshot play(Case _case, List<string> _moves)
+		public static CaseSnapshot play(Case _case, List<string> _moves, Action<CaseSnapshot> _after_move = null)
 		{
 			var snap = _case.began ? _case.beginFromSave() : _case.begin();
 			printBoard(_case, snap);
@@ -65,6 +65,7 @@ namespace Start
 					default: throw new UsageException($"Unknown move {move}");
 				}
 				printBoard(_case, snap);
+				_after_move?.Invoke(snap);
 			}
 			Console.WriteLine(snap.case_over ? (snap.case_solved ? "\nThe case is solved." : "\nThe case is lost.") : "\nThe case goes on.");
 			return snap;

@@ -222,7 +222,7 @@ namespace Lineup {
 			if(_type == type) return (data ? 1 : 0).maybe();
 			if(_type == ClueElementTypes.GENDER && type == ClueElementTypes.FACIAL_HAIR && data) return 1.maybe();
 			if(_type == ClueElementTypes.FACIAL_HAIR && type == ClueElementTypes.GENDER && !data) return 0.maybe();
-			return default;
+			return new Maybe<int>();
 		}
 
 		protected override string getSaveData() => $"{(int) clue_type},{(data ? "t" : "f")},{variant}";
@@ -330,11 +330,11 @@ namespace Lineup {
 
 
 		public override Maybe<int> hasDataOn(ClueElementTypes _type) {
-			if(_type != type) return default;
+			if(_type != type) return new Maybe<int>();
 			return age.maybe();
 		}
 		public override Maybe<int> hasNoneConformingDataOn(ClueElementTypes _type, System.Random _rng) {
-			if(_type != type) return default;
+			if(_type != type) return new Maybe<int>();
 			return getRandomWrongAge(_rng).maybe();
 		}
 		private int getRandomWrongAge(System.Random _rng) { 
