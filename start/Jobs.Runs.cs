@@ -36,6 +36,7 @@ namespace Start
 		{
 			Boot.start();
 			if (!GameHandler.instance.continueGame()) throw new UsageException("No run saved: start one with `run new REGION`");
+			Engine.runUntilIdle();
 			return GameHandler.instance.current_scene;
 		}
 
@@ -50,8 +51,15 @@ namespace Start
 		/// </summary>
 		static void moveOn(string _scene)
 		{
-			GameHandler.instance.moveToScene(_scene, true);
+			goTo(_scene, true);
 			Console.WriteLine($"\n[{_scene}]");
+		}
+
+		/// <summary>GameHandler.moveToScene, then the frames of the transition until the scene is loaded.</summary>
+		static void goTo(string _scene, bool _save = false)
+		{
+			GameHandler.instance.moveToScene(_scene, _save);
+			Engine.runUntilIdle();
 		}
 
 		#endregion
@@ -104,7 +112,7 @@ namespace Start
 				throw new UsageException($"{_region} is not unlocked (run new {_region} --unlock gives it its first tier)");
 			Console.WriteLine($"Starting region {_region} (tier {GameHandler.MetaData.getTierOfRegion(_region)})");
 			GameHandler.instance.startNewGame(_region);
-			GameHandler.instance.moveToScene(GameHandler.lead_selection_scene, false);
+			goTo(GameHandler.lead_selection_scene, false);
 			return leadSelection();
 		}
 
@@ -142,7 +150,7 @@ namespace Start
 			var choices = GameHandler.State.available_lead_choices;
 			if (_choice < 1 || _choice > choices.Count) throw new UsageException($"Pick a lead from 1 to {choices.Count}");
 			GameHandler.State.startLead(choices[_choice - 1]);
-			GameHandler.instance.moveToScene(GameHandler.game_scene, true);
+			goTo(GameHandler.game_scene, true);
 			return startLeadCase();
 		}
 
@@ -203,6 +211,7 @@ namespace Start
 				GameHandler.instance.runLost();
 				printRunEnd(run_stats);
 				GameHandler.instance.runLostExit();
+				Engine.runUntilIdle();
 				Console.WriteLine($"\n[{GameHandler.summary_scene}]");
 				return _snap;
 			}
@@ -302,7 +311,7 @@ namespace Start
 		/// <summary>LeadStasisManager.continueLead: on to the game scene and the lead's next case.</summary>
 		static void continueFromStasis()
 		{
-			GameHandler.instance.moveToScene(GameHandler.game_scene, false);
+			goTo(GameHandler.game_scene, false);
 			startLeadCase();
 		}
 
@@ -328,6 +337,7 @@ namespace Start
 			if (!GameHandler.MetaData.region_progression.ContainsKey(region)) throw new UsageException($"{data.name} needs {region} unlocked (run new {region} --unlock)");
 			Console.WriteLine($"{data.name}: {data.description}");
 			data.startMode(region, regions, GameHandler.MetaData.getProgressionUnserialized()[region], RandomExtensions.freshRandom());
+			Engine.runUntilIdle();
 			if (GameHandler.instance.current_scene == GameHandler.game_scene) startLeadCase();
 			else if (GameHandler.instance.current_scene == GameHandler.lead_stasis_scene) continueFromStasis();
 			else Console.WriteLine($"[{GameHandler.instance.current_scene}]");
@@ -393,7 +403,7 @@ namespace Start
 			}
 			else GameHandler.instance.runLost();
 			printRunEnd(run_stats);
-			GameHandler.instance.moveToScene(first_success ? GameHandler.credits_scene : GameHandler.summary_scene, false);
+			goTo(first_success ? GameHandler.credits_scene : GameHandler.summary_scene, false);
 			Console.WriteLine($"\n[{GameHandler.instance.current_scene}]");
 			return right;
 		}
