@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AlternateModes;
+using GaldeRex.Generic;
+using Leads;
+using Lineup;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class RunTests
+	{
+		static Lineup.LineupClue[] threeClues(System.Random _rng)
+		{
+			var clues = new List<LineupClue>();
+			for (int i = 0; i < 3; i++) clues.Add(LineupClue.createClue(clues, _rng));
+			return clues.ToArray();
+		}
+
+		static OfficeLead officeLead(List<Clue> _clues) =>
+			new OfficeLead(new List<Roles>(), new Vector2Int(3, 3), new MinMaxFloat(0.2f, 0.7f), 7, new RoleSetInfoStruct("set", "", new List<Roles>(), default), _clues);
+
+		[Fact]
+		public void runNewOffersThreeLeadsOfTheRegion()
+		{
+			var leads = Jobs.runNew(Regions.OFFICE);
+			Assert.Equal(3, leads.Count);
+			Assert.All(leads, _l => Assert.Equal(CaseType.CLOCK, _l.case_type));
+			Assert.All(leads, _l => Assert.InRange(_l.max_case, 6, 7)); // tier 1 lead length
+			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
+		}
+
+		[Fact]
+		public void aLockedRegionCannotStart()
+		{
+			Boot.start();
+			if (GameHandler.MetaData.region_progression.ContainsKey(Regions.DOCKS)) return;
+			Assert.Throws<UsageException>(() => Jobs.runNew(Regions.DOCKS));
+		}
+
+		[Fact]
+		public void countdownStartsWithItsHoursAndNoProgression()
+		{
+			Boot.start();
+			var countdown = (CountdownAMD)AlternateModeData.createData(AlternateModeTypes.COUNTDOWN);
+			Assert.StartsWith("240,240,0", countdown.toSave());
+			Assert.Equal(new List<Regions> { Regions.OFFICE }, countdown.getAvailableRegions());
+		}
+
+		[Fact]
+		public void bankruptHeroVetoesChipGainsAndStartsWithThirtyChips()
+		{
+			Boot.start();
+			var mode = (BankruptHeroALMD)AlternateModeData.createData(AlternateModeTypes.BANKRUPT_HERO);
+			var progression = new Save.RegionProgressionSaveData(1, 0);
+			var manager = mode.createLeadProgressionManager(Regions.CASINO, GameHandler.instance.regions_data, progression, new System.Random(1));
+			Assert.True(manager.custom_settings.is_some);
+			Assert.Contains(LeadEventType.CHIPS_GAIN, manager.custom_settings.value.vetoed);
+			var lead = (CasinoLead)mode.createLead(manager, GameHandler.instance.regions_data, progression, new System.Random(1));
+			Assert.Equal(30, lead.chips);
+		}
+
+		[Fact]
+		public void lineupBlamingTheMastermindWinsTheRun()
+		{
+			Boot.start();
+			GameHandler.instance.startNewGame(Regions.SYNDICATE);
+			var rng = new System.Random(3);
+			GameHandler.State.lineup_clues.AddRange(threeClues(rng));
+			var round = Jobs.createLineup(rng, GameHandler.State.lineup_clues);
+			Assert.Equal(8, round.suspects.Count);
+			var stats = GameHandler.State.run_stats;
+			Assert.True(Jobs.blame(round, round.correct_mastermind + 1));
+			Assert.True(stats.run_won);
+		}
+
+		[Fact]
+		public void lineupBlamingAnotherLosesTheRun()
+		{
+			Boot.start();
+			GameHandler.instance.startNewGame(Regions.SYNDICATE);
+			var rng = new System.Random(4);
+			GameHandler.State.lineup_clues.AddRange(threeClues(rng));
+			var round = Jobs.createLineup(rng, GameHandler.State.lineup_clues);
+			var stats = GameHandler.State.run_stats;
+			Assert.False(Jobs.blame(round, (round.correct_mastermind + 1) % 8 + 1));
+			Assert.False(stats.run_won);
+		}
+
+		[Theory]
+		[InlineData(1)]
+		[InlineData(2)]
+		[InlineData(3)]
+		public void theMastermindConformsToEveryClueAndAPartlyRightSuspectNot(int _seed)
+		{
+			var rng = new System.Random(_seed);
+			var clues = threeClues(rng).ToList();
+			var mastermind = new LineupSuspectInfo(rng, clues, LineupSuspectInfo.ClueConformType.CONFORM_ALL);
+			Assert.All(clues, _c => Assert.True(_c.conforms(mastermind)));
+			var some = new LineupSuspectInfo(rng, clues, LineupSuspectInfo.ClueConformType.CONFORM_SOME);
+			Assert.False(clues.All(_c => _c.conforms(some)));
+			Assert.Contains(clues, _c => _c.conforms(some));
+		}
+
+		[Fact]
+		public void aLeadHoldsNineOrTenCluesInItsClueArrayButNotEleven()
+		{
+			var nine = Enumerable.Range(0, 9).Select(_i => (Clue)new QuirkClue(true, (CaseQuirks)Enum.GetValues(typeof(CaseQuirks)).GetValue(_i))).ToList();
+			var array = officeLead(nine).getClueArray();
+			Assert.Equal(Lead.max_clues, array.Length);
+			Assert.Equal(9, array.Count(_c => _c.is_some));
+			var eleven = nine.Concat(nine.Take(2)).ToList();
+			Assert.Throws<ArgumentException>(() => officeLead(eleven));
+		}
+
+		[Fact]
+		public void anAppliedEventChangesTheLead()
+		{
+			Boot.start();
+			var lead = officeLead(new List<Clue>());
+			var plus_one = new PlusOneCaseEvent(new System.Random(1), lead, true);
+			lead.applyEvent(plus_one);
+			Assert.Equal(8, lead.max_case);
+		}
+
+		[Fact]
+		public void aVetoedEventIsNeverOffered()
+		{
+			Boot.start();
+			var leads = Jobs.runNew(Regions.OFFICE);
+			var manager = LeadHelper.getLeadProgressionManager(Regions.OFFICE, GameHandler.instance.regions_data);
+			manager.addEventVetoe(LeadEventType.PLUS_ONE_CASE, LeadEventType.INVERT_RANDOM_ROLE_CLUE);
+			var lead = leads[0];
+			for (int i = 0; i < 20; i++)
+				Assert.DoesNotContain(manager.getEventChoices(lead, new System.Random(i)), _e => _e.event_type == LeadEventType.PLUS_ONE_CASE || _e.event_type == LeadEventType.INVERT_RANDOM_ROLE_CLUE);
+		}
+	}
+}
