@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Leads;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class DataTests
+	{
+		static readonly CaseType[] s_lead_regions = { CaseType.CLOCK, CaseType.CASINO, CaseType.DOCKS };
+
+		[Fact]
+		public void eachRegionsSetsGiveALeadTheRolesItNeeds()
+		{
+			var regions = DataLoader.load().get<RegionsSO>("Regions");
+			var errors = new List<string>();
+			LogCallback on_log = (_message, _stack, _type) => { if (_type == LogType.Error) errors.Add(_message); };
+			Application.logMessageReceived += on_log;
+			try
+			{
+				foreach (var case_type in s_lead_regions)
+				{
+					RegionDataSO region = regions[case_type];
+					Assert.NotNull(region);
+					var region_roles = case_type.getRoleList();
+					for (int tier = 1; tier <= 3; tier++)
+					{
+						Assert.All(region.getTierSets(tier, true, true).SelectMany(s => s.getSetRoles()), r => Assert.Contains(r, region_roles));
+						var primes = region.getTierSets(tier, true, false);
+						Assert.True(primes.Count >= 3, $"{case_type} tier {tier} has {primes.Count} prime suspect sets for three leads");
+						foreach (var prime in primes)
+						{
+							var roles = region.createAvailableRoles(tier, new System.Random(tier), prime.getSetRoles());
+							Assert.Subset(roles.ToHashSet(), prime.getSetRoles().ToHashSet());
+							foreach (var wanted in RegionDataSO.min_required)
+								Assert.True(roles.Count(r => r.getClassificationFromRoleType() == wanted.Key) >= wanted.Value,
+									$"{case_type} tier {tier}, {prime.getSetName()}: fewer than {wanted.Value} {wanted.Key}");
+						}
+					}
+				}
+			}
+			finally { Application.logMessageReceived -= on_log; }
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void leadsJobGivesThreeLeadsOfTheRegionAndMakesTheFirstCase()
+		{
+			Boot.start();
+			var leads = Jobs.createLeads(Regions.CASINO, new System.Random(1), out string region_name);
+			Assert.Equal("The Casino", region_name);
+			Assert.Equal(3, leads.Count);
+			Assert.Equal(3, leads.Select(l => l.prime_suspect_set.set_name).Distinct().Count());
+			Assert.All(leads.SelectMany(l => l.prime_suspect_set.set_roles), r => Assert.Contains(r, CaseType.CASINO.getRoleList()));
+			var the_case = Jobs.startLeadCase(Regions.CASINO, leads[0]);
+			var snap = the_case.begin();
+			Assert.Equal(CaseType.CASINO, the_case.case_type);
+			Assert.NotEmpty(snap.address_occupents);
+			Assert.Same(leads[0], GameHandler.State.current_lead.value);
+		}
+
+		[Fact]
+		public void textHandlerColoursRoleKeywordAndQuirkNamesFromData()
+		{
+			Boot.start();
+			Assert.Contains("<color=#", GameHandler.Text.getRoleNameColoured(CaseHelper.createEmptyRole(Roles.MOBSTER)));
+			Assert.Contains("<color=#", GameHandler.Text.getKeyword(RoleClassifications.TRAITOR));
+			Assert.Contains("<color=#", GameHandler.Text.getKeyword(Keywords.LIE));
+			Assert.Contains("<color=#", GameHandler.Text.getQuirkNameColoured(CaseQuirks.EVIL_GAZE));
+			// each classification has its own colour in Data/Visuals/RoleVisualData.json
+			Assert.Equal(4, Enum.GetValues<RoleClassifications>().Select(c => GameHandler.Text.getKeywordColoured(c).Split('>')[0]).Distinct().Count());
+		}
+	}
+}
