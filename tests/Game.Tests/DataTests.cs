@@ -70,7 +70,7 @@ namespace Game.Tests
 			Assert.Contains("<color=#", GameHandler.Text.getKeyword(RoleClassifications.TRAITOR));
 			Assert.Contains("<color=#", GameHandler.Text.getKeyword(Keywords.LIE));
 			Assert.Contains("<color=#", GameHandler.Text.getQuirkNameColoured(CaseQuirks.EVIL_GAZE));
-			// each classification has its own colour in Data/Visuals/RoleVisualData.json
+			// each classification has its own colour in Data/Text/RoleVisualData.json
 			Assert.Equal(4, Enum.GetValues<RoleClassifications>().Select(c => GameHandler.Text.getKeywordColoured(c).Split('>')[0]).Distinct().Count());
 		}
 	}
