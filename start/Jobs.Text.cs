@@ -66,6 +66,9 @@ namespace Start
 		{
 			Boot.start();
 			GameHandler.instance.startNewGame(_region);
+			// as the map does: on to the transition scene, whose objects the scene load then creates
+			GameHandler.instance.moveToScene(GameHandler.transition_scene, false);
+			Engine.runUntilIdle(600);
 			var handler = loadTransitionScene();
 			var text_box = textBoxOf(handler);
 			var dialogues = new List<string>();
