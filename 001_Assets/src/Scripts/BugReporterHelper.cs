@@ -7,7 +7,8 @@ using UnityEngine.Rendering;
 
 public static class BugReporterHelper
 {
-    private static string form_url = "https://docs.google.com/forms/d/e/FORM_ID_PLACEHOLDER/formResponse";
+    // the environment variable BUG_REPORT_FORM_URL, when set, points the report at another form receiver
+    private static string form_url => Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL") ?? "https://docs.google.com/forms/d/e/FORM_ID_PLACEHOLDER/formResponse";
     
     private static string version_nb_entry_id   = "entry.971459854";
     private static string steam_id_entry_id     = "entry.154525905";
