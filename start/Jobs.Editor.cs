@@ -160,8 +160,9 @@ namespace Start
 			// LevelEditorManager.onLevelUpdate: the ratio, the suspect list and the board are checked
 			var ratio = createSceneObject<LERatio>();
 			var errors = new List<string>();
-			if (!ratio.updateRatio(creating.pregameSnap().classification_ratio)) errors.Add("Ratio: " + ratio.GetComponentsInChildren<LEErrorMarker>(true).First().current_error.value);
-			string describe(ValidationError _e) => (_e.related_to.is_some ? _e.related_to.value + ": " : "") + _e.error;
+			if (!ratio.updateRatio(creating.pregameSnap().classification_ratio)) errors.Add("Ratio: " + System.Text.RegularExpressions.Regex.Replace(ratio.GetComponentsInChildren<LEErrorMarker>(true).First().current_error.value, "<[^>]*>", ""));
+			// the error as the editor's marker shows it, less its rich text
+			string describe(ValidationError _e) => (_e.related_to.is_some ? _e.related_to.value + ": " : "") + System.Text.RegularExpressions.Regex.Replace(_e.error, "<[^>]*>", "");
 			errors.AddRange(manager.checkSuspectList(suspects).Select(e => "Suspect list: " + describe(e)));
 			errors.AddRange(manager.checkInPlayList().Select(e => "In play: " + describe(e)));
 			errors.AddRange(manager.checkBoardPositioning().Select(e => "Board: " + describe(e)));
