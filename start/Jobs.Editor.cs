@@ -223,8 +223,9 @@ namespace Start
 		/// </summary>
 		public static bool submitBugReport(string _message)
 		{
-			Boot.start();
+			// LogReports stands in the boot scene: it hears the logs from the first frame on
 			if (LogReports.instance == null) createSceneObject<LogReports>();
+			Boot.start();
 			var input = createSceneObject<UnityEngine.InputSystem.PlayerInput>();
 			var reporter = createSceneObject<BugReporter>();
 			reporter.setPlayerInput(input);
@@ -256,10 +257,18 @@ namespace Start
 			return sent == true;
 		}
 
-		[Job("bugreport", "MESSAGE   a bug report sent to the form (a form receiver on 127.0.0.1 started here, unless BUG_REPORT_FORM_URL is set)")]
+		[Job("bugreport", "MESSAGE [REGION LEVEL]   a bug report (made during a tutorial case, if given) sent to the form: a form receiver on 127.0.0.1 started here, unless BUG_REPORT_FORM_URL is set")]
 		static void bugreport(string[] _args)
 		{
-			if (_args.Length < 1) throw new UsageException("bugreport MESSAGE");
+			if (_args.Length < 1) throw new UsageException("bugreport MESSAGE [REGION LEVEL]");
+			if (_args.Length >= 3)
+			{
+				Boot.start();
+				var the_case = TutorialHelper.createTutorialCase(parseRegion(_args[1]), int.Parse(_args[2]), new System.Random(1));
+				the_case.begin();
+				// the case in play, as the run's state holds it (GameState.onCaseStart)
+				GameHandler.State.current_case = the_case.toSave().maybe();
+			}
 			FormStandIn.FormReceiver receiver = null;
 			if (Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL") == null)
 			{
@@ -269,7 +278,7 @@ namespace Start
 			try
 			{
 				Console.WriteLine($"Posting to {Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL")}");
-				bool sent = submitBugReport(string.Join(" ", _args));
+				bool sent = submitBugReport(_args[0]);
 				Console.WriteLine(sent ? "The form took the report." : "The report was not sent.");
 				if (receiver != null)
 					foreach (var form in receiver.forms)
@@ -313,8 +322,8 @@ namespace Start
 			return (manager, tiles);
 		}
 
-		static string textOf(Component _owner, string _field) =>
-			((TMPro.TMP_Text)_owner.GetType().GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(_owner)).text;
+		static string textOf(Component _owner, string _field) => System.Text.RegularExpressions.Regex.Replace(
+			((TMPro.TMP_Text)_owner.GetType().GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(_owner)).text, "<[^>]*>", "");
 
 		[Job("boardprint", "FILE|STRING [X,Y]   the board print (SavePrint) of a bug report's save string, and a tile's explanation")]
 		static void boardprint(string[] _args)
@@ -327,7 +336,7 @@ namespace Start
 			for (int i = 0; i < tiles.Count; i++)
 			{
 				string text = textOf(tiles[i], "text");
-				if (text != "" && !text.Contains(">X<")) Console.WriteLine($"({i % 6}, {i / 6}): {text.Replace("\n", " / ")}");
+				if (text != "" && text != "X") Console.WriteLine($"({i % 6}, {i / 6}): {text.Replace("\n", " / ")}");
 			}
 			Console.WriteLine("\n" + textOf(manager, "overview"));
 			Console.WriteLine("\nRatio: " + textOf(manager, "ratio"));
