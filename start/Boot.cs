@@ -67,7 +67,11 @@ namespace Start
 						f.SetValue(_target, found);
 					}
 					else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType))
-						f.SetValue(_target, data.find(f.FieldType) ?? ScriptableObject.CreateInstance(f.FieldType));
+						{
+						var asset = data.find(f.FieldType) ?? ScriptableObject.CreateInstance(f.FieldType);
+						DataLoader.createSerializedDefaults(asset);
+						f.SetValue(_target, asset);
+					}
 				}
 		}
 	}
