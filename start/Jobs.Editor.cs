@@ -322,7 +322,7 @@ namespace Start
 			return (manager, tiles);
 		}
 
-		static string textOf(Component _owner, string _field) => System.Text.RegularExpressions.Regex.Replace(
+		public static string textOf(Component _owner, string _field) => System.Text.RegularExpressions.Regex.Replace(
 			((TMPro.TMP_Text)_owner.GetType().GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(_owner)).text, "<[^>]*>", "");
 
 		[Job("boardprint", "FILE|STRING [X,Y]   the board print (SavePrint) of a bug report's save string, and a tile's explanation")]

@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using GaldeRex.Maybe;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EditorTests
+	{
+		static readonly string[] s_clock_board = { "PRIEST@0,1", "SCOUNDREL@2,1", "CRIME_SCENE@1,2", "+REPORTER" };
+
+		[Theory]
+		[InlineData(CaseType.CLOCK, "CRIME_SCENE@1,2")]
+		[InlineData(CaseType.CASINO, "CRIME_SCENE@1,2")]
+		[InlineData(CaseType.DOCKS, "DOCKS@1,2")]
+		public void aLevelEditorCaseIsSavedLoadedAndPlayed(CaseType _type, string _location)
+		{
+			var (manager, errors) = Jobs.buildEditorCase(_type, new Vector2Int(3, 3), new[] { "PRIEST@0,1", "SCOUNDREL@2,1", _location, "+REPORTER" });
+			Assert.Empty(errors);
+
+			var loaded = Jobs.saveAndLoadEditorCase(manager);
+			Assert.Equal(_type, loaded.case_type);
+			Assert.Equal(new[] { Roles.PRIEST, Roles.REPORTER, Roles.SCOUNDREL }.OrderBy(r => r), loaded.getSuspectList().OrderBy(r => r));
+
+			var snap = Jobs.play(Case.copyCase(loaded), new() { "arrest", "2" });
+			Assert.True(snap.case_solved);
+		}
+
+		[Fact]
+		public void aBoardWithoutItsRequiredLocationGivesThePositioningError()
+		{
+			var (_, errors) = Jobs.buildEditorCase(CaseType.CASINO, new Vector2Int(3, 3), new[] { "PRIEST@0,1", "SCOUNDREL@2,1", "+REPORTER" });
+			Assert.Equal(new[] { "Board: Requirement not met: Crime Scene needed." }, errors);
+		}
+
+		[Fact]
+		public void aSuspectListWithNoInnocentOutOfPlayIsRefused()
+		{
+			var (_, errors) = Jobs.buildEditorCase(CaseType.CLOCK, new Vector2Int(3, 3), s_clock_board.Take(3));
+			Assert.Equal("Suspect list: Must have at least 1 not in play Innocent role!", Assert.Single(errors));
+		}
+
+		[Fact]
+		public void aBugReportPostsTheLogAndTheCaseToTheForm()
+		{
+			using var receiver = new FormStandIn.FormReceiver();
+			Environment.SetEnvironmentVariable("BUG_REPORT_FORM_URL", receiver.url);
+			try
+			{
+				Boot.start();
+				var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 1, new System.Random(1));
+				the_case.begin();
+				GameHandler.State.current_case = the_case.toSave().maybe();
+				Jobs.submitBugReport("(LogReports made)");
+				Debug.Log("before the report");
+
+				Assert.True(Jobs.submitBugReport("The clock rings twice"));
+				var form = receiver.forms.Last();
+				Assert.Equal("The clock rings twice", form["entry.1866200198"]);
+				Assert.Contains("before the report", form["entry.1937127967"]);
+				Assert.Equal(CaseType.CLOCK, Save.CaseSave.loadCase(form["entry.862375495"]).case_type);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("BUG_REPORT_FORM_URL", null);
+				GameHandler.State.current_case = new Maybe<Save.CaseSave>();
+			}
+		}
+
+		[Fact]
+		public void theBoardPrintShowsTheTilesOfACaseSaveAndExplainsOne()
+		{
+			Boot.start();
+			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 1, new System.Random(1));
+			var (manager, tiles) = Jobs.createBoardPrint();
+			manager.fromString(JsonUtility.ToJson(the_case.toSave()));
+
+			Assert.Equal("CLOCK case, not began.", Jobs.textOf(manager, "overarching"));
+			Assert.Equal("1 / Priest", Jobs.textOf(tiles[6], "text").Replace("\n", " / "));
+			Assert.Equal("CRIME_SCENE", Jobs.textOf(tiles[13], "text"));
+			Assert.Equal("X", Jobs.textOf(tiles[3], "text"));
+			Assert.Contains("Innocent: 1", Jobs.textOf(manager, "ratio"));
+			tiles[6].click();
+			Assert.StartsWith("1 (0, 1): PRIEST | GOOD", Jobs.textOf(manager, "explain_tile"));
+		}
+
+		[Fact]
+		public void theBoardPrintReadsAWholeSaveByItsCurrentCase()
+		{
+			Boot.start();
+			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 1, new System.Random(1));
+			var state = GameHandler.State;
+			state.current_case = the_case.toSave().maybe();
+			try
+			{
+				var (manager, _) = Jobs.createBoardPrint();
+				manager.fromString(JsonUtility.ToJson(new Save.SaveData("GameScene", state)));
+				Assert.Equal("CLOCK case in scene GameScene, not began.", Jobs.textOf(manager, "overarching"));
+			}
+			finally { state.current_case = new Maybe<Save.CaseSave>(); }
+		}
+
+		[Fact]
+		public void theBoardPrintOfANoteSaysThereIsNoCase()
+		{
+			var (manager, tiles) = Jobs.createBoardPrint();
+			manager.fromString("MainMenuScene");
+			Assert.Equal("No case in this report: MainMenuScene", Jobs.textOf(manager, "overarching"));
+			Assert.All(tiles, t => Assert.Equal("", Jobs.textOf(t, "text")));
+		}
+	}
+}
