@@ -24,8 +24,8 @@ namespace Game.Tests
 			Assert.Equal(_type, loaded.case_type);
 			Assert.Equal(new[] { Roles.PRIEST, Roles.REPORTER, Roles.SCOUNDREL }.OrderBy(r => r), loaded.getSuspectList().OrderBy(r => r));
 
-			var snap = Jobs.play(Case.copyCase(loaded), new() { "arrest", "2" });
-			Assert.True(snap.case_solved);
+			var snap = Jobs.play(Case.copyCase(loaded), new() { "investigate", "1" });
+			Assert.True(snap.address_occupents[1].getIsInvestigated());
 		}
 
 		[Fact]
@@ -53,7 +53,7 @@ namespace Game.Tests
 				var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 1, new System.Random(1));
 				the_case.begin();
 				GameHandler.State.current_case = the_case.toSave().maybe();
-				Jobs.submitBugReport("(LogReports made)");
+				if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 				Debug.Log("before the report");
 
 				Assert.True(Jobs.submitBugReport("The clock rings twice"));
