@@ -27,10 +27,10 @@ namespace Start
 			_ => throw new UsageException($"No generated case for {_type}"),
 		};
 
-		[Job("generate", "REGION DIFFICULTY [items=ITEM,ITEM] [MOVE...]   a generated case (clock, docks, casino, backalleys; difficulty 0-1; back alleys items in the pouch) played with moves")]
+		[Job("generate", "REGION DIFFICULTY [seed=N] [items=ITEM,ITEM] [MOVE...]   a generated case (clock, docks, casino, backalleys; difficulty 0-1; back alleys items in the pouch) played with moves")]
 		static void generate(string[] _args)
 		{
-			if (_args.Length < 2) throw new UsageException("generate REGION DIFFICULTY [items=ITEM,ITEM] [MOVE...]");
+			if (_args.Length < 2) throw new UsageException("generate REGION DIFFICULTY [seed=N] [items=ITEM,ITEM] [MOVE...]");
 			Boot.start();
 			play(generateFromArgs(_args, out int used), _args.Skip(used).ToList());
 		}
@@ -39,11 +39,18 @@ namespace Start
 		static Case generateFromArgs(string[] _args, out int _used)
 		{
 			_used = 2;
+			if (_args.Length > 2 && _args[2].StartsWith("seed="))
+			{
+				// the game's generators take their seeds from Unity's random
+				UnityEngine.Random.InitState(int.Parse(_args[2].Substring(5)));
+				_args = _args.Where((_a, _i) => _i != 2).ToArray();
+				_used = 3;
+			}
 			var items = new List<BackAlleysItemType>();
 			if (_args.Length > 2 && _args[2].StartsWith("items="))
 			{
 				items = _args[2].Substring(6).Split(',').Select(Enum.Parse<BackAlleysItemType>).ToList();
-				_used = 3;
+				_used++;
 			}
 			return generateCase(parseRegion(_args[0]), float.Parse(_args[1], System.Globalization.CultureInfo.InvariantCulture), items);
 		}

@@ -83,6 +83,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void theSameSeedGivesTheSameGeneratedBoard()
+		{
+			string board(CaseType _type, int _seed)
+			{
+				UnityEngine.Random.InitState(_seed);
+				var the_case = Jobs.generateCase(_type, 0.5f);
+				return the_case.pregameSnap().debugPrintExtra(the_case.quirk_markers);
+			}
+			foreach (var type in new[] { CaseType.CLOCK, CaseType.DOCKS, CaseType.CASINO, CaseType.BACK_ALLEYS })
+				Assert.Equal(board(type, 7), board(type, 7));
+			Assert.NotEqual(board(CaseType.CLOCK, 7), board(CaseType.CLOCK, 8));
+		}
+
+		[Fact]
 		public void savedCaseLoadsWhereItStoodAndPlaysOn()
 		{
 			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 5, new System.Random(1));

@@ -9,8 +9,8 @@ namespace GaldeRex.Extensions.Random {
 	/// generator gives the same result for the same seed (never UnityEngine.Random in here). </summary>
 	public static class RandomExtensions {
 		#region [Generators]
-		/// <summary> A new generator with a fresh seed. </summary>
-		public static System.Random freshRandom() => new System.Random(Guid.NewGuid().GetHashCode());
+		/// <summary> A new generator with a fresh seed, drawn from Unity's random (which UnityEngine.Random.InitState seeds). </summary>
+		public static System.Random freshRandom() => new System.Random(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
 		#endregion
 
 		#region [Numbers]
