@@ -67,7 +67,12 @@ namespace Start
 						f.SetValue(_target, found);
 					}
 					else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType))
-						f.SetValue(_target, data.find(f.FieldType) ?? ScriptableObject.CreateInstance(f.FieldType));
+					{
+						// a blank asset holds what Unity's deserializer makes for its fields: empty lists and dictionaries
+						var asset = data.find(f.FieldType);
+						if (asset == null) DataLoader.createSerializedDefaults(asset = ScriptableObject.CreateInstance(f.FieldType));
+						f.SetValue(_target, asset);
+					}
 				}
 		}
 	}

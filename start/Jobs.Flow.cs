@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
+using Localisation;
 using Save;
 using UnityEngine;
 
@@ -53,6 +54,68 @@ namespace Start
 		}
 
 		#endregion
+
+		[Job("settings", "[NAME VALUE...]   sets settings as the settings menu does (master, music, atmo, sfx 0-1; language NAME; profile 1-5; tooltips 0/1), then prints every setting")]
+		static void settings(string[] _args)
+		{
+			if (_args.Length % 2 != 0) throw new UsageException("settings [NAME VALUE...]");
+			Boot.start();
+			for (int i = 0; i < _args.Length; i += 2)
+			{
+				string value = _args[i + 1];
+				float volume() => float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+				switch (_args[i])
+				{
+					case "master": SettingsHandler.master_volume = volume(); break;
+					case "music": SettingsHandler.music_volume = volume(); break;
+					case "atmo": SettingsHandler.atmo_volume = volume(); break;
+					case "sfx": SettingsHandler.sfx_volume = volume(); break;
+					case "language":
+						// SettingsMenu.setLanguage, once confirmed: the setting, the new language, the main menu again
+						SettingsHandler.language = Enum.Parse<Localisation.LocalisationHelper.LanguageSettings>(value, true);
+						BraleRo.BraleRoHandler.instance.setNewLanguage(SettingsHandler.language.toLanguage());
+						moveToScene(GameHandler.main_menu_scene);
+						break;
+					case "profile": SettingsHandler.save_number = int.Parse(value) - 1; break;
+					case "tooltips": SettingsHandler.display_tooltips = value == "1"; break;
+					default: throw new UsageException($"Unknown setting {_args[i]} (master, music, atmo, sfx, language, profile, tooltips)");
+				}
+				if (_args[i] is "master" or "music" or "atmo" or "sfx") Audio.AudioHandler.instance.changeVolumes();
+			}
+			printSettings();
+		}
+
+		public static void printSettings()
+		{
+			foreach (var setting in Enum.GetValues<SettingsHandler.Settings>())
+				Console.WriteLine($"{setting} = {SettingsHandler.instance.getSetting(setting)} (default {SettingsHandler.getDefault(setting)})");
+			Console.WriteLine($"Language: {SettingsHandler.language} (in use: {BraleRo.BraleRoHandler.instance.current_language})");
+			Console.WriteLine($"Kept in {Path.Combine(Application.persistentDataPath, PlayerPrefs.FILE_NAME)}");
+		}
+
+		[Job("profile", "[N] [name NAME]   switches to save profile N as the profile arrows do, renames it as its name field does; prints its meta and stats")]
+		static void profile(string[] _args)
+		{
+			Boot.start();
+			for (int i = 0; i < _args.Length; i++)
+			{
+				if (_args[i] == "name" && i + 1 < _args.Length)
+				{
+					// SaveProfileSelection.onEndEdit
+					GameHandler.MetaData.file_name = _args[++i].Trim();
+					SaveHandler.instance.saveMetaData();
+				}
+				else if (int.TryParse(_args[i], out int number))
+				{
+					// SaveProfileSelection.changeProfile: the setting switches the SaveHandler's file number
+					SettingsHandler.save_number = number - 1;
+					Console.WriteLine($"Switched to profile {Mathf.Clamp(SaveHandler.instance.save_file_number + 1, 1, SaveHandler.max_save_files)}");
+				}
+				else throw new UsageException("profile [N] [name NAME]");
+			}
+			printProfile();
+			printFiles();
+		}
 
 		[Job("boot", "   the boot scene wakes; prints the current profile's meta and stats and the save files")]
 		static void boot(string[] _args)
