@@ -117,6 +117,62 @@ namespace Start
 			printFiles();
 		}
 
+		[Job("new-game", "[REGION [LEVEL]] [MOVE...]   a new run as the main menu starts it (the first is the clock tutorial), its case begun as the game scene begins it, played and saved mid-case")]
+		static void newGame(string[] _args)
+		{
+			Boot.start();
+			var args = _args.ToList();
+			var case_type = args.Count > 0 && !isMove(args[0]) ? parseRegion(args[0]) : CaseType.CLOCK;
+			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
+			int level = args.Count > 0 && int.TryParse(args[0], out int l) ? l : 1;
+			if (args.Count > 0 && int.TryParse(args[0], out _)) args.RemoveAt(0);
+			var the_case = startTutorialRun(case_type, level);
+			var snap = play(the_case, args);
+			// CaseHandler.onInteraction: the case as it stands goes into the run's state and the run is saved
+			GameHandler.State.current_case = the_case.toSave().maybe();
+			Console.WriteLine($"\nSaved: {GameHandler.instance.saveGame(false, "")} in scene {SceneManagement().name}{(snap.case_over ? " (the case is over)" : "")}");
+			printFiles();
+		}
+
+		static bool isMove(string _arg) => _arg is "investigate" or "arrest" or "ability" or "wait";
+		static UnityEngine.SceneManagement.Scene SceneManagement() => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+
+		/// <summary>
+		/// MainMenu.startNewGame for a first run (GameHandler.startNewGame with the region's tutorial), the move to the game
+		/// scene, and CaseHandler.Start's tutorial branch: the case made, begun and saved in the run's state.
+		/// </summary>
+		public static Case startTutorialRun(CaseType _case_type, int _level)
+		{
+			moveToScene(GameHandler.main_menu_scene);
+			GameHandler.instance.startNewGame(StaticHelper.fromType(_case_type), _case_type.maybe());
+			GameHandler.State.tutorial_case = (_case_type, _level).maybe();
+			moveToScene(GameHandler.game_scene);
+			var the_case = TutorialHelper.createTutorialCase(GameHandler.State.tutorial_case.value.Item1, GameHandler.State.tutorial_case.value.Item2, RandomExtensions.freshRandom());
+			GameHandler.StatsData.addDiscoveredRolesAndLocations(the_case.getSuspectList(), the_case.getLocations());
+			GameHandler.State.onCaseStart(the_case, new ClockCaseReward(0, 0, false));
+			return the_case;
+		}
+
+		[Job("continue", "[MOVE...]   continues the saved run as the main menu's Continue does, on the saved board and turn, and plays on")]
+		static void continueRun(string[] _args)
+		{
+			Boot.start();
+			moveToScene(GameHandler.main_menu_scene);
+			Console.WriteLine($"Save file present: {SaveHandler.instance.doesValidGameSaveFileExist()}");
+			bool continued = GameHandler.instance.continueGame();
+			Engine.runUntilIdle();
+			Console.WriteLine($"continueGame: {continued}, scene {SceneManagement().name}");
+			if (!continued) return;
+			var state = GameHandler.State;
+			Console.WriteLine($"Run: region {state.current_region}, tutorial {(state.tutorial_case.is_some ? state.tutorial_case.value.ToString() : "none")}, lead {(state.current_lead.is_some ? state.current_lead.value.case_type.ToString() : "none")}");
+			if (!state.current_case.is_some) { Console.WriteLine("No case in the save."); return; }
+			// CaseHandler.Start's branch for a saved case
+			var the_case = CaseSave.toCase(state.current_case.value, state.current_lead);
+			play(the_case, _args.ToList());
+			GameHandler.State.current_case = the_case.toSave().maybe();
+			Console.WriteLine($"Saved: {GameHandler.instance.saveGame(false, "")}");
+		}
+
 		[Job("boot", "   the boot scene wakes; prints the current profile's meta and stats and the save files")]
 		static void boot(string[] _args)
 		{
