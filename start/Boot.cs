@@ -46,7 +46,7 @@ namespace Start
 		/// What a scene wires by hand: a reference to another object of the scene, or to a part of the object's own
 		/// hierarchy (a text, an image, a canvas group), which is made here as a blank child.
 		/// </summary>
-		static void fillReferences(object _target, List<Component> _in_scene)
+		public static void fillReferences(object _target, List<Component> _in_scene)
 		{
 			var go = (_target as Component)?.gameObject;
 			for (var t = _target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
