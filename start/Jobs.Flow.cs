@@ -298,6 +298,71 @@ namespace Start
 			Console.WriteLine($"Started: region {GameHandler.State.current_region}, lead {lead.case_type}, {lead.max_case} cases, board {lead.current_board_size.x}x{lead.current_board_size.y}, difficulty {lead.lead_difficulty.min:0.##}-{lead.lead_difficulty.max:0.##}, prime suspects [{string.Join(", ", lead.prime_suspect_set.set_roles)}], scene {SceneManagement().name}");
 		}
 
+		[Job("stats", "[REGION] [MOVE...]   a run: a lead chosen as the lead selection offers it, its first case played with moves and the run ended as the game ends it (lost case, or abandoned); prints the combined stats as the stats menu reads them")]
+		static void stats(string[] _args)
+		{
+			Boot.start();
+			var args = _args.ToList();
+			var region = args.Count > 0 && !isMove(args[0]) ? StaticHelper.fromType(parseRegion(args[0])) : Regions.OFFICE;
+			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
+			if (!GameHandler.MetaData.regionUnlocked(region)) throw new UsageException($"{region} is not unlocked in this profile");
+			moveToScene(GameHandler.main_menu_scene);
+			// the region map starts the run; the lead selection offers leads and the first is chosen
+			GameHandler.instance.startNewGame(region);
+			moveToScene(GameHandler.lead_selection_scene);
+			var manager = Leads.LeadHelper.getLeadProgressionManager(region, GameHandler.instance.regions_data);
+			GameHandler.MetaData.resetRegionWantsNewSet(region);
+			var leads = manager.createRegionLeads(RandomExtensions.freshRandom(), GameHandler.MetaData.regionWantsNewSets(region), 3);
+			GameHandler.State.setLeadChoices(leads);
+			GameHandler.State.startLead(leads[0]);
+			moveToScene(GameHandler.game_scene);
+			GameHandler.instance.saveGame(false, GameHandler.game_scene);
+			// CaseHandler.Start's lead branch
+			var lead = GameHandler.State.current_lead.value;
+			var the_case = lead.createCase(GameHandler.State);
+			GameHandler.StatsData.addDiscoveredRolesAndLocations(the_case.getSuspectList(), the_case.getLocations());
+			GameHandler.StatsData.addCaseQuirks(the_case.active_quirks);
+			GameHandler.State.onCaseStart(the_case, lead.createCaseReward(GameHandler.State));
+			var snap = play(the_case, args);
+			// CaseHandler.checkCaseOver and onInteraction: a case over counts in the run's stats; a lost case loses the run
+			if (snap.case_over)
+			{
+				var roles = CaseHelper.getRolesInPlay(snap.board);
+				bool flawless = snap.case_solved && !roles.Values.Any(r => (r.getIsArrested() && r.getTrueAlignment() == Alignments.GOOD) || (!r.getIsArrested() && r.getTrueAlignment() == Alignments.EVIL));
+				snap = the_case.onCaseOver(snap.case_solved);
+				GameHandler.State.run_stats.onCaseEnd(the_case.getCaseStats(), the_case.case_type, snap.case_solved, flawless);
+			}
+			if (snap.case_over && !snap.case_solved)
+			{
+				Console.WriteLine("The run is lost.");
+				GameHandler.instance.runLost();
+				GameHandler.instance.runLostExit();
+				Engine.runUntilIdle();
+			}
+			else
+			{
+				Console.WriteLine("The run is abandoned.");
+				GameHandler.instance.abandonRun();
+				Engine.runUntilIdle();
+			}
+			if (GameHandler.instance.current_scene != GameHandler.main_menu_scene) moveToScene(GameHandler.main_menu_scene);
+			printStats();
+			printProfile();
+		}
+
+		/// <summary>What StatsMenu shows from the main menu: the combined stats of every run, globally and by region.</summary>
+		public static void printStats()
+		{
+			var combined = GameHandler.instance.current_scene == GameHandler.main_menu_scene ? GameHandler.StatsData.Combined : GameHandler.State.run_stats;
+			Console.WriteLine($"\nStats ({GameHandler.StatsData.run_stats.Count} runs): {combined.lead_stats.Count} leads, {combined.cases_attempted_all} cases attempted, {combined.cases_solved_all} solved, {combined.cases_flawless_all} flawless, play time {combined.play_time:0.#} s");
+			string counts<T>(Dictionary<T, int> _counts) => string.Join(", ", _counts.Select(c => $"{c.Key} {c.Value}"));
+			void section(string _name, GameStats.CaseStats _stats) =>
+				Console.WriteLine($"  {_name}: investigated [{counts(_stats.investigated)}], arrested [{counts(_stats.arrested)}] by alignment [{counts(_stats.arrested_align)}], died [{counts(_stats.died)}], abilities [{counts(_stats.ability_used)}]");
+			section("Global", combined.combined_stats);
+			foreach (var type in combined.lead_stats.Select(l => l.case_type).Distinct())
+				section($"{type} ({combined.getCasesSolved(type)}/{combined.getCasesAttempted(type)} solved)", combined.getCaseStats(type));
+		}
+
 		[Job("boot", "   the boot scene wakes; prints the current profile's meta and stats and the save files")]
 		static void boot(string[] _args)
 		{
