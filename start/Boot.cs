@@ -67,10 +67,9 @@ namespace Start
 						f.SetValue(_target, found);
 					}
 					else if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType))
-					{
-						// a blank asset holds what Unity's deserializer makes for its fields: empty lists and dictionaries
-						var asset = data.find(f.FieldType);
-						if (asset == null) DataLoader.createSerializedDefaults(asset = ScriptableObject.CreateInstance(f.FieldType));
+						{
+						var asset = data.find(f.FieldType) ?? ScriptableObject.CreateInstance(f.FieldType);
+						DataLoader.createSerializedDefaults(asset);
 						f.SetValue(_target, asset);
 					}
 				}
