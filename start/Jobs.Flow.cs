@@ -56,7 +56,7 @@ namespace Start
 		#endregion
 
 		[Job("settings", "[NAME VALUE...]   sets settings as the settings menu does (master, music, atmo, sfx 0-1; language NAME; profile 1-5; tooltips 0/1), then prints every setting")]
-		static void settings(string[] _args)
+		public static void settingsJob(string[] _args)
 		{
 			if (_args.Length % 2 != 0) throw new UsageException("settings [NAME VALUE...]");
 			Boot.start();
@@ -94,7 +94,7 @@ namespace Start
 		}
 
 		[Job("profile", "[N] [name NAME]   switches to save profile N as the profile arrows do, renames it as its name field does; prints its meta and stats")]
-		static void profile(string[] _args)
+		public static void profileJob(string[] _args)
 		{
 			Boot.start();
 			for (int i = 0; i < _args.Length; i++)
@@ -118,7 +118,7 @@ namespace Start
 		}
 
 		[Job("new-game", "[REGION [LEVEL]] [MOVE...]   a new run as the main menu starts it (the first is the clock tutorial), its case begun as the game scene begins it, played and saved mid-case")]
-		static void newGame(string[] _args)
+		public static void newGameJob(string[] _args)
 		{
 			Boot.start();
 			var args = _args.ToList();
@@ -154,7 +154,7 @@ namespace Start
 		}
 
 		[Job("continue", "[MOVE...]   continues the saved run as the main menu's Continue does, on the saved board and turn, and plays on")]
-		static void continueRun(string[] _args)
+		public static void continueJob(string[] _args)
 		{
 			Boot.start();
 			moveToScene(GameHandler.main_menu_scene);
@@ -229,7 +229,7 @@ namespace Start
 		}
 
 		[Job("custom-lead", "[REGION] [length N] [board N] [difficulty MIN MAX] [suspects I] [save NAME]   (sliders start at length 5, board 5, difficulty 25-75) builds a custom lead as the custom lead menu does, saves it as a preset, lists and loads the presets, and starts it")]
-		static void customLead(string[] _args)
+		public static void customLeadJob(string[] _args)
 		{
 			Boot.start();
 			moveToScene(GameHandler.main_menu_scene);
@@ -299,7 +299,7 @@ namespace Start
 		}
 
 		[Job("stats", "[REGION] [MOVE...]   a run: a lead chosen as the lead selection offers it, its first case played with moves and the run ended as the game ends it (lost case, or abandoned); prints the combined stats as the stats menu reads them")]
-		static void stats(string[] _args)
+		public static void statsJob(string[] _args)
 		{
 			Boot.start();
 			var args = _args.ToList();
@@ -364,7 +364,7 @@ namespace Start
 		}
 
 		[Job("boot", "   the boot scene wakes; prints the current profile's meta and stats and the save files")]
-		static void boot(string[] _args)
+		public static void bootJob(string[] _args)
 		{
 			Boot.start();
 			Console.WriteLine($"Woke: {string.Join(", ", new MonoBehaviour[] { SettingsHandler.instance, SaveHandler.instance, GameHandler.instance, TransitionHandler.instance, Audio.AudioHandler.instance, Localisation.LocalisationHandler.instance }.Select(m => m.GetType().Name))}");

@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GaldeRex.Generic;
+using GaldeRex.Maybe;
+using GaldeRex.Save.Json;
+using Leads;
+using Save;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class FlowTests
+	{
+		/// <summary>Runs the start in a new process on the same data folder, and returns what it printed.</summary>
+		static string newProcess(params string[] _args)
+		{
+			var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			info.ArgumentList.Add(typeof(Start.Program).Assembly.Location);
+			foreach (var a in _args) info.ArgumentList.Add(a);
+			info.Environment[Application.DATA_PATH_VARIABLE] = Application.persistentDataPath;
+			using var process = Process.Start(info);
+			var error = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			Assert.True(process.ExitCode == 0, output + error.Result);
+			return output;
+		}
+
+		static string runSavePath => Path.Combine(Jobs.userFolder, "Dupery.save");
+
+		#region [Jobs]
+
+		[Fact]
+		public void bootWakesInSceneOrderAndLoadsTheProfilesMeta()
+		{
+			Boot.start();
+			string name = GameHandler.MetaData.file_name;
+			GameHandler.MetaData.file_name = "Boot test";
+			SaveHandler.instance.saveMetaData();
+			GameHandler.MetaData.file_name = name;
+			string output = newProcess("boot");
+			Assert.Contains("Woke: SettingsHandler, SaveHandler, GameHandler, TransitionHandler, AudioHandler, LocalisationHandler", output);
+			Assert.Contains("Profile 1 (save file number 0), name \"Boot test\"", output);
+			Assert.Contains("Meta file loaded", output);
+			SaveHandler.instance.saveMetaData();
+		}
+
+		[Fact]
+		public void aRunSavedMidCaseContinuesInANewProcessOnTheSameBoardAndTurn()
+		{
+			Boot.start();
+			var the_case = Jobs.startTutorialRun(CaseType.CLOCK, 2);
+			var snap = Jobs.play(the_case, new List<string> { "investigate", "1" });
+			GameHandler.State.current_case = the_case.toSave().maybe();
+			Assert.True(GameHandler.instance.saveGame(false, ""));
+			Assert.False(snap.case_over);
+			string output = newProcess("continue");
+			Assert.Contains("continueGame: True, scene GameScene", output);
+			Assert.Contains(snap.debugPrintExtra(the_case.quirk_markers), output.Replace("\r", ""));
+			Jobs.moveToScene(GameHandler.main_menu_scene);
+		}
+
+		[Fact]
+		public void aMissingOrBrokenSaveDoesNotContinue()
+		{
+			Boot.start();
+			Jobs.moveToScene(GameHandler.main_menu_scene);
+			SaveHandler.instance.deleteSave();
+			Assert.False(GameHandler.instance.continueGame());
+			Directory.CreateDirectory(Jobs.userFolder);
+			File.WriteAllText(runSavePath, "{\"version\":\"1.0.0\",\"data\":{\"reload_scene\":\"GameScene\",\"region\":");
+			SaveHandler.instance.reset();
+			Assert.False(GameHandler.instance.continueGame());
+			SaveHandler.instance.deleteSave();
+		}
+
+		[Fact]
+		public void aSettingChangedIsReadBackByANewProcess()
+		{
+			Boot.start();
+			float volume = SettingsHandler.music_volume;
+			SettingsHandler.music_volume = 0.35f;
+			string output = newProcess("settings");
+			SettingsHandler.music_volume = volume;
+			Assert.Contains("MUSIC_VOLUME = 35 (default 90)", output);
+		}
+
+		[Fact]
+		public void aSecondProfileHasItsOwnMetaAndKeepsItsName()
+		{
+			Boot.start();
+			Jobs.profileJob(new[] { "2", "name", " Second " });
+			Assert.Equal(1, SaveHandler.instance.save_file_number);
+			Assert.Equal("Second", GameHandler.MetaData.file_name);
+			Jobs.profileJob(new[] { "1" });
+			Assert.Equal(0, SaveHandler.instance.save_file_number);
+			Assert.NotEqual("Second", GameHandler.MetaData.file_name);
+			Jobs.profileJob(new[] { "2" });
+			Assert.Equal("Second", GameHandler.MetaData.file_name);
+			Assert.True(File.Exists(Path.Combine(Jobs.userFolder, "Meta_1.save")));
+			Jobs.profileJob(new[] { "1" });
+		}
+
+		[Fact]
+		public void aLostRunAddsItsStatsAndARunAttempt()
+		{
+			Boot.start();
+			int runs = GameHandler.StatsData.run_stats.Count, attempted = GameHandler.MetaData.region_progression[Regions.OFFICE].runs_attempted;
+			var moves = new List<string> { "clock" };
+			for (int a = 1; a < 25; a++) moves.AddRange(new[] { "arrest", a.ToString() });
+			Jobs.statsJob(moves.ToArray());
+			Assert.Equal(runs + 1, GameHandler.StatsData.run_stats.Count);
+			Assert.Equal(attempted + 1, GameHandler.MetaData.region_progression[Regions.OFFICE].runs_attempted);
+			var last = GameHandler.StatsData.run_stats.Last();
+			Assert.False(last.run_won);
+			Assert.Equal(1, last.lead_stats.Single().cases_attempted);
+			Assert.True(GameHandler.StatsData.Combined.combined_stats.arrested.Values.Sum() > 0);
+			Assert.Equal(GameHandler.main_menu_scene, GameHandler.instance.current_scene);
+		}
+
+		[Fact]
+		public void aCustomLeadIsSavedAsAPresetLoadedAndStarted()
+		{
+			Boot.start();
+			Jobs.customLeadJob(new[] { "length", "3", "board", "4", "save", "Flow test" });
+			var preset = JsonSaveHandler.LoadData<MainMenu.CustomLeadPreset>("CustomLeads/Flow test.lead");
+			Assert.True(preset.is_some);
+			Assert.Equal(3, preset.value.lead_length);
+			Assert.Equal(new Vector2Int(4, 4), preset.value.board_size);
+			var lead = GameHandler.State.current_lead.value;
+			Assert.Equal(Regions.CUSTOM, GameHandler.State.current_region);
+			Assert.Equal(3, lead.max_case);
+			Assert.Equal(new Vector2Int(4, 4), lead.current_board_size);
+			Assert.Equal(preset.value.prime_suspects.set_roles, lead.prime_suspect_set.set_roles);
+			Jobs.moveToScene(GameHandler.main_menu_scene);
+		}
+
+		#endregion
+
+		#region [Rules]
+
+		static SaveHandler.SaveDataVersions versionType(string _version) =>
+			(SaveHandler.SaveDataVersions)typeof(SaveHandler).GetMethod("getSaveVersionType", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { _version });
+
+		[Theory]
+		[InlineData("1.0.0", SaveHandler.SaveDataVersions.NEWEST)]
+		[InlineData("0.9.35", SaveHandler.SaveDataVersions.NEWEST)]
+		[InlineData("0.9.34", SaveHandler.SaveDataVersions.V0_9_34)]
+		[InlineData("0.7.0", SaveHandler.SaveDataVersions.V0_9_34)]
+		[InlineData("0.6.9", SaveHandler.SaveDataVersions.V0_6_0)]
+		[InlineData("0.4.23", SaveHandler.SaveDataVersions.V0_4_23)]
+		[InlineData("0.3.12", SaveHandler.SaveDataVersions.V0_3_12)]
+		[InlineData("0.0.1", SaveHandler.SaveDataVersions.V0_2_51)]
+		[InlineData("0.0.0", SaveHandler.SaveDataVersions.INVALID)]
+		[InlineData("", SaveHandler.SaveDataVersions.INVALID)]
+		public void saveVersionsMapToTheirSaveFormat(string _version, SaveHandler.SaveDataVersions _expected) => Assert.Equal(_expected, versionType(_version));
+
+		[Fact]
+		public void aV0_9_34SaveLoadsItsSingleLeadAsTheRunsLead()
+		{
+			Boot.start();
+			var state = new GameState(Regions.OFFICE, new Maybe<CaseType>());
+			state.startLead(new OfficeLead(new List<Roles> { Roles.PRIEST }, new Vector2Int(3, 3), new MinMaxFloat(0.2f, 0.7f), 5, new RoleSetInfoStruct("set", "", new List<Roles>(), default)));
+			Assert.True(JsonSaveHandler.SaveData(new SaveData_v0_9_34("GameScene", state), "Dupery.save", SteamHandler.getUser64BitID() + "/", true));
+			File.WriteAllText(runSavePath, File.ReadAllText(runSavePath).Replace($"\"version\":\"{Application.version}\"", "\"version\":\"0.9.20\""));
+			var save = new SaveHandler.GameSave(0);
+			Assert.IsType<SaveData_v0_9_34>(save.save_data.value);
+			var loaded = save.save_data.value.toGameState();
+			Assert.True(loaded.in_lead);
+			Assert.Equal(5, loaded.current_lead.value.max_case);
+			Assert.Equal(Regions.OFFICE, loaded.current_region);
+			SaveHandler.instance.deleteSave();
+		}
+
+		static GameStats.RunStats run(Regions _region, bool _won) => new GameStats.RunStats(_region) { run_won = _won };
+
+		[Fact]
+		public void aWonRunGivesXpAndATierUpToTierFive()
+		{
+			var meta = new GameMetaData();
+			Assert.True(meta.onRunEnd(run(Regions.OFFICE, true)));
+			Assert.Equal(2, meta.region_progression[Regions.OFFICE].tier);
+			Assert.Equal(0, meta.region_progression[Regions.OFFICE].xp);
+			Assert.True(meta.regionWantsNewSets(Regions.OFFICE));
+			Assert.Equal(1, meta.region_progression[Regions.OFFICE].current_streak);
+		}
+
+		[Fact]
+		public void aboveTierFiveAWonRunGivesHalfATier()
+		{
+			var meta = new GameMetaData(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(6, 0) } });
+			Assert.False(meta.onRunEnd(run(Regions.OFFICE, true)));
+			Assert.Equal(50, meta.region_progression[Regions.OFFICE].xp);
+			Assert.True(meta.onRunEnd(run(Regions.OFFICE, true)));
+			Assert.Equal(7, meta.region_progression[Regions.OFFICE].tier);
+		}
+
+		[Fact]
+		public void aLostRunOrALowerChosenTierGivesNoXp()
+		{
+			var meta = new GameMetaData(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(3, 0) } });
+			meta.region_progression[Regions.OFFICE].current_streak = 2;
+			Assert.False(meta.onRunEnd(run(Regions.OFFICE, false)));
+			Assert.Equal(0, meta.region_progression[Regions.OFFICE].current_streak);
+			meta.setTierOfRegion(Regions.OFFICE, 2);
+			Assert.False(meta.onRunEnd(run(Regions.OFFICE, true)));
+			Assert.Equal((3, 0, 2, 1), (meta.region_progression[Regions.OFFICE].tier, meta.region_progression[Regions.OFFICE].xp, meta.region_progression[Regions.OFFICE].runs_attempted, meta.region_progression[Regions.OFFICE].runs_succeeded));
+		}
+
+		[Fact]
+		public void theMaxTierGivesNoMoreXp()
+		{
+			var meta = new GameMetaData(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(RegionProgressionSaveData.max_tier, 0) } });
+			Assert.False(meta.onRunEnd(run(Regions.OFFICE, true)));
+			Assert.Equal((RegionProgressionSaveData.max_tier, 0), (meta.region_progression[Regions.OFFICE].tier, meta.region_progression[Regions.OFFICE].xp));
+		}
+
+		[Fact]
+		public void customAndLockedRegionsCountNoRun()
+		{
+			var meta = new GameMetaData();
+			Assert.False(meta.onRunEnd(run(Regions.CUSTOM, true)));
+			Assert.False(meta.onRunEnd(run(Regions.DOCKS, true)));
+			Assert.Equal(0, meta.region_progression[Regions.OFFICE].runs_attempted);
+			Assert.False(meta.regionUnlocked(Regions.DOCKS));
+		}
+
+		[Fact]
+		public void tiersUnlockCustomModeCasinoDocksThenTheSyndicate()
+		{
+			var meta = new GameMetaData(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(2, 0) } });
+			meta.onRunEnd(run(Regions.OFFICE, true));
+			Assert.True(meta.custom_mode_unlocked);
+			Assert.True(meta.regionUnlocked(Regions.CASINO));
+			Assert.False(meta.regionUnlocked(Regions.DOCKS));
+			meta.region_progression[Regions.CASINO].tier = 2;
+			meta.onRunEnd(run(Regions.CASINO, true));
+			Assert.True(meta.regionUnlocked(Regions.DOCKS));
+			Assert.False(meta.regionUnlocked(Regions.SYNDICATE));
+			// the Syndicate: Docks at tier 2 and the three regions' tiers summing to 12
+			meta.region_progression[Regions.OFFICE].tier = 7;
+			meta.onRunEnd(run(Regions.DOCKS, true));
+			Assert.Equal(2, meta.region_progression[Regions.DOCKS].tier);
+			Assert.True(meta.regionUnlocked(Regions.SYNDICATE));
+		}
+
+		[Fact]
+		public void settingsDefaultAndResetToTheirDefaults()
+		{
+			Boot.start();
+			Assert.Equal(70, SettingsHandler.getDefault(SettingsHandler.Settings.MASTER_VOLUME));
+			Assert.Equal(90, SettingsHandler.getDefault(SettingsHandler.Settings.MUSIC_VOLUME));
+			Assert.Equal((int)Localisation.LocalisationHelper.LanguageSettings.DEFAULT, SettingsHandler.getDefault(SettingsHandler.Settings.LANGUAGE));
+			Assert.Equal(0, SettingsHandler.getDefault(SettingsHandler.Settings.SAVE_NUMBER));
+			Assert.Equal(-1, SettingsHandler.getDefault(SettingsHandler.Settings.FPS_TARGET));
+			SettingsHandler.sfx_volume = 0.2f;
+			SettingsHandler.setDefault(SettingsHandler.Settings.SFX_VOLUME);
+			Assert.Equal(0.9f, SettingsHandler.sfx_volume, 3);
+			Assert.Equal(90, PlayerPrefs.GetInt("A_Sfx", -1));
+		}
+
+		#endregion
+	}
+}
