@@ -15,8 +15,23 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class FlowTests
+	public class FlowTests : IDisposable
 	{
+		readonly string m_scene;
+
+		/// <summary>The tests share the game's singletons: each leaves no run save and the scene it found.</summary>
+		public FlowTests()
+		{
+			Boot.start();
+			m_scene = GameHandler.instance.current_scene;
+		}
+
+		public void Dispose()
+		{
+			SaveHandler.instance.deleteSave();
+			if (GameHandler.instance.current_scene != m_scene) Jobs.moveToScene(m_scene);
+		}
+
 		/// <summary>Runs the start in a new process on the same data folder, and returns what it printed.</summary>
 		static string newProcess(params string[] _args)
 		{
