@@ -369,6 +369,7 @@ namespace Start
 			Boot.start();
 			Console.WriteLine($"Woke: {string.Join(", ", new MonoBehaviour[] { SettingsHandler.instance, SaveHandler.instance, GameHandler.instance, TransitionHandler.instance, Audio.AudioHandler.instance, Localisation.LocalisationHandler.instance }.Select(m => m.GetType().Name))}");
 			Console.WriteLine($"Meta file {(SaveHandler.instance.doesMetaSaveFileExist() ? "loaded" : "absent (fresh meta)")}, stats file {(SaveHandler.instance.doesStatsSaveFileExist() ? "loaded" : "absent (fresh stats)")}, run save {(SaveHandler.instance.doesValidGameSaveFileExist() ? "present" : "absent")}");
+			Console.WriteLine($"State: {(GameHandler.State.current_lead.is_some ? "a run is loaded" : "fresh, no lead")}");
 			printProfile();
 			printFiles();
 		}

@@ -1,4 +1,5 @@
-using Start;
+using System.Diagnostics;
+using System.IO;
 using Xunit;
 
 namespace Game.Tests
@@ -8,14 +9,18 @@ namespace Game.Tests
 		[Fact]
 		public void bootWakesThePersistentObjectsWithAFreshState()
 		{
-			Boot.start();
-			Assert.NotNull(SettingsHandler.instance);
-			Assert.NotNull(Save.SaveHandler.instance);
-			Assert.NotNull(GameHandler.instance);
-			Assert.NotNull(TransitionHandler.instance);
-			Assert.NotNull(Audio.AudioHandler.instance);
-			Assert.NotNull(BraleRo.BraleRoHandler.instance);
-			Assert.False(GameHandler.State.current_lead.is_some);
+			// a new process on an empty data folder: the boot exactly as the start does it, with nothing saved yet
+			var folder = Path.Combine(Path.GetTempPath(), "boot-" + System.Guid.NewGuid().ToString("N"));
+			var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			info.ArgumentList.Add(typeof(Start.Program).Assembly.Location);
+			info.ArgumentList.Add("boot");
+			info.Environment[UnityEngine.Application.DATA_PATH_VARIABLE] = folder;
+			using var process = Process.Start(info);
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			Assert.Equal(0, process.ExitCode);
+			Assert.Contains("Woke: SettingsHandler, SaveHandler, GameHandler, TransitionHandler, AudioHandler, LocalisationHandler", output);
+			Assert.Contains("State: fresh, no lead", output);
 		}
 	}
 }
