@@ -49,9 +49,9 @@ namespace Start
 		/// A scene change that ends this step: the game is saved at the next scene so that the next step continues there
 		/// (the game itself saves on most of these moves; where it doesn't, the process ends here as a player quitting).
 		/// </summary>
-		static void moveOn(string _scene)
+		static void moveOn(string _scene, bool _save = true)
 		{
-			goTo(_scene, true);
+			goTo(_scene, _save);
 			Console.WriteLine($"\n[{_scene}]");
 		}
 
@@ -158,7 +158,7 @@ namespace Start
 		static CaseSnapshot startLeadCase()
 		{
 			var lead = GameHandler.State.current_lead.value;
-			Console.WriteLine($"\nLead: {describeLead(lead)}\nCase {lead.current_case + 1} of {lead.max_case}");
+			Console.WriteLine($"\nLead: {describeLead(lead)}\nCase {lead.current_case + 1}{(lead is DocksLead ? "" : $" of {lead.max_case}")}");
 			var the_case = lead.createCase(GameHandler.State);
 			var snap = play(the_case, new List<string>());
 			altMode<IMessWithCases>(m => m.onCaseStart(the_case, null));
@@ -244,7 +244,7 @@ namespace Start
 			{
 				GameHandler.instance.finishRunSuccess();
 				printRunEnd(run_stats);
-				moveOn(GameHandler.summary_scene);
+				moveOn(GameHandler.summary_scene, false); // the run is over: nothing left to save (as CaseHandler.caseSolveFinish)
 				return _snap;
 			}
 			if (state.custom_progression_manager.is_some && state.custom_progression_manager.value.skip_event_scene)
@@ -440,8 +440,9 @@ namespace Start
 			var size = _lead.current_board_size;
 			string chips = _lead is CasinoLead casino ? $", {casino.chips} chips" : "";
 			string clues = _lead.clues.Count == 0 ? "none" : string.Join("; ", _lead.clues.Select(_c => _c.getName()));
+			string length = _lead is DocksLead docks ? $"{docks.evil_arrested} of {docks.needed_arrested} evils arrested, reputation {docks.reputation}" : $"{_lead.max_case} cases";
 			return $"{_lead.case_type} lead \"{_lead.prime_suspect_set.set_name}\" (prime suspects: {string.Join(", ", _lead.prime_suspect_set.set_roles)}), "
-				+ $"{_lead.max_case} cases, board {size.x}x{size.y}, difficulty {_lead.lead_difficulty.min:0.00}-{_lead.lead_difficulty.max:0.00}{chips}, clues: {clues}";
+				+ $"{length}, board {size.x}x{size.y}, difficulty {_lead.lead_difficulty.min:0.00}-{_lead.lead_difficulty.max:0.00}{chips}, clues: {clues}";
 		}
 
 		static void altMode<T>(Action<T> _call) where T : class

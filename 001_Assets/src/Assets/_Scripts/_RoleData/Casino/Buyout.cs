@@ -120,6 +120,6 @@ public class Buyout : CasinoRoleData
 
     public override string getUniqueSaveData()
     {
-        return "";
+        return said.ToString();
     }
 }
