@@ -340,6 +340,7 @@ namespace Start
 			Engine.runUntilIdle();
 			if (GameHandler.instance.current_scene == GameHandler.game_scene) startLeadCase();
 			else if (GameHandler.instance.current_scene == GameHandler.lead_stasis_scene) continueFromStasis();
+			else if (GameHandler.instance.current_scene == GameHandler.events_scene) { Console.WriteLine($"\n[{GameHandler.events_scene}]"); eventChoices(); }
 			else Console.WriteLine($"[{GameHandler.instance.current_scene}]");
 		}
 
