@@ -20,6 +20,14 @@ namespace Game.Tests
 			return clues.ToArray();
 		}
 
+		/// <summary>The Clock manager offering its events from a weighted list of ours, one at a time, as getEventChoices does.</summary>
+		class WeightedOfficeManager : OfficeLeadProgressionManager
+		{
+			readonly List<(LeadEventBuilderData, int)> m_weights;
+			public WeightedOfficeManager(List<(LeadEventBuilderData, int)> _weights) : base(GameHandler.instance.regions_data, 1) { m_weights = _weights; }
+			protected override List<LeadEvent> tryGetWantedChoices(Lead _lead, System.Random _rng) => getEventChoicesFromWeightedList(m_weights.ToList(), _lead, _rng, true, 1);
+		}
+
 		static OfficeLead officeLead(List<Clue> _clues) =>
 			new OfficeLead(new List<Roles>(), new Vector2Int(3, 3), new MinMaxFloat(0.2f, 0.7f), 7, new RoleSetInfoStruct("set", "", new List<Roles>(), default), _clues);
 
@@ -136,6 +144,46 @@ namespace Game.Tests
 			var lead = leads[0];
 			for (int i = 0; i < 20; i++)
 				Assert.DoesNotContain(manager.getEventChoices(lead, new System.Random(i)), _e => _e.event_type == LeadEventType.PLUS_ONE_CASE || _e.event_type == LeadEventType.INVERT_RANDOM_ROLE_CLUE);
+		}
+
+		[Fact]
+		public void anEventOfHigherWeightIsOfferedMoreOftenAndWeightZeroNever()
+		{
+			Boot.start();
+			var manager = new WeightedOfficeManager(new List<(LeadEventBuilderData, int)>
+			{
+				(new LeadEventBuilderData(LeadEventType.PLUS_ONE_CASE), 900),
+				(new LeadEventBuilderData(LeadEventType.INCREASE_BOARD_SIZE), 100),
+				(new LeadEventBuilderData(LeadEventType.REMOVE_RANDOM_CLUE), 0),
+			});
+			var offered = Enumerable.Range(0, 400).Select(_i => manager.getEventChoices(officeLead(new List<Clue>()), new System.Random(_i)).Single().event_type).ToList();
+			int heavy = offered.Count(_t => _t == LeadEventType.PLUS_ONE_CASE), light = offered.Count(_t => _t == LeadEventType.INCREASE_BOARD_SIZE);
+			Assert.InRange(heavy, 320, 390); // 9 in 10
+			Assert.Equal(400, heavy + light);
+		}
+
+		[Fact]
+		public void aPickedLeadsFirstCaseIsPlayedToSolvedThenItsEventsAreOffered()
+		{
+			UnityEngine.Random.InitState(7);
+			Jobs.runNew(Regions.OFFICE);
+			var snap = Jobs.runPickLead(1);
+			Assert.False(snap.case_over);
+			var evils = snap.address_occupents.Where(_r => _r.Value.getTrueAlignment() == Alignments.EVIL).Select(_r => _r.Key);
+			snap = Jobs.runPlay(evils.SelectMany(_a => new[] { "arrest", _a.ToString() }).ToList());
+			Assert.True(snap.case_solved);
+			Assert.Equal(GameHandler.events_scene, GameHandler.instance.current_scene);
+			Assert.NotEmpty(GameHandler.State.available_event_choices);
+		}
+
+		[Fact]
+		public void aCountdownModeRunBeginsWithItsFirstCase()
+		{
+			Jobs.runMode(AlternateModeTypes.COUNTDOWN);
+			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
+			Assert.IsType<CountdownAMD>(GameHandler.State.alternate_mode.value);
+			Assert.True(GameHandler.State.current_case.is_some);
+			Assert.Equal(0, GameHandler.State.current_lead.value.current_case);
 		}
 	}
 }
