@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Extensions.String.StringExtensions;
 using static GaldeRex.Extensions.Unity.UnityExtensions;
-using static GaldeRex.Extensions.TMPro.TMPExtensions;
 using System;
 using GaldeRex.TextAnimation;
 using GaldeRex.Coroutines;

@@ -1,5 +1,4 @@
 using BraleRo;
-using BraleRo.Attributes;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using GaldeRex.Coroutines;
 using GaldeRex.Maybe;
 using BraleRo;
-using BraleRo.Attributes;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -15,7 +15,6 @@ using static GaldeRex.Coroutines.CoroutineExtensions;
 using static GaldeRex.Coroutines.CoroutineLibrary;
 using static GaldeRex.Maybe.MaybeExtensions;
 using static BraleRo.BraleRoHandler;
-using static BraleRo.BraleRoExtensions;
 using ControllerSupport;
 
 namespace Codex {
