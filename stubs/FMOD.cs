@@ -15,7 +15,6 @@ namespace FMOD
 		ERR_INVALID_PARAM,
 		ERR_INVALID_HANDLE,
 		ERR_EVENT_NOTFOUND,
-		ERR_NOTREADY,
 	}
 
 	[Serializable]
@@ -39,7 +38,7 @@ namespace FMOD
 
 namespace FMOD.Studio
 {
-	public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+	public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED }
 	public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
 	/// <summary>A handle to a silent event instance; copies of the handle share one state, as FMOD's handles do.</summary>
@@ -101,27 +100,11 @@ namespace FMOD.Studio
 			return RESULT.OK;
 		}
 
-		public RESULT getPaused(out bool _paused)
-		{
-			_paused = false;
-			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-			_paused = m_state.paused;
-			return RESULT.OK;
-		}
-
 		public RESULT setVolume(float _volume)
 		{
 			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
 			if (float.IsNaN(_volume) || _volume < 0f) return RESULT.ERR_INVALID_PARAM;
 			m_state.volume = _volume;
-			return RESULT.OK;
-		}
-
-		public RESULT getVolume(out float _volume)
-		{
-			_volume = 0f;
-			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-			_volume = m_state.volume;
 			return RESULT.OK;
 		}
 
@@ -150,14 +133,6 @@ namespace FMOD.Studio
 			m_state.timeline_position = _position;
 			return RESULT.OK;
 		}
-
-		public RESULT getTimelinePosition(out int _position)
-		{
-			_position = 0;
-			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-			_position = m_state.timeline_position;
-			return RESULT.OK;
-		}
 	}
 
 	/// <summary>An event's description; with no banks loaded none is ever found, so it is never valid.</summary>
@@ -171,20 +146,10 @@ namespace FMOD.Studio
 	{
 		static readonly Dictionary<string, float> s_parameters = new Dictionary<string, float>();
 
-		public bool isValid() => true;
-
 		public RESULT setParameterByName(string _name, float _value, bool _ignore_seek_speed = false)
 		{
 			if (string.IsNullOrEmpty(_name)) return RESULT.ERR_INVALID_PARAM;
 			s_parameters[_name] = _value;
-			return RESULT.OK;
-		}
-
-		public RESULT getParameterByName(string _name, out float _value)
-		{
-			_value = 0f;
-			if (string.IsNullOrEmpty(_name)) return RESULT.ERR_INVALID_PARAM;
-			s_parameters.TryGetValue(_name, out _value);
 			return RESULT.OK;
 		}
 

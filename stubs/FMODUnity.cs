@@ -20,8 +20,6 @@ namespace FMODUnity
 		public bool Equals(EventReference _other) => Guid == _other.Guid && (Path ?? "") == (_other.Path ?? "");
 		public override bool Equals(object _other) => _other is EventReference r && Equals(r);
 		public override int GetHashCode() => HashCode.Combine(Guid, Path ?? "");
-		public static bool operator ==(EventReference _a, EventReference _b) => _a.Equals(_b);
-		public static bool operator !=(EventReference _a, EventReference _b) => !_a.Equals(_b);
 		public override string ToString() => string.IsNullOrEmpty(Path) ? Guid.ToString() : $"{Guid} {Path}";
 	}
 

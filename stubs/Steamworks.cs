@@ -1,7 +1,6 @@
 // Stand-in for Steamworks.NET (namespace Steamworks), the Steam client API, which these machines lack.
-// Steam is not running here: SteamAPI.Init() fails, there is no user (ids are 0), the app id is 0,
-// the workshop has no subscribed items and its calls give invalid handles, and a call result is
-// held but never dispatched, since no answer ever comes.
+// Steam is not running here: the app id is 0, the workshop has no subscribed items and its calls give
+// invalid handles, and a call result is held but never dispatched, since no answer ever comes.
 using System;
 using System.Collections.Generic;
 
@@ -9,25 +8,12 @@ namespace Steamworks
 {
 	#region [API]
 
-	public static class SteamAPI
-	{
-		public static bool Init() => false;
-		public static bool IsSteamRunning() => false;
-		public static void RunCallbacks() { }
-		public static void Shutdown() { }
-	}
-
-	public static class SteamUser
-	{
-		public static CSteamID GetSteamID() => CSteamID.Nil;
-	}
-
 	public static class SteamUtils
 	{
 		public static AppId_t GetAppID() => AppId_t.Invalid;
 	}
 
-	public enum EActivateGameOverlayToWebPageMode { k_EActivateGameOverlayToWebPageMode_Default = 0, k_EActivateGameOverlayToWebPageMode_Modal = 1 }
+	public enum EActivateGameOverlayToWebPageMode { k_EActivateGameOverlayToWebPageMode_Default = 0 }
 
 	public static class SteamFriends
 	{
@@ -70,16 +56,11 @@ namespace Steamworks
 
 		public CallResult(APIDispatchDelegate _func = null) { m_func = _func; }
 
-		public static CallResult<T> Create(APIDispatchDelegate _func = null) => new CallResult<T>(_func);
-
 		public void Set(SteamAPICall_t _api_call, APIDispatchDelegate _func = null)
 		{
 			if (_func != null) m_func = _func;
 			m_call = _api_call;
 		}
-
-		public bool IsActive() => m_call != SteamAPICall_t.Invalid;
-		public void Cancel() => m_call = SteamAPICall_t.Invalid;
 	}
 
 	#endregion
@@ -88,20 +69,11 @@ namespace Steamworks
 
 	public struct CSteamID : IEquatable<CSteamID>
 	{
-		public static readonly CSteamID Nil = new CSteamID();
-
 		public ulong m_SteamID;
-
-		public CSteamID(ulong _steam_id) { m_SteamID = _steam_id; }
-
-		public bool IsValid() => m_SteamID != 0;
 
 		public bool Equals(CSteamID _other) => m_SteamID == _other.m_SteamID;
 		public override bool Equals(object _other) => _other is CSteamID c && Equals(c);
 		public override int GetHashCode() => m_SteamID.GetHashCode();
-		public static bool operator ==(CSteamID _a, CSteamID _b) => _a.Equals(_b);
-		public static bool operator !=(CSteamID _a, CSteamID _b) => !_a.Equals(_b);
-		public static explicit operator ulong(CSteamID _id) => _id.m_SteamID;
 		public override string ToString() => m_SteamID.ToString();
 	}
 
@@ -116,24 +88,16 @@ namespace Steamworks
 		public bool Equals(AppId_t _other) => m_AppId == _other.m_AppId;
 		public override bool Equals(object _other) => _other is AppId_t a && Equals(a);
 		public override int GetHashCode() => m_AppId.GetHashCode();
-		public static bool operator ==(AppId_t _a, AppId_t _b) => _a.Equals(_b);
-		public static bool operator !=(AppId_t _a, AppId_t _b) => !_a.Equals(_b);
 		public override string ToString() => m_AppId.ToString();
 	}
 
 	public struct PublishedFileId_t : IEquatable<PublishedFileId_t>
 	{
-		public static readonly PublishedFileId_t Invalid = new PublishedFileId_t(0);
-
 		public ulong m_PublishedFileId;
-
-		public PublishedFileId_t(ulong _value) { m_PublishedFileId = _value; }
 
 		public bool Equals(PublishedFileId_t _other) => m_PublishedFileId == _other.m_PublishedFileId;
 		public override bool Equals(object _other) => _other is PublishedFileId_t p && Equals(p);
 		public override int GetHashCode() => m_PublishedFileId.GetHashCode();
-		public static bool operator ==(PublishedFileId_t _a, PublishedFileId_t _b) => _a.Equals(_b);
-		public static bool operator !=(PublishedFileId_t _a, PublishedFileId_t _b) => !_a.Equals(_b);
 		public override string ToString() => m_PublishedFileId.ToString();
 	}
 
@@ -148,8 +112,6 @@ namespace Steamworks
 		public bool Equals(SteamAPICall_t _other) => m_SteamAPICall == _other.m_SteamAPICall;
 		public override bool Equals(object _other) => _other is SteamAPICall_t s && Equals(s);
 		public override int GetHashCode() => m_SteamAPICall.GetHashCode();
-		public static bool operator ==(SteamAPICall_t _a, SteamAPICall_t _b) => _a.Equals(_b);
-		public static bool operator !=(SteamAPICall_t _a, SteamAPICall_t _b) => !_a.Equals(_b);
 		public override string ToString() => m_SteamAPICall.ToString();
 	}
 
@@ -164,8 +126,6 @@ namespace Steamworks
 		public bool Equals(UGCUpdateHandle_t _other) => m_UGCUpdateHandle == _other.m_UGCUpdateHandle;
 		public override bool Equals(object _other) => _other is UGCUpdateHandle_t u && Equals(u);
 		public override int GetHashCode() => m_UGCUpdateHandle.GetHashCode();
-		public static bool operator ==(UGCUpdateHandle_t _a, UGCUpdateHandle_t _b) => _a.Equals(_b);
-		public static bool operator !=(UGCUpdateHandle_t _a, UGCUpdateHandle_t _b) => !_a.Equals(_b);
 		public override string ToString() => m_UGCUpdateHandle.ToString();
 	}
 
@@ -179,7 +139,6 @@ namespace Steamworks
 	public struct SubmitItemUpdateResult_t
 	{
 		public EResult m_eResult;
-		public bool m_bUserNeedsToAcceptWorkshopLegalAgreement;
 		public PublishedFileId_t m_nPublishedFileId;
 	}
 
@@ -191,44 +150,24 @@ namespace Steamworks
 	{
 		k_EResultNone = 0,
 		k_EResultOK = 1,
-		k_EResultFail = 2,
-		k_EResultNoConnection = 3,
-		k_EResultInvalidParam = 8,
-		k_EResultFileNotFound = 9,
-		k_EResultAccessDenied = 15,
-		k_EResultTimeout = 16,
-		k_EResultNotLoggedOn = 21,
 	}
 
 	public enum EWorkshopFileType
 	{
 		k_EWorkshopFileTypeFirst = 0,
 		k_EWorkshopFileTypeCommunity = 0,
-		k_EWorkshopFileTypeMicrotransaction = 1,
-		k_EWorkshopFileTypeCollection = 2,
-		k_EWorkshopFileTypeArt = 3,
-		k_EWorkshopFileTypeVideo = 4,
-		k_EWorkshopFileTypeScreenshot = 5,
 	}
 
 	public enum ERemoteStoragePublishedFileVisibility
 	{
 		k_ERemoteStoragePublishedFileVisibilityPublic = 0,
-		k_ERemoteStoragePublishedFileVisibilityFriendsOnly = 1,
-		k_ERemoteStoragePublishedFileVisibilityPrivate = 2,
-		k_ERemoteStoragePublishedFileVisibilityUnlisted = 3,
 	}
 
 	[Flags]
 	public enum EItemState
 	{
 		k_EItemStateNone = 0,
-		k_EItemStateSubscribed = 1,
-		k_EItemStateLegacyItem = 2,
 		k_EItemStateInstalled = 4,
-		k_EItemStateNeedsUpdate = 8,
-		k_EItemStateDownloading = 16,
-		k_EItemStateDownloadPending = 32,
 	}
 
 	#endregion

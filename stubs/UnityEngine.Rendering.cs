@@ -14,9 +14,6 @@ namespace UnityEngine.Rendering
 	{
 		VolumeProfile m_profile;
 
-		public bool isGlobal = true;
-		public float weight = 1f;
-		public float priority;
 		public VolumeProfile sharedProfile;
 
 		/// <summary>The volume's own profile: the shared one until a profile is set, or an empty one when there is none.</summary>
@@ -25,8 +22,6 @@ namespace UnityEngine.Rendering
 			get => m_profile ??= sharedProfile ?? ScriptableObject.CreateInstance<VolumeProfile>();
 			set => m_profile = value;
 		}
-
-		public bool HasInstantiatedProfile() => m_profile != null;
 	}
 
 	public partial class VolumeProfile : ScriptableObject
@@ -40,41 +35,11 @@ namespace UnityEngine.Rendering
 			_component = null;
 			return false;
 		}
-
-		public bool Has<T>() where T : VolumeComponent => TryGet<T>(out _);
-
-		/// <summary>Adds an override of the type; an override that is already there is an error, as in Unity.</summary>
-		public T Add<T>(bool _overrides = false) where T : VolumeComponent
-		{
-			if (Has<T>()) throw new InvalidOperationException("Component already exists in the volume");
-			var component = ScriptableObject.CreateInstance<T>();
-			component.SetAllOverridesTo(_overrides);
-			components.Add(component);
-			return component;
-		}
-
-		public void Remove<T>() where T : VolumeComponent => components.RemoveAll(c => c is T);
 	}
 
 	public partial class VolumeComponent : ScriptableObject
 	{
 		public bool active = true;
-
-		/// <summary>The component's parameters: its fields of a VolumeParameter kind, in declaration order.</summary>
-		public IEnumerable<VolumeParameter> parameters
-		{
-			get
-			{
-				foreach (var f in GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
-					if (typeof(VolumeParameter).IsAssignableFrom(f.FieldType) && f.GetValue(this) is VolumeParameter p)
-						yield return p;
-			}
-		}
-
-		public void SetAllOverridesTo(bool _state)
-		{
-			foreach (var p in parameters) p.overrideState = _state;
-		}
 	}
 
 	[Serializable]
@@ -97,7 +62,6 @@ namespace UnityEngine.Rendering
 
 		public virtual T value { get => m_Value; set => m_Value = value; }
 
-		public static implicit operator T(VolumeParameter<T> _prop) => _prop.m_Value;
 		public override string ToString() => $"{value} ({overrideState})";
 	}
 
@@ -130,9 +94,6 @@ namespace UnityEngine.Rendering.Universal
 	public sealed partial class FilmGrain : VolumeComponent
 	{
 		public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-		public ClampedFloatParameter response = new ClampedFloatParameter(0.8f, 0f, 1f);
-
-		public bool IsActive() => active && intensity.value > 0f;
 	}
 
 	/// <summary>URP's chromatic aberration override.</summary>
@@ -140,7 +101,5 @@ namespace UnityEngine.Rendering.Universal
 	public sealed partial class ChromaticAberration : VolumeComponent
 	{
 		public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-
-		public bool IsActive() => active && intensity.value > 0f;
 	}
 }

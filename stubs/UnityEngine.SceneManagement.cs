@@ -10,13 +10,11 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
-		public bool isLoaded => true;
 		/// <summary>The objects at the top of the hierarchy: every object lives in the one loaded scene.</summary>
 		public int rootCount => Engine.rootObjects().Count();
-		public bool IsValid() => name != null;
 	}
 
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public static class SceneManager
 	{
@@ -26,10 +24,8 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene> sceneUnloaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCount => 1;
 		public static Scene GetActiveScene() => s_active;
 
-		public static void LoadScene(string _name) => LoadScene(_name, LoadSceneMode.Single);
 		public static void LoadScene(string _name, LoadSceneMode _mode)
 		{
 			var old = s_active;
@@ -38,11 +34,9 @@ namespace UnityEngine.SceneManagement
 			sceneLoaded?.Invoke(s_active, _mode);
 			activeSceneChanged?.Invoke(old, s_active);
 		}
-		public static void LoadScene(int _index) => LoadScene(_index.ToString());
 
 		public static AsyncOperation LoadSceneAsync(string _name) => LoadSceneAsync(_name, LoadSceneMode.Single);
 		public static AsyncOperation LoadSceneAsync(string _name, LoadSceneMode _mode) => new SceneLoadOperation(_name, _mode);
-		public static AsyncOperation UnloadSceneAsync(string _name) => new AsyncOperation();
 
 		/// <summary>A scene load that happens on the next frame once activation is allowed, as Unity's does.</summary>
 		sealed class SceneLoadOperation : AsyncOperation

@@ -6,7 +6,6 @@ namespace UnityEngine.Video
 {
 	public sealed class VideoClip : Object
 	{
-		public double length { get; set; }
 	}
 
 	public sealed class VideoPlayer : Behaviour
@@ -17,12 +16,10 @@ namespace UnityEngine.Video
 		public event EventHandler loopPointReached;
 
 		VideoClip m_clip;
-		string m_url = "";
 		bool m_playing;
 		int m_play_id;
 
 		public VideoClip clip { get => m_clip; set { if (m_clip != value) { m_clip = value; Stop(); isPrepared = false; } } }
-		public string url { get => m_url; set { if (m_url != (value ?? "")) { m_url = value ?? ""; Stop(); isPrepared = false; } } }
 		public bool isLooping { get; set; }
 
 		public bool isPrepared { get; private set; }
@@ -45,11 +42,6 @@ namespace UnityEngine.Video
 			isPaused = false;
 			int id = ++m_play_id;
 			Engine.later(0f, () => { if (id == m_play_id && isPlaying) reachEnd(); });
-		}
-
-		public void Pause()
-		{
-			if (m_playing) isPaused = true;
 		}
 
 		public void Stop()
