@@ -2,8 +2,8 @@
 // (StoryNodeGraph, RoleSetsGraph, RegionDataGraph and their nodes) are built on, and that no registry serves.
 // It does the part the game walks: a graph holds its nodes; a node's ports are made from its fields marked
 // [Input]/[Output] (inherited and private ones too), keyed by field name, plus dynamic ports added by name
-// ("field 0", "field 1" ... for a dynamic port list); ports connect both ways, and a node reads an input's
-// value from the connected output's node (GetValue), else from the field behind the port, else a fallback.
+// ("field 0", "field 1" ... for a dynamic port list); ports connect both ways, and an input port reads the
+// values of its connected outputs, each given by the output's node (GetValue).
 // Nothing is drawn: there is no editor, no menu and no node tint here; [NodeEnum] (global namespace, as in
 // XNode) only marks a field.
 // A graph's data (nodes, their fields, their connections) is built in code: graph.AddNode<T>() or
@@ -35,18 +35,6 @@ namespace XNode
 			node.UpdatePorts();
 			return node;
 		}
-
-		public virtual void RemoveNode(Node _node)
-		{
-			_node.ClearConnections();
-			nodes.Remove(_node);
-			Destroy(_node);
-		}
-
-		public virtual void Clear()
-		{
-			foreach (var node in nodes.ToList()) RemoveNode(node);
-		}
 	}
 
 	#endregion
@@ -55,13 +43,12 @@ namespace XNode
 
 	public abstract class Node : ScriptableObject
 	{
-		public enum ShowBackingValue { Never, Unconnected, Always }
+		public enum ShowBackingValue { Never, Unconnected }
 		public enum ConnectionType { Multiple, Override }
 		public enum TypeConstraint { None, Inherited, Strict, InheritedInverse, InheritedAny }
 
 		// The graph owns its nodes; a node's link back is set by AddNode, not read from data.
 		[NonSerialized] public NodeGraph graph;
-		public Vector2 position;
 
 		[NonSerialized] Dictionary<string, NodePort> m_ports;
 
@@ -73,13 +60,6 @@ namespace XNode
 				return m_ports;
 			}
 		}
-
-		public IEnumerable<NodePort> Ports => ports.Values;
-		public IEnumerable<NodePort> Inputs => Ports.Where(p => p.IsInput);
-		public IEnumerable<NodePort> Outputs => Ports.Where(p => p.IsOutput);
-		public IEnumerable<NodePort> DynamicPorts => Ports.Where(p => p.IsDynamic);
-		public IEnumerable<NodePort> DynamicInputs => Inputs.Where(p => p.IsDynamic);
-		public IEnumerable<NodePort> DynamicOutputs => Outputs.Where(p => p.IsDynamic);
 
 		protected void OnEnable() => Init();
 
@@ -130,14 +110,6 @@ namespace XNode
 		public NodePort AddDynamicOutput(Type _type, ConnectionType _connection_type = ConnectionType.Multiple, TypeConstraint _type_constraint = TypeConstraint.None, string _field_name = null)
 			=> addPort(_field_name ?? freeName("dynamicOutput_"), _type, NodePort.IO.Output, _connection_type, _type_constraint, true);
 
-		public void RemoveDynamicPort(string _field_name) { if (GetPort(_field_name) is NodePort port) RemoveDynamicPort(port); }
-		public void RemoveDynamicPort(NodePort _port)
-		{
-			if (!_port.IsDynamic || _port.node != this) return;
-			_port.ClearConnections();
-			ports.Remove(_port.fieldName);
-		}
-
 		NodePort addPort(string _name, Type _type, NodePort.IO _direction, ConnectionType _connection_type, TypeConstraint _type_constraint, bool _dynamic)
 		{
 			if (ports.TryGetValue(_name, out var old)) old.ClearConnections();
@@ -157,42 +129,6 @@ namespace XNode
 		public NodePort GetInputPort(string _field_name) => GetPort(_field_name) is NodePort port && port.IsInput ? port : null;
 		public NodePort GetOutputPort(string _field_name) => GetPort(_field_name) is NodePort port && port.IsOutput ? port : null;
 		public bool HasPort(string _field_name) => GetPort(_field_name) != null;
-
-		public void ClearConnections()
-		{
-			foreach (var port in Ports) port.ClearConnections();
-		}
-
-		#endregion
-
-		#region [Values]
-
-		/// <summary>The value coming into an input: the connected output's value, else the value of the field
-		/// behind the port (its backing value), else the fallback.</summary>
-		public T GetInputValue<T>(string _field_name, T _fallback = default)
-		{
-			var port = GetPort(_field_name);
-			if (port != null && port.IsConnected) return port.GetInputValue<T>();
-			return backingValue(_field_name) is T value ? value : _fallback;
-		}
-
-		/// <summary>Every value coming into an input, one per connection; unconnected, the fallback values.</summary>
-		public T[] GetInputValues<T>(string _field_name, params T[] _fallback)
-		{
-			var port = GetPort(_field_name);
-			if (port != null && port.IsConnected) return port.GetInputValues<T>();
-			return _fallback;
-		}
-
-		object backingValue(string _field_name)
-		{
-			for (var t = GetType(); t != null && t != typeof(Node); t = t.BaseType)
-			{
-				var field = t.GetField(_field_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null) return field.GetValue(this);
-			}
-			return null;
-		}
 
 		#endregion
 
@@ -282,15 +218,9 @@ namespace XNode
 		public Node.TypeConstraint typeConstraint { get; }
 		public Type ValueType { get; }
 		public bool IsDynamic { get; }
-		public bool IsStatic => !IsDynamic;
 		public bool IsInput => direction == IO.Input;
 		public bool IsOutput => direction == IO.Output;
 
-		public int ConnectionCount => m_connections.Count;
-		public bool IsConnected => m_connections.Count != 0;
-		/// <summary>The first connected port, or null.</summary>
-		public NodePort Connection => m_connections.Count != 0 ? m_connections[0] : null;
-		public NodePort GetConnection(int _i) => _i >= 0 && _i < m_connections.Count ? m_connections[_i] : null;
 		public List<NodePort> GetConnections() => new List<NodePort>(m_connections);
 		public bool IsConnectedTo(NodePort _port) => m_connections.Contains(_port);
 
@@ -341,8 +271,6 @@ namespace XNode
 			_port.node?.OnRemoveConnection(_port);
 		}
 
-		public void Disconnect(int _i) => Disconnect(GetConnection(_i));
-
 		public void ClearConnections()
 		{
 			foreach (var port in m_connections.ToList()) Disconnect(port);
@@ -355,22 +283,10 @@ namespace XNode
 		/// <summary>What an output gives: its node's GetValue(this). An input gives nothing.</summary>
 		public object GetOutputValue() => IsInput ? null : node.GetValue(this);
 
-		/// <summary>What comes into an input: the first connection's output value.</summary>
-		public object GetInputValue() => Connection?.GetOutputValue();
-
 		public object[] GetInputValues() => m_connections.Select(p => p.GetOutputValue()).ToArray();
-
-		public T GetInputValue<T>() => GetInputValue() is T value ? value : default;
 
 		/// <summary>One value per connection; a value that is not a T stands as default(T).</summary>
 		public T[] GetInputValues<T>() => GetInputValues().Select(v => v is T value ? value : default).ToArray();
-
-		public bool TryGetInputValue<T>(out T _value)
-		{
-			if (GetInputValue() is T value) { _value = value; return true; }
-			_value = default;
-			return false;
-		}
 
 		#endregion
 	}
