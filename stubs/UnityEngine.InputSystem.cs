@@ -1,10 +1,9 @@
 // Stand-in for Unity's Input System package (UnityEngine.InputSystem and the sub-namespaces the project
 // names). No device is connected on this machine: Keyboard.current, Mouse.current, Pointer.current,
 // Touchscreen.current and Gamepad.current are null, device lists are empty and controls read their
-// resting values. Actions are real objects: they keep their listeners, and code (the start, a test)
-// drives them with InputAction.raise, which calls started/performed/canceled with a CallbackContext
-// carrying the value, and the owning PlayerInput's onActionTriggered. A test may plug a device in
-// with InputSystem.AddDevice<T>() and move its controls with setValue.
+// resting values. Actions, maps and assets are real objects that keep their enabled state; nothing
+// raises an action here, since no control is bound. A device object holds its controls and their values
+// (setValue), but none is ever plugged in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,14 +25,6 @@ namespace UnityEngine.InputSystem
 		{
 			readonly object m_value;
 
-			public CallbackContext(InputAction _action, InputActionPhase _phase, object _value)
-			{
-				action = _action;
-				phase = _phase;
-				m_value = _value;
-			}
-
-			public InputAction action { get; }
 			public InputActionPhase phase { get; }
 			public bool started => phase == InputActionPhase.Started;
 			public bool performed => phase == InputActionPhase.Performed;
@@ -43,7 +34,6 @@ namespace UnityEngine.InputSystem
 
 		object m_value;
 		bool m_pressed;
-		int m_pressed_frame = -1, m_performed_frame = -1;
 
 		public InputAction(string _name = null) { name = _name ?? ""; }
 
@@ -51,11 +41,6 @@ namespace UnityEngine.InputSystem
 		public InputActionMap actionMap { get; internal set; }
 		public bool enabled { get; private set; }
 		public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
-		public bool triggered => m_performed_frame == Time.frameCount;
-
-		public event Action<CallbackContext> started;
-		public event Action<CallbackContext> performed;
-		public event Action<CallbackContext> canceled;
 
 		public void Enable()
 		{
@@ -73,38 +58,6 @@ namespace UnityEngine.InputSystem
 			phase = InputActionPhase.Disabled;
 		}
 
-		public TValue ReadValue<TValue>() where TValue : struct => m_value is TValue v ? v : default;
-		public bool WasPressedThisFrame() => m_pressed_frame == Time.frameCount;
-
-		/// <summary>
-		/// Raises the action as a bound control would: sets its value and phase, then calls the listeners of
-		/// that phase and the owning asset's (PlayerInput.onActionTriggered). A disabled action does nothing.
-		/// Canceled leaves the action at rest (value back to default) once the listeners have read it.
-		/// </summary>
-		public bool raise(InputActionPhase _phase, object _value = null)
-		{
-			if (!enabled || _phase == InputActionPhase.Disabled || _phase == InputActionPhase.Waiting) return false;
-			m_value = _value;
-			phase = _phase;
-			if (_phase != InputActionPhase.Canceled && !m_pressed) { m_pressed = true; m_pressed_frame = Time.frameCount; }
-			if (_phase == InputActionPhase.Performed) m_performed_frame = Time.frameCount;
-			var ctx = new CallbackContext(this, _phase, _value);
-			switch (_phase)
-			{
-				case InputActionPhase.Started: started?.Invoke(ctx); break;
-				case InputActionPhase.Performed: performed?.Invoke(ctx); break;
-				case InputActionPhase.Canceled: canceled?.Invoke(ctx); break;
-			}
-			actionMap?.asset?.m_on_triggered?.Invoke(ctx);
-			if (_phase == InputActionPhase.Canceled)
-			{
-				m_pressed = false;
-				m_value = null;
-				phase = InputActionPhase.Waiting;
-			}
-			return true;
-		}
-
 		public override string ToString() => actionMap == null ? name : $"{actionMap.name}/{name}";
 	}
 
@@ -115,26 +68,7 @@ namespace UnityEngine.InputSystem
 		public InputActionMap(string _name = null) { name = _name ?? ""; }
 
 		public string name { get; }
-		public InputActionAsset asset { get; internal set; }
 		public bool enabled { get; private set; }
-		public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(m_actions.ToArray());
-
-		/// <summary>The action of that name (case-insensitive), made in this map if it has none yet.</summary>
-		public InputAction this[string _action_name] => FindAction(_action_name);
-
-		public InputAction FindAction(string _action_name)
-		{
-			var found = m_actions.FirstOrDefault(a => string.Equals(a.name, _action_name, StringComparison.OrdinalIgnoreCase));
-			return found ?? AddAction(_action_name);
-		}
-
-		public InputAction AddAction(string _action_name)
-		{
-			var action = new InputAction(_action_name) { actionMap = this };
-			m_actions.Add(action);
-			if (enabled) action.Enable();
-			return action;
-		}
 
 		public void Enable() { enabled = true; foreach (var a in m_actions) a.Enable(); }
 		public void Disable() { enabled = false; foreach (var a in m_actions) a.Disable(); }
@@ -142,39 +76,8 @@ namespace UnityEngine.InputSystem
 
 	public class InputActionAsset : ScriptableObject
 	{
-		public const string default_map_name = "Player";
-
 		readonly List<InputActionMap> m_maps = new List<InputActionMap>();
 		bool m_enabled;
-		internal Action<InputAction.CallbackContext> m_on_triggered;
-
-		public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(m_maps.ToArray());
-
-		/// <summary>"Map/Action" or "Action": the action found by name, made (in its map, else the first map) if absent.</summary>
-		public InputAction this[string _action_name_or_id] => FindAction(_action_name_or_id);
-
-		public InputAction FindAction(string _action_name_or_id)
-		{
-			int slash = _action_name_or_id.IndexOf('/');
-			if (slash >= 0) return FindActionMap(_action_name_or_id.Substring(0, slash)).FindAction(_action_name_or_id.Substring(slash + 1));
-			foreach (var map in m_maps)
-			{
-				var found = map.actions.FirstOrDefault(a => string.Equals(a.name, _action_name_or_id, StringComparison.OrdinalIgnoreCase));
-				if (found != null) return found;
-			}
-			return (m_maps.FirstOrDefault() ?? FindActionMap(default_map_name)).AddAction(_action_name_or_id);
-		}
-
-		/// <summary>The map of that name (case-insensitive), made if absent.</summary>
-		public InputActionMap FindActionMap(string _name)
-		{
-			var found = m_maps.FirstOrDefault(m => string.Equals(m.name, _name, StringComparison.OrdinalIgnoreCase));
-			if (found != null) return found;
-			found = new InputActionMap(_name) { asset = this };
-			m_maps.Add(found);
-			if (m_enabled) found.Enable();
-			return found;
-		}
 
 		/// <summary>Enables every map, and the maps made later.</summary>
 		public void Enable() { m_enabled = true; foreach (var m in m_maps) m.Enable(); }
@@ -203,15 +106,9 @@ namespace UnityEngine.InputSystem
 		}
 
 		public string currentControlScheme { get; private set; } = "Keyboard&Mouse";
-		public InputActionMap currentActionMap => m_current_map;
 		public ReadOnlyArray<InputDevice> devices => new ReadOnlyArray<InputDevice>(m_devices);
 
 		public event Action<PlayerInput> onControlsChanged;
-		public event Action<InputAction.CallbackContext> onActionTriggered
-		{
-			add => actions.m_on_triggered += value;
-			remove => actions.m_on_triggered -= value;
-		}
 
 		void OnEnable()
 		{
@@ -230,14 +127,6 @@ namespace UnityEngine.InputSystem
 			m_devices = _devices.ToArray();
 			if (changed) onControlsChanged?.Invoke(this);
 			return true;
-		}
-
-		/// <summary>Disables the current map and enables the named one (made if absent).</summary>
-		public void SwitchCurrentActionMap(string _map_name_or_id)
-		{
-			actions.Disable();
-			m_current_map = actions.FindActionMap(_map_name_or_id);
-			if (isActiveAndEnabled) m_current_map.Enable();
 		}
 	}
 
@@ -276,19 +165,15 @@ namespace UnityEngine.InputSystem
 		}
 	}
 
-	public enum InputDeviceChange { Added, Removed, Disconnected, Reconnected, Enabled, Disabled, UsageChanged, ConfigurationChanged }
-
 	public abstract class InputDevice : InputControl
 	{
 		int m_updated_frame = -1;
 
 		protected InputDevice(string _name) : base(null, _name) { }
 
-		public bool added => InputSystem.m_devices.Contains(this);
 		public bool wasUpdatedThisFrame => m_updated_frame == Time.frameCount;
 
 		internal void markUpdated() => m_updated_frame = Time.frameCount;
-		internal void removed() => OnRemoved();
 
 		public virtual void MakeCurrent() { }
 		protected virtual void OnRemoved() { }
@@ -390,32 +275,6 @@ namespace UnityEngine.InputSystem
 		RightWindows = RightMeta, RightApple = RightMeta, RightCommand = RightMeta,
 	}
 
-	/// <summary>The devices plugged in: none unless a test adds one.</summary>
-	public static class InputSystem
-	{
-		internal static readonly List<InputDevice> m_devices = new List<InputDevice>();
-
-		public static ReadOnlyArray<InputDevice> devices => new ReadOnlyArray<InputDevice>(m_devices.ToArray());
-		public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
-
-		/// <summary>Plugs in a new device of that kind, makes it current and raises onDeviceChange.</summary>
-		public static TDevice AddDevice<TDevice>() where TDevice : InputDevice, new()
-		{
-			var device = new TDevice();
-			m_devices.Add(device);
-			device.MakeCurrent();
-			onDeviceChange?.Invoke(device, InputDeviceChange.Added);
-			return device;
-		}
-
-		public static void RemoveDevice(InputDevice _device)
-		{
-			if (!m_devices.Remove(_device)) return;
-			_device.removed();
-			onDeviceChange?.Invoke(_device, InputDeviceChange.Removed);
-		}
-	}
-
 	#endregion
 }
 
@@ -435,7 +294,6 @@ namespace UnityEngine.InputSystem.Controls
 		public ButtonControl(InputDevice _device, string _name, string _display_name = null) : base(_device, _name, _display_name) { }
 
 		public bool isPressed => ReadValue() >= 0.5f;
-		public bool wasPressedThisFrame => m_pressed_frame == Time.frameCount;
 		public bool wasReleasedThisFrame => m_released_frame == Time.frameCount;
 
 		public override void setValue(float _value)
@@ -482,7 +340,6 @@ namespace UnityEngine.InputSystem.LowLevel
 {
 	public struct TouchState
 	{
-		public int touchId;
 		public Vector2 position;
 		public TouchPhase phase;
 
