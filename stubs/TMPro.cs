@@ -1,6 +1,6 @@
 // Stand-in for TMPro (TextMeshPro): text components hold their text, colour, font settings and
 // raise their events. The rich text is parsed for real (tags stripped, <link="id"> ranges found),
-// so that textInfo.characterCount, textInfo.linkInfo and GetParsedText answer as TextMeshPro does.
+// so that textInfo.characterCount and textInfo.linkInfo answer as TextMeshPro does.
 // Nothing is laid out or drawn: character positions and mesh vertices are held, all zero.
 using System;
 using System.Collections.Generic;
@@ -17,29 +17,21 @@ namespace TMPro
 	[Flags]
 	public enum FontStyles
 	{
-		Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32,
-		Strikethrough = 64, Superscript = 128, Subscript = 256, Highlight = 512
+		Normal = 0, Bold = 1
 	}
 
 	public enum TextAlignmentOptions
 	{
-		TopLeft = 257, Top = 258, TopRight = 260, TopJustified = 264, TopFlush = 272, TopGeoAligned = 288,
-		Left = 513, Center = 514, Right = 516, Justified = 520, Flush = 528, CenterGeoAligned = 544,
-		BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, BottomJustified = 1032, BottomFlush = 1040, BottomGeoAligned = 1056,
-		BaselineLeft = 2049, Baseline = 2050, BaselineRight = 2052, BaselineJustified = 2056, BaselineFlush = 2064, BaselineGeoAligned = 2080,
-		MidlineLeft = 4097, Midline = 4098, MidlineRight = 4100, MidlineJustified = 4104, MidlineFlush = 4112, MidlineGeoAligned = 4128,
-		CaplineLeft = 8193, Capline = 8194, CaplineRight = 8196, CaplineJustified = 8200, CaplineFlush = 8208, CaplineGeoAligned = 8224,
-		Converted = 65535
+		TopLeft = 257,
+		Left = 513, Center = 514, Right = 516
 	}
 
 	public enum TextRenderFlags { DontRender = 0, Render = 255 }
-	public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
-	public enum TextWrappingModes { NoWrap = 0, Normal = 1, PreserveWhitespace = 2, PreserveWhitespaceNoWrap = 3 }
 
 	[Flags]
 	public enum TMP_VertexDataUpdateFlags
 	{
-		None = 0, Vertices = 1, Uv0 = 2, Uv2 = 4, Uv4 = 8, Colors32 = 16, All = 255
+		None = 0, Colors32 = 16
 	}
 
 	#endregion
@@ -50,11 +42,8 @@ namespace TMPro
 
 	public class TMP_FontAsset : TMP_Asset
 	{
-		public Material material { get; set; }
 		public List<TMP_FontAsset> fallbackFontAssetTable { get; set; } = new List<TMP_FontAsset>();
 	}
-
-	public class TMP_SpriteAsset : TMP_Asset { }
 
 	#endregion
 
@@ -83,15 +72,6 @@ namespace TMPro
 		internal string m_id;
 
 		public string GetLinkID() => m_id ?? "";
-		public string GetLinkText()
-		{
-			if (textComponent == null) return "";
-			var info = textComponent.textInfo;
-			var sb = new StringBuilder();
-			for (int i = linkTextfirstCharacterIndex; i < linkTextfirstCharacterIndex + linkTextLength && i < info.characterCount; i++)
-				sb.Append(info.characterInfo[i].character);
-			return sb.ToString();
-		}
 	}
 
 	public struct TMP_WordInfo
@@ -100,14 +80,6 @@ namespace TMPro
 		public int firstCharacterIndex;
 		public int lastCharacterIndex;
 		public int characterCount;
-		public string GetWord()
-		{
-			if (textComponent == null) return "";
-			var info = textComponent.textInfo;
-			var sb = new StringBuilder();
-			for (int i = firstCharacterIndex; i <= lastCharacterIndex && i < info.characterCount; i++) sb.Append(info.characterInfo[i].character);
-			return sb.ToString();
-		}
 	}
 
 	public struct TMP_MeshInfo
@@ -368,7 +340,6 @@ namespace TMPro
 			}
 		}
 
-		public bool richText { get => m_rich_text; set { m_rich_text = value; m_dirty = true; } }
 		bool m_rich_text = true;
 		public bool parseCtrlCharacters { get => m_parse_ctrl; set { m_parse_ctrl = value; m_dirty = true; } }
 		bool m_parse_ctrl = true;
@@ -381,13 +352,6 @@ namespace TMPro
 		public bool enableAutoSizing { get; set; }
 		public FontStyles fontStyle { get; set; }
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-		public TextWrappingModes textWrappingMode { get; set; } = TextWrappingModes.Normal;
-		public bool enableWordWrapping
-		{
-			get => textWrappingMode == TextWrappingModes.Normal || textWrappingMode == TextWrappingModes.PreserveWhitespace;
-			set => textWrappingMode = value ? TextWrappingModes.Normal : TextWrappingModes.NoWrap;
-		}
-		public TextOverflowModes overflowMode { get; set; }
 		public float lineSpacing { get; set; }
 		public int maxVisibleCharacters { get; set; } = 99999;
 		public TextRenderFlags renderMode { get; set; } = TextRenderFlags.Render;
@@ -398,56 +362,9 @@ namespace TMPro
 			set => color = new Color(color.r, color.g, color.b, value);
 		}
 
-		/// Nothing is laid out: the text overflows nothing.
-		public bool isTextOverflowing => false;
-		public float preferredWidth => 0f;
-		public float preferredHeight => 0f;
 		public float renderedWidth => 0f;
 		public float renderedHeight => 0f;
 		public Bounds bounds => new Bounds(Vector3.zero, Vector3.zero);
-
-		public Vector2 GetPreferredValues() => Vector2.zero;
-		public Vector2 GetPreferredValues(float _width, float _height) => Vector2.zero;
-		public Vector2 GetPreferredValues(string _text) => Vector2.zero;
-		public Vector2 GetPreferredValues(string _text, float _width, float _height) => Vector2.zero;
-
-		public void SetText(string _text) => text = _text;
-		public void SetText(string _format, float _arg0) => text = formatText(_format, _arg0);
-		public void SetText(string _format, float _arg0, float _arg1) => text = formatText(_format, _arg0, _arg1);
-		public void SetText(string _format, float _arg0, float _arg1, float _arg2) => text = formatText(_format, _arg0, _arg1, _arg2);
-
-		/// TextMeshPro's SetText format: {n} or {n:d} where d is the count of decimals.
-		static string formatText(string _format, params float[] _args)
-		{
-			var sb = new StringBuilder();
-			for (int i = 0; i < _format.Length; i++)
-			{
-				int close = _format[i] == '{' ? _format.IndexOf('}', i) : -1;
-				if (close > i)
-				{
-					string inner = _format.Substring(i + 1, close - i - 1);
-					string[] parts = inner.Split(':');
-					if (int.TryParse(parts[0], out int arg) && arg < _args.Length)
-					{
-						int decimals = parts.Length > 1 && int.TryParse(parts[1], out int d) ? d : 0;
-						sb.Append(_args[arg].ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture));
-						i = close;
-						continue;
-					}
-				}
-				sb.Append(_format[i]);
-			}
-			return sb.ToString();
-		}
-
-		/// The text as shown: rich-text tags removed.
-		public string GetParsedText()
-		{
-			var info = textInfo;
-			var sb = new StringBuilder(info.characterCount);
-			for (int i = 0; i < info.characterCount; i++) sb.Append(info.characterInfo[i].character);
-			return sb.ToString();
-		}
 
 		public Mesh mesh { get; } = new Mesh();
 		public virtual void UpdateGeometry(Mesh _mesh, int _index) { }
@@ -472,9 +389,6 @@ namespace TMPro
 	/// TextMeshPro on a canvas.
 	public class TextMeshProUGUI : TMP_Text { }
 
-	/// TextMeshPro in the world (a mesh renderer in Unity).
-	public class TextMeshPro : TMP_Text { }
-
 	public static class TMP_TextUtilities
 	{
 		/// There is no pointer and no layout here: no link is ever under a position.
@@ -486,8 +400,6 @@ namespace TMPro
 		public sealed class TextChangedEvent
 		{
 			readonly List<Action<UnityEngine.Object>> m_calls = new List<Action<UnityEngine.Object>>();
-			public void Add(Action<UnityEngine.Object> _call) => m_calls.Add(_call);
-			public void Remove(Action<UnityEngine.Object> _call) => m_calls.Remove(_call);
 			public void Call(UnityEngine.Object _obj) { foreach (var c in m_calls.ToArray()) c(_obj); }
 		}
 		public static readonly TextChangedEvent TEXT_CHANGED_EVENT = new TextChangedEvent();
@@ -527,11 +439,8 @@ namespace TMPro
 		public class OptionData
 		{
 			public string text { get; set; }
-			public Sprite image { get; set; }
 			public OptionData() { }
 			public OptionData(string _text) { text = _text; }
-			public OptionData(Sprite _image) { image = _image; }
-			public OptionData(string _text, Sprite _image) { text = _text; image = _image; }
 		}
 
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -562,9 +471,7 @@ namespace TMPro
 			if (captionText != null) captionText.text = data?.text ?? "";
 		}
 
-		public void AddOptions(List<OptionData> _options) { m_options.AddRange(_options); RefreshShownValue(); }
 		public void AddOptions(List<string> _options) { foreach (var o in _options) m_options.Add(new OptionData(o)); RefreshShownValue(); }
-		public void AddOptions(List<Sprite> _options) { foreach (var o in _options) m_options.Add(new OptionData(o)); RefreshShownValue(); }
 		public void ClearOptions() { m_options.Clear(); m_value = 0; RefreshShownValue(); }
 	}
 

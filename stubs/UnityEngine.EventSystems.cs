@@ -13,9 +13,7 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
 		protected virtual void OnValidate() { }
-		protected virtual void OnRectTransformDimensionsChange() { }
 		public virtual bool IsActive() => isActiveAndEnabled;
-		public bool IsDestroyed() => this == null;
 	}
 
 	public interface IEventSystemHandler { }
@@ -23,56 +21,30 @@ namespace UnityEngine.EventSystems
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData _event_data); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData _event_data); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData _event_data); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData _event_data); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData _event_data); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData _event_data); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData _event_data); }
-	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData _event_data); }
-	public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData _event_data); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData _event_data); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData _event_data); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData _event_data); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData _event_data); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData _event_data); }
 
 	public class AbstractEventData
 	{
-		protected bool m_Used;
-		public virtual bool used => m_Used;
-		public virtual void Use() => m_Used = true;
-		public virtual void Reset() => m_Used = false;
 	}
 
 	public class BaseEventData : AbstractEventData
 	{
 		readonly EventSystem m_event_system;
 		public BaseEventData(EventSystem _event_system) { m_event_system = _event_system; }
-		/// The event system's selection: setting it selects the object.
-		public GameObject selectedObject
-		{
-			get => m_event_system != null ? m_event_system.currentSelectedGameObject : null;
-			set { if (m_event_system != null) m_event_system.SetSelectedGameObject(value, this); }
-		}
 	}
 
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 		public PointerEventData(EventSystem _event_system) : base(_event_system) { }
-		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
 		public InputButton button { get; set; }
-		public GameObject pointerEnter { get; set; }
-		public GameObject pointerPress { get; set; }
-		public int clickCount { get; set; }
 	}
 
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public GameObject firstSelectedGameObject { get; set; }
-		public bool sendNavigationEvents { get; set; } = true;
 		public bool alreadySelecting { get; private set; }
 
 		protected override void OnEnable() { if (current == null) current = this; }
@@ -88,13 +60,6 @@ namespace UnityEngine.EventSystems
 			ExecuteEvents.Execute<ISelectHandler>(currentSelectedGameObject, _pointer, (h, d) => h.OnSelect(d));
 			alreadySelecting = false;
 		}
-		public bool IsPointerOverGameObject() => false;
-		public void RaycastAll(PointerEventData _event_data, List<RaycastResult> _results) => _results.Clear();
-	}
-
-	public struct RaycastResult
-	{
-		public GameObject gameObject { get; set; }
 	}
 
 	public abstract class BaseInputModule : UIBehaviour { }

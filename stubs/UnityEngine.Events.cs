@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		public int GetPersistentEventCount() => 0;
 		public abstract void RemoveAllListeners();
 	}
 
@@ -21,7 +20,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> m_calls = new List<UnityAction>();
 		public void AddListener(UnityAction _call) => m_calls.Add(_call);
-		public void RemoveListener(UnityAction _call) => m_calls.Remove(_call);
 		public override void RemoveAllListeners() => m_calls.Clear();
 		public void Invoke() { foreach (var c in m_calls.ToArray()) c(); }
 	}
@@ -31,7 +29,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> _call) => m_calls.Add(_call);
-		public void RemoveListener(UnityAction<T0> _call) => m_calls.Remove(_call);
 		public override void RemoveAllListeners() => m_calls.Clear();
 		public void Invoke(T0 _arg0) { foreach (var c in m_calls.ToArray()) c(_arg0); }
 	}
@@ -41,7 +38,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T0, T1>> m_calls = new List<UnityAction<T0, T1>>();
 		public void AddListener(UnityAction<T0, T1> _call) => m_calls.Add(_call);
-		public void RemoveListener(UnityAction<T0, T1> _call) => m_calls.Remove(_call);
 		public override void RemoveAllListeners() => m_calls.Clear();
 		public void Invoke(T0 _arg0, T1 _arg1) { foreach (var c in m_calls.ToArray()) c(_arg0, _arg1); }
 	}
@@ -50,9 +46,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0, T1, T2> : UnityEventBase
 	{
 		readonly List<UnityAction<T0, T1, T2>> m_calls = new List<UnityAction<T0, T1, T2>>();
-		public void AddListener(UnityAction<T0, T1, T2> _call) => m_calls.Add(_call);
-		public void RemoveListener(UnityAction<T0, T1, T2> _call) => m_calls.Remove(_call);
 		public override void RemoveAllListeners() => m_calls.Clear();
-		public void Invoke(T0 _arg0, T1 _arg1, T2 _arg2) { foreach (var c in m_calls.ToArray()) c(_arg0, _arg1, _arg2); }
 	}
 }

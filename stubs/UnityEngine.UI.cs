@@ -15,10 +15,8 @@ namespace UnityEngine.UI
 		public virtual Color color { get; set; } = Color.white;
 		public virtual Material material { get; set; }
 		public virtual Texture mainTexture => s_WhiteTexture;
-		public virtual bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform => transform as RectTransform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
-		public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
 		protected virtual void UpdateMaterial() { }
@@ -26,28 +24,16 @@ namespace UnityEngine.UI
 
 		/// Unity fills the mesh from here when the graphic is dirty; nothing is drawn here.
 		protected virtual void OnPopulateMesh(VertexHelper _vh) => _vh.Clear();
-		public virtual void CrossFadeAlpha(float _alpha, float _duration, bool _ignore_time_scale) => color = new Color(color.r, color.g, color.b, _alpha);
-		public virtual void CrossFadeColor(Color _colour, float _duration, bool _ignore_time_scale, bool _use_alpha) => color = _colour;
 	}
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
 	}
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get => sprite; set => sprite = value; }
-		public Type type { get; set; }
-		public FillMethod fillMethod { get; set; }
 		public float fillAmount { get; set; } = 1f;
-		public bool fillClockwise { get; set; } = true;
-		public int fillOrigin { get; set; }
-		public bool preserveAspect { get; set; }
-		public float pixelsPerUnitMultiplier { get; set; } = 1f;
 		/// Sprite pixels per canvas unit, as Unity works it out (the canvas's reference is 100 by default).
 		public float pixelsPerUnit
 		{
@@ -71,13 +57,11 @@ namespace UnityEngine.UI
 	{
 		bool m_interactable = true;
 		public bool interactable { get => m_interactable; set => m_interactable = value; }
-		public Graphic targetGraphic { get; set; }
 		public Navigation navigation { get; set; } = Navigation.defaultNavigation;
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public enum Transition { None, ColorTint }
 		public Transition transition { get; set; } = Transition.ColorTint;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 
-		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 		/// Interactable when the selectable is, and every CanvasGroup above it (up to one that ignores
 		/// its parents) is.
 		public virtual bool IsInteractable()
@@ -110,9 +94,8 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct Navigation
 	{
-		[Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+		[Flags] public enum Mode { None = 0, Automatic = 3 }
 		public Mode mode { get; set; }
-		public bool wrapAround { get; set; }
 		public Selectable selectOnUp { get; set; }
 		public Selectable selectOnDown { get; set; }
 		public Selectable selectOnLeft { get; set; }
@@ -120,12 +103,10 @@ namespace UnityEngine.UI
 		public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-		public virtual void OnPointerClick(PointerEventData _event_data) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
-		public virtual void OnSubmit(BaseEventData _event_data) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
 	}
 
 	[Serializable]
@@ -152,37 +133,11 @@ namespace UnityEngine.UI
 			&& selectedColor == _o.selectedColor && disabledColor == _o.disabledColor && colorMultiplier == _o.colorMultiplier && fadeDuration == _o.fadeDuration;
 		public override bool Equals(object _o) => _o is ColorBlock b && Equals(b);
 		public override int GetHashCode() => HashCode.Combine(normalColor, highlightedColor, pressedColor, selectedColor, disabledColor, colorMultiplier, fadeDuration);
-		public static bool operator ==(ColorBlock _a, ColorBlock _b) => _a.Equals(_b);
-		public static bool operator !=(ColorBlock _a, ColorBlock _b) => !_a.Equals(_b);
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
-	{
-		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
+	public class Toggle : Selectable { }
 
-		bool m_is_on;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		/// Setting a new value shows it on the graphic and raises onValueChanged.
-		public bool isOn { get => m_is_on; set => set(value, true); }
-		public void SetIsOnWithoutNotify(bool _value) => set(_value, false);
-
-		void set(bool _value, bool _send_callback)
-		{
-			if (m_is_on == _value) return;
-			m_is_on = _value;
-			if (_send_callback) onValueChanged.Invoke(m_is_on);
-		}
-
-		public virtual void OnPointerClick(PointerEventData _event_data)
-		{
-			if (_event_data.button != PointerEventData.InputButton.Left) return;
-			if (IsActive() && IsInteractable()) isOn = !isOn;
-		}
-		public virtual void OnSubmit(BaseEventData _event_data) { if (IsActive() && IsInteractable()) isOn = !isOn; }
-	}
-
-	public class Slider : Selectable, IDragHandler
+	public class Slider : Selectable
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
@@ -201,12 +156,6 @@ namespace UnityEngine.UI
 		/// onValueChanged when it changed.
 		public virtual float value { get => wholeNumbers ? Mathf.Round(m_Value) : m_Value; set => set(value, true); }
 		public virtual void SetValueWithoutNotify(float _input) => set(_input, false);
-
-		public float normalizedValue
-		{
-			get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-			set => this.value = Mathf.Lerp(minValue, maxValue, value);
-		}
 
 		protected virtual void set(float _input, bool _send_callback)
 		{
@@ -269,8 +218,6 @@ namespace UnityEngine.UI
 	{
 		readonly List<UIVertex> m_vertices = new List<UIVertex>();
 		readonly List<int> m_indices = new List<int>();
-
-		public int currentVertCount => m_vertices.Count;
 
 		public void Clear() { m_vertices.Clear(); m_indices.Clear(); }
 		public void AddVert(UIVertex _v) => m_vertices.Add(_v);
