@@ -30,7 +30,6 @@ namespace GaldeRex.Generic {
 		public static MinMaxFloat operator +(MinMaxFloat _a, MinMaxFloat _b) => new MinMaxFloat(_a.min + _b.min, _a.max + _b.max);
 		public static MinMaxFloat operator -(MinMaxFloat _a, MinMaxFloat _b) => new MinMaxFloat(_a.min - _b.min, _a.max - _b.max);
 		public static MinMaxFloat operator *(MinMaxFloat _a, float _f) => new MinMaxFloat(_a.min * _f, _a.max * _f);
-		public static MinMaxFloat operator *(float _f, MinMaxFloat _a) => _a * _f;
 
 		public override string ToString() => $"({min}, {max})";
 	}

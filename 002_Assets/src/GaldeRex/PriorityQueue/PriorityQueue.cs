@@ -22,12 +22,6 @@ namespace GaldeRex.PriorityQueue {
 			siftUp(m_heap.Count - 1);
 		}
 
-		public TElement Peek() {
-			if (m_heap.Count == 0)
-				throw new InvalidOperationException("The queue is empty.");
-			return m_heap[0].element;
-		}
-
 		public TElement Dequeue() {
 			if (!TryDequeue(out TElement element, out TPriority _))
 				throw new InvalidOperationException("The queue is empty.");
@@ -49,8 +43,6 @@ namespace GaldeRex.PriorityQueue {
 				siftDown(0);
 			return true;
 		}
-
-		public void Clear() => m_heap.Clear();
 
 		private bool less(int _a, int _b) {
 			int c = m_comparer.Compare(m_heap[_a].priority, m_heap[_b].priority);

@@ -6,9 +6,5 @@ namespace GaldeRex.Serializable {
 	[Serializable]
 	public struct ListStruct<T> {
 		public List<T> list;
-
-		public ListStruct(List<T> _list) {
-			list = _list;
-		}
 	}
 }

@@ -16,7 +16,5 @@ namespace GaldeRex.Serializable {
 		public SerializableVector2(Vector2 _v) : this(_v.x, _v.y) { }
 
 		public SerializableVector2(Vector3 _v) : this(_v.x, _v.y) { }
-
-		public Vector2 toVector2() => new Vector2(x, y);
 	}
 }

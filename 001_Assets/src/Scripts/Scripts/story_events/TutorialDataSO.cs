@@ -27,11 +27,5 @@ namespace Tutorial {
                 return index < 0 ? new Maybe<StoryNodeGraph>() : tutorial_levels[index].graph.maybe();
             }
         }
-
-        public void setLevel(CaseType _case_type, int _level, StoryNodeGraph _graph)
-        {
-            tutorial_levels.RemoveAll(_t => _t.case_type == _case_type && _t.level == _level);
-            tutorial_levels.Add(new TutorialLevel { case_type = _case_type, level = _level, graph = _graph });
-        }
     }
 }

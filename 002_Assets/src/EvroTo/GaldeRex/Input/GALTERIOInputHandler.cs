@@ -6,8 +6,8 @@ using UnityEngine.InputSystem;
 namespace GaldeRex.Input
 {
     /// <summary>
-    /// <para>The one input handler of a scene: knows whether the player uses a controller, and tells the registered
-    /// selectable menus when the controls change or the player cancels.</para>
+    /// <para>The one input handler of a scene: knows whether the player uses a controller, and keeps the registered
+    /// selectable menus.</para>
     /// </summary>
     [AddComponentMenu("GaldeRex/Input/GALTERIO Input Handler")]
     public class GALTERIOInputHandler : MonoBehaviour
@@ -49,31 +49,6 @@ namespace GaldeRex.Input
             {
                 selectables.Add(_selectable);
             }
-        }
-
-        // Called by the PlayerInput component when the control scheme changes.
-        public void onControlsChanged(PlayerInput _input)
-        {
-            string scheme = _input.currentControlScheme;
-            forEachSelectable(_s => _s.onControlsChange(scheme));
-        }
-
-        // Bound to the cancel action of the PlayerInput component.
-        public void onCancel(InputAction.CallbackContext _context)
-        {
-            if (!_context.performed)
-            {
-                return;
-            }
-
-            forEachSelectable(_s => _s.Cancel());
-        }
-
-        private void forEachSelectable(System.Action<ISelectables> _action)
-        {
-            // menus that were destroyed are dropped
-            selectables.RemoveAll(_s => _s == null || (_s is Object obj && obj == null));
-            new List<ISelectables>(selectables).ForEach(_action);
         }
     }
 }

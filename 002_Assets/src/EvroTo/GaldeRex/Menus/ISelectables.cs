@@ -1,11 +1,9 @@
 namespace GaldeRex.Menus
 {
     /// <summary>
-    /// <para>A menu navigated with selectables, which the input handler tells when the controls change or the player cancels.</para>
+    /// <para>A menu navigated with selectables, registered with the input handler.</para>
     /// </summary>
     public interface ISelectables
     {
-        void onControlsChange(string _controls);
-        void Cancel();
     }
 }

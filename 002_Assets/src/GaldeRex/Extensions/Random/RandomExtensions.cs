@@ -17,9 +17,6 @@ namespace GaldeRex.Extensions.Random {
 		/// <summary> A float in [_min, _max). </summary>
 		public static float nextFloat(this System.Random _rng, float _min, float _max) => _min + (float)_rng.NextDouble() * (_max - _min);
 
-		/// <summary> A float in [0, 1). </summary>
-		public static float nextFloat(this System.Random _rng) => (float)_rng.NextDouble();
-
 		/// <summary> A vector whose components each lie between those of _min and _max. </summary>
 		public static Vector2 nextVector2(this System.Random _rng, Vector2 _min, Vector2 _max) =>
 			new Vector2(_rng.nextFloat(_min.x, _max.x), _rng.nextFloat(_min.y, _max.y));
@@ -28,9 +25,6 @@ namespace GaldeRex.Extensions.Random {
 		#region [Picking]
 		/// <summary> One element of the list, each with the same odds. </summary>
 		public static T getRandomElementFromList<T>(this List<T> _list, System.Random _rng) => _list[_rng.Next(_list.Count)];
-
-		/// <summary> One element of the array, each with the same odds. </summary>
-		public static T getRandomElementFromList<T>(this T[] _array, System.Random _rng) => _array[_rng.Next(_array.Length)];
 
 		/// <summary> _count different elements of the list (fewer if the list is shorter), in random order. </summary>
 		public static List<T> getRandomElementsFromList<T>(this List<T> _list, System.Random _rng, int _count) {
@@ -41,9 +35,6 @@ namespace GaldeRex.Extensions.Random {
 
 		/// <summary> One element of the set, each with the same odds (the set's order of enumeration is kept). </summary>
 		public static T getRandomElement<T>(this HashSet<T> _set, System.Random _rng) => _set.ElementAt(_rng.Next(_set.Count));
-
-		/// <summary> One element of the list, each with the same odds. </summary>
-		public static T getRandomElement<T>(this List<T> _list, System.Random _rng) => _list.getRandomElementFromList(_rng);
 		#endregion
 
 		#region [Shuffling]
