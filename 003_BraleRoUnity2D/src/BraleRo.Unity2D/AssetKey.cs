@@ -15,14 +15,9 @@ namespace BraleRo {
 			id = _id;
 		}
 
-		public int asset_id => id;
-
 		public bool Equals(AssetKey _other) => id == _other.id;
 		public override bool Equals(object _obj) => _obj is AssetKey other && Equals(other);
 		public override int GetHashCode() => id.GetHashCode();
-
-		public static bool operator ==(AssetKey _a, AssetKey _b) => _a.Equals(_b);
-		public static bool operator !=(AssetKey _a, AssetKey _b) => !_a.Equals(_b);
 
 		public override string ToString() => $"Asset {id}";
 	}

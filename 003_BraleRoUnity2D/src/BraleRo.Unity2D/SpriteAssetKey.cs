@@ -11,18 +11,9 @@ namespace BraleRo {
 		[SerializeField]
 		private int id;
 
-		public SpriteAssetKey(int _id) {
-			id = _id;
-		}
-
-		public int asset_id => id;
-
 		public bool Equals(SpriteAssetKey _other) => id == _other.id;
 		public override bool Equals(object _obj) => _obj is SpriteAssetKey other && Equals(other);
 		public override int GetHashCode() => id.GetHashCode();
-
-		public static bool operator ==(SpriteAssetKey _a, SpriteAssetKey _b) => _a.Equals(_b);
-		public static bool operator !=(SpriteAssetKey _a, SpriteAssetKey _b) => !_a.Equals(_b);
 
 		public override string ToString() => $"Sprite Asset {id}";
 	}

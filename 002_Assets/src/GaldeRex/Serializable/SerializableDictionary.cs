@@ -7,7 +7,7 @@ namespace GaldeRex.Serializable {
 	/// <summary> A dictionary that Unity can serialize: the keys and the values are kept in two parallel lists
 	/// (what JsonUtility and the inspector write and read), and a Dictionary indexes them for the lookups.
 	/// The index is rebuilt from the lists whenever they were replaced or filled from outside (after a
-	/// deserialization), or by OnAfterDeserialize. </summary>
+	/// deserialization). </summary>
 	[Serializable]
 	public class SerializableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>> {
 		[SerializeField] private List<TKey> keys = new List<TKey>();
@@ -69,14 +69,6 @@ namespace GaldeRex.Serializable {
 			m_indexed_keys = keys;
 			m_indexed_count = keys.Count;
 		}
-
-		/// <summary> Unity's hook before writing: the lists are already the stored form. </summary>
-		public void OnBeforeSerialize() { }
-
-		/// <summary> Unity's hook after reading: rebuilds the lookup from the lists. </summary>
-		public void OnAfterDeserialize() {
-			m_index = null;
-		}
 		#endregion
 
 		#region [Dictionary API]
@@ -97,13 +89,6 @@ namespace GaldeRex.Serializable {
 
 		public int Count => index.Count;
 
-		public List<TKey> Keys {
-			get {
-				_ = index;
-				return new List<TKey>(keys);
-			}
-		}
-
 		public List<TValue> Values {
 			get {
 				_ = index;
@@ -113,17 +98,6 @@ namespace GaldeRex.Serializable {
 
 		public bool ContainsKey(TKey _key) => index.ContainsKey(_key);
 
-		public bool ContainsValue(TValue _value) {
-			_ = index;
-			return values.Contains(_value);
-		}
-
-		public void Add(TKey _key, TValue _value) {
-			if (index.ContainsKey(_key))
-				throw new ArgumentException($"An item with the same key has already been added. Key: {_key}");
-			add(_key, _value);
-		}
-
 		private void add(TKey _key, TValue _value) {
 			if (_key == null)
 				throw new ArgumentNullException(nameof(_key));
@@ -132,30 +106,6 @@ namespace GaldeRex.Serializable {
 			values.Add(_value);
 			idx[_key] = keys.Count - 1;
 			m_indexed_count = keys.Count;
-		}
-
-		public bool Remove(TKey _key) {
-			if (!index.TryGetValue(_key, out int i))
-				return false;
-			keys.RemoveAt(i);
-			values.RemoveAt(i);
-			rebuildIndex();
-			return true;
-		}
-
-		public bool TryGetValue(TKey _key, out TValue _value) {
-			if (index.TryGetValue(_key, out int i)) {
-				_value = values[i];
-				return true;
-			}
-			_value = default;
-			return false;
-		}
-
-		public void Clear() {
-			keys.Clear();
-			values.Clear();
-			rebuildIndex();
 		}
 
 		public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() {

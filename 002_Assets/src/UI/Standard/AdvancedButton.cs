@@ -27,7 +27,6 @@ namespace GaldeRex.UI {
 
         public void addUpSelectables(params Selectable[] _selectables) => Array.ForEach(_selectables, addUpSelectable);
         public void addDownSelectables(params Selectable[] _selectables) => Array.ForEach(_selectables, addDownSelectable);
-        public void addLeftSelectables(params Selectable[] _selectables) => Array.ForEach(_selectables, addLeftSelectable);
         public void addRightSelectables(params Selectable[] _selectables) => Array.ForEach(_selectables, addRightSelectable);
 
         protected void addSelectable(List<Selectable> _list, Selectable _selectable) {
@@ -40,7 +39,6 @@ namespace GaldeRex.UI {
         public void clearUpSelectable() => up_selectables.Clear();
         public void clearDownSelectable() => down_selectables.Clear();
         public void clearLeftSelectable() => left_selectables.Clear();
-        public void clearRightSelectable() => right_selectables.Clear();
 #endregion
 
 #region Navigation
