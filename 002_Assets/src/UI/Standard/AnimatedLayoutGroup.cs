@@ -16,7 +16,7 @@ namespace GaldeRex.UI {
     /// </summary>
     [AddComponentMenu("GaldeRex/UI/Animated Layout Group")]
     public class AnimatedLayoutGroup : UIBehaviour {
-        public enum LayoutDirection { HORIZONTAL }
+        public enum LayoutDirection { HORIZONTAL, VERTICAL }
 
         [Header("Animation")]
         [SerializeField] protected bool animate = true;
