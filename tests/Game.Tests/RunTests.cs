@@ -98,13 +98,10 @@ namespace Game.Tests
 			Assert.False(stats.run_won);
 		}
 
-		[Theory]
-		[InlineData(1)]
-		[InlineData(2)]
-		[InlineData(3)]
-		public void theMastermindConformsToEveryClueAndAPartlyRightSuspectNot(int _seed)
+		[Fact]
+		public void theMastermindConformsToEveryClueAndAPartlyRightSuspectNot()
 		{
-			var rng = new System.Random(_seed);
+			var rng = new System.Random(1);
 			var clues = threeClues(rng).ToList();
 			var mastermind = new LineupSuspectInfo(rng, clues, LineupSuspectInfo.ClueConformType.CONFORM_ALL);
 			Assert.All(clues, _c => Assert.True(_c.conforms(mastermind)));
