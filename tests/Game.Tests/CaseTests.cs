@@ -68,6 +68,7 @@ namespace Game.Tests
 		[Fact]
 		public void generatedCaseOfEachRegionHoldsItsRatioAndSuspects()
 		{
+			UnityEngine.Random.InitState(1);
 			foreach (var type in new[] { CaseType.CLOCK, CaseType.DOCKS, CaseType.CASINO, CaseType.BACK_ALLEYS })
 			{
 				var the_case = Jobs.generateCase(type, 0.5f);
@@ -78,6 +79,8 @@ namespace Game.Tests
 				Assert.Equal(roles.Count, snap.classification_ratio.Values.Sum());
 				Assert.True(roles.Count <= the_case.board_size.x * the_case.board_size.y);
 				Assert.All(roles, r => Assert.Contains(r.role, type.getRoleList(false, true)));
+				// the roles' positioning constraints hold on the board, as the game's own validator checks them
+				Assert.Empty(CaseCreation.BoardPositioningFactory.validateBoard(type, snap.board, snap, the_case.board_size));
 				Assert.False(snap.case_over);
 			}
 		}
