@@ -13,7 +13,8 @@ namespace Start
 	/// </summary>
 	public static class Boot
 	{
-		public static DataLoader data { get; private set; }
+		public static DataLoader data { get; internal set; }
+		static bool s_started;
 
 		static readonly Type[] s_scene_order =
 		{
@@ -23,22 +24,11 @@ namespace Start
 
 		public static void start()
 		{
-			if (data != null) return;
-			data = DataLoader.load();
-			var objects = s_scene_order.Select(t =>
-			{
-				var go = new GameObject(t.Name);
-				go.SetActive(false);
-				return (go, component: (MonoBehaviour)go.AddComponent(t));
-			}).ToList();
-			var in_scene = objects.Select(o => (Component)o.component).ToList();
-			foreach (var (go, component) in objects)
-			{
-				data.applyTo(component);
-				DataLoader.createSerializedDefaults(component);
-				fillReferences(component, in_scene);
-			}
-			foreach (var (go, component) in objects) go.SetActive(true);
+			if (s_started) return;
+			s_started = true;
+			DataLoader.load();
+			Scenes.hook();
+			Scenes.make(s_scene_order);
 			Engine.frame();
 		}
 

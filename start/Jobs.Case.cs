@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Start
 {
-	/// <summary>Jobs that play a case: moves come from the command line and go to the case's own API.</summary>
+	/// <summary>Jobs that play a case in the game scene: the moves are the player's clicks on its board (<see cref="Board"/>).</summary>
 	public static partial class Jobs
 	{
 		static CaseType parseRegion(string _region) => _region.ToLowerInvariant() switch
@@ -18,59 +18,28 @@ namespace Start
 			_ => throw new UsageException($"Unknown region {_region} (clock, docks, casino, backalleys)"),
 		};
 
-		[Job("tutorial", "REGION LEVEL [MOVE...]   a tutorial case (clock 1-8, docks 1-4, casino 1-2) played with moves")]
+		static int parseNumber(string _text) => int.TryParse(_text, out int n) ? n : throw new UsageException($"Not a number: {_text}");
+
+		[Job("tutorial", "REGION LEVEL [MOVE...]   a tutorial case (clock 1-8, docks 1-4, casino 1-2) replayed as the map replays a region's tutorial, played with moves")]
 		static void tutorial(string[] _args)
 		{
 			if (_args.Length < 2) throw new UsageException("tutorial REGION LEVEL [MOVE...]");
 			Boot.start();
-			var case_type = parseRegion(_args[0]);
-			var the_case = TutorialHelper.createTutorialCase(case_type, int.Parse(_args[1]), new System.Random(1));
-			play(the_case, _args.Skip(2).ToList());
+			startTutorial(parseRegion(_args[0]), parseNumber(_args[1]));
+			Board.play(_args.Skip(2).ToList());
 		}
 
 		/// <summary>
-		/// Begins the case, prints its board, then plays the moves: investigate N, arrest N, ability N [T...],
-		/// wait [H] (clock), and prints the board, the clues and the end after each.
+		/// The map's replay of a region's tutorial (MapManager.replayTutorial), at the level asked, then the move to the
+		/// game scene, whose CaseHandler begins the tutorial case and its tutorial.
 		/// </summary>
-		public static CaseSnapshot play(Case _case, List<string> _moves, Action<CaseSnapshot> _after_move = null)
+		public static void startTutorial(CaseType _type, int _level)
 		{
-			var snap = _case.began ? _case.beginFromSave() : _case.begin();
-			printBoard(_case, snap);
-			for (int i = 0; i < _moves.Count && !snap.case_over; i++)
-			{
-				string move = _moves[i];
-				int address() => snap.address_occupents.ContainsKey(int.Parse(_moves[++i])) ? int.Parse(_moves[i]) : throw new UsageException($"No role at address {_moves[i]}");
-				Console.WriteLine($"\n> {move} {(i + 1 < _moves.Count && int.TryParse(_moves[i + 1], out _) ? _moves[i + 1] : "")}");
-				switch (move)
-				{
-					case "investigate":
-						int investigated = address();
-						snap = _case.investigateAddress(investigated);
-						// the clue the role shows, as the board shows it: its disguise's, if it has one with information
-						if (snap.address_occupents.TryGetValue(investigated, out var role) && role.getVisualRole().hasInfo)
-							Console.WriteLine($"{role.getVisualRole().role} says: {role.getVisualRole().getInfoString(snap)}");
-						break;
-					case "arrest": snap = _case.arrestAddress(address()); break;
-					case "ability":
-						int user = address();
-						var targets = new List<int>();
-						while (i + 1 < _moves.Count && int.TryParse(_moves[i + 1], out int t)) { targets.Add(t); i++; }
-						snap = _case.useAbility(user, targets);
-						break;
-					case "wait" when _case is ClockCase clock:
-						int hours = i + 1 < _moves.Count && int.TryParse(_moves[i + 1], out int h) ? h : 1;
-						if (hours != 1 || (i + 1 < _moves.Count && _moves[i + 1] == "1")) i++;
-						snap = clock.waitTime(hours);
-						break;
-					default: if (!regionMove(_case, move, _moves, ref i, ref snap)) throw new UsageException($"Unknown move {move}"); break;
-				}
-				printBoard(_case, snap);
-				_after_move?.Invoke(snap);
-			}
-			Console.WriteLine(snap.case_over ? (snap.case_solved ? "\nThe case is solved." : "\nThe case is lost.") : "\nThe case goes on.");
-			return snap;
+			moveToScene(GameHandler.main_menu_scene);
+			GameHandler.instance.startNewGame(StaticHelper.fromType(_type), _type.maybe());
+			GameHandler.State.setIsTutorialReplay();
+			GameHandler.State.tutorial_case = (_type, _level).maybe();
+			moveToScene(GameHandler.game_scene);
 		}
-
-		public static void printBoard(Case _case, CaseSnapshot _snap) { Console.WriteLine(_snap.debugPrintExtra(_case.quirk_markers)); printRegion(_case); }
 	}
 }

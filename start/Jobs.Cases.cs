@@ -27,12 +27,25 @@ namespace Start
 			_ => throw new UsageException($"No generated case for {_type}"),
 		};
 
-		[Job("generate", "REGION DIFFICULTY [seed=N] [items=ITEM,ITEM] [MOVE...]   a generated case (clock, docks, casino, backalleys; difficulty 0-1; back alleys items in the pouch) played with moves")]
+		[Job("generate", "REGION DIFFICULTY [seed=N] [items=ITEM,ITEM] [MOVE...]   a generated case (clock, docks, casino, backalleys; difficulty 0-1; back alleys items in the pouch) played in the game scene")]
 		static void generate(string[] _args)
 		{
 			if (_args.Length < 2) throw new UsageException("generate REGION DIFFICULTY [seed=N] [items=ITEM,ITEM] [MOVE...]");
 			Boot.start();
-			play(generateFromArgs(_args, out int used), _args.Skip(used).ToList());
+			playGenerated(generateFromArgs(_args, out int used));
+			Board.play(_args.Skip(used).ToList());
+		}
+
+		/// <summary>
+		/// A made case in the game scene as the level editor's test plays one (GameHandler.setLevelEditorCase): the game has
+		/// no other start for a case outside a run; CaseHandler plays a copy of it, and doesn't save it.
+		/// </summary>
+		static void playGenerated(Case _case)
+		{
+			moveToScene(GameHandler.main_menu_scene);
+			GameHandler.instance.startNewGame(StaticHelper.fromType(_case.case_type));
+			GameHandler.instance.setLevelEditorCase(_case, false);
+			moveToScene(GameHandler.game_scene);
 		}
 
 		/// <summary>REGION DIFFICULTY [items=ITEM,ITEM]: the generated case they name; _used tells how many arguments it took.</summary>
@@ -60,43 +73,53 @@ namespace Start
 		/// <summary>Where a case job keeps its save: a folder of the player's data, as the game's JSON saves.</summary>
 		public const string CASE_SAVE_FOLDER = "cases/";
 
-		/// <summary>Saves the case as the game's JSON save (JsonSaveHandler, CaseSave) under the player's data folder.</summary>
-		public static string saveCase(Case _case, string _name)
+		/// <summary>Saves the case that the game scene plays, as the run's state keeps it (CaseSave), under the player's data folder.</summary>
+		public static string saveCase(string _name)
 		{
-			if (!_case.toSave().SaveData(_name + ".json", CASE_SAVE_FOLDER))
+			if (!Board.current_case.toSave().SaveData(_name + ".json", CASE_SAVE_FOLDER))
 				throw new InvalidOperationException($"The case could not be saved as {_name}");
 			return Application.persistentDataPath + "/" + CASE_SAVE_FOLDER + _name + ".json";
 		}
 
-		/// <summary>Loads a case saved by <see cref="saveCase"/> and rebuilds it with CaseSave.toCase.</summary>
-		public static Maybe<Case> loadCase(string _name) =>
-			JsonSaveHandler.LoadData<Save.CaseSave>(CASE_SAVE_FOLDER + _name + ".json").fmap(_s => Save.CaseSave.toCase(_s));
-
-		[Job("save-case", "NAME tutorial REGION LEVEL|generate REGION DIFFICULTY [items=..] [MOVE...]   plays a case, then saves it under the data folder")]
+		[Job("save-case", "NAME tutorial REGION LEVEL|generate REGION DIFFICULTY [items=..] [MOVE...]   plays a case in the game scene, then saves it under the data folder")]
 		static void saveCaseJob(string[] _args)
 		{
 			if (_args.Length < 4) throw new UsageException("save-case NAME tutorial|generate REGION LEVEL|DIFFICULTY [MOVE...]");
 			Boot.start();
 			int used = 2;
-			Case the_case = _args[1] switch
+			switch (_args[1])
 			{
-				"tutorial" => TutorialHelper.createTutorialCase(parseRegion(_args[2]), int.Parse(_args[3]), new System.Random(1)),
-				"generate" => generateFromArgs(_args.Skip(2).ToArray(), out used),
-				_ => throw new UsageException($"Unknown case kind {_args[1]} (tutorial, generate)"),
-			};
-			play(the_case, _args.Skip(2 + used).ToList());
-			Console.WriteLine($"\nSaved to {saveCase(the_case, _args[0])}");
+				case "tutorial": startTutorial(parseRegion(_args[2]), parseNumber(_args[3])); break;
+				case "generate": playGenerated(generateFromArgs(_args.Skip(2).ToArray(), out used)); break;
+				default: throw new UsageException($"Unknown case kind {_args[1]} (tutorial, generate)");
+			}
+			Board.play(_args.Skip(2 + used).ToList(), false);
+			Console.WriteLine($"\nSaved to {saveCase(_args[0])}");
 		}
 
-		[Job("load-case", "NAME [MOVE...]   loads a case saved by save-case and plays on")]
+		[Job("load-case", "NAME [MOVE...]   loads a case saved by save-case into the game scene, as a saved case is continued, and plays on")]
 		static void loadCaseJob(string[] _args)
 		{
 			if (_args.Length < 1) throw new UsageException("load-case NAME [MOVE...]");
 			Boot.start();
-			var the_case = loadCase(_args[0]);
-			if (!the_case.is_some) throw new UsageException($"No saved case {_args[0]} in {Application.persistentDataPath}/{CASE_SAVE_FOLDER}");
-			play(the_case.value, _args.Skip(1).ToList());
-			saveCase(the_case.value, _args[0]);
+			loadCase(_args[0]);
+			Board.play(_args.Skip(1).ToList(), false);
+			saveCase(_args[0]);
+		}
+
+		/// <summary>
+		/// A case saved by <see cref="saveCase"/> in the game scene: a run whose state holds it, as a saved game does (this
+		/// one doesn't write the player's run save), continued there as CaseHandler continues a saved case.
+		/// </summary>
+		public static void loadCase(string _name)
+		{
+			var save = JsonSaveHandler.LoadData<Save.CaseSave>(CASE_SAVE_FOLDER + _name + ".json");
+			if (!save.is_some) throw new UsageException($"No saved case {_name} in {Application.persistentDataPath}/{CASE_SAVE_FOLDER}");
+			moveToScene(GameHandler.main_menu_scene);
+			GameHandler.instance.startNewGame(StaticHelper.fromType(save.value.case_type));
+			GameHandler.State.setIgnoreSave();
+			GameHandler.State.current_case = save;
+			moveToScene(GameHandler.game_scene);
 		}
 		#endregion
 

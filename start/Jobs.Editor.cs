@@ -197,9 +197,10 @@ namespace Start
 			Console.WriteLine("No errors: the case can be saved and played.");
 			var loaded = saveAndLoadEditorCase(manager);
 			Console.WriteLine($"Saved to and loaded from {editor_level_file}");
+			// the editor's play button: CaseHandler starts a copy of the level editor's case in the game scene
 			GameHandler.instance.setLevelEditorCase(loaded, false);
-			// CaseHandler starts a level editor case as a copy of it
-			play(Case.copyCase(GameHandler.instance.level_editor_case.value), moves);
+			moveToScene(GameHandler.game_scene);
+			Board.play(moves);
 		}
 
 		/// <summary>LevelEditorManager.saveCase writes the level file beside the player ("./Build/"); it is read back as a case save.</summary>

@@ -22,7 +22,7 @@ namespace Start
 		public static void moveToScene(string _scene)
 		{
 			GameHandler.instance.moveToScene(_scene);
-			Engine.runUntilIdle();
+			Scenes.settle();
 		}
 
 		#endregion
@@ -117,7 +117,7 @@ namespace Start
 			printFiles();
 		}
 
-		[Job("new-game", "[REGION [LEVEL]] [MOVE...]   a new run as the main menu starts it (the first is the clock tutorial), its case begun as the game scene begins it, played and saved mid-case")]
+		[Job("new-game", "[REGION [LEVEL]] [MOVE...]   a new run as the main menu starts it (the first is the clock tutorial), its case played in the game scene; the game saves as it goes")]
 		public static void newGameJob(string[] _args)
 		{
 			Boot.start();
@@ -126,51 +126,39 @@ namespace Start
 			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
 			int level = args.Count > 0 && int.TryParse(args[0], out int l) ? l : 1;
 			if (args.Count > 0 && int.TryParse(args[0], out _)) args.RemoveAt(0);
-			var the_case = startTutorialRun(case_type, level);
-			var snap = play(the_case, args);
-			// CaseHandler.onInteraction: the case as it stands goes into the run's state and the run is saved
-			GameHandler.State.current_case = the_case.toSave().maybe();
-			Console.WriteLine($"\nSaved: {GameHandler.instance.saveGame(false, "")} in scene {SceneManagement().name}{(snap.case_over ? " (the case is over)" : "")}");
+			startTutorialRun(case_type, level);
+			Board.play(args);
 			printFiles();
 		}
 
-		static bool isMove(string _arg) => _arg is "investigate" or "arrest" or "ability" or "wait";
+		static bool isMove(string _arg) => _arg is "investigate" or "arrest" or "ability";
 		static UnityEngine.SceneManagement.Scene SceneManagement() => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 
 		/// <summary>
-		/// MainMenu.startNewGame for a first run (GameHandler.startNewGame with the region's tutorial), the move to the game
-		/// scene, and CaseHandler.Start's tutorial branch: the case made, begun and saved in the run's state.
+		/// MainMenu.startNewGame for a first run (GameHandler.startNewGame with the region's tutorial) at the level asked,
+		/// then the move to the game scene, whose CaseHandler begins the tutorial case and saves it in the run's state.
 		/// </summary>
-		public static Case startTutorialRun(CaseType _case_type, int _level)
+		public static void startTutorialRun(CaseType _case_type, int _level)
 		{
 			moveToScene(GameHandler.main_menu_scene);
 			GameHandler.instance.startNewGame(StaticHelper.fromType(_case_type), _case_type.maybe());
 			GameHandler.State.tutorial_case = (_case_type, _level).maybe();
 			moveToScene(GameHandler.game_scene);
-			var the_case = TutorialHelper.createTutorialCase(GameHandler.State.tutorial_case.value.Item1, GameHandler.State.tutorial_case.value.Item2, RandomExtensions.freshRandom());
-			GameHandler.StatsData.addDiscoveredRolesAndLocations(the_case.getSuspectList(), the_case.getLocations());
-			GameHandler.State.onCaseStart(the_case, new ClockCaseReward(0, 0, false));
-			return the_case;
 		}
 
-		[Job("continue", "[MOVE...]   continues the saved run as the main menu's Continue does, on the saved board and turn, and plays on")]
+		[Job("continue", "[MOVE...]   continues the saved run as the main menu's Continue does, in the scene it was saved at, and plays on")]
 		public static void continueJob(string[] _args)
 		{
 			Boot.start();
 			moveToScene(GameHandler.main_menu_scene);
 			Console.WriteLine($"Save file present: {SaveHandler.instance.doesValidGameSaveFileExist()}");
 			bool continued = GameHandler.instance.continueGame();
-			Engine.runUntilIdle();
+			Scenes.settle();
 			Console.WriteLine($"continueGame: {continued}, scene {SceneManagement().name}");
 			if (!continued) return;
 			var state = GameHandler.State;
 			Console.WriteLine($"Run: region {state.current_region}, tutorial {(state.tutorial_case.is_some ? state.tutorial_case.value.ToString() : "none")}, lead {(state.current_lead.is_some ? state.current_lead.value.case_type.ToString() : "none")}");
-			if (!state.current_case.is_some) { Console.WriteLine("No case in the save."); return; }
-			// CaseHandler.Start's branch for a saved case
-			var the_case = CaseSave.toCase(state.current_case.value, state.current_lead);
-			play(the_case, _args.ToList());
-			GameHandler.State.current_case = the_case.toSave().maybe();
-			Console.WriteLine($"Saved: {GameHandler.instance.saveGame(false, "")}");
+			if (GameHandler.instance.current_scene == GameHandler.game_scene) Board.play(_args.ToList());
 		}
 
 		/// <summary>
@@ -187,7 +175,7 @@ namespace Start
 			var woken = new List<GameObject> { go };
 			fillPart(menu, _parts, "", woken);
 			woken.ForEach(p => p.SetActive(true));
-			Engine.runUntilIdle();
+			Scenes.settle();
 			return menu;
 		}
 
@@ -278,27 +266,27 @@ namespace Start
 			// a preset of that name is there: the override is confirmed
 			var confirmation = UnityEngine.Object.FindObjectOfType<ConfirmationMenu>();
 			if (confirmation != null && confirmation.is_open) confirmation.comfirm();
-			Engine.runUntilIdle();
+			Scenes.settle();
 			var preset = save_menu.to_save;
 			Console.WriteLine($"Preset \"{preset_name}\": {preset.region}, {preset.lead_length} cases, board {preset.board_size.x}x{preset.board_size.y}, difficulty {preset.difficulty.min:0.##}-{preset.difficulty.max:0.##}, prime suspects {preset.prime_suspects.set_name} [{string.Join(", ", preset.prime_suspects.set_roles)}], {preset.available_roles.Count} roles, stamps {preset.override_settings}");
 			// Load preset: the list of preset files, the one of that name pressed
 			menu.loadPreset();
-			Engine.runUntilIdle();
+			Scenes.settle();
 			var load_menu = UnityEngine.Object.FindObjectOfType<MainMenu.LoadCustomMenu>(true);
 			var list = (RectTransform)typeof(MainMenu.LoadCustomMenu).GetField("custom_lead_parents", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(load_menu);
 			var elements = list.GetComponentsInChildren<MainMenu.LoadCustomElement>(true).ToList();
 			var names = elements.Select(e => ((TMPro.TMP_Text)typeof(MainMenu.LoadCustomElement).GetField("name_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(e)).text).ToList();
 			Console.WriteLine($"Presets in {Application.persistentDataPath}{MainMenu.SaveCustomMenu.custom_leads_folder}: {string.Join(", ", names)}");
 			elements[names.IndexOf(preset_name)].onClick();
-			Engine.runUntilIdle();
+			Scenes.settle();
 			// Play
 			menu.playLead();
-			Engine.runUntilIdle();
+			Scenes.settle();
 			var lead = GameHandler.State.current_lead.value;
 			Console.WriteLine($"Started: region {GameHandler.State.current_region}, lead {lead.case_type}, {lead.max_case} cases, board {lead.current_board_size.x}x{lead.current_board_size.y}, difficulty {lead.lead_difficulty.min:0.##}-{lead.lead_difficulty.max:0.##}, prime suspects [{string.Join(", ", lead.prime_suspect_set.set_roles)}], scene {SceneManagement().name}");
 		}
 
-		[Job("stats", "[REGION] [MOVE...]   a run: a lead chosen as the lead selection offers it, its first case played with moves and the run ended as the game ends it (lost case, or abandoned); prints the combined stats as the stats menu reads them")]
+		[Job("stats", "[REGION] [MOVE...]   a run: a lead chosen as the lead selection offers it, its first case played in the game scene and the run ended as the game ends it (lost case, or abandoned); prints the combined stats as the stats menu reads them")]
 		public static void statsJob(string[] _args)
 		{
 			Boot.start();
@@ -311,39 +299,18 @@ namespace Start
 			GameHandler.instance.startNewGame(region);
 			moveToScene(GameHandler.lead_selection_scene);
 			var manager = Leads.LeadHelper.getLeadProgressionManager(region, GameHandler.instance.regions_data);
-			GameHandler.MetaData.resetRegionWantsNewSet(region);
 			var leads = manager.createRegionLeads(RandomExtensions.freshRandom(), GameHandler.MetaData.regionWantsNewSets(region), 3);
+			GameHandler.MetaData.resetRegionWantsNewSet(region);
 			GameHandler.State.setLeadChoices(leads);
 			GameHandler.State.startLead(leads[0]);
 			moveToScene(GameHandler.game_scene);
-			GameHandler.instance.saveGame(false, GameHandler.game_scene);
-			// CaseHandler.Start's lead branch
-			var lead = GameHandler.State.current_lead.value;
-			var the_case = lead.createCase(GameHandler.State);
-			GameHandler.StatsData.addDiscoveredRolesAndLocations(the_case.getSuspectList(), the_case.getLocations());
-			GameHandler.StatsData.addCaseQuirks(the_case.active_quirks);
-			GameHandler.State.onCaseStart(the_case, lead.createCaseReward(GameHandler.State));
-			var snap = play(the_case, args);
-			// CaseHandler.checkCaseOver and onInteraction: a case over counts in the run's stats; a lost case loses the run
-			if (snap.case_over)
-			{
-				var roles = CaseHelper.getRolesInPlay(snap.board);
-				bool flawless = snap.case_solved && !roles.Values.Any(r => (r.getIsArrested() && r.getTrueAlignment() == Alignments.GOOD) || (!r.getIsArrested() && r.getTrueAlignment() == Alignments.EVIL));
-				snap = the_case.onCaseOver(snap.case_solved);
-				GameHandler.State.run_stats.onCaseEnd(the_case.getCaseStats(), the_case.case_type, snap.case_solved, flawless);
-			}
-			if (snap.case_over && !snap.case_solved)
-			{
-				Console.WriteLine("The run is lost.");
-				GameHandler.instance.runLost();
-				GameHandler.instance.runLostExit();
-				Engine.runUntilIdle();
-			}
-			else
+			// a lost case ends the run as the game ends it (its end menu's Exit); a case that goes on is abandoned
+			var snap = Board.play(args);
+			if (!snap.case_over || snap.case_solved)
 			{
 				Console.WriteLine("The run is abandoned.");
 				GameHandler.instance.abandonRun();
-				Engine.runUntilIdle();
+				Scenes.settle();
 			}
 			if (GameHandler.instance.current_scene != GameHandler.main_menu_scene) moveToScene(GameHandler.main_menu_scene);
 			printStats();

@@ -32,7 +32,8 @@ namespace Start
 				Console.WriteLine($"Prime suspects: {string.Join(", ", lead.prime_suspect_set.set_roles.Select(r => GameHandler.Text.getRoleNameColoured(CaseHelper.createEmptyRole(r))))}");
 				Console.WriteLine($"Length: {(lead is DocksLead docks ? $"{docks.needed_arrested} evil to arrest" : $"{lead.max_case} cases")}, board {lead.current_board_size.x}x{lead.current_board_size.y}, difficulty {lead.lead_difficulty.min:0.00}-{lead.lead_difficulty.max:0.00}, {lead.lead_roles.Count} roles in the lead");
 				Console.WriteLine($"Clues: {(lead.clues.Count == 0 ? "none" : string.Join("; ", lead.clues.Select(c => $"{c.clue_type} {c.getName()}")))}");
-				play(startLeadCase(region, lead), new List<string>());
+				var first = startLeadCase(region, lead);
+				Console.WriteLine(first.begin().debugPrintExtra(first.quirk_markers));
 			}
 		}
 

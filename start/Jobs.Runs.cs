@@ -36,7 +36,7 @@ namespace Start
 		{
 			Boot.start();
 			if (!GameHandler.instance.continueGame()) throw new UsageException("No run saved: start one with `run new REGION`");
-			Engine.runUntilIdle();
+			Scenes.settle();
 			return GameHandler.instance.current_scene;
 		}
 
@@ -59,7 +59,7 @@ namespace Start
 		static void goTo(string _scene, bool _save = false)
 		{
 			GameHandler.instance.moveToScene(_scene, _save);
-			Engine.runUntilIdle();
+			Scenes.settle();
 		}
 
 		#endregion
@@ -154,108 +154,37 @@ namespace Start
 			return startLeadCase();
 		}
 
-		/// <summary>CaseHandler.Start for a lead: the lead's next case, begun and saved.</summary>
+		/// <summary>The game scene that the game moved to: its CaseHandler begins the lead's next case; the board is printed.</summary>
 		static CaseSnapshot startLeadCase()
 		{
 			var lead = GameHandler.State.current_lead.value;
 			Console.WriteLine($"\nLead: {describeLead(lead)}\nCase {lead.current_case + 1}{(lead is DocksLead ? "" : $" of {lead.max_case}")}");
-			var the_case = lead.createCase(GameHandler.State);
-			var snap = play(the_case, new List<string>());
-			altMode<IMessWithCases>(m => m.onCaseStart(the_case, null));
-			GameHandler.StatsData.addDiscoveredRolesAndLocations(the_case.getSuspectList(), the_case.getLocations());
-			GameHandler.StatsData.addCaseQuirks(the_case.active_quirks);
-			GameHandler.State.onCaseStart(the_case, lead.createCaseReward(GameHandler.State));
-			GameHandler.instance.resetCaseBuildData();
+			var snap = Board.play(new List<string>());
 			printMode();
 			return snap;
 		}
 
 		/// <summary>
-		/// The saved case, played with moves as CaseHandler does: after each move the mode's interaction and the save;
-		/// at the case's end the end of CaseHandler (onInteraction, checkForSyndicateClue, caseSolveFinish).
+		/// The saved case, continued in the game scene and played with moves on its board; at its end the end menu's
+		/// Continue, and what the scene the game moved to shows.
 		/// </summary>
 		public static CaseSnapshot runPlay(List<string> _moves)
 		{
 			expectScene(continueRun(), GameHandler.game_scene, "run play");
-			var state = GameHandler.State;
-			if (!state.current_case.is_some) throw new UsageException("No case in play");
-			var the_case = Save.CaseSave.toCase(state.current_case.value, state.current_lead);
-			var snap = play(the_case, _moves, _s =>
-			{
-				altMode<IMessWithCases>(m => m.onInteraction(the_case, null));
-				printMode();
-				if (!_s.case_over) { GameHandler.State.current_case = the_case.toSave().maybe(); GameHandler.instance.saveGame(false, ""); }
-			});
-			if (snap.case_over) snap = endCase(the_case, snap);
-			return snap;
-		}
-
-		static CaseSnapshot endCase(Case _case, CaseSnapshot _snap)
-		{
-			var state = GameHandler.State;
-			var run_stats = state.run_stats;
-			bool solved = _snap.case_solved;
-			// CaseHandler.checkCaseOver
-			if (state.current_lead.is_some)
-			{
-				var roles = CaseHelper.getRolesInPlay(_snap.board);
-				bool only_corrupt = solved && !roles.Values.Any(_r => (_r.getIsArrested() && _r.getTrueAlignment() == Alignments.GOOD) || (!_r.getIsArrested() && _r.getTrueAlignment() == Alignments.EVIL));
-				_snap = _case.onCaseOver(solved);
-				run_stats.onCaseEnd(_case.getCaseStats(), _case.case_type, solved, only_corrupt);
-			}
-			state.current_case = _case.toSave().maybe();
-			altMode<IMessWithCases>(m => m.onCaseEnd(_case, _snap, solved));
+			var run_stats = GameHandler.State.run_stats;
+			var snap = Board.play(_moves);
 			printMode();
-			if (!solved)
-			{
-				GameHandler.instance.runLost();
-				printRunEnd(run_stats);
-				GameHandler.instance.runLostExit();
-				Engine.runUntilIdle();
-				Console.WriteLine($"\n[{GameHandler.summary_scene}]");
-				return _snap;
-			}
-			GameHandler.instance.saveGame(false, "");
-			// CaseHandler.checkForSyndicateClue
-			state.onCaseSolve(_case);
-			if (state.current_lead.is_some && state.current_lead.value.is_lead_completed && state.current_region == Regions.SYNDICATE)
-			{
-				var clue = state.endCurrentLeadWithClue(RandomExtensions.freshRandom());
-				if (clue.is_some) Console.WriteLine($"\nSyndicate clue obtained ({state.lineup_clues.Count} of 3): {clue.value.clue_text}");
-			}
-			// CaseHandler.caseSolveFinish
-			if (!state.current_lead.is_some)
-			{
-				if (state.current_region == Regions.SYNDICATE)
-				{
-					if (state.lineup_clues.Count >= 3) { moveOn(GameHandler.lineup_scene); Console.WriteLine("The lineup opens: run lineup SEED [BLAME]"); }
-					else { moveOn(GameHandler.lead_selection_scene); leadSelection(); }
-				}
-				else Debug.LogError("Lead is not some and all other fallbacks have been exausted!");
-				return _snap;
-			}
-			if (state.alternate_mode.is_some && !state.custom_progression_manager.is_some)
-			{
-				moveOn(GameHandler.game_scene);
-				startLeadCase();
-				return _snap;
-			}
-			if (state.current_lead.value.is_lead_completed)
-			{
-				GameHandler.instance.finishRunSuccess();
-				printRunEnd(run_stats);
-				moveOn(GameHandler.summary_scene, false); // the run is over: nothing left to save (as CaseHandler.caseSolveFinish)
-				return _snap;
-			}
-			if (state.custom_progression_manager.is_some && state.custom_progression_manager.value.skip_event_scene)
-			{
-				moveOn(GameHandler.lead_stasis_scene);
-				continueFromStasis();
-				return _snap;
-			}
-			moveOn(GameHandler.events_scene);
-			eventChoices();
-			return _snap;
+			if (!snap.case_over) return snap;
+			string scene = GameHandler.instance.current_scene;
+			if (scene == GameHandler.summary_scene) { printRunEnd(run_stats); return snap; }
+			// (until the scene's own objects save it) the game stands saved at the scene it moved to
+			GameHandler.instance.saveGame(false, scene);
+			if (scene == GameHandler.events_scene) eventChoices();
+			else if (scene == GameHandler.lead_selection_scene) leadSelection();
+			else if (scene == GameHandler.lineup_scene) Console.WriteLine("The lineup opens: run lineup SEED [BLAME]");
+			else if (scene == GameHandler.lead_stasis_scene) continueFromStasis();
+			else if (scene == GameHandler.game_scene) startLeadCase();
+			return snap;
 		}
 
 		/// <summary>LeadEventManager.Start: the events offered after a case (those saved, else the manager's).</summary>
@@ -324,8 +253,7 @@ namespace Start
 			state.lineup_clues.ForEach(_c => Console.WriteLine($"Syndicate clue: {_c.clue_text}"));
 			if (scene == GameHandler.lead_selection_scene) leadSelection();
 			else if (scene == GameHandler.events_scene) eventChoices();
-			else if (scene == GameHandler.game_scene && state.current_case.is_some)
-				printMode(play(Save.CaseSave.toCase(state.current_case.value, state.current_lead), new List<string>()));
+			else if (scene == GameHandler.game_scene && state.current_case.is_some) { Board.play(new List<string>()); printMode(); }
 		}
 
 		/// <summary>AlternativeModesMenu: the mode started in its first region, then its first case.</summary>
@@ -337,7 +265,7 @@ namespace Start
 			if (!GameHandler.MetaData.region_progression.ContainsKey(region)) throw new UsageException($"{data.name} needs {region} unlocked (run new {region} --unlock)");
 			Console.WriteLine($"{data.name}: {data.description}");
 			data.startMode(region, regions, GameHandler.MetaData.getProgressionUnserialized()[region], RandomExtensions.freshRandom());
-			Engine.runUntilIdle();
+			Scenes.settle();
 			if (GameHandler.instance.current_scene == GameHandler.game_scene) startLeadCase();
 			else if (GameHandler.instance.current_scene == GameHandler.lead_stasis_scene) continueFromStasis();
 			else if (GameHandler.instance.current_scene == GameHandler.events_scene) { Console.WriteLine($"\n[{GameHandler.events_scene}]"); eventChoices(); }

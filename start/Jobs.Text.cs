@@ -23,37 +23,6 @@ namespace Start
 			_ => throw new UsageException($"Unknown region {_region} (office, casino, docks, backalleys)"),
 		};
 
-		/// <summary>
-		/// The transition scene as Unity loads it: its handler with what Data/ says it holds (a story graph per
-		/// region), its parts (text box, buttons) as blank children, each region's decor as a blank prefab.
-		/// </summary>
-		public static TransitionScene.TransitionSceneHandler loadTransitionScene()
-		{
-			Boot.start();
-			var go = new GameObject("TransitionSceneHandler");
-			go.SetActive(false);
-			var handler = go.AddComponent<TransitionScene.TransitionSceneHandler>();
-			Boot.data.applyTo(handler);
-			DataLoader.createSerializedDefaults(handler);
-			Boot.fillReferences(handler, new List<Component>());
-			foreach (var part in go.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c != handler)) Boot.fillReferences(part, new List<Component>());
-			var decors = (SerializableDictionary<Regions, TransitionScene.TransitionSceneHandler.TransitionRegionSettings>)typeof(TransitionScene.TransitionSceneHandler)
-				.GetField("region_decors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(handler);
-			foreach (var region in decors.Select(p => p.Key).ToList())
-			{
-				var settings = decors[region];
-				if (settings.decor == null)
-				{
-					var prefab = new GameObject(region + " Decor");
-					prefab.SetActive(false);
-					settings.decor = prefab.AddComponent<TransitionScene.TransitionSceneDecor>();
-					decors[region] = settings;
-				}
-			}
-			go.SetActive(true);
-			return handler;
-		}
-
 		/// <summary>The text box of the transition scene.</summary>
 		public static Visual.TextBox textBoxOf(TransitionScene.TransitionSceneHandler _handler) =>
 			(Visual.TextBox)typeof(TransitionScene.TransitionSceneHandler).GetField("text_box", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_handler);
@@ -66,16 +35,15 @@ namespace Start
 		{
 			Boot.start();
 			GameHandler.instance.startNewGame(_region);
-			// as the map does: on to the transition scene, whose objects the scene load then creates
-			GameHandler.instance.moveToScene(GameHandler.transition_scene, false);
-			Engine.runUntilIdle(600);
-			var handler = loadTransitionScene();
+			// as the map does: on to the transition scene, whose objects the scene load makes
+			moveToScene(GameHandler.transition_scene);
+			var handler = Scenes.find<TransitionScene.TransitionSceneHandler>();
 			var text_box = textBoxOf(handler);
 			var dialogues = new List<string>();
 			string last = null;
 			for (int click = 0; click <= _max_clicks; click++)
 			{
-				Engine.runUntilIdle(600);
+				Scenes.settle(10f);
 				string written = text_box.getWrittenText();
 				if (written != last && !string.IsNullOrEmpty(written))
 				{

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement. Scenes are not written: loading one records its name,
-// destroys the objects that are not kept with DontDestroyOnLoad, and raises sceneLoaded.
+// destroys the objects that are not kept with DontDestroyOnLoad, has the program that hosts the game make
+// what the scene holds (sceneContent, as Unity reads a scene file), and raises sceneLoaded.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -9,7 +10,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 		/// <summary>The objects at the top of the hierarchy: every object lives in the one loaded scene.</summary>
 		public int rootCount => Engine.rootObjects().Count();
 	}
@@ -18,21 +18,20 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		static Scene s_active = new Scene { name = "", buildIndex = 0 };
+		static Scene s_active = new Scene { name = "" };
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
+		/// <summary>Makes a scene's objects, by the scene's name, before they wake (what Unity reads from the scene file).</summary>
+		public static Action<string> sceneContent;
 
 		public static Scene GetActiveScene() => s_active;
 
 		public static void LoadScene(string _name, LoadSceneMode _mode)
 		{
-			var old = s_active;
-			if (_mode == LoadSceneMode.Single) { Engine.unloadScene(); sceneUnloaded?.Invoke(old); }
+			if (_mode == LoadSceneMode.Single) Engine.unloadScene();
 			s_active = new Scene { name = _name };
+			sceneContent?.Invoke(_name);
 			sceneLoaded?.Invoke(s_active, _mode);
-			activeSceneChanged?.Invoke(old, s_active);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string _name) => LoadSceneAsync(_name, LoadSceneMode.Single);

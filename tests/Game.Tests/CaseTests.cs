@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The case jobs of the start: a tutorial case of each region, a generated case, a saved case.</summary>
+	/// <summary>The case jobs of the start: a case in the game scene, played by clicks on its board.</summary>
 	public class CaseJobTests
 	{
 		public CaseJobTests() => Boot.start();
@@ -17,39 +17,80 @@ namespace Game.Tests
 		[Fact]
 		public void clockTutorialPlaysToSolvedWithTimePassingForEachAction()
 		{
-			var the_case = (ClockCase)TutorialHelper.createTutorialCase(CaseType.CLOCK, 5, new System.Random(1));
+			Jobs.startTutorial(CaseType.CLOCK, 5);
 			// investigate the Vigilante (2 h), he kills #4 the Mobster (no time), arrest #1 the Critic (1 h)
-			var snap = Jobs.play(the_case, moves("investigate 5 ability 5 4 arrest 1"));
+			var snap = Board.play(moves("investigate 5 ability 5 4 arrest 1"), false);
 			Assert.True(snap.address_occupents[4].getIsDead());
-			Assert.Equal(3, the_case.getTrueHoursPassed());
+			Assert.Equal(3, ((ClockCase)Board.current_case).getTrueHoursPassed());
 			Assert.True(snap.case_solved);
 		}
 
 		[Fact]
-		public void docksTutorialBoatSpendsFuelByDistanceAndFinishes()
+		public void theBoardRefusesAnUninvestigatedAbilityAndASecondArrest()
+		{
+			Jobs.startTutorial(CaseType.CLOCK, 5);
+			// the click on a closed door knocks: no target is asked for, nobody dies
+			var snap = Board.play(moves("ability 5 1"), false);
+			Assert.DoesNotContain(snap.address_occupents.Values, r => r.getIsDead());
+			Jobs.startTutorial(CaseType.CLOCK, 3);
+			snap = Board.play(moves("arrest 1 arrest 1"), false);
+			Assert.Equal(3, ((ClockCaseSnapshot)snap).clock_payload.reputation);
+		}
+
+		[Fact]
+		public void aSolvedTutorialCaseGoesOnToTheNextLevel()
+		{
+			Jobs.startTutorial(CaseType.CLOCK, 5);
+			Board.play(moves("investigate 5 ability 5 4 arrest 1"));
+			Assert.Equal((CaseType.CLOCK, 6), GameHandler.State.tutorial_case.value);
+			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
+		}
+
+		[Fact]
+		public void savedCaseLoadsWhereItStoodAndPlaysOn()
+		{
+			Jobs.startTutorial(CaseType.CLOCK, 5);
+			var before = Board.play(moves("investigate 5"), false);
+			string board = before.debugPrintExtra(Board.current_case.quirk_markers);
+			Jobs.saveCase("test-clock-5");
+			Jobs.loadCase("test-clock-5");
+			Assert.Equal(board, Board.snapshot.debugPrintExtra(Board.current_case.quirk_markers));
+			Assert.True(Board.play(moves("ability 5 4 arrest 1"), false).case_solved);
+		}
+	}
+
+	/// <summary>The rules the case jobs rest on: winning and losing, clues, time, harmless mistakes.</summary>
+	public class CaseRuleTests
+	{
+		public CaseRuleTests() => Boot.start();
+
+		[Fact]
+		public void docksBoatSpendsFuelByDistanceAndTheCaseEndsOnFinish()
 		{
 			var the_case = TutorialHelper.createDockTutorialCase(1, new System.Random(1));
-			var snap = Jobs.play(the_case, moves("boat 2 2 arrest 1"));
+			the_case.begin();
+			the_case.moveBoat(new Vector2Int(2, 2));
+			var snap = the_case.arrestAddress(1);
 			// from the docks at (0,0) to (2,2): 1 + 4 squares of the 12 fuel
 			Assert.Equal(7, the_case.boat.fuel);
 			Assert.True(snap.address_occupents[1].getIsArrested());
 			Assert.False(snap.case_over); // the Docks end when the player finishes
-			snap = Jobs.play(the_case, moves("finish"));
-			Assert.True(snap.case_solved);
+			Assert.True(the_case.finishCase().case_solved);
 		}
 
 		[Fact]
-		public void casinoTutorialInvestigationSpendsChipsAndTheHotShotReplacesACard()
+		public void casinoInvestigationSpendsChipsAndTheHotShotReplacesACard()
 		{
 			var the_case = (CasinoCase)TutorialHelper.createTutorialCase(CaseType.CASINO, 2, new System.Random(1));
-			Jobs.play(the_case, moves("investigate 1"));
+			the_case.begin();
+			the_case.investigateAddress(1);
 			Assert.Equal(80 - the_case.investigation_cost, the_case.chips);
 			var (left, chips) = (the_case.left_card, the_case.chips);
-			Jobs.play(the_case, moves("special 7 left"));
+			the_case.useSpecialAbility(7, new List<AbilityData> { new CasinoCardAbilityData(left) });
 			Assert.NotSame(left, the_case.left_card);
 			Assert.True(the_case.chips > chips); // a truthful Hot Shot wins chips by the card's value
-			var snap = Jobs.play(the_case, moves("arrest 4 arrest 8"));
-			Assert.True(snap.case_solved);
+			the_case.arrestAddress(4);
+			Assert.True(the_case.arrestAddress(8).case_solved);
 		}
 
 		[Fact]
@@ -98,26 +139,6 @@ namespace Game.Tests
 				Assert.Equal(board(type, 7), board(type, 7));
 			Assert.NotEqual(board(CaseType.CLOCK, 7), board(CaseType.CLOCK, 8));
 		}
-
-		[Fact]
-		public void savedCaseLoadsWhereItStoodAndPlaysOn()
-		{
-			var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 5, new System.Random(1));
-			var before = Jobs.play(the_case, moves("investigate 5"));
-			Jobs.saveCase(the_case, "test-clock-5");
-			var loaded = Jobs.loadCase("test-clock-5").value;
-			var again = loaded.beginFromSave();
-			Assert.Equal(before.debugPrintExtra(the_case.quirk_markers), again.debugPrintExtra(loaded.quirk_markers));
-			Assert.Equal(2, ((ClockCase)loaded).getTrueHoursPassed());
-			var snap = Jobs.play(loaded, moves("ability 5 4 arrest 1"));
-			Assert.True(snap.case_solved);
-		}
-	}
-
-	/// <summary>The rules the case jobs rest on: winning and losing, clues, time, harmless mistakes.</summary>
-	public class CaseRuleTests
-	{
-		public CaseRuleTests() => Boot.start();
 
 		[Fact]
 		public void clockCaseIsLostAtZeroReputationByArrestingInnocents()

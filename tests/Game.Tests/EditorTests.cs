@@ -24,8 +24,13 @@ namespace Game.Tests
 			Assert.Equal(_type, loaded.case_type);
 			Assert.Equal(new[] { Roles.PRIEST, Roles.REPORTER, Roles.SCOUNDREL }.OrderBy(r => r), loaded.getSuspectList().OrderBy(r => r));
 
-			var snap = Jobs.play(Case.copyCase(loaded), new() { "investigate", "1" });
-			Assert.True(snap.address_occupents[1].getIsInvestigated());
+			GameHandler.instance.setLevelEditorCase(loaded, false);
+			try
+			{
+				Jobs.moveToScene(GameHandler.game_scene);
+				Assert.True(Board.play(new() { "investigate", "1" }, false).address_occupents[1].getIsInvestigated());
+			}
+			finally { GameHandler.instance.resetLevelEditorCase(); }
 		}
 
 		[Fact]

@@ -67,17 +67,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aRunSavedMidCaseContinuesInANewProcessOnTheSameBoardAndTurn()
+		public void aSolvedTutorialCaseIsSavedAndContinuedAtTheNextLevelInANewProcess()
 		{
 			Boot.start();
-			var the_case = Jobs.startTutorialRun(CaseType.CLOCK, 2);
-			var snap = Jobs.play(the_case, new List<string> { "investigate", "1" });
-			GameHandler.State.current_case = the_case.toSave().maybe();
-			Assert.True(GameHandler.instance.saveGame(false, ""));
-			Assert.False(snap.case_over);
+			Jobs.startTutorialRun(CaseType.CLOCK, 2);
+			// the Mobster at #2 shows a Priest: arrested, the case is solved and the game goes on to level 3
+			Assert.True(Board.play(new List<string> { "arrest", "2" }).case_solved);
 			string output = newProcess("continue");
 			Assert.Contains("continueGame: True, scene GameScene", output);
-			Assert.Contains(snap.debugPrintExtra(the_case.quirk_markers), output.Replace("\r", ""));
+			Assert.Contains("tutorial (CLOCK, 3)", output);
 			Jobs.moveToScene(GameHandler.main_menu_scene);
 		}
 
