@@ -13,7 +13,9 @@ namespace UnityEngine.UI
 		protected static Texture2D s_WhiteTexture => Texture2D.whiteTexture;
 
 		public virtual Color color { get; set; } = Color.white;
-		public virtual Material material { get; set; }
+		Material m_material;
+		/// With none set, a graphic has the default material, as in Unity (never null).
+		public virtual Material material { get => m_material ??= new Material((Shader)null); set => m_material = value; }
 		public virtual Texture mainTexture => s_WhiteTexture;
 		public RectTransform rectTransform => transform as RectTransform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
