@@ -21,6 +21,7 @@ namespace Start
 		{
 			[GameHandler.game_scene] = new[] { typeof(CaseHandler) },
 			[GameHandler.transition_scene] = new[] { typeof(TransitionScene.TransitionSceneHandler) },
+			[GameHandler.level_editor_scene] = new[] { typeof(LevelEditor.LESetUpMenu) },
 		};
 
 		/// <summary>How deep an object's own parts are made; past that they stay empty.</summary>
@@ -106,7 +107,7 @@ namespace Start
 		/// </summary>
 		static void fill(Component _component, Making _making, int _depth)
 		{
-			Boot.data.applyTo(_component);
+			var named = Boot.data.applyTo(_component);
 			DataLoader.createSerializedDefaults(_component);
 			for (var t = _component.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
 			{
@@ -121,7 +122,8 @@ namespace Start
 					if (f.GetValue(_component) is IList parts && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
 						for (int i = 0; i < parts.Count; i++)
 							if (parts[i] == null) parts[i] = part(f.FieldType.GetGenericArguments()[0], _component, _making, _depth);
-					if (f.GetValue(_component) as UnityEngine.Object != null) continue;
+					// set by Data/, or left empty by it (null: a reference that the scene doesn't wire)
+					if (f.GetValue(_component) as UnityEngine.Object != null || named.Contains(f.Name) && f.GetValue(_component) == null) continue;
 					if (placeholder(f.FieldType) is UnityEngine.Object art)
 						f.SetValue(_component, art);
 					else if (f.FieldType == typeof(GameObject))
@@ -134,7 +136,8 @@ namespace Start
 					}
 					else if (typeof(Component).IsAssignableFrom(f.FieldType) && kindOf(f.FieldType) is Type kind)
 					{
-						if (prefab_header || f.Name.Contains("prefab")) f.SetValue(_component, prefab(kind));
+						// under a Prefabs header the game's own classes are prefabs (a canvas group there is a part of the scene)
+						if (f.Name.Contains("prefab") || prefab_header && kind.Assembly == typeof(CaseHandler).Assembly) f.SetValue(_component, prefab(kind));
 						// two fields of one type are two parts of its own (two text boxes), not one object of the scene
 						else if (shared(kind) && fields.Count(_f => _f.FieldType == f.FieldType) == 1)
 							f.SetValue(_component, _making.scope.FirstOrDefault(_c => kind.IsInstanceOfType(_c) && _c != _component) ?? made(_making.place(kind, null), _making, _depth));
@@ -176,9 +179,9 @@ namespace Start
 		static Type kindOf(Type _type) => !_type.IsAbstract ? _type
 			: _type.Assembly.GetTypes().Concat(Assembly.Load("Game").GetTypes()).FirstOrDefault(_k => !_k.IsAbstract && _type.IsAssignableFrom(_k));
 
-		/// <summary>A scene class (the game's own, not a UI part) or the scene's input, canvas or camera: one object that several refer to.</summary>
+		/// <summary>A scene class (the game's own, not a UI part nor one that Data/ marks a part) or the scene's input, canvas or camera: one object that several refer to.</summary>
 		static bool shared(Type _type) =>
-			_type.Assembly == typeof(CaseHandler).Assembly && !typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(_type)
+			_type.Assembly == typeof(CaseHandler).Assembly && !typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(_type) && !Boot.data.isPart(_type)
 			|| _type == typeof(UnityEngine.InputSystem.PlayerInput) || _type == typeof(Canvas) || _type == typeof(Camera);
 	}
 }
