@@ -96,7 +96,12 @@ namespace BraleRo {
 
 			instance = this;
 			DontDestroyOnLoad(gameObject);
-			changeLanguage(getInitialLanguage());
+			LanguageKey language = getInitialLanguage();
+			if(!isLanguageSupported(language)) {
+				Debug.LogWarning($"Language {language} is not supported! Setting {default_language} instead.");
+				language = default_language;
+			}
+			changeLanguage(language);
 		}
 
 		protected virtual void OnDestroy() {
