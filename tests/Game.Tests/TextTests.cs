@@ -57,36 +57,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void codexShowsTheRoleClassEnglishText()
+		public void aCodexPageShowsWhatTheRoleWrites()
 		{
 			Boot.start();
-			var hitman = new Hitman(0, Vector2Int.zero, new System.Random(1), new GaldeRex.Maybe.Maybe<RoleData>());
-			var page = Jobs.codexText(Roles.HITMAN);
-			Assert.Equal(hitman.english_name, hitman.name);
-			Assert.Equal(hitman.english_description, hitman.description);
-			Assert.StartsWith("Hitman\n", page);
-			Assert.Contains(hitman.english_description, page);
-			Assert.Contains(TextHelper.getHoverLink(RoleClassifications.TRAITOR), page.Split('\n')[1]);
+			var researcher = CaseHelper.createEmptyRole(Roles.RESEARCHER);
+			var page = Jobs.codexPage(Roles.RESEARCHER);
+			Assert.Equal(researcher.name, page[0]);
+			Assert.Contains(TextHelper.getHoverLink(RoleClassifications.INNOCENT), page[1]);
+			Assert.Equal(researcher.description, page[2]);
+			Assert.Equal(researcher.extra_descriptions.Select(d => d.text), page.Skip(3).Take(researcher.extra_descriptions.Count));
+			// the credit as the page words it
+			Assert.Equal("Idea from " + researcher.credits, page.Last());
 		}
 
 		[Fact]
-		public void aKeywordLinkReadsBackToTheSameKeyword()
+		public void aRoleThatTheCodexDoesNotListIsRefused()
+		{
+			Assert.Throws<UsageException>(() => Jobs.codexPage(Roles.S_LAWYER));
+		}
+
+		[Fact]
+		public void eachLinkOfATextHasItsKeywordsHover()
 		{
 			Boot.start();
-			var written = new (string name, KeywordInfo info)[]
-			{
-				("ability", new KeywordInfo(Keywords.ABILITY)), ("evil", new KeywordInfo(Alignments.EVIL)),
-				("meddler", new KeywordInfo(RoleClassifications.MEDDLER)), ("hitman", new KeywordInfo(Roles.HITMAN)),
-			};
-			foreach (var (name, info) in written)
-			{
-				var ids = Jobs.linkIds(Jobs.keywordLink(name));
-				var read = TextHelper.getKeywordFromLink(Assert.Single(ids.Distinct()));
-				Assert.Equal(info.keyword_type, read.keyword_type);
-				Assert.Equal(info.enum_value, read.enum_value);
-			}
-			Assert.EndsWith(new KeywordInfo(Keywords.ABILITY).description, Jobs.hoverText(TextHelper.getHoverLink(Keywords.ABILITY)));
-			Assert.Throws<ArgumentException>(() => TextHelper.getKeywordFromLink(TextHelper.hover_link_start + "XX12"));
+			var hovers = Jobs.hovers(Jobs.keywordLink("ability") + " and " + Jobs.keywordLink("evil"));
+			Assert.Equal(new[] { TextHelper.getHoverLink(Keywords.ABILITY), TextHelper.getHoverLink(Alignments.EVIL) }, hovers.Select(h => h.id));
+			Assert.EndsWith("\n" + new KeywordInfo(Keywords.ABILITY).description, hovers[0].hover);
+			Assert.EndsWith("\n" + new KeywordInfo(Alignments.EVIL).description, hovers[1].hover);
+		}
+
+		[Fact]
+		public void aKeywordTheGameWritesNoTextForIsRefused()
+		{
+			Boot.start();
+			Assert.Throws<UsageException>(() => Jobs.keywordLink("error"));
 		}
 
 		static void setField(object _target, string _name, object _value) =>
