@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using CaseCreation;
-using GaldeRex.Extensions.Collections;
 using GaldeRex.Maybe;
 using GaldeRex.Save;
 using LevelEditor;
 using SavePrint;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Start
 {
@@ -70,148 +69,140 @@ namespace Start
 			return new Vector2Int(w, h);
 		}
 
-		/// <summary>
-		/// Makes a case in the level editor as <see cref="LevelEditorManager"/> does (setUp for the type, then setBoard from
-		/// the board's pieces and the wanted suspects), and returns the validators' errors, as the editor shows them.
-		/// Items: ROLE@X,Y (a role on the board), LOCATION@X,Y (a location), +ROLE (a suspect that isn't on the board).
-		/// </summary>
-		public static (LevelEditorManager manager, List<string> errors) buildEditorCase(CaseType _type, Vector2Int _size, IEnumerable<string> _items)
-		{
-			Boot.start();
-			// the manager alone: its references are the editor's UI, which the start doesn't make
-			var manager = new GameObject(nameof(LevelEditorManager)).AddComponent<LevelEditorManager>();
-			// setUp: the case of the type (the rest of setUp is the editor's UI)
-			Case creating = _type switch
-			{
-				CaseType.CLOCK => new ClockCase(manager, _size),
-				CaseType.CASINO => new CasinoCase(manager, _size),
-				CaseType.DOCKS => new DocksCase(manager, _size),
-				_ => throw new UsageException($"The level editor makes clock, casino and docks cases, not {_type}"),
-			};
-			typeof(LevelEditorManager).GetProperty(nameof(LevelEditorManager.creating_case)).SetValue(manager, creating);
-			GameHandler.instance.setLevelEditorCase(creating, false);
-
-			// the board's pieces, as LEBoardRole.setUpAsRole and LEBoardLocation.setUp make their facades
-			var board = CaseHelper.getEmptyBoard(_size);
-			var wanted = new HashSet<Roles>();
-			foreach (var item in _items)
-			{
-				if (item.StartsWith("+"))
-				{
-					wanted.Add(Enum.TryParse<Roles>(item.Substring(1), true, out var suspect) ? suspect : throw new UsageException($"No role {item.Substring(1)}"));
-					continue;
-				}
-				int at = item.IndexOf('@');
-				if (at < 0) throw new UsageException($"Not an item ROLE@X,Y, LOCATION@X,Y or +ROLE: {item}");
-				var pos = parsePosition(item.Substring(at + 1));
-				if (pos.x < 0 || pos.y < 0 || pos.x >= _size.x || pos.y >= _size.y) throw new UsageException($"{pos} is not on a {_size.x}x{_size.y} board");
-				string name = item.Substring(0, at);
-				if (Enum.TryParse<Roles>(name, true, out var role))
-				{
-					var facade = CaseHelper.createEmptyRole(role);
-					facade.setBoardPosition(pos);
-					var chars = facade.getDisguiseCharacteristics(creating);
-					if (chars.disguises && chars.disguise_as.is_some)
-					{
-						facade.setDisguise(CaseHelper.createEmptyRole(chars.disguise_as.value).maybe(), false);
-						facade.setForcedDisguised(true);
-					}
-					board[pos] = facade.toEitherA<RoleData, LocationData>().maybe();
-				}
-				else if (Enum.TryParse<LocationTypes>(name, true, out var location))
-				{
-					board[pos] = location.createLocation(pos, new System.Random()).toEitherB<RoleData, LocationData>().maybe();
-					if (creating is DocksCase docks && location == LocationTypes.DOCKS) docks.boat.position = pos;
-				}
-				else throw new UsageException($"No role or location {name}");
-			}
-			// LEBoardManager.calculateAddresses: roles numbered row after row
-			int next = 1;
-			foreach (var role in board.Where(b => b.Value.is_some && b.Value.value.is_a).OrderBy(b => b.Key.y * 10000 + b.Key.x))
-				role.Value.value.maybe_a.value.setAddress(next++);
-
-			// LevelEditorManager.setBoard: transformations veto suspects, some roles change the ratio
-			var snap = creating.pregameSnap();
-			var in_play = CaseHelper.getRolesInPlay(board).Select(r => r.Value).ToList();
-			var class_mod = new Dictionary<RoleClassifications, int>();
-			var vetoed = new List<Roles>();
-			foreach (var role in in_play)
-			{
-				foreach (var transform in role.generation_constraint.getConstraintOfInterface<ITransformationGenerationConstraint>())
-				{
-					var transformed = transform.getRoleTransformed(role.role, snap);
-					if (transformed.is_some) vetoed.Add(transformed.value);
-				}
-				foreach (var mod in role.generation_constraint.getConstraintOfInterface<IModifyEditorRatio>())
-					class_mod.increaseOrCreateRange(mod.getModification());
-			}
-			// LESuspectList.updateList: the wanted suspects, the roles in play and their disguises, less the vetoed
-			foreach (var role in in_play)
-			{
-				wanted.Add(role.role);
-				if (role.getDisguise().is_some) wanted.Add(role.getDisguise().value.role);
-			}
-			var suspects = wanted.Where(r => !vetoed.Contains(r)).ToList();
-			suspects.Sort();
-
-			creating.setBoardFromLevelEditor(manager, board, class_mod);
-			creating.setSuspectListFromLevelEditor(manager, suspects);
-
-			// LevelEditorManager.onLevelUpdate: the ratio, the suspect list and the board are checked
-			var ratio = createSceneObject<LERatio>();
-			var errors = new List<string>();
-			if (!ratio.updateRatio(creating.pregameSnap().classification_ratio)) errors.Add("Ratio: " + System.Text.RegularExpressions.Regex.Replace(ratio.GetComponentsInChildren<LEErrorMarker>(true).First().current_error.value, "<[^>]*>", ""));
-			// the error as the editor's marker shows it, less its rich text
-			string describe(ValidationError _e) => (_e.related_to.is_some ? _e.related_to.value + ": " : "") + System.Text.RegularExpressions.Regex.Replace(_e.error, "<[^>]*>", "");
-			errors.AddRange(manager.checkSuspectList(suspects).Select(e => "Suspect list: " + describe(e)));
-			errors.AddRange(manager.checkInPlayList().Select(e => "In play: " + describe(e)));
-			errors.AddRange(manager.checkBoardPositioning().Select(e => "Board: " + describe(e)));
-			errors.AddRange(manager.checkDisguiseErrors().Select(e => "Disguise: " + describe(e)));
-			// the editor's buttons (save, play) are open only when nothing is wrong
-			var buttons = createSceneObject<CanvasGroup>();
-			buttons.interactable = errors.Count == 0;
-			typeof(LevelEditorManager).GetField("button_group", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(manager, buttons);
-			return (manager, errors);
-		}
-
 		/// <summary>The level file the editor writes ("./Build/EditorCase.level", beside the player: here in the data folder).</summary>
 		public static string editor_level_file => Path.Combine(Application.persistentDataPath, "Build", "EditorCase.level");
 
-		[Job("leveleditor", "REGION WxH ITEM... [play MOVE...]   a level editor case (clock, casino, docks; ITEM: ROLE@X,Y, LOCATION@X,Y, +ROLE) checked, saved, loaded and played")]
-		static void leveleditor(string[] _args)
-		{
-			if (_args.Length < 2) throw new UsageException("leveleditor REGION WxH ITEM... [play MOVE...]");
-			int play_at = Array.IndexOf(_args, "play");
-			var items = _args.Skip(2).Take((play_at < 0 ? _args.Length : play_at) - 2);
-			var moves = play_at < 0 ? new List<string>() : _args.Skip(play_at + 1).ToList();
-			var (manager, errors) = buildEditorCase(parseRegion(_args[0]), parseSize(_args[1]), items);
+		static PointerEventData pointer(PointerEventData.InputButton _button) => new PointerEventData(EventSystem.current) { button = _button };
 
-			Console.WriteLine(manager.creating_case.pregameSnap().debugPrintExtra(manager.creating_case.quirk_markers));
-			if (errors.Count > 0)
+		/// <summary>
+		/// The main menu's level editor button: the level editor scene, its set-up menu's region dropdown and board size
+		/// sliders (wired to the menu and ranged as the scene holds them: 3 to 5, starting at 4), then its Start button.
+		/// Returns the editor that the menu made.
+		/// </summary>
+		public static LevelEditorManager openLevelEditor(CaseType _type, Vector2Int _size)
+		{
+			Boot.start();
+			moveToScene(GameHandler.level_editor_scene);
+			var set_up = Scenes.find<LESetUpMenu>();
+			var dropdown = Board.read<TMPro.TMP_Dropdown>(set_up, "case_dropdown");
+			dropdown.onValueChanged.AddListener(set_up.onCaseType);
+			string region = Board.read<RegionsSO>(set_up, "region_data")[StaticHelper.fromType(_type)].region_name;
+			var offered = dropdown.options.Select(_o => _o.text).ToList();
+			if (!offered.Contains(region)) throw new UsageException($"The level editor offers {string.Join(", ", offered)} in this profile, not {region}");
+			dropdown.value = offered.IndexOf(region);
+			foreach (var (name, size, on_change) in new (string, int, Action<float>)[] { ("x_slider", _size.x, set_up.onBSX), ("y_slider", _size.y, set_up.onBSY) })
 			{
-				Console.WriteLine("The level editor finds errors:");
-				errors.ForEach(e => Console.WriteLine("  " + e));
-				Environment.ExitCode = 1;
-				return;
+				var slider = Board.read<UnityEngine.UI.Slider>(set_up, name);
+				slider.wholeNumbers = true;
+				slider.minValue = 3;
+				slider.maxValue = 5;
+				slider.SetValueWithoutNotify(4);
+				slider.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<float>(on_change));
+				if (size < slider.minValue || size > slider.maxValue) throw new UsageException($"The level editor's sliders make boards of {slider.minValue} to {slider.maxValue} tiles a side, not {_size.x}x{_size.y}");
+				slider.value = size;
 			}
-			Console.WriteLine("No errors: the case can be saved and played.");
-			var loaded = saveAndLoadEditorCase(manager);
-			Console.WriteLine($"Saved to and loaded from {editor_level_file}");
-			// the editor's play button: CaseHandler starts a copy of the level editor's case in the game scene
-			GameHandler.instance.setLevelEditorCase(loaded, false);
-			moveToScene(GameHandler.game_scene);
-			Board.play(moves);
+			set_up.startButton();
+			Scenes.settle();
+			return Scenes.find<LevelEditorManager>();
 		}
 
-		/// <summary>LevelEditorManager.saveCase writes the level file beside the player ("./Build/"); it is read back as a case save.</summary>
-		public static Case saveAndLoadEditorCase(LevelEditorManager _manager)
+		/// <summary>
+		/// An item put in the editor as the player puts it: a click on its tile (left for a role, right for a location)
+		/// opens the adder menu with what the editor offers there, and the piece is picked from it; +ROLE is picked from
+		/// the adder menu that the suspect list's Add Suspect opens. A tile off the board or taken, or a piece that the menu
+		/// doesn't offer, is refused.
+		/// </summary>
+		public static void placeInEditor(LevelEditorManager _manager, string _item)
+		{
+			var adder = Board.read<LEAdderMenu>(_manager, "adder_menu");
+			if (_item.StartsWith("+"))
+			{
+				var suspect = parseEnum<Roles>(_item.Substring(1));
+				Board.read<LESuspect>(Board.read<LESuspectList>(_manager, "suspect_list"), "add_suspect").onClick(pointer(PointerEventData.InputButton.Left));
+				pick(adder, _i => _i.role.is_some && _i.role.value == suspect, $"{suspect} as a suspect");
+				return;
+			}
+			int at = _item.IndexOf('@');
+			if (at < 0) throw new UsageException($"Not an item ROLE@X,Y, LOCATION@X,Y or +ROLE: {_item}");
+			var pos = parsePosition(_item.Substring(at + 1));
+			var board = Board.read<LEBoardManager>(_manager, "board_manager");
+			if (!board.empty_slots.TryGetValue(pos, out var slot)) throw new UsageException($"{pos} is not a tile of the {board.board_size.x}x{board.board_size.y} board");
+			if (board.board.ContainsKey(pos)) throw new UsageException($"The tile {pos} is taken");
+			string name = _item.Substring(0, at);
+			if (tryParseEnum<Roles>(name, out var role))
+			{
+				slot.onClick(pointer(PointerEventData.InputButton.Left));
+				pick(adder, _i => _i.role.is_some && _i.role.value == role, $"{role} on {pos}");
+			}
+			else if (tryParseEnum<LocationTypes>(name, out var location))
+			{
+				slot.onClick(pointer(PointerEventData.InputButton.Right));
+				pick(adder, _i => _i.location.is_some && _i.location.value == location, $"{location} on {pos}");
+			}
+			else throw new UsageException($"No role or location {name}");
+		}
+
+		/// <summary>The adder menu's item of the piece, clicked once the menu is open; refused if the menu doesn't hold it.</summary>
+		static void pick(LEAdderMenu _adder, Func<LEAdderItem, bool> _wanted, string _what)
+		{
+			Scenes.settle();
+			var item = _adder.GetComponentsInChildren<LEAdderItem>(true).FirstOrDefault(_wanted);
+			if (item == null)
+			{
+				_adder.closeMenu();
+				throw new UsageException($"The level editor offers no {_what}");
+			}
+			item.onClick();
+			Scenes.settle();
+		}
+
+		/// <summary>What the editor marks wrong: its ratio, its suspect list and each suspect, each piece of the board.</summary>
+		public static List<string> editorErrors(LevelEditorManager _manager)
+		{
+			var errors = new List<string>();
+			void marked(string _where, Maybe<string> _error)
+			{
+				if (_error.is_some) errors.Add(_where + ": " + System.Text.RegularExpressions.Regex.Replace(_error.value, "<[^>]*>", ""));
+			}
+			Maybe<string> marker(Component _owner) => Board.read<LEErrorMarker>(_owner, "error_marker").current_error;
+			var list = Board.read<LESuspectList>(_manager, "suspect_list");
+			marked("Ratio", marker(Board.read<LERatio>(_manager, "ratio")));
+			marked("Suspect list", marker(list));
+			foreach (var suspect in Board.read<Dictionary<Roles, LESuspect>>(list, "current_suspects")) marked($"Suspect {suspect.Key}", suspect.Value.error_string);
+			foreach (var piece in Board.read<LEBoardManager>(_manager, "board_manager").board.Where(_p => _p.Value.is_a))
+				marked($"{piece.Value.maybe_a.value.facade.role} {piece.Key}", marker(piece.Value.maybe_a.value));
+			return errors;
+		}
+
+		/// <summary>The editor's Save button: LevelEditorManager.saveCase writes the level file beside the player ("./Build/").</summary>
+		public static void saveEditorCase(LevelEditorManager _manager)
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
 			string was = Directory.GetCurrentDirectory();
 			Directory.SetCurrentDirectory(Application.persistentDataPath);
 			try { _manager.saveCase(); }
 			finally { Directory.SetCurrentDirectory(was); }
-			return Save.CaseSave.toCase(Save.CaseSave.loadCase(FileHandler.readFile(editor_level_file)));
+		}
+
+		[Job("leveleditor", "REGION WxH ITEM... [play MOVE...]   the level editor (clock, casino, docks as the profile has them; 3x3 to 5x5): each ITEM (ROLE@X,Y, LOCATION@X,Y, +ROLE a suspect not in play) put on through its menus, its errors shown, saved with its Save button and played with its Play button")]
+		static void leveleditor(string[] _args)
+		{
+			if (_args.Length < 2) throw new UsageException("leveleditor REGION WxH ITEM... [play MOVE...]");
+			int play_at = Array.IndexOf(_args, "play");
+			var manager = openLevelEditor(parseRegion(_args[0]), parseSize(_args[1]));
+			foreach (var item in _args.Skip(2).Take((play_at < 0 ? _args.Length : play_at) - 2)) placeInEditor(manager, item);
+
+			Console.WriteLine(manager.creating_case.pregameSnap().debugPrintExtra(manager.creating_case.quirk_markers));
+			var errors = editorErrors(manager);
+			Console.WriteLine(errors.Count == 0 ? "The level editor shows no errors." : "The level editor shows errors:\n  " + string.Join("\n  ", errors));
+			// the Save and Play buttons are open only when LEBoardManager.checkBoard, the suspect list and the ratio allow
+			if (!Board.read<CanvasGroup>(manager, "button_group").interactable) throw new UsageException("The level editor's Save and Play buttons are off: the case can't be saved or played.");
+			saveEditorCase(manager);
+			Console.WriteLine($"Saved to {editor_level_file}");
+			if (play_at < 0) return;
+			manager.playCase();
+			Scenes.settle();
+			Board.play(_args.Skip(play_at + 1).ToList());
 		}
 
 		#endregion

@@ -11,40 +11,61 @@ namespace Game.Tests
 	{
 		static readonly string[] s_clock_board = { "PRIEST@0,1", "SCOUNDREL@2,1", "CRIME_SCENE@1,2", "+REPORTER" };
 
-		[Theory]
-		[InlineData(CaseType.CLOCK, "CRIME_SCENE@1,2")]
-		[InlineData(CaseType.CASINO, "CRIME_SCENE@1,2")]
-		[InlineData(CaseType.DOCKS, "DOCKS@1,2")]
-		public void aLevelEditorCaseIsSavedLoadedAndPlayed(CaseType _type, string _location)
+		/// <summary>The level editor as the main menu opens it, with the items put on through its menus; the test leaves it for the main menu.</summary>
+		static LevelEditor.LevelEditorManager editor(params string[] _items)
 		{
-			var (manager, errors) = Jobs.buildEditorCase(_type, new Vector2Int(3, 3), new[] { "PRIEST@0,1", "SCOUNDREL@2,1", _location, "+REPORTER" });
-			Assert.Empty(errors);
+			var manager = Jobs.openLevelEditor(CaseType.CLOCK, new Vector2Int(3, 3));
+			foreach (var item in _items) Jobs.placeInEditor(manager, item);
+			return manager;
+		}
 
-			var loaded = Jobs.saveAndLoadEditorCase(manager);
-			Assert.Equal(_type, loaded.case_type);
-			Assert.Equal(new[] { Roles.PRIEST, Roles.REPORTER, Roles.SCOUNDREL }.OrderBy(r => r), loaded.getSuspectList().OrderBy(r => r));
+		static bool buttonsOpen(LevelEditor.LevelEditorManager _manager) => Board.read<CanvasGroup>(_manager, "button_group").interactable;
 
-			GameHandler.instance.setLevelEditorCase(loaded, false);
+		[Fact]
+		public void aLevelEditorCaseIsPutOnSavedAndPlayedThroughTheEditorsMenus()
+		{
 			try
 			{
-				Jobs.moveToScene(GameHandler.game_scene);
+				var manager = editor(s_clock_board);
+				Assert.Empty(Jobs.editorErrors(manager));
+				Jobs.saveEditorCase(manager);
+				var saved = Save.CaseSave.toCase(Save.CaseSave.loadCase(GaldeRex.Save.FileHandler.readFile(Jobs.editor_level_file)));
+				Assert.Equal(new[] { Roles.PRIEST, Roles.REPORTER, Roles.SCOUNDREL }.OrderBy(r => r), saved.getSuspectList().OrderBy(r => r));
+
+				manager.playCase();
+				Scenes.settle();
 				Assert.True(Board.play(new() { "investigate", "1" }, false).address_occupents[1].getIsInvestigated());
 			}
-			finally { GameHandler.instance.resetLevelEditorCase(); }
+			finally { Jobs.moveToScene(GameHandler.main_menu_scene); }
 		}
 
 		[Fact]
-		public void aBoardWithoutItsRequiredLocationGivesThePositioningError()
+		public void aSuspectListWithNoInnocentOutOfPlayIsShownAndKeepsSaveAndPlayOff()
 		{
-			var (_, errors) = Jobs.buildEditorCase(CaseType.CASINO, new Vector2Int(3, 3), new[] { "PRIEST@0,1", "SCOUNDREL@2,1", "+REPORTER" });
-			Assert.Equal(new[] { "Board: Requirement not met: Crime Scene needed." }, errors);
+			try
+			{
+				var manager = editor(s_clock_board.Take(3).ToArray());
+				Assert.Equal("Suspect list: Must have at least 1 not in play Innocent role!", Assert.Single(Jobs.editorErrors(manager)));
+				Assert.False(buttonsOpen(manager));
+				// the last suspect that the list needs opens them
+				Jobs.placeInEditor(manager, "+REPORTER");
+				Assert.True(buttonsOpen(manager));
+			}
+			finally { Jobs.moveToScene(GameHandler.main_menu_scene); }
 		}
 
 		[Fact]
-		public void aSuspectListWithNoInnocentOutOfPlayIsRefused()
+		public void theEditorOffersAPieceOnceAndATileTakesOne()
 		{
-			var (_, errors) = Jobs.buildEditorCase(CaseType.CLOCK, new Vector2Int(3, 3), s_clock_board.Take(3));
-			Assert.Equal("Suspect list: Must have at least 1 not in play Innocent role!", Assert.Single(errors));
+			try
+			{
+				var manager = editor("PRIEST@0,1", "CRIME_SCENE@1,2");
+				Assert.Throws<UsageException>(() => Jobs.placeInEditor(manager, "PRIEST@1,1"));
+				Assert.Throws<UsageException>(() => Jobs.placeInEditor(manager, "CRIME_SCENE@2,2"));
+				Assert.Throws<UsageException>(() => Jobs.placeInEditor(manager, "SCOUNDREL@0,1"));
+				Assert.Equal(Roles.PRIEST, Assert.Single(Board.read<LevelEditor.LEBoardManager>(manager, "board_manager").board.Values, p => p.is_a).maybe_a.value.facade.role);
+			}
+			finally { Jobs.moveToScene(GameHandler.main_menu_scene); }
 		}
 
 		[Fact]
