@@ -55,32 +55,74 @@ namespace Start
 
 		#endregion
 
-		[Job("settings", "[NAME VALUE...]   sets settings as the settings menu does (master, music, atmo, sfx 0-1; language NAME; profile 1-5; tooltips 0/1), then prints every setting")]
+		/// <summary>
+		/// The settings menu as the main menu opens it, its controls as the scene holds them: the volume sliders (0 to 1),
+		/// the language dropdown (the game's setting languages, LocalisationHelper.LanguageSettings, in their order) and
+		/// the tooltips dropdown (off, on), each wired to the menu's method.
+		/// </summary>
+		public static SettingsMenu openSettingsMenu()
+		{
+			var menu = (SettingsMenu)Scenes.make(typeof(SettingsMenu))[0];
+			foreach (var (slider, on_change) in new (string, Action<float>)[] { ("master_volume", menu.setMasterVolume), ("music_volume", menu.setMusicVolume), ("atmo_volume", menu.setAtmoVolume), ("sfx_volume", menu.setSfxVolume) })
+				Board.read<UnityEngine.UI.Slider>(menu, slider).onValueChanged.AddListener(new UnityEngine.Events.UnityAction<float>(on_change));
+			var language = Board.read<TMPro.TMP_Dropdown>(menu, "language");
+			language.AddOptions(Enum.GetValues<LocalisationHelper.LanguageSettings>().Where(_l => _l >= 0).Select(_l => _l.ToString()).ToList());
+			language.onValueChanged.AddListener(menu.setLanguage);
+			var tooltips = Board.read<TMPro.TMP_Dropdown>(menu, "show_tooltips");
+			tooltips.AddOptions(new List<string> { "Off", "On" });
+			tooltips.onValueChanged.AddListener(menu.setShowTooltips);
+			Scenes.settle();
+			menu.openMenu();
+			Scenes.settle();
+			return menu;
+		}
+
+		/// <summary>
+		/// A setting as the menu's control takes it, checked against the control (a slider's range, a dropdown's options)
+		/// before anything is set; returns the player's change: the slider moved or the option picked (a new language
+		/// confirmed: the game restarts at the main menu, so the change is made on the settings menu open then).
+		/// </summary>
+		static Action settingChange(SettingsMenu _menu, string _name, string _value)
+		{
+			SettingsMenu open() => Scenes.find<SettingsMenu>() ?? openSettingsMenu();
+			switch (_name)
+			{
+				case "master" or "music" or "atmo" or "sfx":
+					var slider = Board.read<UnityEngine.UI.Slider>(_menu, _name + "_volume");
+					if (!float.TryParse(_value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float volume))
+						throw new UsageException($"The {_name} slider takes a number, not {_value}");
+					if (volume < slider.minValue || volume > slider.maxValue) throw new UsageException($"The {_name} slider goes from {slider.minValue} to {slider.maxValue}, not {_value}");
+					return () => Board.read<UnityEngine.UI.Slider>(open(), _name + "_volume").value = volume;
+				case "language" or "tooltips":
+					string field = _name == "language" ? "language" : "show_tooltips";
+					var options = Board.read<TMPro.TMP_Dropdown>(_menu, field).options.Select(_o => _o.text).ToList();
+					int option = _name == "language" ? options.FindIndex(_o => string.Equals(_o, _value, StringComparison.OrdinalIgnoreCase))
+						: int.TryParse(_value, out int o) && o >= 0 && o < options.Count ? o : -1;
+					if (option < 0) throw new UsageException($"The {_name} dropdown lists {string.Join(", ", _name == "language" ? options : options.Select((_o, _i) => $"{_i} ({_o})"))}, not {_value}");
+					return () =>
+					{
+						var menu = open();
+						Board.read<TMPro.TMP_Dropdown>(menu, field).value = option;
+						Scenes.settle();
+						var confirmation = Board.read<ConfirmationMenu>(menu, "confirmation_menu");
+						if (confirmation.is_open) confirmation.comfirm();
+						Scenes.settle();
+					};
+				default: throw new UsageException($"Unknown setting {_name} (master, music, atmo, sfx, language, tooltips)");
+			}
+		}
+
+		[Job("settings", "[NAME VALUE...]   the settings menu's controls set as a player sets them (master, music, atmo, sfx 0-1; language as its dropdown lists it; tooltips 0/1), then every setting printed; a value the menu can't take changes nothing")]
 		public static void settingsJob(string[] _args)
 		{
 			if (_args.Length % 2 != 0) throw new UsageException("settings [NAME VALUE...]");
 			Boot.start();
-			for (int i = 0; i < _args.Length; i += 2)
+			if (_args.Length > 0)
 			{
-				string value = _args[i + 1];
-				float volume() => float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-				switch (_args[i])
-				{
-					case "master": SettingsHandler.master_volume = volume(); break;
-					case "music": SettingsHandler.music_volume = volume(); break;
-					case "atmo": SettingsHandler.atmo_volume = volume(); break;
-					case "sfx": SettingsHandler.sfx_volume = volume(); break;
-					case "language":
-						// SettingsMenu.setLanguage, once confirmed: the setting, the new language, the main menu again
-						SettingsHandler.language = Enum.Parse<Localisation.LocalisationHelper.LanguageSettings>(value, true);
-						BraleRo.BraleRoHandler.instance.setNewLanguage(SettingsHandler.language.toLanguage());
-						moveToScene(GameHandler.main_menu_scene);
-						break;
-					case "profile": SettingsHandler.save_number = int.Parse(value) - 1; break;
-					case "tooltips": SettingsHandler.display_tooltips = value == "1"; break;
-					default: throw new UsageException($"Unknown setting {_args[i]} (master, music, atmo, sfx, language, profile, tooltips)");
-				}
-				if (_args[i] is "master" or "music" or "atmo" or "sfx") Audio.AudioHandler.instance.changeVolumes();
+				moveToScene(GameHandler.main_menu_scene);
+				var menu = openSettingsMenu();
+				var changes = Enumerable.Range(0, _args.Length / 2).Select(_i => settingChange(menu, _args[2 * _i], _args[2 * _i + 1])).ToList();
+				changes.ForEach(_change => _change());
 			}
 			printSettings();
 		}
@@ -93,26 +135,39 @@ namespace Start
 			Console.WriteLine($"Kept in {Path.Combine(Application.persistentDataPath, PlayerPrefs.FILE_NAME)}");
 		}
 
-		[Job("profile", "[N] [name NAME]   switches to save profile N as the profile arrows do, renames it as its name field does; prints its meta and stats")]
+		[Job("profile", "[N] [name NAME]   the main menu's save profile selection: its arrows clicked to profile N (1-5), its name field typed in; prints the profile's meta and stats")]
 		public static void profileJob(string[] _args)
 		{
 			Boot.start();
+			// what the player asks, checked before a click: profiles 1 to SaveHandler.max_save_files, a name after "name"
+			var steps = new List<(int? profile, string name)>();
 			for (int i = 0; i < _args.Length; i++)
+				if (_args[i] == "name" && i + 1 < _args.Length) steps.Add((null, _args[++i]));
+				else if (int.TryParse(_args[i], out int number) && number >= 1 && number <= SaveHandler.max_save_files) steps.Add((number, null));
+				else throw new UsageException($"profile [N] [name NAME]: the profiles are 1 to {SaveHandler.max_save_files}, not {_args[i]}");
+			moveToScene(GameHandler.main_menu_scene);
+			var menu = (MainMenu.SaveProfileSelection)Scenes.make(typeof(MainMenu.SaveProfileSelection))[0];
+			var name_field = Board.read<TMPro.TMP_InputField>(menu, "name_input_text");
+			name_field.onValueChanged.AddListener(menu.onNameChange);
+			Scenes.settle();
+			foreach (var (profile, name) in steps)
 			{
-				if (_args[i] == "name" && i + 1 < _args.Length)
+				if (name != null)
 				{
-					// SaveProfileSelection.onEndEdit
-					GameHandler.MetaData.file_name = _args[++i].Trim();
-					SaveHandler.instance.saveMetaData();
+					// typed in, then the field left (its end edit)
+					name_field.text = name;
+					menu.onEndEdit(name_field.text);
 				}
-				else if (int.TryParse(_args[i], out int number))
+				// the arrow toward the profile, clicked while it is open
+				else for (int at = Board.read<int>(menu, "profile_number"); at != profile; at = Board.read<int>(menu, "profile_number"))
 				{
-					// SaveProfileSelection.changeProfile: the setting switches the SaveHandler's file number
-					SettingsHandler.save_number = number - 1;
-					Console.WriteLine($"Switched to profile {Mathf.Clamp(SaveHandler.instance.save_file_number + 1, 1, SaveHandler.max_save_files)}");
+					var arrow = Board.read<UnityEngine.UI.Button>(menu, at < profile ? "right_button" : "left_button");
+					if (!arrow.interactable) throw new UsageException($"The profile arrows stop at profile {at}");
+					menu.changeProfile(at < profile);
 				}
-				else throw new UsageException("profile [N] [name NAME]");
+				Console.WriteLine($"Profile {Board.read<int>(menu, "profile_number")}: \"{name_field.text}\"");
 			}
+			Scenes.settle();
 			printProfile();
 			printFiles();
 		}

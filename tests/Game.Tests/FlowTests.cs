@@ -94,14 +94,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aSettingChangedIsReadBackByANewProcess()
+		public void aSettingSetInTheMenuIsReadBackByANewProcess()
 		{
 			Boot.start();
 			float volume = SettingsHandler.music_volume;
-			SettingsHandler.music_volume = 0.35f;
+			Jobs.settingsJob(new[] { "music", "0.35" });
 			string output = newProcess("settings");
 			SettingsHandler.music_volume = volume;
 			Assert.Contains("MUSIC_VOLUME = 35 (default 90)", output);
+		}
+
+		[Fact]
+		public void aValueTheSettingsMenuCannotTakeChangesNothing()
+		{
+			Boot.start();
+			float volume = SettingsHandler.master_volume;
+			Assert.Throws<UsageException>(() => Jobs.settingsJob(new[] { "master", "0.2", "language", "klingon" }));
+			Assert.Throws<UsageException>(() => Jobs.settingsJob(new[] { "master", "7" }));
+			Assert.Equal(volume, SettingsHandler.master_volume);
+		}
+
+		[Fact]
+		public void aLanguageWithoutItsTextsFallsBackToEnglishNowAndAtTheNextBoot()
+		{
+			Boot.start();
+			var language = SettingsHandler.language;
+			try
+			{
+				Jobs.settingsJob(new[] { "language", "french" });
+				Assert.Equal(Localisation.LocalisationHelper.LanguageSettings.FRENCH, SettingsHandler.language);
+				Assert.Equal(BraleRo.Languages.ENGLISH, (BraleRo.Languages)BraleRo.BraleRoHandler.instance.current_language);
+				Assert.Contains("Language: FRENCH (in use: ENGLISH)", newProcess("settings"));
+			}
+			finally { SettingsHandler.language = language; }
 		}
 
 		[Fact]
@@ -118,6 +143,14 @@ namespace Game.Tests
 			Assert.Equal("Second", GameHandler.MetaData.file_name);
 			Assert.True(File.Exists(Path.Combine(Jobs.userFolder, "Meta_1.save")));
 			Jobs.profileJob(new[] { "1" });
+		}
+
+		[Fact]
+		public void aProfileTheArrowsDoNotReachIsRefused()
+		{
+			Boot.start();
+			Assert.Throws<UsageException>(() => Jobs.profileJob(new[] { "2", "6" }));
+			Assert.Equal(0, SaveHandler.instance.save_file_number);
 		}
 
 		[Fact]
