@@ -40,13 +40,25 @@ namespace Start
 			try
 			{
 				job.Invoke(null, new object[] { args.Skip(1).ToArray() });
-				return 0;
+				// what the job sets (a board with errors, a report not sent)
+				return Environment.ExitCode;
 			}
-			catch (TargetInvocationException e) when (e.InnerException is UsageException u)
+			catch (TargetInvocationException e) when (e.InnerException is UsageException || refusedByParsing(e.InnerException))
 			{
-				Console.Error.WriteLine(u.Message);
+				var usage = job.GetCustomAttribute<JobAttribute>();
+				Console.Error.WriteLine(e.InnerException.Message);
+				Console.Error.WriteLine($"Usage: Start [--save-dir DIR] {usage.name} {usage.usage}");
 				return 2;
 			}
+		}
+
+		/// <summary>A value of the command line that a job's own parsing refuses: .NET's Parse (a number, a name) threw it for the start's code.</summary>
+		static bool refusedByParsing(Exception _e)
+		{
+			if (!(_e is FormatException || _e is OverflowException || _e is ArgumentException)) return false;
+			var methods = new System.Diagnostics.StackTrace(_e).GetFrames().Select(f => f.GetMethod()).ToList();
+			int own = methods.FindIndex(m => m?.DeclaringType?.Assembly is Assembly a && a != typeof(object).Assembly && a != typeof(Enumerable).Assembly);
+			return own > 0 && methods[own].DeclaringType.Assembly == typeof(Program).Assembly && methods.Take(own).Any(m => m?.Name == "Parse");
 		}
 	}
 
