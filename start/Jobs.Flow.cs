@@ -161,71 +161,18 @@ namespace Start
 			if (GameHandler.instance.current_scene == GameHandler.game_scene) Board.play(_args.ToList());
 		}
 
-		/// <summary>
-		/// A menu of a scene, made as the scene holds it: its serialized fields from Data/ or blank and its references
-		/// filled, and so are those of the menus it opens that are named (<paramref name="_parts"/>: "save_menu",
-		/// "save_menu.override_menu"); these stand beside it in the scene. The menus that the job doesn't open stay asleep.
-		/// </summary>
-		public static T sceneMenu<T>(params string[] _parts) where T : MonoBehaviour
-		{
-			var go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			var menu = go.AddComponent<T>();
-			Boot.data.applyTo(menu);
-			var woken = new List<GameObject> { go };
-			fillPart(menu, _parts, "", woken);
-			woken.ForEach(p => p.SetActive(true));
-			Scenes.settle();
-			return menu;
-		}
-
-		static void fillPart(MonoBehaviour _part, string[] _parts, string _path, List<GameObject> _woken)
-		{
-			DataLoader.createSerializedDefaults(_part);
-			Boot.fillReferences(_part, new List<Component>());
-			fillObjects(_part);
-			for (var t = _part.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (var field in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
-					if (field.GetValue(_part) is GaldeRex.Menus.BasicMenuController menu && menu.transform.parent == _part.transform)
-					{
-						menu.gameObject.SetActive(false);
-						menu.transform.SetParent(null, false);
-						if (!_parts.Contains(_path + field.Name)) continue;
-						fillPart(menu, _parts, _path + field.Name + ".", _woken);
-						_woken.Add(menu.gameObject);
-					}
-					// a part of its own (a prefab it copies, a section): its references too
-					else if (field.GetValue(_part) is MonoBehaviour own && own.transform.parent == _part.transform && !(own is GaldeRex.Menus.BasicMenuController))
-					{
-						own.gameObject.AddComponent<RectTransform>(); // a part of a menu is a UI object
-						DataLoader.createSerializedDefaults(own);
-						Boot.fillReferences(own, new List<Component>());
-					}
-		}
-
-		/// <summary>A scene object's reference to a part of its hierarchy (a section to show or hide), made as a blank child.</summary>
-		static void fillObjects(MonoBehaviour _target)
-		{
-			for (var t = _target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-					if (f.FieldType == typeof(GameObject) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.GetValue(_target) == null)
-					{
-						var child = new GameObject(f.Name);
-						child.transform.SetParent(_target.transform, false);
-						f.SetValue(_target, child);
-					}
-		}
-
 		[Job("custom-lead", "[REGION] [length N] [board N] [difficulty MIN MAX] [suspects I] [save NAME]   (sliders start at length 5, board 5, difficulty 25-75) builds a custom lead as the custom lead menu does, saves it as a preset, lists and loads the presets, and starts it")]
 		public static void customLeadJob(string[] _args)
 		{
 			Boot.start();
 			moveToScene(GameHandler.main_menu_scene);
-			var menu = sceneMenu<MainMenu.CustomLeadMenu>("save_menu", "save_menu.override_menu", "load_menu");
-			// the sliders as the scene holds them: their ranges and first values, and wired to the menu
+			// the custom lead menu of the main menu scene, with the save and load menus it opens
+			var menu = Scenes.find<MainMenu.CustomLeadMenu>() ?? (MainMenu.CustomLeadMenu)Scenes.make(typeof(MainMenu.CustomLeadMenu))[0];
+			Scenes.settle();
+			// the sliders and the prime suspects dropdown as the scene holds them: their ranges and first values, and wired to the menu
 			UnityEngine.UI.Slider slider(string _name, float _min, float _max, float _value, Action<float> _on_change)
 			{
-				var s = (UnityEngine.UI.Slider)typeof(MainMenu.CustomLeadMenu).GetField(_name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu);
+				var s = Board.read<UnityEngine.UI.Slider>(menu, _name);
 				s.wholeNumbers = true;
 				s.minValue = _min;
 				s.maxValue = _max;
@@ -237,22 +184,30 @@ namespace Start
 			var board = slider("board_size_slider", 3, 5, 5, menu.onBoardSizeChange);
 			var difficulty_min = slider("difficulty_slider_min", 0, 100, 25, menu.onDifficultyMinChange);
 			var difficulty_max = slider("difficulty_slider_max", 0, 100, 75, menu.onDifficultyMaxChange);
-			// CustomLeadMenu.onMenuOpening
-			menu.setUpDefault();
+			var suspects = Board.read<TMPro.TMP_Dropdown>(menu, "prime_suspects_dropdown");
+			suspects.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<int>(menu.onPrimeSuspectChange));
+			// the map's custom polaroid opens the menu (its opening sets up the default lead)
+			menu.openMenu();
+			Scenes.settle();
 			string preset_name = "Custom lead";
 			for (int i = 0; i < _args.Length; i++)
 			{
-				float number() => float.Parse(_args[++i], System.Globalization.CultureInfo.InvariantCulture);
+				string next() => ++i < _args.Length ? _args[i] : throw new UsageException($"A value is missing after {_args[i - 1]}");
+				float number() => float.Parse(next(), System.Globalization.CultureInfo.InvariantCulture);
 				switch (_args[i])
 				{
 					case "length": length.value = number(); break;
 					case "board": board.value = number(); break;
 					case "difficulty": difficulty_min.value = number(); difficulty_max.value = number(); break;
-					case "suspects": menu.onPrimeSuspectChange((int)number()); break;
-					case "save": preset_name = _args[++i]; break;
+					case "suspects":
+						int set = (int)number();
+						if (set < 0 || set >= suspects.options.Count) throw new UsageException($"suspects {set}: the dropdown offers 0-{suspects.options.Count - 1} ({string.Join(", ", suspects.options.Select(o => o.text))})");
+						suspects.value = set;
+						break;
+					case "save": preset_name = next(); break;
 					default:
 						var region = StaticHelper.fromType(parseRegion(_args[i]));
-						var regions = (List<Regions>)typeof(MainMenu.CustomLeadMenu).GetField("available_regions", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu);
+						var regions = Board.read<List<Regions>>(menu, "available_regions");
 						if (!regions.Contains(region)) throw new UsageException($"{region} is not unlocked in this profile (unlocked: {string.Join(", ", regions)})");
 						menu.onRegionChange(regions.IndexOf(region));
 						break;
@@ -260,22 +215,30 @@ namespace Start
 			}
 			// Save preset: the save menu gets the preset, the name typed in, Save pressed
 			menu.savePreset();
-			var save_menu = UnityEngine.Object.FindObjectOfType<MainMenu.SaveCustomMenu>(true);
-			save_menu.setName(preset_name);
-			save_menu.trySave();
-			// a preset of that name is there: the override is confirmed
-			var confirmation = UnityEngine.Object.FindObjectOfType<ConfirmationMenu>();
-			if (confirmation != null && confirmation.is_open) confirmation.comfirm();
 			Scenes.settle();
+			var save_menu = Scenes.find<MainMenu.SaveCustomMenu>();
+			save_menu.setName(preset_name);
+			// the save button stays shut for a name the menu refuses; its text says why
+			if (!Board.read<UnityEngine.UI.Button>(save_menu, "save_button").interactable)
+				throw new UsageException($"save \"{preset_name}\": {Board.read<TMPro.TMP_Text>(save_menu, "result_text").text}");
+			save_menu.trySave();
+			Scenes.settle();
+			// a preset of that name is there: the override is confirmed, once its menu has opened
+			var confirmation = Board.read<ConfirmationMenu>(save_menu, "override_menu");
+			if (confirmation.is_open)
+			{
+				Console.WriteLine($"\"{Board.read<TMPro.TMP_Text>(confirmation, "confirmation_text").text}\" Yes.");
+				confirmation.comfirm();
+				Scenes.settle();
+			}
 			var preset = save_menu.to_save;
 			Console.WriteLine($"Preset \"{preset_name}\": {preset.region}, {preset.lead_length} cases, board {preset.board_size.x}x{preset.board_size.y}, difficulty {preset.difficulty.min:0.##}-{preset.difficulty.max:0.##}, prime suspects {preset.prime_suspects.set_name} [{string.Join(", ", preset.prime_suspects.set_roles)}], {preset.available_roles.Count} roles, stamps {preset.override_settings}");
 			// Load preset: the list of preset files, the one of that name pressed
 			menu.loadPreset();
 			Scenes.settle();
-			var load_menu = UnityEngine.Object.FindObjectOfType<MainMenu.LoadCustomMenu>(true);
-			var list = (RectTransform)typeof(MainMenu.LoadCustomMenu).GetField("custom_lead_parents", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(load_menu);
-			var elements = list.GetComponentsInChildren<MainMenu.LoadCustomElement>(true).ToList();
-			var names = elements.Select(e => ((TMPro.TMP_Text)typeof(MainMenu.LoadCustomElement).GetField("name_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(e)).text).ToList();
+			var load_menu = Scenes.find<MainMenu.LoadCustomMenu>();
+			var elements = Board.read<RectTransform>(load_menu, "custom_lead_parents").GetComponentsInChildren<MainMenu.LoadCustomElement>(true).ToList();
+			var names = elements.Select(e => Board.read<TMPro.TMP_Text>(e, "name_text").text).ToList();
 			Console.WriteLine($"Presets in {Application.persistentDataPath}{MainMenu.SaveCustomMenu.custom_leads_folder}: {string.Join(", ", names)}");
 			elements[names.IndexOf(preset_name)].onClick();
 			Scenes.settle();

@@ -121,7 +121,7 @@ namespace Start
 					if (f.GetValue(_component) is IList parts && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
 						for (int i = 0; i < parts.Count; i++)
 							if (parts[i] == null) parts[i] = part(f.FieldType.GetGenericArguments()[0], _component, _making, _depth);
-					if (f.GetValue(_component) as UnityEngine.Object != null) continue;
+					if (f.GetValue(_component) as UnityEngine.Object != null || Boot.data.names(_component.GetType(), f.Name)) continue;
 					if (placeholder(f.FieldType) is UnityEngine.Object art)
 						f.SetValue(_component, art);
 					else if (f.FieldType == typeof(GameObject))

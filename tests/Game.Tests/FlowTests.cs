@@ -154,6 +154,27 @@ namespace Game.Tests
 			Jobs.moveToScene(GameHandler.main_menu_scene);
 		}
 
+		[Fact]
+		public void aPresetSavedUnderItsNameAgainIsOverwrittenOnceConfirmedAndStartsAmongOthers()
+		{
+			Boot.start();
+			Jobs.customLeadJob(new[] { "length", "3", "save", "Overwritten" });
+			Jobs.customLeadJob(new[] { "length", "9", "save", "Other preset" });
+			Jobs.customLeadJob(new[] { "length", "6", "board", "3", "save", "Overwritten" });
+			Assert.Equal(6, JsonSaveHandler.LoadData<MainMenu.CustomLeadPreset>("CustomLeads/Overwritten.lead").value.lead_length);
+			Assert.Equal(6, GameHandler.State.current_lead.value.max_case);
+			Assert.Equal(new Vector2Int(3, 3), GameHandler.State.current_lead.value.current_board_size);
+			Jobs.moveToScene(GameHandler.main_menu_scene);
+		}
+
+		[Fact]
+		public void aPresetNameOrPrimeSuspectsThatTheMenuRefusesIsAUsageError()
+		{
+			Boot.start();
+			Assert.Contains("Invalid file name.", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "save", "a.b" })).Message);
+			Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "suspects", "99" }));
+		}
+
 		#endregion
 
 		#region [Rules]
