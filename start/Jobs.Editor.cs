@@ -224,14 +224,16 @@ namespace Start
 		/// </summary>
 		public static bool submitBugReport(string _message)
 		{
-			// LogReports stands in the boot scene: it hears the logs from the first frame on
-			if (LogReports.instance == null) createSceneObject<LogReports>();
 			Boot.start();
-			var input = createSceneObject<UnityEngine.InputSystem.PlayerInput>();
-			var reporter = createSceneObject<BugReporter>();
-			reporter.setPlayerInput(input);
+			// the pause menu's bug report menu in the game scene, else one made as a scene holds it; opened, the message typed
+			var reporter = Scenes.find<BugReporter>() ?? (BugReporter)Scenes.make(typeof(BugReporter))[0];
 			reporter.setInputDevice();
-			reporter.GetComponentInChildren<TMPro.TMP_InputField>(true).text = _message;
+			reporter.openMenu();
+			Scenes.settle();
+			Board.read<TMPro.TMP_InputField>(reporter, "bug_description").text = _message;
+			reporter.checkSubmitInteractability();
+			if (!Board.read<JiggleButton>(reporter, "submit_button").interactable)
+				throw new UsageException($"The bug report menu keeps its Submit button shut for \"{_message}\": it sends a description longer than 5 characters");
 
 			bool? sent = null;
 			void listen(string _log, string _trace, LogType _type)
@@ -262,14 +264,11 @@ namespace Start
 		static void bugreport(string[] _args)
 		{
 			if (_args.Length < 1) throw new UsageException("bugreport MESSAGE [REGION LEVEL]");
-			if (_args.Length >= 3)
-			{
-				Boot.start();
-				var the_case = TutorialHelper.createTutorialCase(parseRegion(_args[1]), int.Parse(_args[2]), new System.Random(1));
-				the_case.begin();
-				// the case in play, as the run's state holds it (GameState.onCaseStart)
-				GameHandler.State.current_case = the_case.toSave().maybe();
-			}
+			// LogReports stands in the boot scene: it hears the logs from the boot on
+			if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
+			Boot.start();
+			// a tutorial case in play, as the game scene starts it
+			if (_args.Length >= 3) startTutorialRun(parseRegion(_args[1]), int.Parse(_args[2]));
 			FormStandIn.FormReceiver receiver = null;
 			if (Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL") == null)
 			{
@@ -309,18 +308,12 @@ namespace Start
 
 		#region [Board print]
 
-		/// <summary>The board print tool: the manager and its tiles, a square of 6 by 6 (the largest board fits).</summary>
+		/// <summary>The board print tool as its scene holds it: the manager and its tiles, a square of 6 by 6 (the largest board fits).</summary>
 		public static (SimulatedBoardManager manager, List<SimulatedBoardTile> tiles) createBoardPrint()
 		{
 			Boot.start();
-			var tiles = Enumerable.Range(0, 36).Select(_ => createSceneObject<SimulatedBoardTile>()).ToList();
-			var go = new GameObject(nameof(SimulatedBoardManager));
-			go.SetActive(false);
-			var manager = go.AddComponent<SimulatedBoardManager>();
-			typeof(SimulatedBoardManager).GetField("tiles", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(manager, tiles);
-			Boot.fillReferences(manager, new List<Component>());
-			go.SetActive(true);
-			return (manager, tiles);
+			var manager = (SimulatedBoardManager)Scenes.make(typeof(SimulatedBoardManager))[0];
+			return (manager, Board.read<List<SimulatedBoardTile>>(manager, "tiles"));
 		}
 
 		public static string textOf(Component _owner, string _field) => System.Text.RegularExpressions.Regex.Replace(
@@ -344,7 +337,11 @@ namespace Start
 			if (_args.Length > 1)
 			{
 				var pos = parsePosition(_args[1]);
-				tiles[pos.y * 6 + pos.x].click();
+				if (pos.x < 0 || pos.y < 0 || pos.x >= 6 || pos.y >= 6) throw new UsageException($"No tile at {_args[1]}: the board print's tiles are 0-5,0-5");
+				var tile = tiles[pos.y * 6 + pos.x];
+				// the tiles take clicks once a case is set on them
+				if (Board.read<Action<Vector2Int>>(tile, "on_click") == null) throw new UsageException($"No tile to explain: {textOf(manager, "overarching")}");
+				tile.click();
 				Console.WriteLine($"\nTile {pos}:\n" + textOf(manager, "explain_tile"));
 			}
 		}

@@ -7,9 +7,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class EditorTests
+	public class EditorTests : IDisposable
 	{
 		static readonly string[] s_clock_board = { "PRIEST@0,1", "SCOUNDREL@2,1", "CRIME_SCENE@1,2", "+REPORTER" };
+
+		/// <summary>A case made in the level editor stays the game's until the main menu: no other test plays it.</summary>
+		public void Dispose() => GameHandler.instance?.resetLevelEditorCase();
 
 		[Theory]
 		[InlineData(CaseType.CLOCK, "CRIME_SCENE@1,2")]
@@ -48,31 +51,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aBugReportPostsTheLogAndTheCaseToTheForm()
+		public void aBugReportDuringACasePostsTheLogAndTheSaveToTheForm()
 		{
 			using var receiver = new FormStandIn.FormReceiver();
 			Environment.SetEnvironmentVariable("BUG_REPORT_FORM_URL", receiver.url);
 			try
 			{
-				Boot.start();
-				var the_case = TutorialHelper.createTutorialCase(CaseType.CLOCK, 1, new System.Random(1));
-				the_case.begin();
-				GameHandler.State.current_case = the_case.toSave().maybe();
 				if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
-				Debug.Log("before the report");
+				Boot.start();
+				Jobs.startTutorialRun(CaseType.CLOCK, 1);
 
 				Assert.True(Jobs.submitBugReport("The clock rings twice"));
 				var form = receiver.forms.Last();
 				Assert.Equal("The clock rings twice", form["entry.1866200198"]);
-				Assert.Contains("before the report", form["entry.1937127967"]);
-				Assert.Equal(CaseType.CLOCK, Save.CaseSave.loadCase(form["entry.862375495"]).case_type);
+				Assert.Contains("Starting case from tutorial", form["entry.1937127967"]);
+				// the save string reads back in the board print
+				var (manager, _) = Jobs.createBoardPrint();
+				manager.fromString(form["entry.862375495"]);
+				Assert.Equal("CLOCK case in scene GameScene, began.", Jobs.textOf(manager, "overarching"));
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("BUG_REPORT_FORM_URL", null);
-				GameHandler.State.current_case = new Maybe<Save.CaseSave>();
+				Jobs.moveToScene(GameHandler.main_menu_scene);
+				Save.SaveHandler.instance.deleteSave();
 			}
 		}
+
+		[Fact]
+		public void aBugReportOfFiveCharactersIsRefusedAtOnce() => Assert.Throws<UsageException>(() => Jobs.submitBugReport("bug"));
 
 		[Fact]
 		public void theBoardPrintShowsTheTilesOfACaseSaveAndExplainsOne()
@@ -114,6 +121,13 @@ namespace Game.Tests
 			manager.fromString("MainMenuScene");
 			Assert.Equal("No case in this report: MainMenuScene", Jobs.textOf(manager, "overarching"));
 			Assert.All(tiles, t => Assert.Equal("", Jobs.textOf(t, "text")));
+		}
+
+		[Fact]
+		public void aTileOffTheBoardPrintOrOfAReportWithoutACaseIsAUsageError()
+		{
+			Assert.Equal(2, Program.Main(new[] { "boardprint", "MainMenuScene", "9,9" }));
+			Assert.Equal(2, Program.Main(new[] { "boardprint", "MainMenuScene", "0,0" }));
 		}
 	}
 }
