@@ -63,6 +63,9 @@ namespace Start
 		{
 			if (_args.Length < 1) throw new UsageException("story REGION");
 			playStory(parseStoryRegion(_args[0]));
+			if (GameHandler.instance.current_scene == GameHandler.lead_selection_scene) return;
+			Console.WriteLine("The story did not reach the lead selection.");
+			Environment.ExitCode = 1;
 		}
 
 		#endregion
