@@ -1,7 +1,7 @@
 // Stand-in for FMOD's C# wrapper (namespaces FMOD and FMOD.Studio), the audio engine that the
 // game's sound goes through, which these machines lack. It is silent: nothing is loaded and nothing
-// is heard, but an event instance holds its state (playback state, paused, volume, parameters,
-// timeline position) until it is released, and the studio system holds its global parameters.
+// is heard, but an event instance holds its state (playback state, paused, volume, parameters)
+// until it is released, and the studio system holds its global parameters.
 // There are no banks, so no event can be looked up by path.
 using System;
 using System.Collections.Generic;
@@ -50,7 +50,6 @@ namespace FMOD.Studio
 			public bool paused;
 			public bool released;
 			public float volume = 1f;
-			public int timeline_position;
 			public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 		}
 
@@ -64,7 +63,6 @@ namespace FMOD.Studio
 		{
 			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
 			m_state.playback_state = PLAYBACK_STATE.PLAYING;
-			m_state.timeline_position = 0;
 			return RESULT.OK;
 		}
 
@@ -129,9 +127,7 @@ namespace FMOD.Studio
 		public RESULT setTimelinePosition(int _position)
 		{
 			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-			if (_position < 0) return RESULT.ERR_INVALID_PARAM;
-			m_state.timeline_position = _position;
-			return RESULT.OK;
+			return _position < 0 ? RESULT.ERR_INVALID_PARAM : RESULT.OK;
 		}
 	}
 

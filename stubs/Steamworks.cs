@@ -67,16 +67,6 @@ namespace Steamworks
 
 	#region [Value types]
 
-	public struct CSteamID : IEquatable<CSteamID>
-	{
-		public ulong m_SteamID;
-
-		public bool Equals(CSteamID _other) => m_SteamID == _other.m_SteamID;
-		public override bool Equals(object _other) => _other is CSteamID c && Equals(c);
-		public override int GetHashCode() => m_SteamID.GetHashCode();
-		public override string ToString() => m_SteamID.ToString();
-	}
-
 	public struct AppId_t : IEquatable<AppId_t>
 	{
 		public static readonly AppId_t Invalid = new AppId_t(0);

@@ -65,21 +65,11 @@ namespace TMPro
 	public struct TMP_LinkInfo
 	{
 		public TMP_Text textComponent;
-		public int linkIdFirstCharacterIndex;
-		public int linkIdLength;
 		public int linkTextfirstCharacterIndex;
 		public int linkTextLength;
 		internal string m_id;
 
 		public string GetLinkID() => m_id ?? "";
-	}
-
-	public struct TMP_WordInfo
-	{
-		public TMP_Text textComponent;
-		public int firstCharacterIndex;
-		public int lastCharacterIndex;
-		public int characterCount;
 	}
 
 	public struct TMP_MeshInfo
@@ -114,11 +104,8 @@ namespace TMPro
 	{
 		public TMP_Text textComponent;
 		public int characterCount;
-		public int wordCount;
 		public int linkCount;
-		public int lineCount;
 		public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
-		public TMP_WordInfo[] wordInfo = new TMP_WordInfo[0];
 		public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
 		public TMP_MeshInfo[] meshInfo = new TMP_MeshInfo[] { new TMP_MeshInfo(0) };
 
@@ -177,7 +164,7 @@ namespace TMPro
 						{
 							if (tag.Trim().ToLowerInvariant() == "/noparse") { no_parse = false; i = close; continue; }
 						}
-						else if (handleTag(tag, i + 1, chars.Count, ref open_link, ref no_parse, links, _owner, out char glyph))
+						else if (handleTag(tag, chars.Count, ref open_link, ref no_parse, links, _owner, out char glyph))
 						{
 							if (glyph != '\0') add(glyph, i);
 							i = close;
@@ -204,33 +191,17 @@ namespace TMPro
 				chars[k] = ci;
 			}
 
-			var words = new List<TMP_WordInfo>();
-			int start = -1;
-			for (int k = 0; k <= chars.Count; k++)
-			{
-				bool letter = k < chars.Count && (char.IsLetterOrDigit(chars[k].character) || chars[k].character == '\'' || chars[k].character == '-');
-				if (letter && start < 0) start = k;
-				if (!letter && start >= 0)
-				{
-					words.Add(new TMP_WordInfo { textComponent = _owner, firstCharacterIndex = start, lastCharacterIndex = k - 1, characterCount = k - start });
-					start = -1;
-				}
-			}
-
 			_info.textComponent = _owner;
 			_info.characterInfo = chars.ToArray();
 			_info.characterCount = chars.Count;
 			_info.linkInfo = links.ToArray();
 			_info.linkCount = links.Count;
-			_info.wordInfo = words.ToArray();
-			_info.wordCount = words.Count;
-			_info.lineCount = lines;
 			_info.meshInfo = new TMP_MeshInfo[] { new TMP_MeshInfo(visible) };
 		}
 
 		/// True when _tag (the text between '<' and '>') is a tag TextMeshPro knows; _glyph is the
 		/// character it stands for ('\0' for none).
-		static bool handleTag(string _tag, int _tag_start, int _char_count, ref int _open_link, ref bool _no_parse,
+		static bool handleTag(string _tag, int _char_count, ref int _open_link, ref bool _no_parse,
 			List<TMP_LinkInfo> _links, TMP_Text _owner, out char _glyph)
 		{
 			_glyph = '\0';
@@ -284,8 +255,6 @@ namespace TMPro
 					_links.Add(new TMP_LinkInfo
 					{
 						textComponent = _owner,
-						linkIdFirstCharacterIndex = _tag_start + id_start,
-						linkIdLength = id.Length,
 						linkTextfirstCharacterIndex = _char_count,
 						linkTextLength = 0,
 						m_id = id,
@@ -315,9 +284,6 @@ namespace TMPro
 		TMP_TextInfo m_text_info;
 		bool m_dirty = true;
 
-		/// Raised by ForceMeshUpdate with the fresh text info, before the (absent) mesh would be drawn.
-		public event Action<TMP_TextInfo> OnPreRenderText;
-
 		public virtual string text
 		{
 			get => m_text;
@@ -326,7 +292,6 @@ namespace TMPro
 				if (m_text == value) return;
 				m_text = value ?? "";
 				m_dirty = true;
-				TMPro_EventManager.ON_TEXT_CHANGED(this);
 			}
 		}
 
@@ -369,11 +334,7 @@ namespace TMPro
 		public Mesh mesh { get; } = new Mesh();
 		public virtual void UpdateGeometry(Mesh _mesh, int _index) { }
 		public virtual void ForceMeshUpdate() => ForceMeshUpdate(false, false);
-		public virtual void ForceMeshUpdate(bool _ignore_active_state, bool _force_text_reparsing = false)
-		{
-			parseText();
-			OnPreRenderText?.Invoke(m_text_info);
-		}
+		public virtual void ForceMeshUpdate(bool _ignore_active_state, bool _force_text_reparsing = false) => parseText();
 
 		public virtual void UpdateVertexData() { }
 		public virtual void UpdateVertexData(TMP_VertexDataUpdateFlags _flags) { }
@@ -393,17 +354,6 @@ namespace TMPro
 	{
 		/// There is no pointer and no layout here: no link is ever under a position.
 		public static int FindIntersectingLink(TMP_Text _text, Vector3 _position, Camera _camera) => -1;
-	}
-
-	public static class TMPro_EventManager
-	{
-		public sealed class TextChangedEvent
-		{
-			readonly List<Action<UnityEngine.Object>> m_calls = new List<Action<UnityEngine.Object>>();
-			public void Call(UnityEngine.Object _obj) { foreach (var c in m_calls.ToArray()) c(_obj); }
-		}
-		public static readonly TextChangedEvent TEXT_CHANGED_EVENT = new TextChangedEvent();
-		public static void ON_TEXT_CHANGED(UnityEngine.Object _obj) => TEXT_CHANGED_EVENT.Call(_obj);
 	}
 
 	#endregion

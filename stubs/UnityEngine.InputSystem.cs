@@ -2,8 +2,8 @@
 // names). No device is connected on this machine: Keyboard.current, Mouse.current, Pointer.current,
 // Touchscreen.current and Gamepad.current are null, device lists are empty and controls read their
 // resting values. Actions, maps and assets are real objects that keep their enabled state; nothing
-// raises an action here, since no control is bound. A device object holds its controls and their values
-// (setValue), but none is ever plugged in.
+// raises an action here, since no control is bound. A device object holds its controls, but none is
+// ever plugged in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -149,34 +149,19 @@ namespace UnityEngine.InputSystem
 		public override string ToString() => device == null || device == this ? name : $"{device.name}/{name}";
 	}
 
-	/// <summary>A control holding a value: its resting value until setValue moves it.</summary>
+	/// <summary>A control holding a value: its resting value, since no device moves it.</summary>
 	public abstract class InputControl<TValue> : InputControl where TValue : struct
 	{
-		TValue m_value;
-
 		protected InputControl(InputDevice _device, string _name, string _display_name = null) : base(_device, _name, _display_name) { }
 
-		public TValue ReadValue() => m_value;
-
-		public virtual void setValue(TValue _value)
-		{
-			m_value = _value;
-			device?.markUpdated();
-		}
+		public TValue ReadValue() => default;
 	}
 
 	public abstract class InputDevice : InputControl
 	{
-		int m_updated_frame = -1;
-
 		protected InputDevice(string _name) : base(null, _name) { }
 
-		public bool wasUpdatedThisFrame => m_updated_frame == Time.frameCount;
-
-		internal void markUpdated() => m_updated_frame = Time.frameCount;
-
-		public virtual void MakeCurrent() { }
-		protected virtual void OnRemoved() { }
+		public bool wasUpdatedThisFrame => false;
 	}
 
 	public class Pointer : InputDevice
@@ -184,11 +169,8 @@ namespace UnityEngine.InputSystem
 		public Pointer() : this("Pointer") { }
 		protected Pointer(string _name) : base(_name) { position = new Vector2Control(this, "position"); }
 
-		public static Pointer current { get; private set; }
+		public static Pointer current { get; }
 		public Vector2Control position { get; }
-
-		public override void MakeCurrent() { base.MakeCurrent(); current = this; }
-		protected override void OnRemoved() { base.OnRemoved(); if (current == this) current = null; }
 	}
 
 	public class Mouse : Pointer
@@ -199,12 +181,9 @@ namespace UnityEngine.InputSystem
 			leftButton = new ButtonControl(this, "leftButton", "Left Button");
 		}
 
-		public static new Mouse current { get; private set; }
+		public static new Mouse current { get; }
 		public Vector2Control scroll { get; }
 		public ButtonControl leftButton { get; }
-
-		public override void MakeCurrent() { base.MakeCurrent(); current = this; }
-		protected override void OnRemoved() { base.OnRemoved(); if (current == this) current = null; }
 	}
 
 	public enum TouchPhase { None, Began, Moved, Ended, Canceled, Stationary }
@@ -219,12 +198,9 @@ namespace UnityEngine.InputSystem
 			primaryTouch = new TouchControl(this, "primaryTouch");
 		}
 
-		public static new Touchscreen current { get; private set; }
+		public static new Touchscreen current { get; }
 		public TouchControl primaryTouch { get; }
 		public ReadOnlyArray<TouchControl> touches { get; }
-
-		public override void MakeCurrent() { base.MakeCurrent(); current = this; }
-		protected override void OnRemoved() { base.OnRemoved(); if (current == this) current = null; }
 	}
 
 	public class Gamepad : InputDevice
@@ -232,10 +208,7 @@ namespace UnityEngine.InputSystem
 		public Gamepad() : this("Gamepad") { }
 		protected Gamepad(string _name) : base(_name) { }
 
-		public static Gamepad current { get; private set; }
-
-		public override void MakeCurrent() { base.MakeCurrent(); current = this; }
-		protected override void OnRemoved() { base.OnRemoved(); if (current == this) current = null; }
+		public static Gamepad current { get; }
 	}
 
 	public class Keyboard : InputDevice
@@ -248,16 +221,13 @@ namespace UnityEngine.InputSystem
 				if (k != Key.None && !m_keys.ContainsKey(k)) m_keys[k] = new KeyControl(this, k);
 		}
 
-		public static Keyboard current { get; private set; }
+		public static Keyboard current { get; }
 
 		public KeyControl this[Key _key] => m_keys.TryGetValue(_key, out var c) ? c : throw new ArgumentOutOfRangeException(nameof(_key));
 
 		/// <summary>The key whose label on the current layout is that text (case-insensitive), or null.</summary>
 		public KeyControl FindKeyOnCurrentKeyboardLayout(string _display_name) =>
 			m_keys.Values.FirstOrDefault(k => string.Equals(k.displayName, _display_name, StringComparison.OrdinalIgnoreCase));
-
-		public override void MakeCurrent() { base.MakeCurrent(); current = this; }
-		protected override void OnRemoved() { base.OnRemoved(); if (current == this) current = null; }
 	}
 
 	/// <summary>Keys by their place on a US layout, numbered as the package numbers them (serialized data holds these numbers).</summary>
@@ -289,27 +259,14 @@ namespace UnityEngine.InputSystem.Controls
 
 	public class ButtonControl : InputControl<float>
 	{
-		int m_pressed_frame = -1, m_released_frame = -1;
-
 		public ButtonControl(InputDevice _device, string _name, string _display_name = null) : base(_device, _name, _display_name) { }
 
-		public bool isPressed => ReadValue() >= 0.5f;
-		public bool wasReleasedThisFrame => m_released_frame == Time.frameCount;
-
-		public override void setValue(float _value)
-		{
-			bool was = isPressed;
-			base.setValue(_value);
-			if (!was && isPressed) m_pressed_frame = Time.frameCount;
-			if (was && !isPressed) m_released_frame = Time.frameCount;
-		}
+		public bool wasReleasedThisFrame => false;
 	}
 
 	public class KeyControl : ButtonControl
 	{
-		public KeyControl(InputDevice _device, Key _key) : base(_device, _key.ToString(), label(_key)) { keyCode = _key; }
-
-		public Key keyCode { get; }
+		public KeyControl(InputDevice _device, Key _key) : base(_device, _key.ToString(), label(_key)) { }
 
 		/// <summary>The key's label on a US layout: "1" for Digit1, "Num 1" for Numpad1, else its name.</summary>
 		static string label(Key _key)
@@ -327,12 +284,6 @@ namespace UnityEngine.InputSystem.Controls
 
 		public Vector2Control position { get; }
 		public bool isInProgress => ReadValue().isInProgress;
-
-		public override void setValue(TouchState _value)
-		{
-			base.setValue(_value);
-			position.setValue(_value.position);
-		}
 	}
 }
 
