@@ -78,7 +78,9 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("BUG_REPORT_FORM_URL", receiver.url);
 			try
 			{
-				if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
+				// a fresh log, as a new process has: the report leaves the save out when the log is long
+				if (LogReports.instance != null) UnityEngine.Object.Destroy(LogReports.instance.gameObject);
+				new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 				Boot.start();
 				Jobs.startTutorialRun(CaseType.CLOCK, 1);
 
