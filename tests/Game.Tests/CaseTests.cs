@@ -226,6 +226,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aDocksCaseLoadedFromItsSaveKeepsTheSailboatAndMechanicFuelDiscounts()
+		{
+			DocksCase loaded(DocksCase _case) => (DocksCase)Save.CaseSave.toCase(_case.toSave(), new Maybe<Leads.Lead>());
+			UnityEngine.Random.InitState(1);
+			var sailboat = new DocksCase(5, 16, 0.5f, new List<CaseQuirks> { CaseQuirks.SAILBOAT }, new List<Roles>());
+			var far = new Vector2Int(sailboat.boat.position.x < 2 ? 3 : 0, sailboat.boat.position.y < 2 ? 3 : 0);
+			int distance = CaseHelper.cardinalDistance(sailboat.boat.position, far);
+			Assert.Equal(distance, sailboat.boat.fuelCostToPosition(far)); // 1 + distance, 1 less on a sailboat
+			Assert.Equal(distance, loaded(sailboat).boat.fuelCostToPosition(far));
+
+			var rng = new System.Random(1);
+			var mechanic = new DocksCase(new Vector2Int(3, 3), 5, 12, new List<Roles> { Roles.MECHANIC, Roles.SCOUNDREL },
+				new List<RoleData> { CaseHelper.createRole(Roles.MECHANIC, 1, new Vector2Int(2, 0), rng), CaseHelper.createRole(Roles.SCOUNDREL, 2, new Vector2Int(2, 2), rng) },
+				new List<LocationData> { new Docks(rng, new Vector2Int(0, 0)) }, new Maybe<int>());
+			mechanic.begin();
+			Assert.Equal(2, loaded(mechanic).boat.fuelCostToPosition(new Vector2Int(2, 0))); // 1 + 2 steps, 1 less onto the Mechanic
+		}
+
+		[Fact]
 		public void mistakesTheCaseChecksChangeNothing()
 		{
 			// Docks: a role can only be arrested from the boat

@@ -29,5 +29,7 @@ namespace Quirks
 
             return _board;
         }
+        public override bool is_case_load_quirk { get {return true; } }
+        public override void onCaseLoaded(Case _case, Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, System.Random _rng) => onCaseStart(_case, _board, _rng);
     }
 }

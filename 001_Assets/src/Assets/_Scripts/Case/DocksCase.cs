@@ -161,6 +161,7 @@ public class DocksCase : Case
             boat = new DocksBoat(1, CaseHelper.getLocationsInPlay(board)[LocationTypes.DOCKS].getBoardPosition());
         }
         
+        onCaseLoadEnd();
         on_boat_created.ForEach(_ac => _ac(boat));
     }
 

@@ -5,7 +5,7 @@ using GaldeRex.Maybe;
 using Localisation;
 using Save;
 
-public class Mechanic : DocksRoleData {
+public class Mechanic : DocksRoleData, ISpecialLoad {
 
     private const int fuel_cost_reduction = 1;
 
@@ -35,6 +35,11 @@ public class Mechanic : DocksRoleData {
         this.setInvestigatedOuter(false);
         this.docks_case.doBoatConstructorAction(_b => _b.fuel_cost_changes.Add(this.changeFuelCost));
         return base.onRoundStartAction(_board, _payload, _suspects);
+    }
+
+    public Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> onCaseLoaded(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board) {
+        this.docks_case.doBoatConstructorAction(_b => _b.fuel_cost_changes.Add(this.changeFuelCost));
+        return _board;
     }
 
     private int changeFuelCost(DocksBoat _boat, Vector2Int _position) {
