@@ -7,10 +7,7 @@ using UnityEngine;
 
 namespace Start
 {
-	/// <summary>
-	/// Jobs that play a generated case of each region and a case saved and loaded again; and the moves of each region
-	/// (abilities with their data, the Docks boat, Casino cards, Back Alleys items) that <see cref="play"/> hands on here.
-	/// </summary>
+	/// <summary>Jobs that play a generated case of each region and a case saved and loaded again, in the game scene.</summary>
 	public static partial class Jobs
 	{
 		#region [Generated cases]
@@ -38,10 +35,16 @@ namespace Start
 
 		/// <summary>
 		/// A made case in the game scene as the level editor's test plays one (GameHandler.setLevelEditorCase): the game has
-		/// no other start for a case outside a run; CaseHandler plays a copy of it, and doesn't save it.
+		/// no other start for a case outside a run; CaseHandler plays a copy of it, and doesn't save it. The game copies no
+		/// Back Alleys case (Case.copyCase): one starts as a saved case that the run's state holds, its one start in the game.
 		/// </summary>
-		static void playGenerated(Case _case)
+		public static void playGenerated(Case _case)
 		{
+			if (_case.case_type == CaseType.BACK_ALLEYS)
+			{
+				playSaved(_case.toSave());
+				return;
+			}
 			moveToScene(GameHandler.main_menu_scene);
 			GameHandler.instance.startNewGame(StaticHelper.fromType(_case.case_type));
 			GameHandler.instance.setLevelEditorCase(_case, false);
@@ -115,92 +118,18 @@ namespace Start
 		{
 			var save = JsonSaveHandler.LoadData<Save.CaseSave>(CASE_SAVE_FOLDER + _name + ".json");
 			if (!save.is_some) throw new UsageException($"No saved case {_name} in {Application.persistentDataPath}/{CASE_SAVE_FOLDER}");
+			playSaved(save.value);
+		}
+
+		/// <summary>A saved case continued in the game scene: the run's state holds it (and writes no save of the player's).</summary>
+		static void playSaved(Save.CaseSave _save)
+		{
 			moveToScene(GameHandler.main_menu_scene);
-			GameHandler.instance.startNewGame(StaticHelper.fromType(save.value.case_type));
+			GameHandler.instance.startNewGame(StaticHelper.fromType(_save.case_type));
 			GameHandler.State.setIgnoreSave();
-			GameHandler.State.current_case = save;
+			GameHandler.State.current_case = _save.maybe();
 			moveToScene(GameHandler.game_scene);
 		}
-		#endregion
-
-		#region [Region moves]
-		/// <summary>
-		/// The moves beyond investigate, arrest, ability and wait, as the board's menus call the case (CaseHandler's
-		/// logic calls): special N DATA..., location LOC DATA..., kill N, boat X Y and finish (docks), item X Y DATA...
-		/// and swap X Y X Y (back alleys). DATA is an address (3), a position (1,2), a role (PRIEST), a location
-		/// (CRIME_SCENE) or a casino card (left, right). Returns false for a move it doesn't know.
-		/// </summary>
-		static bool regionMove(Case _case, string _move, List<string> _moves, ref int _i, ref CaseSnapshot _snap)
-		{
-			int at = _i;
-			int number() => int.Parse(_moves[++at]);
-			List<string> rest()
-			{
-				var list = new List<string>();
-				while (at + 1 < _moves.Count && isAbilityData(_case, _moves[at + 1])) list.Add(_moves[++at]);
-				return list;
-			}
-			switch (_move)
-			{
-				case "special":
-					int user = number();
-					_snap = _case.useSpecialAbility(user, rest().Select(d => abilityData(_case, d)).ToList());
-					break;
-				case "location":
-					var location = Enum.Parse<LocationTypes>(_moves[++at]);
-					_snap = _case.useLocationAbility(location, rest().Select(d => abilityData(_case, d)).ToList());
-					break;
-				case "kill":
-					_snap = _case.killAddress(number(), new Maybe<RoleData>());
-					break;
-				case "boat" when _case is DocksCase docks:
-					_snap = docks.moveBoat(new Vector2Int(number(), number()));
-					break;
-				case "finish" when _case is DocksCase docks:
-					_snap = docks.finishCase();
-					break;
-				case "item" when _case is BackAlleysCase alleys:
-					var slot = new Vector2Int(number(), number());
-					_snap = alleys.itemAbility(slot, rest().Select(d => abilityData(_case, d)).ToList());
-					break;
-				case "swap" when _case is BackAlleysCase alleys:
-					_snap = alleys.swapItems(new Vector2Int(number(), number()), new Vector2Int(number(), number()));
-					break;
-				default: return false;
-			}
-			_i = at;
-			return true;
-		}
-
-		static bool isAbilityData(Case _case, string _data) =>
-			int.TryParse(_data, out _) || _data.Contains(',') || _data == "left" || _data == "right"
-			|| Enum.TryParse<Roles>(_data, out _) || Enum.TryParse<LocationTypes>(_data, out _);
-
-		/// <summary>What a player picks for an ability on the board: an address, an empty square, a suspect, a location, a card.</summary>
-		static AbilityData abilityData(Case _case, string _data)
-		{
-			if (int.TryParse(_data, out int address)) return new AddressAbilityData(address);
-			if (_data.Contains(','))
-			{
-				var xy = _data.Split(',').Select(int.Parse).ToArray();
-				return new EmptySlotAbilityData(new Vector2Int(xy[0], xy[1]));
-			}
-			if ((_data == "left" || _data == "right") && _case is CasinoCase casino)
-				return new CasinoCardAbilityData(_data == "left" ? casino.left_card : casino.right_card);
-			if (Enum.TryParse<Roles>(_data, out var role)) return new SuspectAbilityData(role);
-			var location = Enum.Parse<LocationTypes>(_data);
-			return new LocationAbilityData(CaseHelper.getLocationsInPlay(_case.DEBUGsilentSnapshot().board)[location].getBoardPosition(), location);
-		}
-
-		/// <summary>What the board shows beside the grid that debugPrintExtra leaves out: the cards, the pouch.</summary>
-		static void printRegion(Case _case)
-		{
-			if (_case is CasinoCase casino)
-				Console.WriteLine($"Cards: left {card(casino.left_card)} | right {card(casino.right_card)}");
-			if (_case is BackAlleysCase alleys)
-				Console.WriteLine("Pouch: " + string.Join(" | ", alleys.pouch.all_slots.Select(s => $"({s.position.x},{s.position.y}) {(s.item.is_some ? s.item.value.type.ToString() : "empty")}")));
-		}
-		static string card(CasinoCard _card) => _card == null ? "none" : $"{_card.value} of {_card.suit}";
 		#endregion
 	}
 }

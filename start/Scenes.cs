@@ -117,10 +117,13 @@ namespace Start
 				{
 					var header = f.GetCustomAttribute<HeaderAttribute>();
 					if (header != null) prefab_header = header.header.Contains("Prefab");
-					// a list of parts that Data/ gives as so many blanks ([null, null]): each a blank child
-					if (f.GetValue(_component) is IList parts && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+					// a list of parts that Data/ gives as so many blanks ([null, null]), or so a dictionary's values: each a blank child
+					var value = f.GetValue(_component);
+					if (value?.GetType() is Type vt && vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(GaldeRex.Serializable.SerializableDictionary<,>))
+						value = Board.read<IList>(value, "values");
+					if (value is IList parts && parts.GetType().IsGenericType && typeof(Component).IsAssignableFrom(parts.GetType().GetGenericArguments()[0]))
 						for (int i = 0; i < parts.Count; i++)
-							if (parts[i] == null) parts[i] = part(f.FieldType.GetGenericArguments()[0], _component, _making, _depth);
+							if (parts[i] == null) parts[i] = part(parts.GetType().GetGenericArguments()[0], _component, _making, _depth);
 					if (f.GetValue(_component) as UnityEngine.Object != null) continue;
 					if (placeholder(f.FieldType) is UnityEngine.Object art)
 						f.SetValue(_component, art);
@@ -135,9 +138,11 @@ namespace Start
 					else if (typeof(Component).IsAssignableFrom(f.FieldType) && kindOf(f.FieldType) is Type kind)
 					{
 						if (prefab_header || f.Name.Contains("prefab")) f.SetValue(_component, prefab(kind));
-						// two fields of one type are two parts of its own (two text boxes), not one object of the scene
+						// two fields of one type are two parts of its own (two text boxes), not one object of the scene; a field of
+						// a class that has kinds (a menu) is the scene's object of that very class, not another kind's
 						else if (shared(kind) && fields.Count(_f => _f.FieldType == f.FieldType) == 1)
-							f.SetValue(_component, _making.scope.FirstOrDefault(_c => kind.IsInstanceOfType(_c) && _c != _component) ?? made(_making.place(kind, null), _making, _depth));
+							f.SetValue(_component, _making.scope.FirstOrDefault(_c => (f.FieldType.IsAbstract ? kind.IsInstanceOfType(_c) : _c.GetType() == kind) && _c != _component)
+								?? made(_making.place(kind, null), _making, _depth));
 						else f.SetValue(_component, part(kind, _component, _making, _depth));
 					}
 				}

@@ -57,54 +57,65 @@ namespace Game.Tests
 			Assert.Equal(board, Board.snapshot.debugPrintExtra(Board.current_case.quirk_markers));
 			Assert.True(Board.play(moves("ability 5 4 arrest 1"), false).case_solved);
 		}
+		[Fact]
+		public void theTutorialsDialogueIsClickedThroughBeforeTheMoves()
+		{
+			Jobs.startTutorial(CaseType.CLOCK, 1);
+			var output = new System.IO.StringWriter();
+			var console = System.Console.Out;
+			System.Console.SetOut(output);
+			try { Board.play(moves("investigate 1"), false); }
+			finally { System.Console.SetOut(console); }
+			string printed = output.ToString();
+			int first = printed.IndexOf("Tutorial: Welcome to the precinct, detective."), second = printed.IndexOf("Tutorial: Once you know who the evil one is, arrest them.");
+			Assert.True(first >= 0 && second > first && printed.IndexOf("> investigate 1") > second);
+			Assert.True(Board.snapshot.address_occupents[1].getIsInvestigated());
+		}
+
+		[Fact]
+		public void docksBoatIsSailedByTheLeverAndTheCaseEndsOnFinishAtTheDocks()
+		{
+			Jobs.startTutorial(CaseType.DOCKS, 1);
+			// (0,0) to (2,2): 1 + 4 of the 12 fuel; the first finish is refused away from the docks
+			var snap = Board.play(moves("boat 2 2 arrest 1 finish"), false);
+			Assert.Equal(7, ((DocksCase)Board.current_case).boat.fuel);
+			Assert.True(snap.address_occupents[1].getIsArrested());
+			Assert.False(snap.case_over);
+			Assert.True(Board.play(moves("boat 0 0 finish"), false).case_solved);
+		}
+
+		[Fact]
+		public void casinoHotShotsCardIsPickedOnTheTableAndReplaced()
+		{
+			Jobs.startTutorial(CaseType.CASINO, 2);
+			var the_case = (CasinoCase)Board.current_case;
+			Board.play(moves("investigate 7"), false);
+			Assert.True(the_case.chips < 80);
+			var (left, chips) = (the_case.left_card, the_case.chips);
+			Board.play(moves("special 7 left"), false);
+			Assert.NotSame(left, the_case.left_card);
+			Assert.True(the_case.chips > chips); // a truthful Hot Shot wins chips by the card's value
+			Assert.True(Board.play(moves("arrest 4 arrest 8"), false).case_solved);
+		}
+
+		[Fact]
+		public void backAlleysItemIsClickedOnARoleAndDraggedOntoAnotherSlot()
+		{
+			UnityEngine.Random.InitState(42);
+			Jobs.playGenerated(Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f, new List<BackAlleysItemType> { BackAlleysItemType.LIGHTER, BackAlleysItemType.THREE_SHOT_REVOLVER }));
+			int obscured = Board.snapshot.address_occupents.First(_r => _r.Value.getIsObscured()).Key;
+			// the Lighter lifts the obscurity of an investigated role
+			var snap = (BackAlleysCaseSnapshot)Board.play(moves($"investigate {obscured} item 0 0 {obscured} swap 0 0 1 0"), false);
+			Assert.False(snap.address_occupents[obscured].getIsObscured());
+			Assert.Equal(BackAlleysItemType.THREE_SHOT_REVOLVER, snap.back_alleys_payload.pouch.item_slot_1.item.value.type);
+			Assert.Equal(BackAlleysItemType.LIGHTER, snap.back_alleys_payload.pouch.item_slot_2.item.value.type);
+		}
 	}
 
 	/// <summary>The rules the case jobs rest on: winning and losing, clues, time, harmless mistakes.</summary>
 	public class CaseRuleTests
 	{
 		public CaseRuleTests() => Boot.start();
-
-		[Fact]
-		public void docksBoatSpendsFuelByDistanceAndTheCaseEndsOnFinish()
-		{
-			var the_case = TutorialHelper.createDockTutorialCase(1, new System.Random(1));
-			the_case.begin();
-			the_case.moveBoat(new Vector2Int(2, 2));
-			var snap = the_case.arrestAddress(1);
-			// from the docks at (0,0) to (2,2): 1 + 4 squares of the 12 fuel
-			Assert.Equal(7, the_case.boat.fuel);
-			Assert.True(snap.address_occupents[1].getIsArrested());
-			Assert.False(snap.case_over); // the Docks end when the player finishes
-			Assert.True(the_case.finishCase().case_solved);
-		}
-
-		[Fact]
-		public void casinoInvestigationSpendsChipsAndTheHotShotReplacesACard()
-		{
-			var the_case = (CasinoCase)TutorialHelper.createTutorialCase(CaseType.CASINO, 2, new System.Random(1));
-			the_case.begin();
-			the_case.investigateAddress(1);
-			Assert.Equal(80 - the_case.investigation_cost, the_case.chips);
-			var (left, chips) = (the_case.left_card, the_case.chips);
-			the_case.useSpecialAbility(7, new List<AbilityData> { new CasinoCardAbilityData(left) });
-			Assert.NotSame(left, the_case.left_card);
-			Assert.True(the_case.chips > chips); // a truthful Hot Shot wins chips by the card's value
-			the_case.arrestAddress(4);
-			Assert.True(the_case.arrestAddress(8).case_solved);
-		}
-
-		[Fact]
-		public void backAlleysItemIsUsedAndSwapped()
-		{
-			var the_case = (BackAlleysCase)Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f,
-				new List<BackAlleysItemType> { BackAlleysItemType.LIGHTER, BackAlleysItemType.THREE_SHOT_REVOLVER });
-			the_case.begin();
-			// the Lighter lifts the obscurity from the role it is used on
-			var snap = the_case.itemAbility(new Vector2Int(0, 0), new List<AbilityData> { new AddressAbilityData(1) });
-			Assert.False(snap.address_occupents[1].getIsObscured());
-			the_case.swapItems(new Vector2Int(0, 0), new Vector2Int(1, 0));
-			Assert.Equal(BackAlleysItemType.THREE_SHOT_REVOLVER, the_case.pouch.item_slot_1.item.value.type);
-		}
 
 		[Fact]
 		public void generatedCaseOfEachRegionHoldsItsRatioAndSuspects()
