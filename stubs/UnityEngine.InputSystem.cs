@@ -2,8 +2,8 @@
 // names). No device is connected on this machine: Keyboard.current, Mouse.current, Pointer.current,
 // Touchscreen.current and Gamepad.current are null, device lists are empty and controls read their
 // resting values. Actions, maps and assets are real objects that keep their enabled state; nothing
-// raises an action here, since no control is bound. A device object holds its controls, but none is
-// ever plugged in.
+// raises an action here, since no control is bound. A device object holds its controls and their values
+// (setValue); a mouse is plugged in (MakeCurrent) only where the start drags as a player does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -149,12 +149,16 @@ namespace UnityEngine.InputSystem
 		public override string ToString() => device == null || device == this ? name : $"{device.name}/{name}";
 	}
 
-	/// <summary>A control holding a value: its resting value, since no device moves it.</summary>
+	/// <summary>A control holding a value: its resting value until setValue moves it.</summary>
 	public abstract class InputControl<TValue> : InputControl where TValue : struct
 	{
+		TValue m_value;
+
 		protected InputControl(InputDevice _device, string _name, string _display_name = null) : base(_device, _name, _display_name) { }
 
-		public TValue ReadValue() => default;
+		public TValue ReadValue() => m_value;
+
+		public virtual void setValue(TValue _value) => m_value = _value;
 	}
 
 	public abstract class InputDevice : InputControl
@@ -162,6 +166,8 @@ namespace UnityEngine.InputSystem
 		protected InputDevice(string _name) : base(null, _name) { }
 
 		public bool wasUpdatedThisFrame => false;
+
+		public virtual void MakeCurrent() { }
 	}
 
 	public class Pointer : InputDevice
@@ -169,8 +175,10 @@ namespace UnityEngine.InputSystem
 		public Pointer() : this("Pointer") { }
 		protected Pointer(string _name) : base(_name) { position = new Vector2Control(this, "position"); }
 
-		public static Pointer current { get; }
+		public static Pointer current { get; private set; }
 		public Vector2Control position { get; }
+
+		public override void MakeCurrent() => current = this;
 	}
 
 	public class Mouse : Pointer
@@ -181,9 +189,11 @@ namespace UnityEngine.InputSystem
 			leftButton = new ButtonControl(this, "leftButton", "Left Button");
 		}
 
-		public static new Mouse current { get; }
+		public static new Mouse current { get; private set; }
 		public Vector2Control scroll { get; }
 		public ButtonControl leftButton { get; }
+
+		public override void MakeCurrent() { base.MakeCurrent(); current = this; }
 	}
 
 	public enum TouchPhase { None, Began, Moved, Ended, Canceled, Stationary }
@@ -259,9 +269,17 @@ namespace UnityEngine.InputSystem.Controls
 
 	public class ButtonControl : InputControl<float>
 	{
+		int m_released_frame = -1;
+
 		public ButtonControl(InputDevice _device, string _name, string _display_name = null) : base(_device, _name, _display_name) { }
 
-		public bool wasReleasedThisFrame => false;
+		public bool wasReleasedThisFrame => m_released_frame == Time.frameCount;
+
+		public override void setValue(float _value)
+		{
+			if (ReadValue() >= 0.5f && _value < 0.5f) m_released_frame = Time.frameCount;
+			base.setValue(_value);
+		}
 	}
 
 	public class KeyControl : ButtonControl
