@@ -117,16 +117,13 @@ namespace Start
 			printFiles();
 		}
 
-		[Job("new-game", "[REGION [LEVEL]] [MOVE...]   a new run as the main menu starts it (the first is the clock tutorial), its case played in the game scene; the game saves as it goes")]
+		[Job("new-game", "[REGION] [MOVE...]   a new game as the main menu's New Game starts it (a first game plays the intro and the Clock tutorial, else the map starts REGION, clock if none, and the lead selection's first lead is picked), its case played; the game saves as it goes")]
 		public static void newGameJob(string[] _args)
 		{
-			Boot.start();
 			var args = _args.ToList();
-			var case_type = args.Count > 0 && !isMove(args[0]) ? parseRegion(args[0]) : CaseType.CLOCK;
+			var region = args.Count > 0 && !isMove(args[0]) ? parseRunRegion(args[0]) : Regions.OFFICE;
 			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
-			int level = args.Count > 0 && int.TryParse(args[0], out int l) ? l : 1;
-			if (args.Count > 0 && int.TryParse(args[0], out _)) args.RemoveAt(0);
-			startTutorialRun(case_type, level);
+			startFirstLead(region);
 			Board.play(args);
 			printFiles();
 		}
@@ -134,28 +131,32 @@ namespace Start
 		static bool isMove(string _arg) => _arg is "investigate" or "arrest" or "ability";
 		static UnityEngine.SceneManagement.Scene SceneManagement() => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 
-		/// <summary>
-		/// MainMenu.startNewGame for a first run (GameHandler.startNewGame with the region's tutorial) at the level asked,
-		/// then the move to the game scene, whose CaseHandler begins the tutorial case and saves it in the run's state.
-		/// </summary>
-		public static void startTutorialRun(CaseType _case_type, int _level)
+		/// <summary>The map's start of a region; after the story, clicked through, the lead selection's first lead clicked: the game scene begins its case.</summary>
+		static void startFirstLead(Regions _region)
 		{
-			moveToScene(GameHandler.main_menu_scene);
-			GameHandler.instance.startNewGame(StaticHelper.fromType(_case_type), _case_type.maybe());
-			GameHandler.State.tutorial_case = (_case_type, _level).maybe();
-			moveToScene(GameHandler.game_scene);
+			startRegion(_region);
+			if (GameHandler.instance.current_scene == GameHandler.transition_scene)
+			{
+				Console.WriteLine($"\n[{GameHandler.transition_scene}]");
+				clickThroughStory();
+			}
+			if (GameHandler.instance.current_scene != GameHandler.lead_selection_scene) return;
+			var choices = Board.read<List<LeadSelection.LeadSelection>>(Scenes.find<LeadSelection.LeadSelectionManager>(), "choices");
+			Console.WriteLine($"Lead picked: {describeLead(choices[0].getLead())}");
+			choices[0].selectLead();
+			Scenes.settle();
 		}
 
 		[Job("continue", "[MOVE...]   continues the saved run as the main menu's Continue does, in the scene it was saved at, and plays on")]
 		public static void continueJob(string[] _args)
 		{
-			Boot.start();
-			moveToScene(GameHandler.main_menu_scene);
-			Console.WriteLine($"Save file present: {SaveHandler.instance.doesValidGameSaveFileExist()}");
-			bool continued = GameHandler.instance.continueGame();
+			var menu = openMainMenu();
+			bool shown = Board.read<UnityEngine.UI.Button>(menu, "continue_button").gameObject.activeSelf;
+			Console.WriteLine($"Continue button: {(shown ? "shown" : "hidden (no run saved)")}");
+			if (!shown) return;
+			menu.continueGame();
 			Scenes.settle();
-			Console.WriteLine($"continueGame: {continued}, scene {SceneManagement().name}");
-			if (!continued) return;
+			Console.WriteLine($"Scene {GameHandler.instance.current_scene}");
 			var state = GameHandler.State;
 			Console.WriteLine($"Run: region {state.current_region}, tutorial {(state.tutorial_case.is_some ? state.tutorial_case.value.ToString() : "none")}, lead {(state.current_lead.is_some ? state.current_lead.value.case_type.ToString() : "none")}");
 			if (GameHandler.instance.current_scene == GameHandler.game_scene) Board.play(_args.ToList());
@@ -286,33 +287,32 @@ namespace Start
 			Console.WriteLine($"Started: region {GameHandler.State.current_region}, lead {lead.case_type}, {lead.max_case} cases, board {lead.current_board_size.x}x{lead.current_board_size.y}, difficulty {lead.lead_difficulty.min:0.##}-{lead.lead_difficulty.max:0.##}, prime suspects [{string.Join(", ", lead.prime_suspect_set.set_roles)}], scene {SceneManagement().name}");
 		}
 
-		[Job("stats", "[REGION] [MOVE...]   a run: a lead chosen as the lead selection offers it, its first case played in the game scene and the run ended as the game ends it (lost case, or abandoned); prints the combined stats as the stats menu reads them")]
+		[Job("stats", "[REGION] [MOVE...]   a run from the main menu: the map starts REGION (clock if none), the lead selection's first lead is picked and its first case played; a lost case ends the run (its end menu, then the summary's Leave), else the pause menu abandons it; prints the combined stats as the stats menu reads them")]
 		public static void statsJob(string[] _args)
 		{
-			Boot.start();
 			var args = _args.ToList();
-			var region = args.Count > 0 && !isMove(args[0]) ? StaticHelper.fromType(parseRegion(args[0])) : Regions.OFFICE;
+			var region = args.Count > 0 && !isMove(args[0]) ? parseRunRegion(args[0]) : Regions.OFFICE;
 			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
-			if (!GameHandler.MetaData.regionUnlocked(region)) throw new UsageException($"{region} is not unlocked in this profile");
-			moveToScene(GameHandler.main_menu_scene);
-			// the region map starts the run; the lead selection offers leads and the first is chosen
-			GameHandler.instance.startNewGame(region);
-			moveToScene(GameHandler.lead_selection_scene);
-			var manager = Leads.LeadHelper.getLeadProgressionManager(region, GameHandler.instance.regions_data);
-			var leads = manager.createRegionLeads(RandomExtensions.freshRandom(), GameHandler.MetaData.regionWantsNewSets(region), 3);
-			GameHandler.MetaData.resetRegionWantsNewSet(region);
-			GameHandler.State.setLeadChoices(leads);
-			GameHandler.State.startLead(leads[0]);
-			moveToScene(GameHandler.game_scene);
-			// a lost case ends the run as the game ends it (its end menu's Exit); a case that goes on is abandoned
-			var snap = Board.play(args);
-			if (!snap.case_over || snap.case_solved)
+			startFirstLead(region);
+			var snap = Board.play(args, false);
+			if (snap.case_over && !snap.case_solved)
 			{
-				Console.WriteLine("The run is abandoned.");
-				GameHandler.instance.abandonRun();
+				// the end menu's Exit, then the summary's Leave
+				Scenes.settle();
+				Scenes.find<Visual.CaseEndVisualManager>().onContinue();
+				Scenes.settle();
+				if (GameHandler.instance.current_scene == GameHandler.summary_scene) { Scenes.find<Summary.SummarySceneManager>().onLeave(); Scenes.settle(); }
+			}
+			else
+			{
+				// the pause menu's Abandon Run, confirmed
+				var pause = Scenes.find<PauseMenu>();
+				pause.checkAbandonRun();
+				Scenes.settle();
+				Console.WriteLine($"The run is abandoned: {Board.read<TMPro.TMP_Text>(Board.read<ConfirmationMenu>(pause, "confirmation_menu"), "confirmation_text").text} > yes");
+				Board.read<ConfirmationMenu>(pause, "confirmation_menu").comfirm();
 				Scenes.settle();
 			}
-			if (GameHandler.instance.current_scene != GameHandler.main_menu_scene) moveToScene(GameHandler.main_menu_scene);
 			printStats();
 			printProfile();
 		}

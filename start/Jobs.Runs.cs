@@ -2,23 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AlternateModes;
-using GaldeRex.Extensions.Collections;
-using GaldeRex.Extensions.Random;
-using GaldeRex.Maybe;
 using Leads;
 using Lineup;
+using TMPro;
 using UnityEngine;
 
 namespace Start
 {
 	/// <summary>
-	/// Jobs of a whole run, step by step as the game goes from scene to scene: each step continues the saved game
-	/// (as the main menu's Continue does), does what that scene's script calls with the choice given on the command
-	/// line, and leaves the game saved at the next scene. Between steps the player sees what the game shows.
+	/// Jobs of a whole run, step by step as the game goes from scene to scene: each step opens the main menu and
+	/// continues the saved run with its Continue button, clicks what the player clicks on the scene's objects, and
+	/// prints what the scene that the game moved to shows. The scenes save the run as they go, as in the game.
 	/// </summary>
 	public static partial class Jobs
 	{
-		#region [Regions and scenes]
+		#region [Main menu and map]
 
 		static Regions parseRunRegion(string _region) => _region.ToLowerInvariant() switch
 		{
@@ -29,36 +27,83 @@ namespace Start
 			_ => throw new UsageException($"Unknown region {_region} (clock, casino, docks, syndicate)"),
 		};
 
-		static RegionsSO regions => GameHandler.instance.regions_data;
+		static string scene => GameHandler.instance.current_scene;
 
-		/// <summary>The saved game, continued as the main menu's Continue does; its scene is where the run stands.</summary>
-		static string continueRun()
+		/// <summary>The game opens at its main menu.</summary>
+		public static MainMenu.MainMenu openMainMenu()
 		{
 			Boot.start();
-			if (!GameHandler.instance.continueGame()) throw new UsageException("No run saved: start one with `run new REGION`");
-			Scenes.settle();
-			return GameHandler.instance.current_scene;
-		}
-
-		static void expectScene(string _scene, string _wanted, string _step)
-		{
-			if (_scene != _wanted) throw new UsageException($"The run stands at {_scene}, not {_wanted}: {_step} does not apply (see `run show`)");
+			moveToScene(GameHandler.main_menu_scene);
+			return Scenes.find<MainMenu.MainMenu>();
 		}
 
 		/// <summary>
-		/// A scene change that ends this step: the game is saved at the next scene so that the next step continues there
-		/// (the game itself saves on most of these moves; where it doesn't, the process ends here as a player quitting).
+		/// The main menu's Continue button (shown when a run is saved): the run goes on at the scene it was saved at; a
+		/// scene that the run passes through by its one button (the story) is clicked through, unless <paramref name="_pass"/> is false.
 		/// </summary>
-		static void moveOn(string _scene, bool _save = true)
+		public static string continueRun(bool _pass = true)
 		{
-			goTo(_scene, _save);
-			Console.WriteLine($"\n[{_scene}]");
+			var menu = openMainMenu();
+			if (!Board.read<UnityEngine.UI.Button>(menu, "continue_button").gameObject.activeSelf)
+				throw new UsageException("No run saved (the main menu shows no Continue): start one with `run new REGION`");
+			menu.continueGame();
+			Scenes.settle();
+			if (_pass && scene == GameHandler.transition_scene) showScene();
+			return scene;
 		}
 
-		/// <summary>GameHandler.moveToScene, then the frames of the transition until the scene is loaded.</summary>
-		static void goTo(string _scene, bool _save = false)
+		static void expectScene(string _wanted, string _step)
 		{
-			GameHandler.instance.moveToScene(_scene, _save);
+			if (scene != _wanted) throw new UsageException($"The run stands at {scene}, not {_wanted}: {_step} does not apply (see `run show`)");
+		}
+
+		/// <summary>
+		/// The main menu's New Game. Over a saved run it asks first; the answer is yes (the run is abandoned and the main
+		/// menu opens again, where New Game is clicked again). A first game plays the intro; else the map opens.
+		/// </summary>
+		static void clickNewGame()
+		{
+			for (int click = 0; click < 2; click++)
+			{
+				var menu = Scenes.find<MainMenu.MainMenu>();
+				menu.startNewGame();
+				Scenes.settle();
+				var confirmation = Board.read<ConfirmationMenu>(menu, "confirmation_menu");
+				if (!confirmation.is_open) return;
+				Console.WriteLine($"{Board.read<TMP_Text>(confirmation, "confirmation_text").text} > yes");
+				confirmation.comfirm();
+				Scenes.settle();
+			}
+		}
+
+		/// <summary>The intro that a first game plays, skipped as the player holds its skip button; the game goes on to the Clock tutorial.</summary>
+		static void skipIntro()
+		{
+			Scenes.find<IntroCutsceneManager>().startSkip();
+			Scenes.settle();
+		}
+
+		/// <summary>New Game, then on the map the region's polaroid clicked: its start (a region the map shows undiscovered is refused).</summary>
+		public static void startRegion(Regions _region)
+		{
+			openMainMenu();
+			clickNewGame();
+			if (scene != GameHandler.main_menu_scene)
+			{
+				// a first game: the intro plays (here its video ends as it starts), then the Clock tutorial
+				if (_region != Regions.OFFICE) throw new UsageException($"New Game plays the intro and the Clock tutorial first: no map to pick {_region} on");
+				Console.WriteLine($"New Game: the intro, then the Clock tutorial");
+				if (scene == GameHandler.intro_cutscene) skipIntro();
+				return;
+			}
+			var map = Scenes.find<MapManager>();
+			MapPolaroid polaroid = _region == Regions.SYNDICATE ? Board.read<MapSyndicatePolaroid>(map, "syndicate_polaroid")
+				: Board.read<List<MapRegionPolaroid>>(map, "region_polaroids").FirstOrDefault(_p => _p.polaroid_region == _region);
+			if (polaroid == null || !polaroid.discovered)
+				throw new UsageException($"The map shows {_region} undiscovered (???): it opens as the regions before it reach their tiers");
+			Console.WriteLine($"Map: {_region} (tier {GameHandler.MetaData.getTierOfRegion(_region)}) started");
+			if (polaroid is MapRegionPolaroid region) region.onStartRegion();
+			else ((MapSyndicatePolaroid)polaroid).onStartRegion();
 			Scenes.settle();
 		}
 
@@ -66,298 +111,268 @@ namespace Start
 
 		#region [Run jobs]
 
-		[Job("run", "new REGION [--unlock] | lead N | play MOVE... | event [N] | lineup SEED [BLAME] | show   a run, step by step (REGION: clock casino docks syndicate)")]
+		[Job("run", "new REGION | lead N | play MOVE... | event N | lineup SEED [BLAME] | show   a run, step by step (REGION: clock casino docks syndicate)")]
 		static void run(string[] _args)
 		{
-			if (_args.Length == 0) throw new UsageException("run new REGION | lead N | play MOVE... | event [N] | lineup SEED [BLAME] | show");
+			if (_args.Length == 0) throw new UsageException("run new REGION | lead N | play MOVE... | event N | lineup SEED [BLAME] | show");
 			int number(int _i) => _args.Length > _i && int.TryParse(_args[_i], out int n) ? n : throw new UsageException($"run {_args[0]} needs a number");
 			switch (_args[0])
 			{
-				case "new": runNew(parseRunRegion(_args.Length > 1 ? _args[1] : ""), _args.Contains("--unlock")); break;
+				case "new": runNew(parseRunRegion(_args.Length > 1 ? _args[1] : "")); break;
 				case "lead": runPickLead(number(1)); break;
 				case "play": runPlay(_args.Skip(1).ToList()); break;
-				case "event": runEvent(_args.Length > 1 ? number(1) : 0); break;
+				case "event": runEvent(number(1)); break;
 				case "lineup": runLineup(number(1), _args.Length > 2 ? number(2) : 0); break;
 				case "show": runShow(); break;
 				default: throw new UsageException($"Unknown run step {_args[0]}");
 			}
 		}
 
-		[Job("mode", "countdown|bankrupt   an alternate mode run begins (then `run play`, `run event`)")]
-		static void mode(string[] _args)
+		/// <summary>The map's start of a region; on to what the game shows next (the lead selection after the story, or a tutorial case).</summary>
+		public static void runNew(Regions _region)
 		{
-			var type = (_args.Length > 0 ? _args[0] : "").ToLowerInvariant() switch
-			{
-				"countdown" => AlternateModeTypes.COUNTDOWN,
-				"bankrupt" => AlternateModeTypes.BANKRUPT_HERO,
-				_ => throw new UsageException("mode countdown|bankrupt"),
-			};
-			runMode(type);
+			startRegion(_region);
+			showScene();
 		}
 
-		/// <summary>
-		/// The map's start of a region (MapManager.startRegion, without its tutorial), then the lead selection scene's
-		/// Start: three leads from the region's lead progression manager. --unlock gives a locked region its first tier
-		/// as the meta data's own unlock does.
-		/// </summary>
-		public static List<Lead> runNew(Regions _region, bool _unlock = false)
+		/// <summary>A click on one of the lead selection's leads; the game scene begins its first case.</summary>
+		public static void runPickLead(int _choice)
 		{
-			Boot.start();
-			if (_unlock && !GameHandler.MetaData.region_progression.ContainsKey(_region))
-			{
-				GameHandler.MetaData.region_progression[_region] = new Save.RegionProgressionSaveData(1, 0);
-				Save.SaveHandler.instance.saveMetaData();
-			}
-			if (!GameHandler.MetaData.region_progression.ContainsKey(_region))
-				throw new UsageException($"{_region} is not unlocked (run new {_region} --unlock gives it its first tier)");
-			Console.WriteLine($"Starting region {_region} (tier {GameHandler.MetaData.getTierOfRegion(_region)})");
-			GameHandler.instance.startNewGame(_region);
-			goTo(GameHandler.lead_selection_scene, false);
-			return leadSelection();
-		}
-
-		/// <summary>LeadSelectionManager.Start: the lead choices of the region (or those saved), printed.</summary>
-		static List<Lead> leadSelection()
-		{
-			var state = GameHandler.State;
-			var rng = RandomExtensions.freshRandom();
-			if (state.current_lead.is_some && state.current_lead.value.is_lead_completed && !state.endCurrentLeadWithClue(rng).is_some)
-				Debug.LogError("In lead selection scene, ended lead and did not get back a clue!");
-			if (state.available_lead_choices.Count == 0)
-			{
-				bool should_set_new_leads = GameHandler.MetaData.regionWantsNewSets(state.current_region);
-				LeadProgressionManager manager;
-				if (state.current_region == Regions.SYNDICATE)
-				{
-					manager = LeadHelper.getSyndicateProgressionManager(state, regions);
-					should_set_new_leads = false;
-				}
-				else manager = LeadHelper.getLeadProgressionManager(state.current_region, regions);
-				GameHandler.MetaData.resetRegionWantsNewSet(state.current_region);
-				// the scene shows as many as it has places for (three)
-				state.setLeadChoices(manager.createRegionLeads(rng, should_set_new_leads, 3).Take(3).ToList());
-				GameHandler.instance.saveGame(false, "");
-			}
-			Console.WriteLine("\nLead choices:");
-			for (int i = 0; i < state.available_lead_choices.Count; i++) Console.WriteLine($"{i + 1}. {describeLead(state.available_lead_choices[i])}");
-			return state.available_lead_choices;
-		}
-
-		/// <summary>LeadSelectionManager.selectLead, then the game scene's CaseHandler starts the lead's first case.</summary>
-		public static CaseSnapshot runPickLead(int _choice)
-		{
-			expectScene(continueRun(), GameHandler.lead_selection_scene, "run lead");
-			var choices = GameHandler.State.available_lead_choices;
+			continueRun();
+			expectScene(GameHandler.lead_selection_scene, "run lead");
+			var choices = Board.read<List<LeadSelection.LeadSelection>>(Scenes.find<LeadSelection.LeadSelectionManager>(), "choices");
 			if (_choice < 1 || _choice > choices.Count) throw new UsageException($"Pick a lead from 1 to {choices.Count}");
-			GameHandler.State.startLead(choices[_choice - 1]);
-			goTo(GameHandler.game_scene, true);
-			return startLeadCase();
+			Console.WriteLine($"\n> lead {_choice}");
+			choices[_choice - 1].selectLead();
+			Scenes.settle();
+			showScene();
 		}
 
-		/// <summary>The game scene that the game moved to: its CaseHandler begins the lead's next case; the board is printed.</summary>
-		static CaseSnapshot startLeadCase()
-		{
-			var lead = GameHandler.State.current_lead.value;
-			Console.WriteLine($"\nLead: {describeLead(lead)}\nCase {lead.current_case + 1}{(lead is DocksLead ? "" : $" of {lead.max_case}")}");
-			var snap = Board.play(new List<string>());
-			printMode();
-			return snap;
-		}
-
-		/// <summary>
-		/// The saved case, continued in the game scene and played with moves on its board; at its end the end menu's
-		/// Continue, and what the scene the game moved to shows.
-		/// </summary>
+		/// <summary>The saved case played on with moves on its board; at its end the end menu's Continue, and what the next scene shows.</summary>
 		public static CaseSnapshot runPlay(List<string> _moves)
 		{
-			expectScene(continueRun(), GameHandler.game_scene, "run play");
-			var run_stats = GameHandler.State.run_stats;
+			continueRun();
+			expectScene(GameHandler.game_scene, "run play");
 			var snap = Board.play(_moves);
 			printMode();
-			if (!snap.case_over) return snap;
-			string scene = GameHandler.instance.current_scene;
-			if (scene == GameHandler.summary_scene) { printRunEnd(run_stats); return snap; }
-			// (until the scene's own objects save it) the game stands saved at the scene it moved to
-			GameHandler.instance.saveGame(false, scene);
-			if (scene == GameHandler.events_scene) eventChoices();
-			else if (scene == GameHandler.lead_selection_scene) leadSelection();
-			else if (scene == GameHandler.lineup_scene) Console.WriteLine("The lineup opens: run lineup SEED [BLAME]");
-			else if (scene == GameHandler.lead_stasis_scene) continueFromStasis();
-			else if (scene == GameHandler.game_scene) startLeadCase();
+			// Board has clicked the end menu's Continue and named the scene the game moved to
+			if (snap.case_over) showScene(true, false);
 			return snap;
 		}
 
-		/// <summary>LeadEventManager.Start: the events offered after a case (those saved, else the manager's).</summary>
-		static List<LeadEvent> eventChoices()
+		/// <summary>A click on one of the events offered; each stamp it brings is stamped on the lead; the stasis scene goes on to the next case.</summary>
+		public static void runEvent(int _choice)
 		{
-			var state = GameHandler.State;
-			var lead = state.current_lead.value;
-			var rng = RandomExtensions.freshRandom();
-			List<LeadEvent> events;
-			if (state.available_event_choices.Count > 0)
-				events = state.available_event_choices.Select(_s => LeadEvent.load(_s, lead, rng)).ToList();
-			else
-			{
-				LeadProgressionManager manager;
-				if (state.current_region == Regions.CUSTOM)
-				{
-					if (!state.custom_progression_manager.is_some) Debug.LogError("No custom progression manager set but in custom region!");
-					manager = state.custom_progression_manager.value;
-				}
-				else if (state.current_region == Regions.SYNDICATE) manager = LeadHelper.getSyndicateProgressionManager(state, regions);
-				else manager = LeadHelper.getLeadProgressionManager(state.current_region, regions);
-				events = manager.getEventChoices(lead, rng);
-				state.available_event_choices = events.Select(_e => _e.toSave()).ToList();
-				GameHandler.instance.saveGame(false, "");
-			}
-			Console.WriteLine("\nLead events offered:");
-			for (int i = 0; i < events.Count; i++) Console.WriteLine($"{i + 1}. {events[i].name}: {events[i].description}");
-			return events;
-		}
-
-		/// <summary>
-		/// LeadEventManager.onEventSelected: the picked event's stamps faded and placed (LeadFacade.addStamp, at the
-		/// lead's centre), the event applied, then the stasis scene continues to the lead's next case.
-		/// </summary>
-		public static Lead runEvent(int _choice)
-		{
-			expectScene(continueRun(), GameHandler.events_scene, "run event");
-			var events = eventChoices();
-			if (_choice == 0) return GameHandler.State.current_lead.value;
+			continueRun();
+			expectScene(GameHandler.events_scene, "run event");
+			var events = Board.read<List<LeadEventFacade>>(Scenes.find<LeadEventManager>(), "event_facades");
+			printEvents();
 			if (_choice < 1 || _choice > events.Count) throw new UsageException($"Pick an event from 1 to {events.Count}");
-			var lead = GameHandler.State.current_lead.value;
-			var picked = events[_choice - 1];
-			picked.getStampsToFade(lead).ForEach(_s => lead.fadeStamp(_s));
-			foreach (var stamp in picked.getStamps(lead)) lead.applyStamp(new StampInfo(stamp, Vector2.zero, 0f));
-			lead.applyEvent(picked);
-			GameHandler.State.available_event_choices = new List<Save.LeadEventSaveData>();
-			Console.WriteLine($"\n> event {_choice}: {picked.name}\nLead now: {describeLead(lead)}");
-			moveOn(GameHandler.lead_stasis_scene);
-			continueFromStasis();
-			return lead;
-		}
-
-		/// <summary>LeadStasisManager.continueLead: on to the game scene and the lead's next case.</summary>
-		static void continueFromStasis()
-		{
-			goTo(GameHandler.game_scene, false);
-			startLeadCase();
+			Console.WriteLine($"\n> event {_choice}");
+			events[_choice - 1].onSelected();
+			Scenes.settle();
+			// the stamp follows the pointer over the lead until the player clicks (no pointer here: where it was made, on the lead)
+			for (var stamps = Scenes.find<LeadStampManager>(); scene == GameHandler.events_scene && Board.read<bool>(stamps, "stamping");)
+			{
+				stamps.tryStamp();
+				Scenes.settle();
+			}
+			showScene();
 		}
 
 		public static void runShow()
 		{
-			string scene = continueRun();
+			continueRun(false);
 			var state = GameHandler.State;
-			Console.WriteLine($"Region {state.current_region}, at {scene}{(state.alternate_mode.is_some ? $", mode {state.alternate_mode.value.name}" : "")}");
-			if (state.current_lead.is_some) Console.WriteLine($"Lead: {describeLead(state.current_lead.value)}");
+			Console.WriteLine($"Region {state.current_region}{(state.alternate_mode.is_some ? $", mode {state.alternate_mode.value.name}" : "")}");
 			state.lineup_clues.ForEach(_c => Console.WriteLine($"Syndicate clue: {_c.clue_text}"));
-			if (scene == GameHandler.lead_selection_scene) leadSelection();
-			else if (scene == GameHandler.events_scene) eventChoices();
-			else if (scene == GameHandler.game_scene && state.current_case.is_some) { Board.play(new List<string>()); printMode(); }
+			showScene(false);
 		}
 
-		/// <summary>AlternativeModesMenu: the mode started in its first region, then its first case.</summary>
-		public static void runMode(AlternateModeTypes _type)
+		/// <summary>
+		/// What the scene the game stands at shows. The scenes a run passes through by their one button (the story's
+		/// continue, the stasis's Continue, the intro's skip) are clicked through, unless <paramref name="_click"/> is false.
+		/// </summary>
+		static void showScene(bool _click = true, bool _header = true)
 		{
-			Boot.start();
-			var data = AlternateModeData.createData(_type);
-			var region = data.getAvailableRegions()[0];
-			if (!GameHandler.MetaData.region_progression.ContainsKey(region)) throw new UsageException($"{data.name} needs {region} unlocked (run new {region} --unlock)");
-			Console.WriteLine($"{data.name}: {data.description}");
-			data.startMode(region, regions, GameHandler.MetaData.getProgressionUnserialized()[region], RandomExtensions.freshRandom());
+			for (string shown = null; shown != scene; _header = true)
+			{
+				shown = scene;
+				if (_header) Console.WriteLine($"\n[{scene}]");
+				switch (scene)
+				{
+					case GameHandler.game_scene:
+						Board.play(new List<string>(), _click);
+						printMode();
+						break;
+					case GameHandler.intro_cutscene:
+						if (_click) skipIntro();
+						break;
+					case GameHandler.transition_scene:
+						if (_click) clickThroughStory();
+						else Console.WriteLine(textBoxOf(Scenes.find<TransitionScene.TransitionSceneHandler>()).getWrittenText());
+						break;
+					case GameHandler.lead_selection_scene:
+						var choices = Board.read<List<LeadSelection.LeadSelection>>(Scenes.find<LeadSelection.LeadSelectionManager>(), "choices");
+						Console.WriteLine("Lead choices:");
+						for (int i = 0; i < choices.Count; i++) Console.WriteLine($"{i + 1}. {describeLead(choices[i].getLead())}");
+						break;
+					case GameHandler.events_scene:
+						printEvents();
+						break;
+					case GameHandler.lead_stasis_scene:
+						var stasis = Scenes.find<LeadStasisManager>();
+						Console.WriteLine($"Lead: {describeLead(Board.read<LeadFacade>(stasis, "facade").current_lead)}");
+						if (_click) { stasis.continueLead(); Scenes.settle(); }
+						break;
+					case GameHandler.lineup_scene:
+						printLineup();
+						break;
+					case GameHandler.summary_scene:
+						printSummary();
+						break;
+				}
+			}
+		}
+
+		/// <summary>The story before the lead selection, its continue button clicked after each dialogue until the game moves on.</summary>
+		static void clickThroughStory()
+		{
+			var handler = Scenes.find<TransitionScene.TransitionSceneHandler>();
+			for (int click = 0; click < 40 && scene == GameHandler.transition_scene; click++)
+			{
+				Scenes.settle(10f);
+				if (scene != GameHandler.transition_scene) break;
+				string written = textBoxOf(handler).getWrittenText();
+				if (!string.IsNullOrEmpty(written)) Console.WriteLine(written);
+				handler.onClickButton(0);
+			}
 			Scenes.settle();
-			if (GameHandler.instance.current_scene == GameHandler.game_scene) startLeadCase();
-			else if (GameHandler.instance.current_scene == GameHandler.lead_stasis_scene) continueFromStasis();
-			else if (GameHandler.instance.current_scene == GameHandler.events_scene) { Console.WriteLine($"\n[{GameHandler.events_scene}]"); eventChoices(); }
-			else Console.WriteLine($"[{GameHandler.instance.current_scene}]");
+		}
+
+		static void printEvents()
+		{
+			Console.WriteLine("Lead events offered:");
+			var facades = Board.read<List<LeadEventFacade>>(Scenes.find<LeadEventManager>(), "event_facades");
+			for (int i = 0; i < facades.Count; i++)
+				Console.WriteLine($"{i + 1}. {Board.read<TMP_Text>(facades[i], "event_name").text}: {Board.read<TMP_Text>(facades[i], "description").text}");
+		}
+
+		#endregion
+
+		#region [Modes]
+
+		static readonly Dictionary<string, AlternateModeTypes> s_mode_names = Enum.GetValues<AlternateModeTypes>()
+			.ToDictionary(_t => _t.ToString().ToLowerInvariant().Replace('_', '-'));
+
+		[Job("mode", "NAME [REGION]   an alternate mode's run begun from the map's alternative modes menu (only-quirks random-quirks spectres-dream traitor-only survival countdown bankrupt-hero hide-and-seek; REGION: clock casino docks, else the menu's first)")]
+		static void mode(string[] _args)
+		{
+			var names = s_mode_names.Keys.Where(_n => _args.Length > 0 && _n.StartsWith(_args[0].ToLowerInvariant())).ToList();
+			if (names.Count != 1) throw new UsageException($"mode NAME [REGION] (NAME: {string.Join(", ", s_mode_names.Keys)})");
+			runMode(s_mode_names[names[0]], _args.Length > 1 ? parseRunRegion(_args[1]) : (Regions?)null);
+		}
+
+		/// <summary>
+		/// New Game, the map's custom polaroid's Alternate Modes, the mode and region picked from the menu's lists (it
+		/// lists only unlocked modes) and Play; on to the mode's first scene.
+		/// </summary>
+		public static void runMode(AlternateModeTypes _type, Regions? _region = null)
+		{
+			openMainMenu();
+			clickNewGame();
+			if (scene != GameHandler.main_menu_scene) throw new UsageException("New Game plays the intro and the Clock tutorial first: the map and its modes come after");
+			var custom = Board.read<MapCustomPolaroid>(Scenes.find<MapManager>(), "custom_polaroid");
+			if (!custom.discovered)
+				throw new UsageException("The map shows no alternative modes yet (its custom polaroid is undiscovered until the Clock reaches tier 2)");
+			custom.onAlternateModes();
+			Scenes.settle();
+			var menu = Scenes.find<MainMenu.AlternativeModesMenu>();
+			var modes = Board.read<List<AlternateModeData>>(menu, "modes_data");
+			int mode = modes.FindIndex(_m => _m.mode_type == _type);
+			if (mode < 0) throw new UsageException($"The alternative modes menu doesn't offer {_type} (it offers: {string.Join(", ", modes.Select(_m => _m.name))})");
+			menu.onModeSelection(mode);
+			var regions = Board.read<List<Regions>>(menu, "available_regions");
+			int region = _region.HasValue ? regions.IndexOf(_region.Value) : 0;
+			if (region < 0) throw new UsageException($"{modes[mode].name} is played in {string.Join(", ", regions)}");
+			Board.read<TMP_Dropdown>(menu, "regions_dropdown").value = region;
+			menu.onRegionSelection(region);
+			Console.WriteLine($"{modes[mode].name} ({regions[region]}): {Board.read<TMP_Text>(menu, "mode_description").text} {Board.read<TMP_Text>(menu, "extra_description").text}".TrimEnd());
+			try { menu.onPlay(); }
+			// the menu lists every region of the mode; Play in one not open yet fails in the menu and starts nothing
+			catch (KeyNotFoundException) { throw new UsageException($"{regions[region]} is not open yet: the menu's Play starts nothing"); }
+			Scenes.settle();
+			showScene();
 		}
 
 		#endregion
 
 		#region [Lineup]
 
-		/// <summary>The lineup as LineupController.Start makes it: the mastermind and the other suspects, by index.</summary>
-		public class LineupRound
+		/// <summary>The lineup at the end of a Syndicate run: SEED seeds the game's random before the scene makes its suspects.</summary>
+		public static bool? runLineup(int _seed, int _blame)
 		{
-			public List<LineupSuspectInfo> suspects = new List<LineupSuspectInfo>();
-			public int correct_mastermind;
+			UnityEngine.Random.InitState(_seed);
+			continueRun();
+			// nothing saves at the lineup: the run stands saved at its last case, won, whose end menu goes on to it
+			if (scene == GameHandler.game_scene && Board.snapshot != null && Board.snapshot.case_over) showScene();
+			expectScene(GameHandler.lineup_scene, "run lineup");
+			printLineup();
+			return _blame == 0 ? (bool?)null : blame(_blame);
 		}
 
-		/// <summary>LineupController.Start without its visuals (its settings: 8 suspects, 2 all wrong, 2 partially true).</summary>
-		public static LineupRound createLineup(System.Random _random, List<LineupClue> _clues, int _number_suspects = 8, int _all_wrong_suspects = 2, int _partially_true_suspects = 2)
-		{
-			var round = new LineupRound();
-			var mastermind_info = new LineupSuspectInfo(_random, _clues, LineupSuspectInfo.ClueConformType.CONFORM_ALL);
-			round.correct_mastermind = _random.Next(0, _number_suspects);
-			List<int> completely_wrong = StaticHelper.addUntil(new List<int>(), 0, _number_suspects, false).remove(round.correct_mastermind)
-				.getRandomElementsFromList(_random, Mathf.Min(_all_wrong_suspects, _number_suspects - 1));
-			List<int> partially_wrong = StaticHelper.addUntil(new List<int>(), 0, _number_suspects, false)
-				.removeAll(_i => _i == round.correct_mastermind || completely_wrong.Contains(_i))
-				.getRandomElementsFromList(_random, Mathf.Min(_partially_true_suspects, _number_suspects - 1 - _all_wrong_suspects));
-			for (int i = 0; i < _number_suspects; i++)
-			{
-				if (i == round.correct_mastermind) { round.suspects.Add(mastermind_info); continue; }
-				var conform_type = completely_wrong.Contains(i) ? LineupSuspectInfo.ClueConformType.CONFORM_NONE : (partially_wrong.Contains(i) ? LineupSuspectInfo.ClueConformType.RANDOM_NOT_ALL : LineupSuspectInfo.ClueConformType.CONFORM_SOME);
-				round.suspects.Add(new LineupSuspectInfo(_random, _clues, conform_type));
-			}
-			return round;
-		}
-
-		static void printLineup(LineupRound _round, List<LineupClue> _clues)
-		{
-			Console.WriteLine("MASTERMIND CLUES:");
-			for (int c = 0; c < _clues.Count; c++) Console.WriteLine($"  {(char)('A' + c)}. {_clues[c].clue_text}");
-			Console.WriteLine("Suspects (clue marks: + conforms, - does not):");
-			for (int i = 0; i < _round.suspects.Count; i++)
-			{
-				var s = _round.suspects[i];
-				string marks = string.Join(" ", _clues.Select((_c, _n) => $"{(char)('A' + _n)}{(_c.conforms(s) ? "+" : "-")}"));
-				Console.WriteLine($"  {i + 1}. {SuspectClueHelper.createName(s)}, {(s.male ? "male" : "female")}, {s.age}, {SuspectClueHelper.getHeightString(s.height_index)}, "
-					+ $"{(s.has_hair ? "hair" : "hat")}{(s.has_glasses ? ", glasses" : "")}{(s.has_facial_hair ? ", facial hair" : "")}{(s.has_earing ? ", earring" : "")}   [{marks}]");
-			}
-		}
-
-		/// <summary>LineupController.onBlame: the right suspect wins the run, another loses it.</summary>
-		public static bool blame(LineupRound _round, int _suspect)
-		{
-			if (_suspect < 1 || _suspect > _round.suspects.Count) throw new UsageException($"Blame a suspect from 1 to {_round.suspects.Count}");
-			var run_stats = GameHandler.State.run_stats;
-			bool right = _suspect - 1 == _round.correct_mastermind, first_success = false;
-			Console.WriteLine($"\n> blame {_suspect}: the mastermind was suspect {_round.correct_mastermind + 1}");
-			if (right)
-			{
-				first_success = GameHandler.MetaData.getProgressionUnserialized()
-					.getOrCreate(Regions.SYNDICATE, () => new Save.RegionProgressionSaveData(1, 0)).runs_succeeded < 1;
-				GameHandler.instance.finishRunSuccess();
-			}
-			else GameHandler.instance.runLost();
-			printRunEnd(run_stats);
-			goTo(first_success ? GameHandler.credits_scene : GameHandler.summary_scene, false);
-			Console.WriteLine($"\n[{GameHandler.instance.current_scene}]");
-			return right;
-		}
-
-		[Job("lineup", "SEED [BLAME]   a Syndicate lineup from three new clues; the suspects with their clue marks; blame one (1-8)")]
+		[Job("lineup", "SEED [BLAME]   the lineup scene of a Syndicate run with three clues, SEED seeding the game's random: its suspects, then blame one (1-8)")]
 		static void lineup(string[] _args)
 		{
 			if (_args.Length < 1 || !int.TryParse(_args[0], out int seed)) throw new UsageException("lineup SEED [BLAME]");
-			Boot.start();
-			var rng = new System.Random(seed);
-			GameHandler.instance.startNewGame(Regions.SYNDICATE);
-			// the clues as GameState.endCurrentLeadWithClue makes them, one per Syndicate lead
-			for (int i = 0; i < 3; i++) GameHandler.State.lineup_clues.Add(LineupClue.createClue(GameHandler.State.lineup_clues, rng));
-			var round = createLineup(rng, GameHandler.State.lineup_clues);
-			printLineup(round, GameHandler.State.lineup_clues);
-			if (_args.Length > 1) blame(round, int.Parse(_args[1]));
+			int blamed = _args.Length > 1 ? (int.TryParse(_args[1], out int b) ? b : throw new UsageException("lineup SEED [BLAME]")) : 0;
+			openLineup(seed);
+			printLineup();
+			if (blamed != 0) blame(blamed);
 		}
 
-		/// <summary>The lineup at the end of a Syndicate run: the run's three clues; the suspects drawn from SEED.</summary>
-		public static bool? runLineup(int _seed, int _blame)
+		/// <summary>A Syndicate run's state with its three clues (as its three leads end with them), and the game moved to the lineup scene.</summary>
+		public static LineupController openLineup(int _seed)
 		{
-			expectScene(continueRun(), GameHandler.lineup_scene, "run lineup");
-			var round = createLineup(new System.Random(_seed), GameHandler.State.lineup_clues);
-			printLineup(round, GameHandler.State.lineup_clues);
-			return _blame == 0 ? (bool?)null : blame(round, _blame);
+			Boot.start();
+			UnityEngine.Random.InitState(_seed);
+			GameHandler.instance.startNewGame(Regions.SYNDICATE);
+			var rng = GaldeRex.Extensions.Random.RandomExtensions.freshRandom();
+			for (int i = 0; i < 3; i++) GameHandler.State.lineup_clues.Add(LineupClue.createClue(GameHandler.State.lineup_clues, rng));
+			moveToScene(GameHandler.lineup_scene);
+			return Scenes.find<LineupController>();
+		}
+
+		/// <summary>The lineup as its scene shows it: the clipboard's clues, each suspect's box and what is drawn of them.</summary>
+		static void printLineup()
+		{
+			var controller = Scenes.find<LineupController>();
+			Console.WriteLine(Board.read<TMP_Text>(controller, "clipboard_text").text);
+			Console.WriteLine("Suspects:");
+			int n = 0;
+			foreach (var suspect in Board.read<List<LineupSuspect>>(controller, "suspects"))
+			{
+				var box = Board.read<LineupSuspectInfobox>(suspect, "current_info_box");
+				var drawn = Board.read<List<LineupSuspect.SuspectElements>>(suspect, "selected_elements").Select(_e => _e.ToString().Replace("FEMALE_", "").Replace("MALE_", "").ToLowerInvariant());
+				Console.WriteLine($"  {++n}. {Board.read<TMP_Text>(box, "suspect_number_text").text} {Board.read<TMP_Text>(box, "name_text").text}, {Board.read<TMP_Text>(box, "attribute_text").text.Replace("\n", ", ")}: {string.Join(" ", drawn)}");
+			}
+		}
+
+		/// <summary>The lineup's right arrow clicked up to the suspect, then Convict: the scene decides who wins and where the game goes.</summary>
+		public static bool blame(int _suspect)
+		{
+			var controller = Scenes.find<LineupController>();
+			int count = Board.read<List<LineupSuspect>>(controller, "suspects").Count;
+			if (_suspect < 1 || _suspect > count) throw new UsageException($"Blame a suspect from 1 to {count}");
+			Scenes.settle(10f);
+			for (int i = 1; i < _suspect; i++) { controller.nextSuspect(true); Scenes.settle(); }
+			var run_stats = GameHandler.State.run_stats;
+			Console.WriteLine($"\n> blame {_suspect}");
+			controller.onBlame();
+			Scenes.settle();
+			Console.WriteLine(run_stats.run_won ? "The run is won." : "The run is lost.");
+			showScene();
+			return run_stats.run_won;
 		}
 
 		#endregion
@@ -374,13 +389,8 @@ namespace Start
 				+ $"{length}, board {size.x}x{size.y}, difficulty {_lead.lead_difficulty.min:0.00}-{_lead.lead_difficulty.max:0.00}{chips}, clues: {clues}";
 		}
 
-		static void altMode<T>(Action<T> _call) where T : class
-		{
-			if (GameHandler.State.alternate_mode.is_some && GameHandler.State.alternate_mode.value is T mode) _call(mode);
-		}
-
 		/// <summary>What an alternate mode holds: Countdown's hours left (its saved data), Bankrupt Hero's chips.</summary>
-		static void printMode(CaseSnapshot _snap = null)
+		static void printMode()
 		{
 			if (!GameHandler.State.alternate_mode.is_some) return;
 			var mode = GameHandler.State.alternate_mode.value;
@@ -389,14 +399,28 @@ namespace Start
 				var parts = countdown.toSave().Split(',');
 				Console.WriteLine($"Countdown: {parts[0]} hours left (case began at {parts[1]}), {parts[2]} evil arrested");
 			}
+			// the chips of the case in play, as its board shows them (the lead has them back at the case's end), else the lead's
+			else if (scene == GameHandler.game_scene && Board.current_case is CasinoCase in_case)
+				Console.WriteLine($"{mode.name}: {in_case.chips} chips");
 			else if (GameHandler.State.current_lead.is_some && GameHandler.State.current_lead.value is CasinoLead casino)
 				Console.WriteLine($"{mode.name}: {casino.chips} chips");
 		}
 
-		/// <summary>What the summary scene shows of the run, and the meta progression the run's end recorded.</summary>
+		/// <summary>What the summary scene shows: its title, the unlock it announces, the run's stats; and the meta progression.</summary>
+		static void printSummary()
+		{
+			var summary = Scenes.find<Summary.SummarySceneManager>();
+			Console.WriteLine(Board.read<TMP_Text>(Board.read<RunStatsViewer>(summary, "run_stats"), "title_text").text);
+			var notification = Board.read<Summary.UnlockNotification>(summary, "unlock_notification");
+			if (notification.is_open || notification.current_state == GaldeRex.Menus.MenuState.OPENING)
+				Console.WriteLine($"{Board.read<TMP_Text>(notification, "notification_text").text} {Board.read<TMP_Text>(notification, "extra_text").text}".Trim());
+			if (GameHandler.StatsData.previous_run.is_some) printRunEnd(GameHandler.StatsData.previous_run.value);
+		}
+
+		/// <summary>The run's stats as the run's end recorded them, and the meta progression.</summary>
 		static void printRunEnd(GameStats.RunStats _stats)
 		{
-			Console.WriteLine($"\nRUN {(_stats.run_won ? "WON" : "LOST")} ({_stats.run_region}): {_stats.cases_solved_all} of {_stats.cases_attempted_all} cases solved, {_stats.cases_flawless_all} flawless");
+			Console.WriteLine($"RUN {(_stats.run_won ? "WON" : "LOST")} ({_stats.run_region}): {_stats.cases_solved_all} of {_stats.cases_attempted_all} cases solved, {_stats.cases_flawless_all} flawless");
 			foreach (var lead in _stats.lead_stats)
 				Console.WriteLine($"  {lead.case_type} lead: {lead.cases_solved}/{lead.cases_attempted} solved, {(lead.lead_completed ? "completed" : "not completed")}");
 			Console.WriteLine($"Recorded runs: {GameHandler.StatsData.run_stats.Count}{(GameHandler.instance.previous_run_tier_up ? ", TIER UP" : "")}");

@@ -21,6 +21,15 @@ namespace Start
 		{
 			[GameHandler.game_scene] = new[] { typeof(CaseHandler) },
 			[GameHandler.transition_scene] = new[] { typeof(TransitionScene.TransitionSceneHandler) },
+			// the map's own menu stands first: the map's polaroids refer to it, not to the main menu
+			[GameHandler.main_menu_scene] = new[] { typeof(MenuBase), typeof(MainMenu.MainMenu), typeof(MainMenu.AlternativeModesMenu), typeof(MapManager) },
+			[GameHandler.intro_cutscene] = new[] { typeof(IntroCutsceneManager) },
+			[GameHandler.lead_selection_scene] = new[] { typeof(LeadSelection.LeadSelectionManager) },
+			[GameHandler.events_scene] = new[] { typeof(LeadEventManager) },
+			[GameHandler.lead_stasis_scene] = new[] { typeof(LeadStasisManager) },
+			[GameHandler.summary_scene] = new[] { typeof(Summary.SummarySceneManager) },
+			[GameHandler.lineup_scene] = new[] { typeof(Lineup.LineupController) },
+			[GameHandler.credits_scene] = new[] { typeof(Credits.CreditsManager) },
 		};
 
 		/// <summary>How deep an object's own parts are made; past that they stay empty.</summary>
@@ -117,11 +126,13 @@ namespace Start
 				{
 					var header = f.GetCustomAttribute<HeaderAttribute>();
 					if (header != null) prefab_header = header.header.Contains("Prefab");
-					// a list of parts that Data/ gives as so many blanks ([null, null]): each a blank child
-					if (f.GetValue(_component) is IList parts && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+					// a list of parts that Data/ gives as so many blanks ([null, null]) or objects of their fields, or the parts
+					// that a dictionary holds ({"keys": [..], "values": [null, ..]}): each a child
+					foreach (var parts in partLists(f.GetValue(_component)))
 						for (int i = 0; i < parts.Count; i++)
-							if (parts[i] == null) parts[i] = part(f.FieldType.GetGenericArguments()[0], _component, _making, _depth);
-					if (f.GetValue(_component) as UnityEngine.Object != null) continue;
+							if (parts[i] == null && (parts[i] = part(parts.GetType().GetGenericArguments()[0], _component, _making, _depth)) != null)
+								Boot.data.applyToPart(_component, f.Name, i, (Component)parts[i]);
+					if (f.GetValue(_component) as UnityEngine.Object != null || Boot.data.names(_component, f.Name)) continue;
 					if (placeholder(f.FieldType) is UnityEngine.Object art)
 						f.SetValue(_component, art);
 					else if (f.FieldType == typeof(GameObject))
@@ -143,6 +154,12 @@ namespace Start
 				}
 			}
 		}
+
+		/// <summary>A field's lists of components: the field's own, or those of the serialized value it holds (a dictionary's values).</summary>
+		static IEnumerable<IList> partLists(object _value) =>
+			(_value is IList || _value == null || _value is UnityEngine.Object || _value is string || !_value.GetType().IsClass ? new[] { _value }
+				: _value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(_f => _f.GetValue(_value)))
+			.OfType<IList>().Where(_l => _l.GetType().IsGenericType && typeof(Component).IsAssignableFrom(_l.GetType().GetGenericArguments()[0]));
 
 		static Component part(Type _kind, Component _owner, Making _making, int _depth) =>
 			_depth < MAX_DEPTH ? made(_making.place(_kind, _owner.transform), _making, _depth) : null;

@@ -67,16 +67,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aSolvedTutorialCaseIsSavedAndContinuedAtTheNextLevelInANewProcess()
+		public void aFirstGamesTutorialCaseSolvedIsSavedAndContinuedAtTheNextLevelInANewProcess()
 		{
-			Boot.start();
-			Jobs.startTutorialRun(CaseType.CLOCK, 2);
-			// the Mobster at #2 shows a Priest: arrested, the case is solved and the game goes on to level 3
-			Assert.True(Board.play(new List<string> { "arrest", "2" }).case_solved);
+			using var profile = new Profile(1, false);
+			// New Game plays the intro, then the Clock tutorial: the Scoundrel at #2 arrested solves its first case
+			Jobs.newGameJob(new[] { "arrest", "2" });
+			Assert.Equal((CaseType.CLOCK, 2), GameHandler.State.tutorial_case.value);
 			string output = newProcess("continue");
-			Assert.Contains("continueGame: True, scene GameScene", output);
-			Assert.Contains("tutorial (CLOCK, 3)", output);
-			Jobs.moveToScene(GameHandler.main_menu_scene);
+			Assert.Contains("Continue button: shown", output);
+			Assert.Contains("Scene GameScene", output);
+			Assert.Contains("tutorial (CLOCK, 2)", output);
 		}
 
 		[Fact]
@@ -123,7 +123,7 @@ namespace Game.Tests
 		[Fact]
 		public void aLostRunAddsItsStatsAndARunAttempt()
 		{
-			Boot.start();
+			using var profile = new Profile();
 			int runs = GameHandler.StatsData.run_stats.Count, attempted = GameHandler.MetaData.region_progression[Regions.OFFICE].runs_attempted;
 			var moves = new List<string> { "clock" };
 			for (int a = 1; a < 25; a++) moves.AddRange(new[] { "arrest", a.ToString() });

@@ -5,104 +5,205 @@ using AlternateModes;
 using GaldeRex.Generic;
 using Leads;
 using Lineup;
+using Save;
 using Start;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>
+	/// A profile as the game's saves hold it (meta and stats), in place of the one found for the time of a test; the
+	/// one found comes back after, with the scene it stood at and no run saved.
+	/// </summary>
+	sealed class Profile : IDisposable
+	{
+		readonly GameMetaData m_meta;
+		readonly GameStatsData m_stats;
+		readonly string m_scene;
+
+		/// <param name="_office_tier">The Clock's tier (a won Clock run gives tier 2, two give 3).</param>
+		/// <param name="_played">Whether the intro and the Clock tutorial have been played (a first game plays them).</param>
+		public Profile(int _office_tier = 1, bool _played = true)
+		{
+			Boot.start();
+			m_meta = SaveHandler.instance.meta_data;
+			m_stats = SaveHandler.instance.stats_data;
+			m_scene = GameHandler.instance.current_scene;
+			SaveHandler.instance.deleteSave();
+			SaveHandler.instance.meta_data = new GameMetaData(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(_office_tier, 0) } })
+				{ intro_cutscene_played = _played, custom_mode_unlocked = _office_tier >= GameMetaData.custom_mode_unlock_tier };
+			SaveHandler.instance.stats_data = new GameStatsData();
+			if (_played) GameHandler.StatsData.finishTutorial(Tutorial.Tutorials.OFFICE_MAIN);
+			save();
+		}
+
+		static void save()
+		{
+			SaveHandler.instance.saveMetaData();
+			SaveHandler.instance.saveGameStats();
+		}
+
+		public void Dispose()
+		{
+			SaveHandler.instance.deleteSave();
+			SaveHandler.instance.meta_data = m_meta;
+			SaveHandler.instance.stats_data = m_stats;
+			save();
+			if (GameHandler.instance.current_scene != m_scene) Jobs.moveToScene(m_scene);
+		}
+	}
+
 	public class RunTests
 	{
-		static Lineup.LineupClue[] threeClues(System.Random _rng)
-		{
-			var clues = new List<LineupClue>();
-			for (int i = 0; i < 3; i++) clues.Add(LineupClue.createClue(clues, _rng));
-			return clues.ToArray();
-		}
-
-		/// <summary>The Clock manager offering its events from a weighted list of ours, one at a time, as getEventChoices does.</summary>
-		class WeightedOfficeManager : OfficeLeadProgressionManager
-		{
-			readonly List<(LeadEventBuilderData, int)> m_weights;
-			public WeightedOfficeManager(List<(LeadEventBuilderData, int)> _weights) : base(GameHandler.instance.regions_data, 1) { m_weights = _weights; }
-			protected override List<LeadEvent> tryGetWantedChoices(Lead _lead, System.Random _rng) => getEventChoicesFromWeightedList(m_weights.ToList(), _lead, _rng, true, 1);
-		}
-
 		static OfficeLead officeLead(List<Clue> _clues) =>
 			new OfficeLead(new List<Roles>(), new Vector2Int(3, 3), new MinMaxFloat(0.2f, 0.7f), 7, new RoleSetInfoStruct("set", "", new List<Roles>(), default), _clues);
 
+		static List<LeadSelection.LeadSelection> choices =>
+			Board.read<List<LeadSelection.LeadSelection>>(Scenes.find<LeadSelection.LeadSelectionManager>(), "choices");
+
+		static List<string> arrestEvils(CaseSnapshot _snap) =>
+			_snap.address_occupents.Where(_r => _r.Value.getTrueAlignment() == Alignments.EVIL).SelectMany(_r => new[] { "arrest", _r.Key.ToString() }).ToList();
+
+		#region [Jobs]
+
 		[Fact]
-		public void runNewOffersThreeLeadsOfTheRegion()
+		public void runNewStartsTheClockFromTheMapAndItsLeadSelectionOffersThreeLeads()
 		{
-			var leads = Jobs.runNew(Regions.OFFICE);
+			using var profile = new Profile();
+			Jobs.runNew(Regions.OFFICE);
+			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
+			var leads = choices.Select(_c => _c.getLead()).ToList();
 			Assert.Equal(3, leads.Count);
 			Assert.All(leads, _l => Assert.Equal(CaseType.CLOCK, _l.case_type));
 			Assert.All(leads, _l => Assert.InRange(_l.max_case, 6, 7)); // tier 1 lead length
+			// the scene saved its leads: the main menu's Continue comes back to them
+			Assert.Equal(GameHandler.lead_selection_scene, Jobs.continueRun());
+			Assert.Equal(leads.Select(_l => _l.prime_suspect_set.set_name), choices.Select(_c => _c.getLead().prime_suspect_set.set_name));
+		}
+
+		[Fact]
+		public void aFirstNewGamePlaysTheIntroThenTheClockTutorialAndNoOtherRegion()
+		{
+			using var profile = new Profile(1, false);
+			Assert.Throws<UsageException>(() => Jobs.runNew(Regions.CASINO));
+			Jobs.runNew(Regions.OFFICE);
+			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
+			Assert.Equal((CaseType.CLOCK, 1), GameHandler.State.tutorial_case.value);
+			Assert.True(GameHandler.MetaData.intro_cutscene_played);
+		}
+
+		[Fact]
+		public void aPickedLeadsCaseSolvedOffersEventsAndThePickedOneGoesOnToTheNextCase()
+		{
+			using var profile = new Profile();
+			UnityEngine.Random.InitState(7);
+			Jobs.runNew(Regions.OFFICE);
+			Jobs.runPickLead(1);
+			var snap = Board.snapshot;
+			Assert.False(snap.case_over);
+			Assert.True(Jobs.runPlay(arrestEvils(snap)).case_solved);
+			Assert.Equal(GameHandler.events_scene, GameHandler.instance.current_scene);
+			var offered = Board.read<LeadEvent>(Board.read<List<LeadEventFacade>>(Scenes.find<LeadEventManager>(), "event_facades")[0], "lead_event");
+			int stamps = GameHandler.State.current_lead.value.stamps.Count + offered.getStamps(GameHandler.State.current_lead.value).Count;
+			Jobs.runEvent(1);
+			// its stamps are on the lead, the stasis scene went on, and the game scene holds the lead's second case
+			var lead = GameHandler.State.current_lead.value;
+			Assert.Equal(stamps, lead.stamps.Count);
+			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
+			Assert.Equal(1, lead.current_case);
+			Assert.Empty(GameHandler.State.available_event_choices);
+		}
+
+		[Fact]
+		public void noAlternativeModeOnANewProfile()
+		{
+			using var profile = new Profile();
+			var refused = Assert.Throws<UsageException>(() => Jobs.runMode(AlternateModeTypes.COUNTDOWN));
+			Assert.Contains("undiscovered", refused.Message);
+		}
+
+		[Fact]
+		public void withTheClockAtTier2EachModeOfTheClockBeginsAndTheOthersAreRefused()
+		{
+			using var profile = new Profile(2);
+			foreach (var type in Enum.GetValues<AlternateModeTypes>())
+			{
+				// Bankrupt Hero is the Casino's, Hide and Seek the Docks'
+				if (type == AlternateModeTypes.BANKRUPT_HERO || type == AlternateModeTypes.HIDE_AND_SEEK)
+				{
+					Assert.Throws<UsageException>(() => Jobs.runMode(type));
+					continue;
+				}
+				Jobs.runMode(type, Regions.OFFICE);
+				Assert.Equal(type, GameHandler.State.alternate_mode.value.mode_type);
+				Assert.Contains(GameHandler.instance.current_scene, new[] { GameHandler.game_scene, GameHandler.events_scene });
+			}
+		}
+
+		[Fact]
+		public void theCasinoOpensOnTheMapOnceTheClockReachesTier3()
+		{
+			using var profile = new Profile(2);
+			Assert.Throws<UsageException>(() => Jobs.runNew(Regions.CASINO));
+			// a second won Clock run: the meta data's own unlock opens the Casino
+			GameHandler.MetaData.onRunEnd(new GameStats.RunStats(Regions.OFFICE) { run_won = true });
+			GameHandler.StatsData.finishTutorial(Tutorial.Tutorials.CASINO_MAIN);
+			Jobs.runNew(Regions.CASINO);
 			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
+			Assert.All(choices, _c => Assert.Equal(CaseType.CASINO, _c.getLead().case_type));
 		}
 
 		[Fact]
-		public void aLockedRegionCannotStart()
+		public void theLineupSceneMakesEightSuspectsAndBlamingTheMastermindWinsTheRun()
 		{
-			Boot.start();
-			if (GameHandler.MetaData.region_progression.ContainsKey(Regions.DOCKS)) return;
-			Assert.Throws<UsageException>(() => Jobs.runNew(Regions.DOCKS));
-		}
-
-		[Fact]
-		public void countdownStartsWithItsHoursAndNoProgression()
-		{
-			Boot.start();
-			var countdown = (CountdownAMD)AlternateModeData.createData(AlternateModeTypes.COUNTDOWN);
-			Assert.StartsWith("240,240,0", countdown.toSave());
-			Assert.Equal(new List<Regions> { Regions.OFFICE }, countdown.getAvailableRegions());
-		}
-
-		[Fact]
-		public void bankruptHeroVetoesChipGainsAndStartsWithThirtyChips()
-		{
-			Boot.start();
-			var mode = (BankruptHeroALMD)AlternateModeData.createData(AlternateModeTypes.BANKRUPT_HERO);
-			var progression = new Save.RegionProgressionSaveData(1, 0);
-			var manager = mode.createLeadProgressionManager(Regions.CASINO, GameHandler.instance.regions_data, progression, new System.Random(1));
-			Assert.True(manager.custom_settings.is_some);
-			Assert.Contains(LeadEventType.CHIPS_GAIN, manager.custom_settings.value.vetoed);
-			var lead = (CasinoLead)mode.createLead(manager, GameHandler.instance.regions_data, progression, new System.Random(1));
-			Assert.Equal(30, lead.chips);
-		}
-
-		[Fact]
-		public void lineupBlamingTheMastermindWinsTheRun()
-		{
-			Boot.start();
-			GameHandler.instance.startNewGame(Regions.SYNDICATE);
-			var rng = new System.Random(3);
-			GameHandler.State.lineup_clues.AddRange(threeClues(rng));
-			var round = Jobs.createLineup(rng, GameHandler.State.lineup_clues);
-			Assert.Equal(8, round.suspects.Count);
+			using var profile = new Profile();
+			var lineup = Jobs.openLineup(3);
+			Assert.Equal(8, Board.read<List<LineupSuspect>>(lineup, "suspects").Count);
 			var stats = GameHandler.State.run_stats;
-			Assert.True(Jobs.blame(round, round.correct_mastermind + 1));
+			Assert.True(Jobs.blame(Board.read<int>(lineup, "correct_mastermind") + 1));
 			Assert.True(stats.run_won);
 		}
 
 		[Fact]
-		public void lineupBlamingAnotherLosesTheRun()
+		public void blamingAnotherSuspectLosesTheRun()
 		{
-			Boot.start();
-			GameHandler.instance.startNewGame(Regions.SYNDICATE);
-			var rng = new System.Random(4);
-			GameHandler.State.lineup_clues.AddRange(threeClues(rng));
-			var round = Jobs.createLineup(rng, GameHandler.State.lineup_clues);
+			using var profile = new Profile();
+			var lineup = Jobs.openLineup(4);
 			var stats = GameHandler.State.run_stats;
-			Assert.False(Jobs.blame(round, (round.correct_mastermind + 1) % 8 + 1));
+			Assert.False(Jobs.blame((Board.read<int>(lineup, "correct_mastermind") + 1) % 8 + 1));
 			Assert.False(stats.run_won);
+			Assert.Equal(GameHandler.summary_scene, GameHandler.instance.current_scene);
 		}
+
+		[Fact]
+		public void aSyndicateRunsThirdLeadWonGoesOnToTheLineupOfItsThreeClues()
+		{
+			using var profile = new Profile();
+			var lead = Jobs.leadChoices(Regions.OFFICE, 5)[0].getLead();
+			lead.setLeadLength(1);
+			// a Syndicate run at its third lead, two clues found, as its save holds it
+			GameHandler.instance.startNewGame(Regions.SYNDICATE);
+			var rng = new System.Random(5);
+			for (int i = 0; i < 2; i++) GameHandler.State.lineup_clues.Add(LineupClue.createClue(GameHandler.State.lineup_clues, rng));
+			GameHandler.State.startLead(lead);
+			Jobs.moveToScene(GameHandler.game_scene);
+			Assert.True(Board.play(arrestEvils(Board.snapshot), false).case_solved);
+			Assert.Null(Jobs.runLineup(11, 0));
+			Assert.Equal(GameHandler.lineup_scene, GameHandler.instance.current_scene);
+			Assert.Equal(3, GameHandler.State.lineup_clues.Count);
+		}
+
+		#endregion
+
+		#region [Rules]
 
 		[Fact]
 		public void theMastermindConformsToEveryClueAndAPartlyRightSuspectNot()
 		{
 			var rng = new System.Random(1);
-			var clues = threeClues(rng).ToList();
+			var clues = new List<LineupClue>();
+			for (int i = 0; i < 3; i++) clues.Add(LineupClue.createClue(clues, rng));
 			var mastermind = new LineupSuspectInfo(rng, clues, LineupSuspectInfo.ClueConformType.CONFORM_ALL);
 			Assert.All(clues, _c => Assert.True(_c.conforms(mastermind)));
 			var some = new LineupSuspectInfo(rng, clues, LineupSuspectInfo.ClueConformType.CONFORM_SOME);
@@ -135,12 +236,19 @@ namespace Game.Tests
 		public void aVetoedEventIsNeverOffered()
 		{
 			Boot.start();
-			var leads = Jobs.runNew(Regions.OFFICE);
 			var manager = LeadHelper.getLeadProgressionManager(Regions.OFFICE, GameHandler.instance.regions_data);
 			manager.addEventVetoe(LeadEventType.PLUS_ONE_CASE, LeadEventType.INVERT_RANDOM_ROLE_CLUE);
-			var lead = leads[0];
+			var lead = manager.createRegionLeads(new System.Random(1), false, 1)[0];
 			for (int i = 0; i < 20; i++)
 				Assert.DoesNotContain(manager.getEventChoices(lead, new System.Random(i)), _e => _e.event_type == LeadEventType.PLUS_ONE_CASE || _e.event_type == LeadEventType.INVERT_RANDOM_ROLE_CLUE);
+		}
+
+		/// <summary>The Clock manager offering its events from a weighted list of ours, one at a time, as getEventChoices does.</summary>
+		class WeightedOfficeManager : OfficeLeadProgressionManager
+		{
+			readonly List<(LeadEventBuilderData, int)> m_weights;
+			public WeightedOfficeManager(List<(LeadEventBuilderData, int)> _weights) : base(GameHandler.instance.regions_data, 1) { m_weights = _weights; }
+			protected override List<LeadEvent> tryGetWantedChoices(Lead _lead, System.Random _rng) => getEventChoicesFromWeightedList(m_weights.ToList(), _lead, _rng, true, 1);
 		}
 
 		[Fact]
@@ -160,27 +268,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aPickedLeadsFirstCaseIsPlayedToSolvedThenItsEventsAreOffered()
+		public void bankruptHeroVetoesChipGainsAndStartsWithThirtyChips()
 		{
-			UnityEngine.Random.InitState(7);
-			Jobs.runNew(Regions.OFFICE);
-			var snap = Jobs.runPickLead(1);
-			Assert.False(snap.case_over);
-			var evils = snap.address_occupents.Where(_r => _r.Value.getTrueAlignment() == Alignments.EVIL).Select(_r => _r.Key);
-			snap = Jobs.runPlay(evils.SelectMany(_a => new[] { "arrest", _a.ToString() }).ToList());
-			Assert.True(snap.case_solved);
-			Assert.Equal(GameHandler.events_scene, GameHandler.instance.current_scene);
-			Assert.NotEmpty(GameHandler.State.available_event_choices);
+			Boot.start();
+			var mode = (BankruptHeroALMD)AlternateModeData.createData(AlternateModeTypes.BANKRUPT_HERO);
+			var progression = new RegionProgressionSaveData(1, 0);
+			var manager = mode.createLeadProgressionManager(Regions.CASINO, GameHandler.instance.regions_data, progression, new System.Random(1));
+			Assert.True(manager.custom_settings.is_some);
+			Assert.Contains(LeadEventType.CHIPS_GAIN, manager.custom_settings.value.vetoed);
+			var lead = (CasinoLead)mode.createLead(manager, GameHandler.instance.regions_data, progression, new System.Random(1));
+			Assert.Equal(30, lead.chips);
 		}
 
-		[Fact]
-		public void aCountdownModeRunBeginsWithItsFirstCase()
-		{
-			Jobs.runMode(AlternateModeTypes.COUNTDOWN);
-			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
-			Assert.IsType<CountdownAMD>(GameHandler.State.alternate_mode.value);
-			Assert.True(GameHandler.State.current_case.is_some);
-			Assert.Equal(0, GameHandler.State.current_lead.value.current_case);
-		}
+		#endregion
 	}
 }
