@@ -82,7 +82,7 @@ namespace Game.Tests
 				if (LogReports.instance != null) UnityEngine.Object.Destroy(LogReports.instance.gameObject);
 				new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 				Boot.start();
-				Jobs.startTutorialRun(CaseType.CLOCK, 1);
+				Jobs.startTutorial(CaseType.CLOCK, 1);
 
 				Assert.True(Jobs.submitBugReport("The clock rings twice"));
 				var form = receiver.forms.Last();
@@ -91,7 +91,7 @@ namespace Game.Tests
 				// the save string reads back in the board print
 				var (manager, _) = Jobs.createBoardPrint();
 				manager.fromString(form["entry.862375495"]);
-				Assert.Equal("CLOCK case in scene GameScene, began.", Jobs.textOf(manager, "overarching"));
+				Assert.Equal("CLOCK case, began.", Jobs.textOf(manager, "overarching"));
 			}
 			finally
 			{
