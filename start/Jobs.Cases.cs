@@ -68,7 +68,7 @@ namespace Start
 				items = _args[2].Substring(6).Split(',').Select(Enum.Parse<BackAlleysItemType>).ToList();
 				_used++;
 			}
-			return generateCase(parseRegion(_args[0]), float.Parse(_args[1], System.Globalization.CultureInfo.InvariantCulture), items);
+			return generateCase(parseCaseType(_args[0]), float.Parse(_args[1], System.Globalization.CultureInfo.InvariantCulture), items);
 		}
 		#endregion
 
@@ -92,7 +92,7 @@ namespace Start
 			int used = 2;
 			switch (_args[1])
 			{
-				case "tutorial": startTutorial(parseRegion(_args[2]), parseNumber(_args[3])); break;
+				case "tutorial": startTutorial(parseCaseType(_args[2]), parseNumber(_args[3])); break;
 				case "generate": playGenerated(generateFromArgs(_args.Skip(2).ToArray(), out used)); break;
 				default: throw new UsageException($"Unknown case kind {_args[1]} (tutorial, generate)");
 			}

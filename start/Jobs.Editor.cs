@@ -18,27 +18,6 @@ namespace Start
 	{
 		#region [Scene objects]
 
-		/// <summary>
-		/// A scene object as Unity makes it: its serialized references to other objects filled (with <paramref name="_in_scene"/>
-		/// or a blank child, as <see cref="Boot"/> does), then woken.
-		/// </summary>
-		static T createSceneObject<T>(params Component[] _in_scene) where T : Component
-		{
-			var go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			var component = go.AddComponent<T>();
-			var filled = new HashSet<Component>();
-			// the object's own parts have their references too: filled three levels deep
-			for (int depth = 0; depth < 3; depth++)
-				foreach (var part in go.GetComponentsInChildren<MonoBehaviour>(true).Where(filled.Add).ToList())
-				{
-					DataLoader.createSerializedDefaults(part);
-					Boot.fillReferences(part, _in_scene.ToList());
-				}
-			go.SetActive(true);
-			return component;
-		}
-
 		/// <summary>Unity's synchronisation context: what an awaited task hands back runs on the main thread, in the frames.</summary>
 		sealed class FrameContext : SynchronizationContext
 		{
@@ -189,7 +168,7 @@ namespace Start
 		{
 			if (_args.Length < 2) throw new UsageException("leveleditor REGION WxH ITEM... [play MOVE...]");
 			int play_at = Array.IndexOf(_args, "play");
-			var manager = openLevelEditor(parseRegion(_args[0]), parseSize(_args[1]));
+			var manager = openLevelEditor(parseCaseType(_args[0]), parseSize(_args[1]));
 			foreach (var item in _args.Skip(2).Take((play_at < 0 ? _args.Length : play_at) - 2)) placeInEditor(manager, item);
 
 			Console.WriteLine(manager.creating_case.pregameSnap().debugPrintExtra(manager.creating_case.quirk_markers));
@@ -259,7 +238,7 @@ namespace Start
 			if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 			Boot.start();
 			// a tutorial case in play, as the game scene starts it
-			if (_args.Length >= 3) startTutorial(parseRegion(_args[1]), int.Parse(_args[2]));
+			if (_args.Length >= 3) startTutorial(parseCaseType(_args[1]), int.Parse(_args[2]));
 			FormStandIn.FormReceiver receiver = null;
 			if (Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL") == null)
 			{

@@ -176,7 +176,7 @@ namespace Start
 		public static void newGameJob(string[] _args)
 		{
 			var args = _args.ToList();
-			var region = args.Count > 0 && !isMove(args[0]) ? parseRunRegion(args[0]) : Regions.OFFICE;
+			var region = args.Count > 0 && !isMove(args[0]) ? parseRegion(args[0]) : Regions.OFFICE;
 			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
 			startFirstLead(region);
 			Board.play(args);
@@ -262,7 +262,7 @@ namespace Start
 						break;
 					case "save": preset_name = next(); break;
 					default:
-						var region = StaticHelper.fromType(parseRegion(_args[i]));
+						var region = parseRegion(_args[i]);
 						var regions = Board.read<List<Regions>>(menu, "available_regions");
 						if (!regions.Contains(region)) throw new UsageException($"{region} is not unlocked in this profile (unlocked: {string.Join(", ", regions)})");
 						menu.onRegionChange(regions.IndexOf(region));
@@ -309,7 +309,7 @@ namespace Start
 		public static void statsJob(string[] _args)
 		{
 			var args = _args.ToList();
-			var region = args.Count > 0 && !isMove(args[0]) ? parseRunRegion(args[0]) : Regions.OFFICE;
+			var region = args.Count > 0 && !isMove(args[0]) ? parseRegion(args[0]) : Regions.OFFICE;
 			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
 			startFirstLead(region);
 			var snap = Board.play(args, false);

@@ -12,7 +12,7 @@ namespace Start
 		static void leads(string[] _args)
 		{
 			if (_args.Length < 1) throw new UsageException("leads REGION [SEED]");
-			var region = parseRunRegion(_args[0]);
+			var region = parseRegion(_args[0]);
 			int seed = _args.Length < 2 ? 1 : int.TryParse(_args[1], out int s) ? s : throw new UsageException("leads REGION [SEED]");
 			// the same seed makes the same three leads: each is picked in a scene of its own
 			for (int i = 0; i < 3; i++)

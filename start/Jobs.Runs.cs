@@ -18,15 +18,6 @@ namespace Start
 	{
 		#region [Main menu and map]
 
-		static Regions parseRunRegion(string _region) => _region.ToLowerInvariant() switch
-		{
-			"clock" => Regions.OFFICE,
-			"casino" => Regions.CASINO,
-			"docks" => Regions.DOCKS,
-			"syndicate" => Regions.SYNDICATE,
-			_ => throw new UsageException($"Unknown region {_region} (clock, casino, docks, syndicate)"),
-		};
-
 		static string scene => GameHandler.instance.current_scene;
 
 		/// <summary>The game opens at its main menu.</summary>
@@ -118,7 +109,7 @@ namespace Start
 			int number(int _i) => _args.Length > _i && int.TryParse(_args[_i], out int n) ? n : throw new UsageException($"run {_args[0]} needs a number");
 			switch (_args[0])
 			{
-				case "new": runNew(parseRunRegion(_args.Length > 1 ? _args[1] : "")); break;
+				case "new": runNew(parseRegion(_args.Length > 1 ? _args[1] : "")); break;
 				case "lead": runPickLead(number(1)); break;
 				case "play": runPlay(_args.Skip(1).ToList()); break;
 				case "event": runEvent(number(1)); break;
@@ -270,7 +261,7 @@ namespace Start
 		{
 			var names = s_mode_names.Keys.Where(_n => _args.Length > 0 && _n.StartsWith(_args[0].ToLowerInvariant())).ToList();
 			if (names.Count != 1) throw new UsageException($"mode NAME [REGION] (NAME: {string.Join(", ", s_mode_names.Keys)})");
-			runMode(s_mode_names[names[0]], _args.Length > 1 ? parseRunRegion(_args[1]) : (Regions?)null);
+			runMode(s_mode_names[names[0]], _args.Length > 1 ? parseRegion(_args[1]) : (Regions?)null);
 		}
 
 		/// <summary>

@@ -12,15 +12,6 @@ namespace Start
 	{
 		#region [Story]
 
-		static Regions parseStoryRegion(string _region) => _region.ToLowerInvariant() switch
-		{
-			"office" or "clock" => Regions.OFFICE,
-			"casino" => Regions.CASINO,
-			"docks" => Regions.DOCKS,
-			"backalleys" => Regions.BACK_ALLEYS,
-			_ => throw new UsageException($"Unknown region {_region} (office, casino, docks, backalleys)"),
-		};
-
 		/// <summary>The text box of the transition scene.</summary>
 		public static Visual.TextBox textBoxOf(TransitionScene.TransitionSceneHandler _handler) =>
 			(Visual.TextBox)typeof(TransitionScene.TransitionSceneHandler).GetField("text_box", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_handler);
@@ -60,7 +51,7 @@ namespace Start
 		static void story(string[] _args)
 		{
 			if (_args.Length < 1) throw new UsageException("story REGION");
-			playStory(parseStoryRegion(_args[0]));
+			playStory(parseRegion(_args[0]));
 			if (GameHandler.instance.current_scene == GameHandler.lead_selection_scene) return;
 			Console.WriteLine("The story did not reach the lead selection.");
 			Environment.ExitCode = 1;
