@@ -82,6 +82,8 @@ namespace Game.Tests
 				if (LogReports.instance != null) UnityEngine.Object.Destroy(LogReports.instance.gameObject);
 				new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 				Boot.start();
+				// no game save, as on a new profile: a tutorial replay saves nothing, so the report sends the case in play
+				Save.SaveHandler.instance.deleteSave();
 				Jobs.startTutorial(CaseType.CLOCK, 1);
 
 				Assert.True(Jobs.submitBugReport("The clock rings twice"));
