@@ -104,7 +104,7 @@ namespace Start
 		}
 
 		/// <summary>The names of the moves; what follows one up to the next is its data.</summary>
-		static bool isMove(string _word) => _word is "investigate" or "ability" or "special" or "arrest" or "location" or "boat" or "finish" or "item" or "swap";
+		internal static bool isMove(string _word) => _word is "investigate" or "ability" or "special" or "arrest" or "location" or "boat" or "finish" or "item" or "swap";
 
 		/// <summary>The character whose door or card shows the address.</summary>
 		static CharacterVisual character(int _address) =>

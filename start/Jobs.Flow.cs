@@ -176,14 +176,20 @@ namespace Start
 		public static void newGameJob(string[] _args)
 		{
 			var args = _args.ToList();
-			var region = args.Count > 0 && !isMove(args[0]) ? parseRegion(args[0]) : Regions.OFFICE;
-			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
+			var region = takeRegion(args);
 			startFirstLead(region);
 			Board.play(args);
 			printFiles();
 		}
 
-		static bool isMove(string _arg) => _arg is "investigate" or "arrest" or "ability";
+		/// <summary>The region that leads the arguments, taken from them (clock if they begin with a move).</summary>
+		static Regions takeRegion(List<string> _args)
+		{
+			if (_args.Count == 0 || Board.isMove(_args[0])) return Regions.OFFICE;
+			var region = parseRegion(_args[0]);
+			_args.RemoveAt(0);
+			return region;
+		}
 		static UnityEngine.SceneManagement.Scene SceneManagement() => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 
 		/// <summary>The map's start of a region; after the story, clicked through, the lead selection's first lead clicked: the game scene begins its case.</summary>
@@ -309,8 +315,7 @@ namespace Start
 		public static void statsJob(string[] _args)
 		{
 			var args = _args.ToList();
-			var region = args.Count > 0 && !isMove(args[0]) ? parseRegion(args[0]) : Regions.OFFICE;
-			if (args.Count > 0 && !isMove(args[0])) args.RemoveAt(0);
+			var region = takeRegion(args);
 			startFirstLead(region);
 			var snap = Board.play(args, false);
 			if (snap.case_over && !snap.case_solved)
