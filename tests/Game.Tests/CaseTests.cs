@@ -237,7 +237,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aDocksCaseLoadedFromItsSaveKeepsTheSailboatAndMechanicFuelDiscounts()
+		public void aDocksCaseLoadedFromItsSaveKeepsTheSailboatAndMechanicFuelDiscountsAndTheHelmsmansCost()
 		{
 			DocksCase loaded(DocksCase _case) => (DocksCase)Save.CaseSave.toCase(_case.toSave(), new Maybe<Leads.Lead>());
 			UnityEngine.Random.InitState(1);
@@ -253,6 +253,14 @@ namespace Game.Tests
 				new List<LocationData> { new Docks(rng, new Vector2Int(0, 0)) }, new Maybe<int>());
 			mechanic.begin();
 			Assert.Equal(2, loaded(mechanic).boat.fuelCostToPosition(new Vector2Int(2, 0))); // 1 + 2 steps, 1 less onto the Mechanic
+
+			var helmsman = new DocksCase(new Vector2Int(3, 3), 5, 12, new List<Roles> { Roles.INCOMPETENT_HELMSMAN, Roles.SCOUNDREL },
+				new List<RoleData> { CaseHelper.createRole(Roles.INCOMPETENT_HELMSMAN, 1, new Vector2Int(2, 0), rng), CaseHelper.createRole(Roles.SCOUNDREL, 2, new Vector2Int(2, 2), rng) },
+				new List<LocationData> { new Docks(rng, new Vector2Int(0, 0)) }, new Maybe<int>());
+			helmsman.begin();
+			var played_on = loaded(helmsman);
+			played_on.moveBoat(new Vector2Int(1, 0));
+			Assert.Equal(12 - 3, played_on.boat.fuel); // 1 + 1 step, 1 more while the Helmsman is alive and free
 		}
 
 		[Fact]

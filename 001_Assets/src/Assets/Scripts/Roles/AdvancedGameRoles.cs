@@ -442,7 +442,7 @@ public class Gunner : DocksRoleData
 }
 
 
-public class IncompetentHelmsman : DocksRoleData
+public class IncompetentHelmsman : DocksRoleData, ISpecialLoad
 {
 	#region constants
 	public const int cost_increase = 1;
@@ -452,10 +452,12 @@ public class IncompetentHelmsman : DocksRoleData
 	public IncompetentHelmsman(int _address, Vector2Int _board_position, System.Random _random, Maybe<RoleData> _true_self)
 	: base (_address, _board_position, _random, _true_self) {}
 	public IncompetentHelmsman(RoleDataSave _save, Maybe<RoleInfoSave> _info, Maybe<RoleDataSave> _disguise, System.Random _random, Func<RoleDataSave, RoleData> _from_save)
-	: base(_save, _info, _disguise, _random, _from_save) 
+	: base(_save, _info, _disguise, _random, _from_save) {}
+	public Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> onCaseLoaded(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board)
 	{ 
 		// setup boat move fuel cost
 		docks_case.doBoatConstructorAction(( _b ) => { _b.fuel_cost_changes.Add((_boat, _p) => { return has_bad_info || arrested || dead ? 0 : cost_increase; } ); });
+		return _board;
 	}
 	#endregion
 
