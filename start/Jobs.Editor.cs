@@ -268,7 +268,17 @@ namespace Start
 		[Job("formreceiver", "[PORT]   runs the stand-in bug report form on 127.0.0.1 and prints each report it takes, until stopped")]
 		static void formreceiver(string[] _args)
 		{
-			using var receiver = new FormStandIn.FormReceiver(_args.Length > 0 ? int.Parse(_args[0]) : 0);
+			int port = 0;
+			if (_args.Length > 0 && !(int.TryParse(_args[0], out port) && port >= 0 && port <= 65535)) throw new UsageException($"Not a port (0-65535): {_args[0]}");
+			FormStandIn.FormReceiver listening;
+			try { listening = new FormStandIn.FormReceiver(port); }
+			catch (System.Net.Sockets.SocketException e)
+			{
+				Console.Error.WriteLine($"Can't listen on 127.0.0.1:{port}: {e.Message}");
+				Environment.ExitCode = 1;
+				return;
+			}
+			using var receiver = listening;
 			receiver.received += f => Console.WriteLine(string.Join("\n", f.Select(kv => $"{kv.Key}: {kv.Value}")) + "\n");
 			Console.WriteLine($"Listening: export BUG_REPORT_FORM_URL={receiver.url}");
 			Thread.Sleep(Timeout.Infinite);
