@@ -305,7 +305,14 @@ namespace Start
 			if (_args.Length < 1) throw new UsageException("boardprint FILE|STRING [X,Y]");
 			string input = File.Exists(_args[0]) ? File.ReadAllText(_args[0]) : _args[0];
 			var (manager, tiles) = createBoardPrint();
-			manager.fromString(input);
+			try { manager.fromString(input); }
+			catch (ArgumentException e) when (e.TargetSite?.DeclaringType == typeof(JsonUtility))
+			{
+				// JsonUtility refuses a text that isn't whole JSON, as Unity's does
+				Console.Error.WriteLine($"Can't read {_args[0]} as a save: {e.Message}");
+				Environment.ExitCode = 1;
+				return;
+			}
 			Console.WriteLine(textOf(manager, "overarching"));
 			for (int i = 0; i < tiles.Count; i++)
 			{

@@ -149,10 +149,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aTileOffTheBoardPrintOrOfAReportWithoutACaseIsAUsageError()
+		public void aTileOffTheBoardPrintOrOfAReportWithoutACaseIsAUsageErrorAndACutSaveCantBeRead()
 		{
 			Assert.Equal(2, Program.Main(new[] { "boardprint", "MainMenuScene", "9,9" }));
 			Assert.Equal(2, Program.Main(new[] { "boardprint", "MainMenuScene", "0,0" }));
+			try { Assert.Equal(1, Program.Main(new[] { "boardprint", "{\"case_type\":0,\"board_size\":{\"x\":3,\"y" })); }
+			finally { Environment.ExitCode = 0; }
 		}
 	}
 }
