@@ -257,7 +257,7 @@ namespace Start
 
 		static void printBoard()
 		{
-			Console.WriteLine(snapshot.debugPrintExtra(current_case.quirk_markers));
+			Console.WriteLine(snapshot.debugPrintExtra(current_case.active_quirks.Select(_q => _q.quirk_type).ToList()));
 			// what the board shows beside the grid
 			if (snapshot is CasinoCaseSnapshot casino)
 				Console.WriteLine($"Cards: left {card(casino.casino_payload.left_card)} | right {card(casino.casino_payload.right_card)}");

@@ -171,7 +171,7 @@ namespace Start
 			var manager = openLevelEditor(parseCaseType(_args[0]), parseSize(_args[1]));
 			foreach (var item in _args.Skip(2).Take((play_at < 0 ? _args.Length : play_at) - 2)) placeInEditor(manager, item);
 
-			Console.WriteLine(manager.creating_case.pregameSnap().debugPrintExtra(manager.creating_case.quirk_markers));
+			Console.WriteLine(manager.creating_case.pregameSnap().debugPrintExtra(manager.creating_case.active_quirks.Select(_q => _q.quirk_type).ToList()));
 			var errors = editorErrors(manager);
 			Console.WriteLine(errors.Count == 0 ? "The level editor shows no errors." : "The level editor shows errors:\n  " + string.Join("\n  ", errors));
 			// the Save and Play buttons are open only when LEBoardManager.checkBoard, the suspect list and the ratio allow
