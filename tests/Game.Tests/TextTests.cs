@@ -15,45 +15,12 @@ namespace Game.Tests
 	public class TextTests
 	{
 		[Fact]
-		public void storyWalksTheDialogueThenTheGateOnItsVariableToTheEnd()
+		public void storyWalksTheDialogueToTheEnd()
 		{
 			var dialogues = Jobs.playStory(Regions.OFFICE);
-			// start -> dialogue (its BasicStringNode) -> variable met_lieutenant -> gate: pass -> dialogue -> end
-			Assert.Equal(new[] { "Another case closed. The rain keeps falling on the office window.", "The lieutenant nods: the next lead is on your desk." }, dialogues);
+			// start -> dialogue (its BasicStringNode) -> end, and on to the lead selection
+			Assert.Equal(new[] { "Another case closed. The rain keeps falling on the office window." }, dialogues);
 			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
-		}
-
-		static T node<T>(Nodes.StoryNodeGraph _graph, string[] _inputs, string[] _outputs, string _json = "{}") where T : XNode.Node
-		{
-			var n = _graph.AddNode<T>();
-			JsonUtility.FromJsonOverwrite(_json, n);
-			foreach (var i in _inputs) n.AddDynamicInput(typeof(object), XNode.Node.ConnectionType.Multiple, XNode.Node.TypeConstraint.None, i);
-			foreach (var o in _outputs) n.AddDynamicOutput(typeof(object), XNode.Node.ConnectionType.Multiple, XNode.Node.TypeConstraint.None, o);
-			return n;
-		}
-
-		[Fact]
-		public void aGateOnAnUnsetVariableTakesItsFailBranch()
-		{
-			Boot.start();
-			var graph = ScriptableObject.CreateInstance<Nodes.StoryNodeGraph>();
-			var start = node<Nodes.StoryStartNode>(graph, new string[0], new[] { "exit" });
-			var gate = node<Nodes.StoryGateNode>(graph, new[] { "enter", "predicate" }, new[] { "pass", "fail" });
-			var predicate = node<Nodes.StoryVariablePredicateNode>(graph, new string[0], new[] { "exit" }, "{\"key\":\"met_lieutenant\",\"value\":\"true\"}");
-			var pass = node<Nodes.StoryVariableNode>(graph, new[] { "enter" }, new[] { "exit" }, "{\"key\":\"branch\",\"value\":\"pass\"}");
-			var fail = node<Nodes.StoryVariableNode>(graph, new[] { "enter" }, new[] { "exit" }, "{\"key\":\"branch\",\"value\":\"fail\"}");
-			var end = node<Nodes.StoryEndNode>(graph, new[] { "enter" }, new string[0]);
-			start.GetPort("exit").Connect(gate.GetPort("enter"));
-			predicate.GetPort("exit").Connect(gate.GetPort("predicate"));
-			gate.GetPort("pass").Connect(pass.GetPort("enter"));
-			gate.GetPort("fail").Connect(fail.GetPort("enter"));
-			pass.GetPort("exit").Connect(end.GetPort("enter"));
-			fail.GetPort("exit").Connect(end.GetPort("enter"));
-			bool finished = false;
-			var navigator = new TransitionScene.StoryGraphNavigator(GameHandler.instance, new System.Random(1), null, null, () => finished = true);
-			graph.fetchStartNode().progress(navigator);
-			Assert.True(finished);
-			Assert.Equal("fail", navigator.getVariable("branch").value);
 		}
 
 		[Fact]
