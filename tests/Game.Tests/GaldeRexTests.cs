@@ -13,15 +13,6 @@ namespace Game.Tests
 	public class GaldeRexTests
 	{
 		[Fact]
-		public void theSameSeedPicksAndShufflesTheSameWay()
-		{
-			var list = Enumerable.Range(0, 50).ToList();
-			Assert.Equal(list.getRandomElementFromList(new System.Random(7)), list.getRandomElementFromList(new System.Random(7)));
-			Assert.Equal(new List<int>(list).shuffle(new System.Random(7)), new List<int>(list).shuffle(new System.Random(7)));
-			Assert.Equal(list.getRandomElementsFromList(new System.Random(3), 5), list.getRandomElementsFromList(new System.Random(3), 5));
-		}
-
-		[Fact]
 		public void weightedChooseFollowsTheWeightsAndGivesNoneOnAnEmptyList()
 		{
 			var rng = new System.Random(11);

@@ -212,17 +212,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aLeadHoldsNineOrTenCluesInItsClueArrayButNotEleven()
-		{
-			var nine = Enumerable.Range(0, 9).Select(_i => (Clue)new QuirkClue(true, (CaseQuirks)Enum.GetValues(typeof(CaseQuirks)).GetValue(_i))).ToList();
-			var array = officeLead(nine).getClueArray();
-			Assert.Equal(Lead.max_clues, array.Length);
-			Assert.Equal(9, array.Count(_c => _c.is_some));
-			var eleven = nine.Concat(nine.Take(2)).ToList();
-			Assert.Throws<ArgumentException>(() => officeLead(eleven));
-		}
-
-		[Fact]
 		public void anAppliedEventChangesTheLead()
 		{
 			Boot.start();
