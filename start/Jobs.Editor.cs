@@ -189,16 +189,21 @@ namespace Start
 		#region [Bug report]
 
 		/// <summary>
-		/// Fills in the bug report menu and submits it as BugReporter does: the log queue and the save string go to
-		/// BugReporterHelper.Send, which posts them to the form. Returns whether the form took it.
+		/// The bug report menu where the game holds it: the pause menu of the scene the game stands at, opened as the
+		/// Escape key opens it (the scene's input handler hands it to PauseMenu.onStartButton), then its bug report button.
+		/// The menu is filled in and submitted as BugReporter does: the log queue and the save string go to
+		/// BugReporterHelper.Send, which posts them to the form. Returns whether the form took it. A scene without a
+		/// pause menu that holds a bug report menu (the main menu) refuses it.
 		/// </summary>
 		public static bool submitBugReport(string _message)
 		{
 			Boot.start();
-			// the pause menu's bug report menu in the game scene, else one made as a scene holds it; opened, the message typed
-			var reporter = Scenes.find<BugReporter>() ?? (BugReporter)Scenes.make(typeof(BugReporter))[0];
-			reporter.setInputDevice();
-			reporter.openMenu();
+			var pause = Scenes.find<PauseMenu>();
+			var reporter = pause == null ? null : Board.read<BugReporter>(pause, "bug_reporter_menu");
+			if (reporter == null) throw new UsageException($"The {GameHandler.instance.current_scene} holds no pause menu with a bug report menu: a report is made during a case (REGION LEVEL)");
+			if (!pause.is_open) pause.onStartButton(() => { });
+			Scenes.settle();
+			pause.openNewMenu(reporter);
 			Scenes.settle();
 			Board.read<TMPro.TMP_InputField>(reporter, "bug_description").text = _message;
 			reporter.checkSubmitInteractability();
@@ -230,15 +235,16 @@ namespace Start
 			return sent == true;
 		}
 
-		[Job("bugreport", "MESSAGE [REGION LEVEL]   a bug report (made during a tutorial case, if given) sent to the form: a form receiver on 127.0.0.1 started here, unless BUG_REPORT_FORM_URL is set")]
+		[Job("bugreport", "MESSAGE [REGION LEVEL]   a bug report made from the pause menu of the scene the game stands at (a tutorial case's, if given; the main menu holds none) and sent to the form: a form receiver on 127.0.0.1 started here, unless BUG_REPORT_FORM_URL is set")]
 		static void bugreport(string[] _args)
 		{
 			if (_args.Length < 1) throw new UsageException("bugreport MESSAGE [REGION LEVEL]");
 			// LogReports stands in the boot scene: it hears the logs from the boot on
 			if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 			Boot.start();
-			// a tutorial case in play, as the game scene starts it
-			if (_args.Length >= 3) startTutorial(parseCaseType(_args[1]), int.Parse(_args[2]));
+			// a tutorial case in play, as the game scene starts it; else the main menu, where the game opens
+			if (_args.Length >= 3) startTutorial(parseCaseType(_args[1]), parseNumber(_args[2]));
+			else moveToScene(GameHandler.main_menu_scene);
 			FormStandIn.FormReceiver receiver = null;
 			if (Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL") == null)
 			{

@@ -104,7 +104,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aBugReportOfFiveCharactersIsRefusedAtOnce() => Assert.Throws<UsageException>(() => Jobs.submitBugReport("bug"));
+		public void aBugReportOfFiveCharactersOrAtTheMainMenuIsRefusedAtOnce()
+		{
+			try
+			{
+				Jobs.startTutorial(CaseType.CLOCK, 1);
+				Assert.Contains("Submit button shut", Assert.Throws<UsageException>(() => Jobs.submitBugReport("bug")).Message);
+				// the main menu holds no pause menu, so no bug report menu
+				Jobs.moveToScene(GameHandler.main_menu_scene);
+				Assert.Throws<UsageException>(() => Jobs.submitBugReport("The clock rings twice"));
+			}
+			finally { Jobs.moveToScene(GameHandler.main_menu_scene); }
+		}
 
 		[Fact]
 		public void theBoardPrintShowsTheTilesOfACaseSaveAndExplainsOne()
