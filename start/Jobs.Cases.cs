@@ -58,17 +58,19 @@ namespace Start
 			if (_args.Length > 2 && _args[2].StartsWith("seed="))
 			{
 				// the game's generators take their seeds from Unity's random
-				UnityEngine.Random.InitState(int.Parse(_args[2].Substring(5)));
+				UnityEngine.Random.InitState(parseNumber(_args[2].Substring(5)));
 				_args = _args.Where((_a, _i) => _i != 2).ToArray();
 				_used = 3;
 			}
 			var items = new List<BackAlleysItemType>();
 			if (_args.Length > 2 && _args[2].StartsWith("items="))
 			{
-				items = _args[2].Substring(6).Split(',').Select(Enum.Parse<BackAlleysItemType>).ToList();
+				items = _args[2].Substring(6).Split(',').Select(parseEnum<BackAlleysItemType>).ToList();
 				_used++;
 			}
-			return generateCase(parseCaseType(_args[0]), float.Parse(_args[1], System.Globalization.CultureInfo.InvariantCulture), items);
+			if (!float.TryParse(_args[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float difficulty) || difficulty < 0 || difficulty > 1)
+				throw new UsageException($"The difficulty goes from 0 to 1, not {_args[1]}");
+			return generateCase(parseCaseType(_args[0]), difficulty, items);
 		}
 		#endregion
 

@@ -238,7 +238,7 @@ namespace Start
 			if (LogReports.instance == null) new GameObject(nameof(LogReports)).AddComponent<LogReports>();
 			Boot.start();
 			// a tutorial case in play, as the game scene starts it
-			if (_args.Length >= 3) startTutorial(parseCaseType(_args[1]), int.Parse(_args[2]));
+			if (_args.Length >= 3) startTutorial(parseCaseType(_args[1]), parseNumber(_args[2]));
 			FormStandIn.FormReceiver receiver = null;
 			if (Environment.GetEnvironmentVariable("BUG_REPORT_FORM_URL") == null)
 			{

@@ -255,7 +255,8 @@ namespace Start
 			for (int i = 0; i < _args.Length; i++)
 			{
 				string next() => ++i < _args.Length ? _args[i] : throw new UsageException($"A value is missing after {_args[i - 1]}");
-				float number() => float.Parse(next(), System.Globalization.CultureInfo.InvariantCulture);
+				float number() => next() is var text && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float n) ? n
+					: throw new UsageException($"Not a number: {text}");
 				switch (_args[i])
 				{
 					case "length": length.value = number(); break;

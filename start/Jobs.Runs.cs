@@ -289,9 +289,7 @@ namespace Start
 			Board.read<TMP_Dropdown>(menu, "regions_dropdown").value = region;
 			menu.onRegionSelection(region);
 			Console.WriteLine($"{modes[mode].name} ({regions[region]}): {Board.read<TMP_Text>(menu, "mode_description").text} {Board.read<TMP_Text>(menu, "extra_description").text}".TrimEnd());
-			try { menu.onPlay(); }
-			// the menu lists every region of the mode; Play in one not open yet fails in the menu and starts nothing
-			catch (KeyNotFoundException) { throw new UsageException($"{regions[region]} is not open yet: the menu's Play starts nothing"); }
+			menu.onPlay();
 			Scenes.settle();
 			showScene();
 		}

@@ -37,28 +37,36 @@ namespace Start
 					Console.WriteLine($"  {j.GetCustomAttribute<JobAttribute>().name} {j.GetCustomAttribute<JobAttribute>().usage}");
 				return args.Count == 0 ? 0 : 2;
 			}
+			// an exception of the game's that the engine logged in a frame (Start, Update, a coroutine), as Unity's console shows it
+			int logged = 0;
+			UnityEngine.LogCallback listen = (_condition, _trace, _type) => { if (_type == UnityEngine.LogType.Exception) logged++; };
+			UnityEngine.Application.logMessageReceived += listen;
 			try
 			{
-				job.Invoke(null, new object[] { args.Skip(1).ToArray() });
-				// what the job sets (a board with errors, a report not sent)
-				return Environment.ExitCode;
+				int code;
+				try
+				{
+					job.Invoke(null, new object[] { args.Skip(1).ToArray() });
+					// what the job sets (a board with errors, a report not sent)
+					code = Environment.ExitCode;
+				}
+				catch (TargetInvocationException e) when (e.InnerException is UsageException)
+				{
+					Console.Error.WriteLine(e.InnerException.Message);
+					// refused after the game threw: the game's exception is what ended the job
+					var usage = job.GetCustomAttribute<JobAttribute>();
+					if (logged == 0) Console.Error.WriteLine($"Usage: Start [--save-dir DIR] {usage.name} {usage.usage}");
+					code = 2;
+				}
+				catch (TargetInvocationException e)
+				{
+					// what the player's click or the job threw, logged as the player loop logs it
+					UnityEngine.Debug.LogException(e.InnerException);
+					code = 1;
+				}
+				return logged > 0 ? 1 : code;
 			}
-			catch (TargetInvocationException e) when (e.InnerException is UsageException || refusedByParsing(e.InnerException))
-			{
-				var usage = job.GetCustomAttribute<JobAttribute>();
-				Console.Error.WriteLine(e.InnerException.Message);
-				Console.Error.WriteLine($"Usage: Start [--save-dir DIR] {usage.name} {usage.usage}");
-				return 2;
-			}
-		}
-
-		/// <summary>A value of the command line that a job's own parsing refuses: .NET's Parse (a number, a name) threw it for the start's code.</summary>
-		static bool refusedByParsing(Exception _e)
-		{
-			if (!(_e is FormatException || _e is OverflowException || _e is ArgumentException)) return false;
-			var methods = new System.Diagnostics.StackTrace(_e).GetFrames().Select(f => f.GetMethod()).ToList();
-			int own = methods.FindIndex(m => m?.DeclaringType?.Assembly is Assembly a && a != typeof(object).Assembly && a != typeof(Enumerable).Assembly);
-			return own > 0 && methods[own].DeclaringType.Assembly == typeof(Program).Assembly && methods.Take(own).Any(m => m?.Name == "Parse");
+			finally { UnityEngine.Application.logMessageReceived -= listen; }
 		}
 	}
 

@@ -1,10 +1,11 @@
 using System;
+using System.IO;
 using Start;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>How the start ends: the exit code that a job sets, and a command line that a job can't read.</summary>
+	/// <summary>How the start ends: the exit code that a job sets, a command line that a job can't read, an exception of the game's.</summary>
 	public class ProgramTests
 	{
 		[Fact]
@@ -21,6 +22,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aValueThatAJobCannotParseGivesTheUsageAndExitCode2() => Assert.Equal(2, Program.Main(new[] { "formreceiver", "x" }));
+		public void aValueThatAJobCannotParseGivesTheUsageAndExitCode2() => Assert.Equal(2, Program.Main(new[] { "generate", "clock", "x" }));
+
+		[Fact]
+		public void anExceptionOfTheGamesIsPrintedAsUnitysConsolePrintsItAndGivesExitCode1()
+		{
+			var error = Console.Error;
+			var printed = new StringWriter();
+			try
+			{
+				using var profile = new Profile(2);
+				// thrown through the job: the alternative modes menu's Play in a region that isn't open
+				Console.SetError(printed);
+				Assert.Equal(1, Program.Main(new[] { "mode", "only-quirks", "casino" }));
+				Assert.StartsWith("KeyNotFoundException: The given key 'CASINO' was not present in the dictionary.", printed.ToString());
+				// logged by the engine in the game scene's Start, a case save that the game can't load; the job then finds no case
+				Directory.CreateDirectory(Path.Combine(UnityEngine.Application.persistentDataPath, Jobs.CASE_SAVE_FOLDER));
+				File.WriteAllText(Path.Combine(UnityEngine.Application.persistentDataPath, Jobs.CASE_SAVE_FOLDER, "broken.json"), "{\"version\":\"1.0.0\",\"data\":{\"board_roles\":[{}]}}");
+				Assert.Equal(1, Program.Main(new[] { "load-case", "broken" }));
+			}
+			finally { Console.SetError(error); }
+		}
 	}
 }
