@@ -64,9 +64,30 @@ namespace Start
 					UnityEngine.Debug.LogException(e.InnerException);
 					code = 1;
 				}
+				try { leaveGame(); }
+				catch (Exception e) { UnityEngine.Debug.LogException(e); }
 				return logged > 0 ? 1 : code;
 			}
 			finally { UnityEngine.Application.logMessageReceived -= listen; }
+		}
+
+		/// <summary>
+		/// A job that ends with the game scene open leaves it as the player leaves the game: the pause menu opened (its key,
+		/// as the scene's input handler hands it on), its Quit clicked and confirmed; the game saves the run and its stats.
+		/// </summary>
+		static void leaveGame()
+		{
+			if (GameHandler.instance == null || GameHandler.instance.current_scene != GameHandler.game_scene) return;
+			var pause = Board.read<PauseMenu>(Scenes.find<ControllerSupport.BaseInputHandler>(), "pause_menu");
+			if (!pause.is_open) pause.onStartButton(() => { });
+			Scenes.settle();
+			if (!pause.is_open) { Console.WriteLine("\nThe pause menu doesn't open: the game is left as it stands."); return; }
+			pause.checkQuitGame();
+			Scenes.settle();
+			var confirmation = Board.read<ConfirmationMenu>(pause, "confirmation_menu");
+			Console.WriteLine($"\nLeaving the game: {Board.read<TMPro.TMP_Text>(confirmation, "confirmation_text").text} > yes");
+			confirmation.comfirm();
+			Scenes.settle();
 		}
 	}
 

@@ -33,12 +33,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>Runs the start in a new process on the same data folder, and returns what it printed.</summary>
-		static string newProcess(params string[] _args)
+		static string newProcess(params string[] _args) => newProcessIn(Application.persistentDataPath, _args);
+
+		static string newProcessIn(string _folder, params string[] _args)
 		{
 			var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
 			info.ArgumentList.Add(typeof(Start.Program).Assembly.Location);
 			foreach (var a in _args) info.ArgumentList.Add(a);
-			info.Environment[Application.DATA_PATH_VARIABLE] = Application.persistentDataPath;
+			info.Environment[Application.DATA_PATH_VARIABLE] = _folder;
 			using var process = Process.Start(info);
 			var error = process.StandardError.ReadToEndAsync();
 			string output = process.StandardOutput.ReadToEnd();
@@ -77,6 +79,17 @@ namespace Game.Tests
 			Assert.Contains("Continue button: shown", output);
 			Assert.Contains("Scene GameScene", output);
 			Assert.Contains("tutorial (CLOCK, 2)", output);
+		}
+
+		[Fact]
+		public void aStepThatEndsWithACaseOpenLeavesTheGameAsThePlayerDoesSoTheStatsOfEachStepAreKept()
+		{
+			// a new profile: New Game opens the Clock tutorial's first case (the Priest's), the next step plays it and stops at the second
+			var folder = Path.Combine(Path.GetTempPath(), "leave-" + Guid.NewGuid().ToString("N"));
+			newProcessIn(folder, "run", "new", "clock");
+			newProcessIn(folder, "run", "play", "arrest", "2");
+			var stats = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(folder, SteamHandler.getUser64BitID(), "Stats.save")));
+			Assert.Contains((int)Roles.PRIEST, stats["data"]["roles_discovered"].Values<int>());
 		}
 
 		[Fact]
