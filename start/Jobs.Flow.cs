@@ -212,9 +212,9 @@ namespace Start
 		public static void continueJob(string[] _args)
 		{
 			var menu = openMainMenu();
-			bool shown = Board.read<UnityEngine.UI.Button>(menu, "continue_button").gameObject.activeSelf;
-			Console.WriteLine($"Continue button: {(shown ? "shown" : "hidden (no run saved)")}");
-			if (!shown) return;
+			if (!Board.read<UnityEngine.UI.Button>(menu, "continue_button").gameObject.activeSelf)
+				throw new UsageException("No run saved (the main menu shows no Continue): start one with `new-game`");
+			Console.WriteLine("Continue button: shown");
 			menu.continueGame();
 			Scenes.settle();
 			Console.WriteLine($"Scene {GameHandler.instance.current_scene}");

@@ -99,6 +99,8 @@ namespace Game.Tests
 			Jobs.moveToScene(GameHandler.main_menu_scene);
 			SaveHandler.instance.deleteSave();
 			Assert.False(GameHandler.instance.continueGame());
+			// the main menu shows no Continue: the job is refused
+			Assert.Throws<UsageException>(() => Jobs.continueJob(new string[0]));
 			Directory.CreateDirectory(Jobs.userFolder);
 			File.WriteAllText(runSavePath, "{\"version\":\"1.0.0\",\"data\":{\"reload_scene\":\"GameScene\",\"region\":");
 			SaveHandler.instance.reset();
