@@ -354,11 +354,12 @@ namespace Start
 				section($"{type} ({combined.getCasesSolved(type)}/{combined.getCasesAttempted(type)} solved)", combined.getCaseStats(type));
 		}
 
-		[Job("boot", "   the boot scene wakes; prints the current profile's meta and stats and the save files")]
+		[Job("boot", "   the boot scene wakes; prints the objects that stand after its wake, the current profile's meta and stats and the save files")]
 		public static void bootJob(string[] _args)
 		{
 			Boot.start();
-			Console.WriteLine($"Woke: {string.Join(", ", new MonoBehaviour[] { SettingsHandler.instance, SaveHandler.instance, GameHandler.instance, TransitionHandler.instance, Audio.AudioHandler.instance, Localisation.LocalisationHandler.instance }.Select(m => m.GetType().Name))}");
+			// what stands after the boot scene's wake, as the engine finds it
+			Console.WriteLine($"Woke: {string.Join(", ", UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(m => m.GetType().Name))}");
 			Console.WriteLine($"Meta file {(SaveHandler.instance.doesMetaSaveFileExist() ? "loaded" : "absent (fresh meta)")}, stats file {(SaveHandler.instance.doesStatsSaveFileExist() ? "loaded" : "absent (fresh stats)")}, run save {(SaveHandler.instance.doesValidGameSaveFileExist() ? "present" : "absent")}");
 			Console.WriteLine($"State: {(GameHandler.State.current_lead.is_some ? "a run is loaded" : "fresh, no lead")}");
 			printProfile();

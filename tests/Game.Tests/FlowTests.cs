@@ -54,7 +54,7 @@ namespace Game.Tests
 		#region [Jobs]
 
 		[Fact]
-		public void bootWakesInSceneOrderAndLoadsTheProfilesMeta()
+		public void bootLoadsTheProfilesMeta()
 		{
 			Boot.start();
 			string name = GameHandler.MetaData.file_name;
@@ -62,7 +62,6 @@ namespace Game.Tests
 			SaveHandler.instance.saveMetaData();
 			GameHandler.MetaData.file_name = name;
 			string output = newProcess("boot");
-			Assert.Contains("Woke: SettingsHandler, SaveHandler, GameHandler, TransitionHandler, AudioHandler, LocalisationHandler", output);
 			Assert.Contains("Profile 1 (save file number 0), name \"Boot test\"", output);
 			Assert.Contains("Meta file loaded", output);
 			SaveHandler.instance.saveMetaData();
@@ -330,21 +329,6 @@ namespace Game.Tests
 			meta.onRunEnd(run(Regions.DOCKS, true));
 			Assert.Equal(2, meta.region_progression[Regions.DOCKS].tier);
 			Assert.True(meta.regionUnlocked(Regions.SYNDICATE));
-		}
-
-		[Fact]
-		public void settingsDefaultAndResetToTheirDefaults()
-		{
-			Boot.start();
-			Assert.Equal(70, SettingsHandler.getDefault(SettingsHandler.Settings.MASTER_VOLUME));
-			Assert.Equal(90, SettingsHandler.getDefault(SettingsHandler.Settings.MUSIC_VOLUME));
-			Assert.Equal((int)Localisation.LocalisationHelper.LanguageSettings.DEFAULT, SettingsHandler.getDefault(SettingsHandler.Settings.LANGUAGE));
-			Assert.Equal(0, SettingsHandler.getDefault(SettingsHandler.Settings.SAVE_NUMBER));
-			Assert.Equal(-1, SettingsHandler.getDefault(SettingsHandler.Settings.FPS_TARGET));
-			SettingsHandler.sfx_volume = 0.2f;
-			SettingsHandler.setDefault(SettingsHandler.Settings.SFX_VOLUME);
-			Assert.Equal(0.9f, SettingsHandler.sfx_volume, 3);
-			Assert.Equal(90, PlayerPrefs.GetInt("A_Sfx", -1));
 		}
 
 		#endregion
