@@ -55,8 +55,7 @@ namespace Start
 
 		/// <summary>
 		/// The main menu's level editor button: the level editor scene, its set-up menu's region dropdown and board size
-		/// sliders (wired to the menu and ranged as the scene holds them: 3 to 5, starting at 4), then its Start button.
-		/// Returns the editor that the menu made.
+		/// sliders (as the scene holds them, Data/Scenes) set, then its Start button. Returns the editor that the menu made.
 		/// </summary>
 		public static LevelEditorManager openLevelEditor(CaseType _type, Vector2Int _size)
 		{
@@ -64,19 +63,13 @@ namespace Start
 			moveToScene(GameHandler.level_editor_scene);
 			var set_up = Scenes.find<LESetUpMenu>();
 			var dropdown = Board.read<TMPro.TMP_Dropdown>(set_up, "case_dropdown");
-			dropdown.onValueChanged.AddListener(set_up.onCaseType);
 			string region = Board.read<RegionsSO>(set_up, "region_data")[StaticHelper.fromType(_type)].region_name;
 			var offered = dropdown.options.Select(_o => _o.text).ToList();
 			if (!offered.Contains(region)) throw new UsageException($"The level editor offers {string.Join(", ", offered)} in this profile, not {region}");
 			dropdown.value = offered.IndexOf(region);
-			foreach (var (name, size, on_change) in new (string, int, Action<float>)[] { ("x_slider", _size.x, set_up.onBSX), ("y_slider", _size.y, set_up.onBSY) })
+			foreach (var (name, size) in new[] { ("x_slider", _size.x), ("y_slider", _size.y) })
 			{
 				var slider = Board.read<UnityEngine.UI.Slider>(set_up, name);
-				slider.wholeNumbers = true;
-				slider.minValue = 3;
-				slider.maxValue = 5;
-				slider.SetValueWithoutNotify(4);
-				slider.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<float>(on_change));
 				if (size < slider.minValue || size > slider.maxValue) throw new UsageException($"The level editor's sliders make boards of {slider.minValue} to {slider.maxValue} tiles a side, not {_size.x}x{_size.y}");
 				slider.value = size;
 			}

@@ -55,22 +55,10 @@ namespace Start
 
 		#endregion
 
-		/// <summary>
-		/// The settings menu as the main menu opens it, its controls as the scene holds them: the volume sliders (0 to 1),
-		/// the language dropdown (the game's setting languages, LocalisationHelper.LanguageSettings, in their order) and
-		/// the tooltips dropdown (off, on), each wired to the menu's method.
-		/// </summary>
+		/// <summary>The settings menu as the main menu opens it, its controls as the scene holds them (Data/Scenes).</summary>
 		public static SettingsMenu openSettingsMenu()
 		{
 			var menu = (SettingsMenu)Scenes.make(typeof(SettingsMenu))[0];
-			foreach (var (slider, on_change) in new (string, Action<float>)[] { ("master_volume", menu.setMasterVolume), ("music_volume", menu.setMusicVolume), ("atmo_volume", menu.setAtmoVolume), ("sfx_volume", menu.setSfxVolume) })
-				Board.read<UnityEngine.UI.Slider>(menu, slider).onValueChanged.AddListener(new UnityEngine.Events.UnityAction<float>(on_change));
-			var language = Board.read<TMPro.TMP_Dropdown>(menu, "language");
-			language.AddOptions(Enum.GetValues<LocalisationHelper.LanguageSettings>().Where(_l => _l >= 0).Select(_l => _l.ToString()).ToList());
-			language.onValueChanged.AddListener(menu.setLanguage);
-			var tooltips = Board.read<TMPro.TMP_Dropdown>(menu, "show_tooltips");
-			tooltips.AddOptions(new List<string> { "Off", "On" });
-			tooltips.onValueChanged.AddListener(menu.setShowTooltips);
 			Scenes.settle();
 			menu.openMenu();
 			Scenes.settle();
@@ -231,23 +219,12 @@ namespace Start
 			// the custom lead menu of the main menu scene, with the save and load menus it opens
 			var menu = Scenes.find<MainMenu.CustomLeadMenu>() ?? (MainMenu.CustomLeadMenu)Scenes.make(typeof(MainMenu.CustomLeadMenu))[0];
 			Scenes.settle();
-			// the sliders and the prime suspects dropdown as the scene holds them: their ranges and first values, and wired to the menu
-			UnityEngine.UI.Slider slider(string _name, float _min, float _max, float _value, Action<float> _on_change)
-			{
-				var s = Board.read<UnityEngine.UI.Slider>(menu, _name);
-				s.wholeNumbers = true;
-				s.minValue = _min;
-				s.maxValue = _max;
-				s.SetValueWithoutNotify(_value);
-				s.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<float>(_on_change));
-				return s;
-			}
-			var length = slider("lead_length_slider", 2, 15, 5, menu.onLeadLengthSlider);
-			var board = slider("board_size_slider", 3, 5, 5, menu.onBoardSizeChange);
-			var difficulty_min = slider("difficulty_slider_min", 0, 100, 25, menu.onDifficultyMinChange);
-			var difficulty_max = slider("difficulty_slider_max", 0, 100, 75, menu.onDifficultyMaxChange);
+			// the sliders and dropdowns as the scene holds them (Data/Scenes)
+			var length = Board.read<UnityEngine.UI.Slider>(menu, "lead_length_slider");
+			var board = Board.read<UnityEngine.UI.Slider>(menu, "board_size_slider");
+			var difficulty_min = Board.read<UnityEngine.UI.Slider>(menu, "difficulty_slider_min");
+			var difficulty_max = Board.read<UnityEngine.UI.Slider>(menu, "difficulty_slider_max");
 			var suspects = Board.read<TMPro.TMP_Dropdown>(menu, "prime_suspects_dropdown");
-			suspects.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<int>(menu.onPrimeSuspectChange));
 			// the map's custom polaroid opens the menu (its opening sets up the default lead)
 			menu.openMenu();
 			Scenes.settle();
@@ -257,11 +234,18 @@ namespace Start
 				string next() => ++i < _args.Length ? _args[i] : throw new UsageException($"A value is missing after {_args[i - 1]}");
 				float number() => next() is var text && float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float n) ? n
 					: throw new UsageException($"Not a number: {text}");
+				// the slider moved to the value, within its own range
+				void slide(UnityEngine.UI.Slider _slider, string _name)
+				{
+					float value = number();
+					if (value < _slider.minValue || value > _slider.maxValue) throw new UsageException($"The {_name} slider goes from {_slider.minValue} to {_slider.maxValue}, not {value}");
+					_slider.value = value;
+				}
 				switch (_args[i])
 				{
-					case "length": length.value = number(); break;
-					case "board": board.value = number(); break;
-					case "difficulty": difficulty_min.value = number(); difficulty_max.value = number(); break;
+					case "length": slide(length, "length"); break;
+					case "board": slide(board, "board"); break;
+					case "difficulty": slide(difficulty_min, "difficulty"); slide(difficulty_max, "difficulty"); break;
 					case "suspects":
 						int set = (int)number();
 						if (set < 0 || set >= suspects.options.Count) throw new UsageException($"suspects {set}: the dropdown offers 0-{suspects.options.Count - 1} ({string.Join(", ", suspects.options.Select(o => o.text))})");
@@ -272,7 +256,7 @@ namespace Start
 						var region = parseRegion(_args[i]);
 						var regions = Board.read<List<Regions>>(menu, "available_regions");
 						if (!regions.Contains(region)) throw new UsageException($"{region} is not unlocked in this profile (unlocked: {string.Join(", ", regions)})");
-						menu.onRegionChange(regions.IndexOf(region));
+						Board.read<TMPro.TMP_Dropdown>(menu, "region_dropdown").value = regions.IndexOf(region);
 						break;
 				}
 			}

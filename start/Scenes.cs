@@ -154,7 +154,12 @@ namespace Start
 						else if (shared(kind) && fields.Count(_f => _f.FieldType == f.FieldType) == 1)
 							f.SetValue(_component, _making.scope.FirstOrDefault(_c => (f.FieldType.IsAbstract ? kind.IsInstanceOfType(_c) : _c.GetType() == kind) && _c != _component)
 								?? made(_making.place(kind, null), _making, _depth));
-						else f.SetValue(_component, part(kind, _component, _making, _depth));
+						else if (part(kind, _component, _making, _depth) is Component own)
+						{
+							f.SetValue(_component, own);
+							// a part that Data/ writes as an object ("master_volume": {..}): its own fields
+							Boot.data.applyToPart(_component, f.Name, -1, own);
+						}
 					}
 				}
 			}

@@ -388,41 +388,51 @@ namespace TMPro
 		[Serializable]
 		public class OptionData
 		{
-			public string text { get; set; }
+			[SerializeField] string m_Text;
+			public string text { get => m_Text; set => m_Text = value; }
 			public OptionData() { }
 			public OptionData(string _text) { text = _text; }
 		}
 
+		[Serializable]
+		public class OptionDataList
+		{
+			[SerializeField] List<OptionData> m_Options = new List<OptionData>();
+			public List<OptionData> options { get => m_Options; set => m_Options = value; }
+		}
+
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-		List<OptionData> m_options = new List<OptionData>();
-		int m_value;
+		// what a scene holds of a dropdown (Unity's serialized fields)
+		[SerializeField] OptionDataList m_Options = new OptionDataList();
+		[SerializeField] int m_Value;
+		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
 		public TMP_Text captionText { get; set; }
-		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-		public List<OptionData> options { get => m_options; set { m_options = value; RefreshShownValue(); } }
+		public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+		public List<OptionData> options { get => m_Options.options; set { m_Options.options = value; RefreshShownValue(); } }
 
 		/// Setting the value clamps it to the options, shows the option's text on the caption and raises
 		/// onValueChanged when it changed; with no options it is ignored, as in Unity.
-		public int value { get => m_value; set => setValue(value, true); }
+		public int value { get => m_Value; set => setValue(value, true); }
 		public void SetValueWithoutNotify(int _input) => setValue(_input, false);
 
 		void setValue(int _value, bool _send_callback)
 		{
-			if (_value == m_value || m_options.Count == 0) return;
-			m_value = Mathf.Clamp(_value, 0, m_options.Count - 1);
+			if (_value == m_Value || m_Options.options.Count == 0) return;
+			m_Value = Mathf.Clamp(_value, 0, m_Options.options.Count - 1);
 			RefreshShownValue();
-			if (_send_callback) onValueChanged.Invoke(m_value);
+			if (_send_callback) onValueChanged.Invoke(m_Value);
 		}
 
 		public void RefreshShownValue()
 		{
-			var data = m_value >= 0 && m_value < m_options.Count ? m_options[m_value] : null;
+			var data = m_Value >= 0 && m_Value < m_Options.options.Count ? m_Options.options[m_Value] : null;
 			if (captionText != null) captionText.text = data?.text ?? "";
 		}
 
-		public void AddOptions(List<string> _options) { foreach (var o in _options) m_options.Add(new OptionData(o)); RefreshShownValue(); }
-		public void ClearOptions() { m_options.Clear(); m_value = 0; RefreshShownValue(); }
+		public void AddOptions(List<string> _options) { foreach (var o in _options) m_Options.options.Add(new OptionData(o)); RefreshShownValue(); }
+		public void ClearOptions() { m_Options.options.Clear(); m_Value = 0; RefreshShownValue(); }
 	}
 
 	#endregion

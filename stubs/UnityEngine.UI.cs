@@ -143,16 +143,18 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
-		float m_min_value = 0f;
-		float m_max_value = 1f;
-		bool m_whole_numbers;
-		protected float m_Value;
+		// what a scene holds of a slider (Unity's serialized fields)
+		[SerializeField] float m_MinValue = 0f;
+		[SerializeField] float m_MaxValue = 1f;
+		[SerializeField] bool m_WholeNumbers;
+		[SerializeField] protected float m_Value;
+		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
-		public float minValue { get => m_min_value; set { m_min_value = value; set(m_Value, true); } }
-		public float maxValue { get => m_max_value; set { m_max_value = value; set(m_Value, true); } }
-		public bool wholeNumbers { get => m_whole_numbers; set { m_whole_numbers = value; set(m_Value, true); } }
+		public float minValue { get => m_MinValue; set { m_MinValue = value; set(m_Value, true); } }
+		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; set(m_Value, true); } }
+		public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; set(m_Value, true); } }
 
 		/// Setting the value clamps it to [minValue, maxValue] (rounded when wholeNumbers) and raises
 		/// onValueChanged when it changed.

@@ -215,10 +215,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aPresetNameOrPrimeSuspectsThatTheMenuRefusesIsAUsageError()
+		public void aPresetNameASliderValueOrPrimeSuspectsThatTheMenuRefusesIsAUsageError()
 		{
 			Boot.start();
 			Assert.Contains("Invalid file name.", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "save", "a.b" })).Message);
+			Assert.Contains("goes from 2 to 15", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "length", "16" })).Message);
 			Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "suspects", "99" }));
 		}
 
