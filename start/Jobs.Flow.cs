@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using GaldeRex.Extensions.Random;
 using GaldeRex.Maybe;
-using Localisation;
 using Save;
 using UnityEngine;
 
