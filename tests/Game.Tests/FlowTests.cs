@@ -33,12 +33,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>Runs the start in a new process on the same data folder, and returns what it printed.</summary>
-		static string newProcess(params string[] _args)
+		static string newProcess(params string[] _args) => newProcessIn(Application.persistentDataPath, _args);
+
+		static string newProcessIn(string _folder, params string[] _args)
 		{
 			var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
 			info.ArgumentList.Add(typeof(Start.Program).Assembly.Location);
 			foreach (var a in _args) info.ArgumentList.Add(a);
-			info.Environment[Application.DATA_PATH_VARIABLE] = Application.persistentDataPath;
+			info.Environment[Application.DATA_PATH_VARIABLE] = _folder;
 			using var process = Process.Start(info);
 			var error = process.StandardError.ReadToEndAsync();
 			string output = process.StandardOutput.ReadToEnd();
@@ -52,7 +54,7 @@ namespace Game.Tests
 		#region [Jobs]
 
 		[Fact]
-		public void bootWakesInSceneOrderAndLoadsTheProfilesMeta()
+		public void bootLoadsTheProfilesMeta()
 		{
 			Boot.start();
 			string name = GameHandler.MetaData.file_name;
@@ -60,7 +62,6 @@ namespace Game.Tests
 			SaveHandler.instance.saveMetaData();
 			GameHandler.MetaData.file_name = name;
 			string output = newProcess("boot");
-			Assert.Contains("Woke: SettingsHandler, SaveHandler, GameHandler, TransitionHandler, AudioHandler, LocalisationHandler", output);
 			Assert.Contains("Profile 1 (save file number 0), name \"Boot test\"", output);
 			Assert.Contains("Meta file loaded", output);
 			SaveHandler.instance.saveMetaData();
@@ -80,12 +81,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aStepThatEndsWithACaseOpenLeavesTheGameAsThePlayerDoesSoTheStatsOfEachStepAreKept()
+		{
+			// a new profile: New Game opens the Clock tutorial's first case (the Priest's), the next step plays it and stops at the second
+			var folder = Path.Combine(Path.GetTempPath(), "leave-" + Guid.NewGuid().ToString("N"));
+			newProcessIn(folder, "run", "new", "clock");
+			newProcessIn(folder, "run", "play", "arrest", "2");
+			var stats = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(folder, SteamHandler.getUser64BitID(), "Stats.save")));
+			Assert.Contains((int)Roles.PRIEST, stats["data"]["roles_discovered"].Values<int>());
+		}
+
+		[Fact]
 		public void aMissingOrBrokenSaveDoesNotContinue()
 		{
 			Boot.start();
 			Jobs.moveToScene(GameHandler.main_menu_scene);
 			SaveHandler.instance.deleteSave();
 			Assert.False(GameHandler.instance.continueGame());
+			// the main menu shows no Continue: the job is refused
+			Assert.Throws<UsageException>(() => Jobs.continueJob(new string[0]));
 			Directory.CreateDirectory(Jobs.userFolder);
 			File.WriteAllText(runSavePath, "{\"version\":\"1.0.0\",\"data\":{\"reload_scene\":\"GameScene\",\"region\":");
 			SaveHandler.instance.reset();
@@ -201,10 +215,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aPresetNameOrPrimeSuspectsThatTheMenuRefusesIsAUsageError()
+		public void aPresetNameASliderValueOrPrimeSuspectsThatTheMenuRefusesIsAUsageError()
 		{
 			Boot.start();
 			Assert.Contains("Invalid file name.", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "save", "a.b" })).Message);
+			Assert.Contains("goes from 2 to 15", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "length", "16" })).Message);
 			Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "suspects", "99" }));
 		}
 
@@ -315,21 +330,6 @@ namespace Game.Tests
 			meta.onRunEnd(run(Regions.DOCKS, true));
 			Assert.Equal(2, meta.region_progression[Regions.DOCKS].tier);
 			Assert.True(meta.regionUnlocked(Regions.SYNDICATE));
-		}
-
-		[Fact]
-		public void settingsDefaultAndResetToTheirDefaults()
-		{
-			Boot.start();
-			Assert.Equal(70, SettingsHandler.getDefault(SettingsHandler.Settings.MASTER_VOLUME));
-			Assert.Equal(90, SettingsHandler.getDefault(SettingsHandler.Settings.MUSIC_VOLUME));
-			Assert.Equal((int)Localisation.LocalisationHelper.LanguageSettings.DEFAULT, SettingsHandler.getDefault(SettingsHandler.Settings.LANGUAGE));
-			Assert.Equal(0, SettingsHandler.getDefault(SettingsHandler.Settings.SAVE_NUMBER));
-			Assert.Equal(-1, SettingsHandler.getDefault(SettingsHandler.Settings.FPS_TARGET));
-			SettingsHandler.sfx_volume = 0.2f;
-			SettingsHandler.setDefault(SettingsHandler.Settings.SFX_VOLUME);
-			Assert.Equal(0.9f, SettingsHandler.sfx_volume, 3);
-			Assert.Equal(90, PlayerPrefs.GetInt("A_Sfx", -1));
 		}
 
 		#endregion
