@@ -23,7 +23,7 @@ namespace Start
 			[GameHandler.transition_scene] = new[] { typeof(TransitionScene.TransitionSceneHandler) },
 			[GameHandler.level_editor_scene] = new[] { typeof(LevelEditor.LESetUpMenu) },
 			// the map's own menu stands first: the map's polaroids refer to it, not to the main menu
-			[GameHandler.main_menu_scene] = new[] { typeof(MenuBase), typeof(MainMenu.MainMenu), typeof(MainMenu.AlternativeModesMenu), typeof(MapManager) },
+			[GameHandler.main_menu_scene] = new[] { typeof(MenuBase), typeof(MainMenu.MainMenu), typeof(MainMenu.AlternativeModesMenu), typeof(MapManager), typeof(StatsMenu) },
 			[GameHandler.intro_cutscene] = new[] { typeof(IntroCutsceneManager) },
 			[GameHandler.lead_selection_scene] = new[] { typeof(LeadSelection.LeadSelectionManager) },
 			[GameHandler.events_scene] = new[] { typeof(LeadEventManager) },
@@ -131,8 +131,13 @@ namespace Start
 					// that a dictionary holds ({"keys": [..], "values": [null, ..]}): each a child
 					foreach (var parts in partLists(f.GetValue(_component)))
 						for (int i = 0; i < parts.Count; i++)
-							if (parts[i] == null && (parts[i] = part(parts.GetType().GetGenericArguments()[0], _component, _making, _depth)) != null)
+							if (parts[i] == null && (parts[i] = part(Boot.data.kindOfPart(_component, f.Name, i) ?? parts.GetType().GetGenericArguments()[0], _component, _making, _depth)) != null)
 								Boot.data.applyToPart(_component, f.Name, i, (Component)parts[i]);
+					// the parts that the serialized values of such lists hold in their own fields (a tab's button and its text): each a child
+					foreach (var held in lists(f.GetValue(_component)).Where(_l => _l.GetType().GetGenericArguments()[0] is var t && t.IsClass && t != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(t)).SelectMany(_l => _l.Cast<object>()))
+						foreach (var hf in held?.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? new FieldInfo[0])
+							if (typeof(Component).IsAssignableFrom(hf.FieldType) && hf.GetValue(held) == null && kindOf(hf.FieldType) is Type held_kind)
+								hf.SetValue(held, part(held_kind, _component, _making, _depth));
 					// set by Data/, or left empty by it (null: a reference that the scene doesn't wire)
 					if (f.GetValue(_component) as UnityEngine.Object != null || named.Contains(f.Name) && f.GetValue(_component) == null) continue;
 					if (placeholder(f.FieldType) is UnityEngine.Object art)
@@ -165,11 +170,14 @@ namespace Start
 			}
 		}
 
-		/// <summary>A field's lists of components: the field's own, or those of the serialized value it holds (a dictionary's values).</summary>
-		static IEnumerable<IList> partLists(object _value) =>
+		/// <summary>A field's lists: the field's own, or those of the serialized value it holds (a dictionary's keys and values).</summary>
+		static IEnumerable<IList> lists(object _value) =>
 			(_value is IList || _value == null || _value is UnityEngine.Object || _value is string || !_value.GetType().IsClass ? new[] { _value }
 				: _value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(_f => _f.GetValue(_value)))
-			.OfType<IList>().Where(_l => _l.GetType().IsGenericType && typeof(Component).IsAssignableFrom(_l.GetType().GetGenericArguments()[0]));
+			.OfType<IList>().Where(_l => _l.GetType().IsGenericType);
+
+		/// <summary>A field's lists of components (a dictionary's values, if it holds one).</summary>
+		static IEnumerable<IList> partLists(object _value) => lists(_value).Where(_l => typeof(Component).IsAssignableFrom(_l.GetType().GetGenericArguments()[0]));
 
 		static Component part(Type _kind, Component _owner, Making _making, int _depth) =>
 			_depth < MAX_DEPTH ? made(_making.place(_kind, _owner.transform), _making, _depth) : null;
