@@ -74,25 +74,111 @@ namespace Start
 			Scenes.settle();
 		}
 
-		/// <summary>New Game, then on the map the region's polaroid clicked: its start (a region the map shows undiscovered is refused).</summary>
-		public static void startRegion(Regions _region)
+		/// <summary>The main menu's New Game: the map opens (over a saved run, once its abandon is confirmed); a first game plays the intro and the Clock tutorial instead (null).</summary>
+		static MapManager openMap()
 		{
 			openMainMenu();
 			clickNewGame();
-			if (scene != GameHandler.main_menu_scene)
+			return scene == GameHandler.main_menu_scene ? Scenes.find<MapManager>() : null;
+		}
+
+		/// <summary>The map, for what is on it; a first game, which has no map yet, is refused.</summary>
+		static MapManager mapFor(string _what) =>
+			openMap() ?? throw new UsageException($"New Game plays the intro and the Clock tutorial first: the map and {_what} come after");
+
+		/// <summary>The map's polaroid of a region, as it shows it; one that the map shows undiscovered (???) is refused.</summary>
+		static MapPolaroid polaroidOf(MapManager _map, Regions _region)
+		{
+			MapPolaroid polaroid = _region == Regions.SYNDICATE ? Board.read<MapSyndicatePolaroid>(_map, "syndicate_polaroid")
+				: Board.read<List<MapRegionPolaroid>>(_map, "region_polaroids").FirstOrDefault(_p => _p.polaroid_region == _region);
+			if (polaroid == null) throw new UsageException($"The map has no polaroid of {_region}");
+			if (!polaroid.discovered)
+				throw new UsageException($"The map shows {_region} undiscovered (???): it opens as the regions before it reach their tiers");
+			Console.WriteLine($"Map: {describePolaroid(polaroid)}");
+			return polaroid;
+		}
+
+		/// <summary>What a polaroid shows: its title, its tier (a star for a chosen tier) and its runs.</summary>
+		static string describePolaroid(MapPolaroid _polaroid)
+		{
+			string text(string _field) => Board.read<TMP_Text>(_polaroid, _field).text;
+			return $"{text("title")}{(_polaroid is MapRegionPolaroid ? " " + text("tier") : "")}, runs won {text("win_text")} of {text("played_text")}, streak {text("streak_text")}";
+		}
+
+		/// <summary>The options that lead the arguments (NAME VALUE, or NAME=VALUE), taken from them.</summary>
+		static Dictionary<string, string> takeOptions(List<string> _args, params string[] _names)
+		{
+			var taken = new Dictionary<string, string>();
+			for (string[] parts; _args.Count > 0 && _names.Contains((parts = _args[0].Split('=', 2))[0]);)
+			{
+				if (parts.Length == 1 && _args.Count < 2) throw new UsageException($"A value is missing after {parts[0]}");
+				taken[parts[0]] = parts.Length == 2 ? parts[1] : _args[1];
+				_args.RemoveRange(0, 3 - parts.Length);
+			}
+			return taken;
+		}
+
+		/// <summary>
+		/// The map's controls set as the player sets them before a polaroid's click: the map's difficulty dropdown's option
+		/// picked, the polaroid's tier slider (shown while its tier button is hovered; a region at its first tier shows no
+		/// tier button) moved to the tier. A value that the control doesn't offer is refused before anything is set.
+		/// </summary>
+		static void chooseOnMap(MapManager _map, MapPolaroid _polaroid, Dictionary<string, string> _options)
+		{
+			var dropdown = Board.read<TMP_Dropdown>(_map, "difficulty_dropdown");
+			var options = dropdown.options.Select(_o => _o.text).ToList();
+			int option = _options.TryGetValue("difficulty", out var difficulty) ? options.FindIndex(_o => string.Equals(_o, difficulty, StringComparison.OrdinalIgnoreCase)) : dropdown.value;
+			if (option < 0) throw new UsageException($"The map's difficulty dropdown lists {string.Join(", ", options)}, not {difficulty}");
+			var polaroid = _polaroid as MapRegionPolaroid;
+			int? tier = _options.TryGetValue("tier", out var text) ? parseNumber(text) : null;
+			UnityEngine.UI.Slider slider = null;
+			if (tier != null)
+			{
+				if (polaroid == null || !Board.read<GameObject>(polaroid, "tier_button").activeSelf)
+					throw new UsageException($"The {(polaroid == null ? "Syndicate" : polaroid.polaroid_region.ToString())} polaroid shows no tier button: a region offers other tiers once it has passed its first");
+				slider = Board.read<UnityEngine.UI.Slider>(polaroid, "tier_slider");
+				if (tier < slider.minValue || tier > slider.maxValue) throw new UsageException($"The tier slider goes from {slider.minValue} to {slider.maxValue}, not {tier}");
+			}
+			if (difficulty != null)
+			{
+				dropdown.value = option;
+				Console.WriteLine($"Difficulty: {options[option]}");
+			}
+			if (tier == null) return;
+			polaroid.onTierHover(true);
+			Scenes.settle(1f);
+			slider.value = tier.Value;
+			polaroid.onTierHover(false);
+			Scenes.settle(1f);
+			Console.WriteLine($"Map: {describePolaroid(polaroid)}");
+		}
+
+		/// <summary>The map's Custom polaroid, for its custom leads or alternative modes; refused while undiscovered (until the Clock reaches tier 2).</summary>
+		static MapCustomPolaroid customPolaroid(string _what)
+		{
+			var custom = Board.read<MapCustomPolaroid>(mapFor(_what), "custom_polaroid");
+			if (!custom.discovered) throw new UsageException($"The map shows no {_what} yet (its custom polaroid is undiscovered until the Clock reaches tier 2)");
+			return custom;
+		}
+
+		/// <summary>
+		/// New Game, then on the map the region's tier and the difficulty set and the region's polaroid clicked: its start
+		/// (a region the map shows undiscovered is refused). A first game plays the intro and the Clock tutorial instead.
+		/// </summary>
+		public static void startRegion(Regions _region, Dictionary<string, string> _options = null)
+		{
+			var map = openMap();
+			if (map == null)
 			{
 				// a first game: the intro plays (here its video ends as it starts), then the Clock tutorial
-				if (_region != Regions.OFFICE) throw new UsageException($"New Game plays the intro and the Clock tutorial first: no map to pick {_region} on");
+				if (_region != Regions.OFFICE || _options?.Count > 0) throw new UsageException($"New Game plays the intro and the Clock tutorial first: no map to pick {_region} on");
 				Console.WriteLine($"New Game: the intro, then the Clock tutorial");
 				if (scene == GameHandler.intro_cutscene) skipIntro();
 				return;
 			}
-			var map = Scenes.find<MapManager>();
-			MapPolaroid polaroid = _region == Regions.SYNDICATE ? Board.read<MapSyndicatePolaroid>(map, "syndicate_polaroid")
-				: Board.read<List<MapRegionPolaroid>>(map, "region_polaroids").FirstOrDefault(_p => _p.polaroid_region == _region);
-			if (polaroid == null || !polaroid.discovered)
-				throw new UsageException($"The map shows {_region} undiscovered (???): it opens as the regions before it reach their tiers");
-			Console.WriteLine($"Map: {_region} (tier {GameHandler.MetaData.getTierOfRegion(_region)}) started");
+			var polaroid = polaroidOf(map, _region);
+			chooseOnMap(map, polaroid, _options ?? new Dictionary<string, string>());
+			Console.WriteLine($"Map: {_region} started");
 			if (polaroid is MapRegionPolaroid region) region.onStartRegion();
 			else ((MapSyndicatePolaroid)polaroid).onStartRegion();
 			Scenes.settle();
@@ -102,27 +188,33 @@ namespace Start
 
 		#region [Run jobs]
 
-		[Job("run", "new REGION | lead N | play MOVE... | event N | lineup SEED [BLAME] | show   a run, step by step (REGION: clock casino docks syndicate)")]
+		[Job("run", "new REGION [tier N] [difficulty D] | lead N | play MOVE... | event N | lineup SEED [BLAME] | show | abandon   a run, step by step (REGION: clock casino docks syndicate; tier and difficulty as the map's slider and dropdown offer them)")]
 		static void run(string[] _args)
 		{
-			if (_args.Length == 0) throw new UsageException("run new REGION | lead N | play MOVE... | event N | lineup SEED [BLAME] | show");
+			if (_args.Length == 0) throw new UsageException("run new REGION [tier N] [difficulty D] | lead N | play MOVE... | event N | lineup SEED [BLAME] | show | abandon");
 			int number(int _i) => _args.Length > _i && int.TryParse(_args[_i], out int n) ? n : throw new UsageException($"run {_args[0]} needs a number");
 			switch (_args[0])
 			{
-				case "new": runNew(parseRegion(_args.Length > 1 ? _args[1] : "")); break;
+				case "new":
+					var options = _args.Skip(2).ToList();
+					var choices = takeOptions(options, "tier", "difficulty");
+					if (options.Count > 0) throw new UsageException($"run new REGION [tier N] [difficulty D]: not {options[0]}");
+					runNew(parseRegion(_args.Length > 1 ? _args[1] : ""), choices);
+					break;
 				case "lead": runPickLead(number(1)); break;
 				case "play": runPlay(_args.Skip(1).ToList()); break;
 				case "event": runEvent(number(1)); break;
 				case "lineup": runLineup(number(1), _args.Length > 2 ? number(2) : 0); break;
 				case "show": runShow(); break;
+				case "abandon": runAbandon(); break;
 				default: throw new UsageException($"Unknown run step {_args[0]}");
 			}
 		}
 
 		/// <summary>The map's start of a region; on to what the game shows next (the lead selection after the story, or a tutorial case).</summary>
-		public static void runNew(Regions _region)
+		public static void runNew(Regions _region, Dictionary<string, string> _options = null)
 		{
-			startRegion(_region);
+			startRegion(_region, _options);
 			showScene();
 		}
 
@@ -169,6 +261,25 @@ namespace Start
 				Scenes.settle();
 			}
 			showScene();
+		}
+
+		/// <summary>
+		/// The pause menu of the scene the run stands at, opened as its key opens it, its Abandon clicked and confirmed: the
+		/// game ends the run (its stats recorded) and opens the main menu.
+		/// </summary>
+		public static void runAbandon()
+		{
+			continueRun(false);
+			var pause = Program.openPauseMenu() ?? throw new UsageException($"The {scene} opens no pause menu to abandon the run from");
+			if (!Board.read<GameObject>(pause, "abandandon_button").activeSelf) throw new UsageException($"The pause menu shows no Abandon at {scene}");
+			pause.checkAbandonRun();
+			Scenes.settle();
+			var confirmation = Board.read<ConfirmationMenu>(pause, "confirmation_menu");
+			Console.WriteLine($"Abandon: {Board.read<TMP_Text>(confirmation, "confirmation_text").text} > yes");
+			confirmation.comfirm();
+			Scenes.settle();
+			Console.WriteLine($"\n[{scene}]");
+			printProfile();
 		}
 
 		public static void runShow()
@@ -270,13 +381,7 @@ namespace Start
 		/// </summary>
 		public static void runMode(AlternateModeTypes _type, Regions? _region = null)
 		{
-			openMainMenu();
-			clickNewGame();
-			if (scene != GameHandler.main_menu_scene) throw new UsageException("New Game plays the intro and the Clock tutorial first: the map and its modes come after");
-			var custom = Board.read<MapCustomPolaroid>(Scenes.find<MapManager>(), "custom_polaroid");
-			if (!custom.discovered)
-				throw new UsageException("The map shows no alternative modes yet (its custom polaroid is undiscovered until the Clock reaches tier 2)");
-			custom.onAlternateModes();
+			customPolaroid("alternative modes").onAlternateModes();
 			Scenes.settle();
 			var menu = Scenes.find<MainMenu.AlternativeModesMenu>();
 			var modes = Board.read<List<AlternateModeData>>(menu, "modes_data");

@@ -78,16 +78,25 @@ namespace Start
 		static void leaveGame()
 		{
 			if (GameHandler.instance == null || GameHandler.instance.current_scene != GameHandler.game_scene) return;
-			var pause = Board.read<PauseMenu>(Scenes.find<ControllerSupport.BaseInputHandler>(), "pause_menu");
-			if (!pause.is_open) pause.onStartButton(() => { });
-			Scenes.settle();
-			if (!pause.is_open) { Console.WriteLine("\nThe pause menu doesn't open: the game is left as it stands."); return; }
+			var pause = openPauseMenu();
+			if (pause == null) { Console.WriteLine("\nThe pause menu doesn't open: the game is left as it stands."); return; }
 			pause.checkQuitGame();
 			Scenes.settle();
 			var confirmation = Board.read<ConfirmationMenu>(pause, "confirmation_menu");
 			Console.WriteLine($"\nLeaving the game: {Board.read<TMPro.TMP_Text>(confirmation, "confirmation_text").text} > yes");
 			confirmation.comfirm();
 			Scenes.settle();
+		}
+
+		/// <summary>The pause menu of the scene, opened as its key opens it (the scene's input handler hands the key on); null if the scene has none or it doesn't open.</summary>
+		internal static PauseMenu openPauseMenu()
+		{
+			var handler = Scenes.find<ControllerSupport.BaseInputHandler>();
+			var pause = handler == null ? null : Board.read<PauseMenu>(handler, "pause_menu");
+			if (pause == null) return null;
+			if (!pause.is_open) pause.onStartButton(() => { });
+			Scenes.settle();
+			return pause.is_open ? pause : null;
 		}
 	}
 
