@@ -26,29 +26,28 @@ namespace Start
 
 		static int parseNumber(string _text) => int.TryParse(_text, out int n) ? n : throw new UsageException($"Not a number: {_text}");
 
-		[Job("tutorial", "REGION LEVEL [MOVE...]   a tutorial case (clock 1-8, docks 1-4, casino 1-2) replayed as the map replays a region's tutorial, played with moves")]
+		[Job("tutorial", "REGION LEVEL [MOVE...]   a tutorial case (clock 1-8, docks 1-4, casino 1-2) replayed from the map's polaroid of the region (once the map shows it), played with moves")]
 		static void tutorial(string[] _args)
 		{
 			if (_args.Length < 2) throw new UsageException("tutorial REGION LEVEL [MOVE...]");
-			Boot.start();
 			startTutorial(parseCaseType(_args[0]), parseNumber(_args[1]));
 			Board.play(_args.Skip(2).ToList());
 		}
 
 		/// <summary>
-		/// The map's replay of a region's tutorial (MapManager.replayTutorial), at the level asked, then the move to the
-		/// game scene, whose CaseHandler begins the tutorial case and its tutorial.
+		/// On the map, the region's polaroid's Replay Tutorial (refused while the map shows it undiscovered); the game scene
+		/// begins the tutorial case and its tutorial. The game has no screen to pick a level after the first: the replay is
+		/// given the level asked.
 		/// </summary>
 		public static void startTutorial(CaseType _type, int _level)
 		{
 			// the levels that a region's tutorial has (the one before has a next)
 			if (_type == CaseType.BACK_ALLEYS || _level < 1 || _level > 1 && !TutorialHelper.hasNextTutorialCase(_type, _level - 1))
 				throw new UsageException($"No tutorial case {_level} for {_type} (clock 1-8, docks 1-4, casino 1-2)");
-			moveToScene(GameHandler.main_menu_scene);
-			GameHandler.instance.startNewGame(StaticHelper.fromType(_type), _type.maybe());
-			GameHandler.State.setIsTutorialReplay();
-			GameHandler.State.tutorial_case = (_type, _level).maybe();
-			moveToScene(GameHandler.game_scene);
+			var map = mapFor("its tutorial replays");
+			((MapRegionPolaroid)polaroidOf(map, StaticHelper.fromType(_type))).onReplayTutorial();
+			if (_level > 1) GameHandler.State.tutorial_case = (_type, _level).maybe();
+			Scenes.settle();
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GaldeRex.Maybe;
@@ -8,9 +9,12 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The case jobs of the start: a case in the game scene, played by clicks on its board.</summary>
-	public class CaseJobTests
+	public class CaseJobTests : IDisposable
 	{
-		public CaseJobTests() => Boot.start();
+		// a profile after a won Clock run whose map shows the Casino and the Docks too: their polaroids replay their tutorials
+		readonly Profile m_profile = new Profile(2, true, Regions.CASINO, Regions.DOCKS);
+
+		public void Dispose() => m_profile.Dispose();
 
 		static List<string> moves(string _moves) => _moves.Split(' ').ToList();
 
@@ -99,6 +103,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aQuickCaseFromTheClocksPolaroidIsTheClocksAndEndsWithOneMoreOrExit()
+		{
+			string quick()
+			{
+				Jobs.startQuickCase(Regions.OFFICE, new Dictionary<string, string> { ["seed"] = "3" });
+				return Board.snapshot.debugPrintExtra(Board.current_case.quirk_markers);
+			}
+			// the seed, drawn from before the polaroid's click, makes the same case
+			Assert.Equal(quick(), quick());
+			Assert.True(Scenes.find<CaseHandler>().is_quick_case);
+			Assert.IsType<ClockCase>(Board.current_case);
+			var evils = Board.snapshot.address_occupents.Where(_r => _r.Value.getTrueAlignment() == Alignments.EVIL).SelectMany(_r => new[] { "arrest", _r.Key.ToString() });
+			Assert.True(Board.play(evils.ToList(), false).case_solved);
+			Scenes.settle();
+			Assert.True(Board.read<UnityEngine.UI.Button>(Scenes.find<Visual.CaseEndVisualManager>(), "exit_button").gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void backAlleysItemIsClickedOnARoleAndDraggedOntoAnotherSlot()
 		{
 			UnityEngine.Random.InitState(42);
@@ -118,13 +140,14 @@ namespace Game.Tests
 		public CaseRuleTests() => Boot.start();
 
 		[Fact]
-		public void generatedCaseOfEachRegionHoldsItsRatioAndSuspects()
+		public void aQuickOrGeneratedCaseOfEachRegionHoldsItsRatioAndSuspects()
 		{
-			UnityEngine.Random.InitState(1);
-			foreach (var type in new[] { CaseType.CLOCK, CaseType.DOCKS, CaseType.CASINO, CaseType.BACK_ALLEYS })
+			var regions = GameHandler.instance.regions_data;
+			var cases = new List<Leads.LeadProgressionManager> { new Leads.OfficeLeadProgressionManager(regions, 1), new Leads.CasinoLeadProgressionManager(regions, 1), new Leads.DocksLeadProgressionManager(regions, 1) }
+				.Select(_m => _m.createQuickCase(new System.Random(1))).Append(Jobs.generateCase(CaseType.BACK_ALLEYS, 0.5f));
+			foreach (var the_case in cases)
 			{
-				var the_case = Jobs.generateCase(type, 0.5f);
-				Assert.Equal(type, the_case.case_type);
+				var type = the_case.case_type;
 				var snap = the_case.pregameSnap();
 				var roles = snap.address_occupents.Values.ToList();
 				Assert.Contains(roles, r => r.getTrueAlignment() == Alignments.EVIL);
@@ -135,20 +158,6 @@ namespace Game.Tests
 				Assert.Empty(CaseCreation.BoardPositioningFactory.validateBoard(type, snap.board, snap, the_case.board_size));
 				Assert.False(snap.case_over);
 			}
-		}
-
-		[Fact]
-		public void theSameSeedGivesTheSameGeneratedBoard()
-		{
-			string board(CaseType _type, int _seed)
-			{
-				UnityEngine.Random.InitState(_seed);
-				var the_case = Jobs.generateCase(_type, 0.5f);
-				return the_case.pregameSnap().debugPrintExtra(the_case.quirk_markers);
-			}
-			foreach (var type in new[] { CaseType.CLOCK, CaseType.DOCKS, CaseType.CASINO, CaseType.BACK_ALLEYS })
-				Assert.Equal(board(type, 7), board(type, 7));
-			Assert.NotEqual(board(CaseType.CLOCK, 7), board(CaseType.CLOCK, 8));
 		}
 
 		[Fact]

@@ -81,9 +81,8 @@ namespace Game.Tests
 				// a fresh log, as a new process has: the report leaves the save out when the log is long
 				if (LogReports.instance != null) UnityEngine.Object.Destroy(LogReports.instance.gameObject);
 				new GameObject(nameof(LogReports)).AddComponent<LogReports>();
-				Boot.start();
-				// no game save, as on a new profile: a tutorial replay saves nothing, so the report sends the case in play
-				Save.SaveHandler.instance.deleteSave();
+				// no game save: a tutorial replay saves nothing, so the report sends the case in play
+				using var profile = new Profile();
 				Jobs.startTutorial(CaseType.CLOCK, 1);
 
 				Assert.True(Jobs.submitBugReport("The clock rings twice"));
@@ -106,6 +105,7 @@ namespace Game.Tests
 		[Fact]
 		public void aBugReportOfFiveCharactersOrAtTheMainMenuIsRefusedAtOnce()
 		{
+			using var profile = new Profile();
 			try
 			{
 				Jobs.startTutorial(CaseType.CLOCK, 1);

@@ -13,6 +13,7 @@ namespace Game.Tests
 		{
 			// a form that nobody serves on this machine: the report is not sent
 			Environment.SetEnvironmentVariable("BUG_REPORT_FORM_URL", "http://127.0.0.1:9/");
+			using var profile = new Profile();
 			try { Assert.Equal(1, Program.Main(new[] { "bugreport", "The clock rings twice", "clock", "1" })); }
 			finally
 			{

@@ -24,14 +24,17 @@ namespace Game.Tests
 
 		/// <param name="_office_tier">The Clock's tier (a won Clock run gives tier 2, two give 3).</param>
 		/// <param name="_played">Whether the intro and the Clock tutorial have been played (a first game plays them).</param>
-		public Profile(int _office_tier = 1, bool _played = true)
+		/// <param name="_regions">Other regions that the map shows, at their first tier.</param>
+		public Profile(int _office_tier = 1, bool _played = true, params Regions[] _regions)
 		{
 			Boot.start();
 			m_meta = SaveHandler.instance.meta_data;
 			m_stats = SaveHandler.instance.stats_data;
 			m_scene = GameHandler.instance.current_scene;
 			SaveHandler.instance.deleteSave();
-			SaveHandler.instance.meta_data = new GameMetaData(new Dictionary<Regions, RegionProgressionSaveData> { { Regions.OFFICE, new RegionProgressionSaveData(_office_tier, 0) } })
+			var progression = _regions.ToDictionary(_r => _r, _r => new RegionProgressionSaveData(1, 0));
+			progression[Regions.OFFICE] = new RegionProgressionSaveData(_office_tier, 0);
+			SaveHandler.instance.meta_data = new GameMetaData(progression)
 				{ intro_cutscene_played = _played, custom_mode_unlocked = _office_tier >= GameMetaData.custom_mode_unlock_tier };
 			SaveHandler.instance.stats_data = new GameStatsData();
 			if (_played) GameHandler.StatsData.finishTutorial(Tutorial.Tutorials.OFFICE_MAIN);
@@ -116,11 +119,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void noAlternativeModeOnANewProfile()
+		public void aNewProfilesMapRefusesTheCasinosQuickCaseTheDocksTutorialCustomLeadsAndModes()
 		{
 			using var profile = new Profile();
-			var refused = Assert.Throws<UsageException>(() => Jobs.runMode(AlternateModeTypes.COUNTDOWN));
-			Assert.Contains("undiscovered", refused.Message);
+			Assert.Contains("undiscovered", Assert.Throws<UsageException>(() => Jobs.startQuickCase(Regions.CASINO, new Dictionary<string, string>())).Message);
+			Assert.Contains("undiscovered", Assert.Throws<UsageException>(() => Jobs.startTutorial(CaseType.DOCKS, 1)).Message);
+			Assert.Contains("undiscovered", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "length", "4", "save", "Refused" })).Message);
+			Assert.Contains("undiscovered", Assert.Throws<UsageException>(() => Jobs.runMode(AlternateModeTypes.COUNTDOWN)).Message);
+		}
+
+		[Fact]
+		public void atClockTier2ATier1RunIsStartedOnTheMapAndCountsNoRunYet()
+		{
+			using var profile = new Profile(2);
+			// the slider goes up to the Clock's tier; the dropdown lists the difficulties
+			Assert.Throws<UsageException>(() => Jobs.runNew(Regions.OFFICE, new Dictionary<string, string> { ["tier"] = "3" }));
+			Assert.Throws<UsageException>(() => Jobs.runNew(Regions.OFFICE, new Dictionary<string, string> { ["difficulty"] = "hard" }));
+			Jobs.runNew(Regions.OFFICE, new Dictionary<string, string> { ["tier"] = "1", ["difficulty"] = "easy" });
+			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
+			Assert.Equal(GameMetaData.Difficulty.EASY, GameHandler.MetaData.difficulty);
+			var clock = GameHandler.MetaData.region_progression[Regions.OFFICE];
+			Assert.Equal((2, 1, 0), (clock.tier, clock.using_tier, clock.runs_attempted));
 		}
 
 		[Fact]
