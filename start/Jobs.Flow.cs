@@ -210,23 +210,19 @@ namespace Start
 			if (GameHandler.instance.current_scene == GameHandler.game_scene) Board.play(_args.ToList());
 		}
 
-		[Job("custom-lead", "[REGION] [length N] [board N] [difficulty MIN MAX] [suspects I] [save NAME]   (sliders start at length 5, board 5, difficulty 25-75) builds a custom lead as the custom lead menu does, saves it as a preset, lists and loads the presets, and starts it")]
+		[Job("custom-lead", "[REGION] [length N] [board N] [difficulty MIN MAX] [suspects I] [save NAME]   (sliders start at length 5, board 5, difficulty 25-75) builds a custom lead in the custom lead menu that the map's Custom polaroid opens (once the Clock reaches tier 2), saves it as a preset, lists and loads the presets, and starts it")]
 		public static void customLeadJob(string[] _args)
 		{
-			Boot.start();
-			moveToScene(GameHandler.main_menu_scene);
-			// the custom lead menu of the main menu scene, with the save and load menus it opens
-			var menu = Scenes.find<MainMenu.CustomLeadMenu>() ?? (MainMenu.CustomLeadMenu)Scenes.make(typeof(MainMenu.CustomLeadMenu))[0];
+			// the map's Custom polaroid opens the custom lead menu (its opening sets up the default lead)
+			customPolaroid("custom leads").onCustomLeads();
 			Scenes.settle();
+			var menu = Scenes.find<MainMenu.CustomLeadMenu>();
 			// the sliders and dropdowns as the scene holds them (Data/Scenes)
 			var length = Board.read<UnityEngine.UI.Slider>(menu, "lead_length_slider");
 			var board = Board.read<UnityEngine.UI.Slider>(menu, "board_size_slider");
 			var difficulty_min = Board.read<UnityEngine.UI.Slider>(menu, "difficulty_slider_min");
 			var difficulty_max = Board.read<UnityEngine.UI.Slider>(menu, "difficulty_slider_max");
 			var suspects = Board.read<TMPro.TMP_Dropdown>(menu, "prime_suspects_dropdown");
-			// the map's custom polaroid opens the menu (its opening sets up the default lead)
-			menu.openMenu();
-			Scenes.settle();
 			string preset_name = "Custom lead";
 			for (int i = 0; i < _args.Length; i++)
 			{
@@ -295,46 +291,39 @@ namespace Start
 			Console.WriteLine($"Started: region {GameHandler.State.current_region}, lead {lead.case_type}, {lead.max_case} cases, board {lead.current_board_size.x}x{lead.current_board_size.y}, difficulty {lead.lead_difficulty.min:0.##}-{lead.lead_difficulty.max:0.##}, prime suspects [{string.Join(", ", lead.prime_suspect_set.set_roles)}], scene {SceneManagement().name}");
 		}
 
-		[Job("stats", "[REGION] [MOVE...]   a run from the main menu: the map starts REGION (clock if none), the lead selection's first lead is picked and its first case played; a lost case ends the run (its end menu, then the summary's Leave), else the pause menu abandons it; prints the combined stats as the stats menu reads them")]
+		[Job("stats", "   the main menu's Stats button (on once a stats file exists): what the stats menu shows, globally, then each region's section that its arrows reach")]
 		public static void statsJob(string[] _args)
 		{
-			var args = _args.ToList();
-			var region = takeRegion(args);
-			startFirstLead(region);
-			var snap = Board.play(args, false);
-			if (snap.case_over && !snap.case_solved)
+			if (_args.Length > 0) throw new UsageException("stats");
+			var main = openMainMenu();
+			if (!Board.read<UnityEngine.UI.Button>(main, "stats_button").interactable)
+				throw new UsageException("The main menu's Stats button is off: no stats file yet (play a run first)");
+			var menu = Scenes.find<StatsMenu>();
+			main.openNewMenu(menu);
+			Scenes.settle();
+			// the arrows go round the sections: the global one, then each region's that the runs played
+			do
 			{
-				// the end menu's Exit, then the summary's Leave
-				Scenes.settle();
-				Scenes.find<Visual.CaseEndVisualManager>().onContinue();
-				Scenes.settle();
-				if (GameHandler.instance.current_scene == GameHandler.summary_scene) { Scenes.find<Summary.SummarySceneManager>().onLeave(); Scenes.settle(); }
-			}
-			else
-			{
-				// the pause menu's Abandon Run, confirmed
-				var pause = Scenes.find<PauseMenu>();
-				pause.checkAbandonRun();
-				Scenes.settle();
-				Console.WriteLine($"The run is abandoned: {Board.read<TMPro.TMP_Text>(Board.read<ConfirmationMenu>(pause, "confirmation_menu"), "confirmation_text").text} > yes");
-				Board.read<ConfirmationMenu>(pause, "confirmation_menu").comfirm();
+				Console.WriteLine($"\n[{Board.read<TMPro.TMP_Text>(menu, "region_name").text}]");
+				var shown = new List<StatsRegionSection> { Board.read<GlobalStatsSection>(menu, "global_section"), Board.read<GenericStatsSection>(menu, "generic_section"), Board.read<ProgressionStatsSection>(menu, "progression_section") };
+				shown.InsertRange(1, Board.read<GaldeRex.Serializable.SerializableDictionary<CaseType, StatsRegionSection>>(menu, "stats_sections").Select(_s => _s.Value).Where(_s => _s.is_open || _s.current_state == GaldeRex.Menus.MenuState.OPENING));
+				foreach (var text in shown.SelectMany(_s => _s.GetComponentsInChildren<TMPro.TMP_Text>(true)).Where(_t => _t.text != ""))
+					Console.WriteLine(System.Text.RegularExpressions.Regex.Replace(text.text, "<[^>]*>", "").Replace("\n", " ").Trim());
+				menu.moveSection(true);
 				Scenes.settle();
 			}
-			printStats();
-			printProfile();
+			while (Board.read<int>(menu, "current_region") != 0);
 		}
 
-		/// <summary>What StatsMenu shows from the main menu: the combined stats of every run, globally and by region.</summary>
-		public static void printStats()
+		[Job("credits", "   the main menu's Credits: what the credits scene shows")]
+		public static void creditsJob(string[] _args)
 		{
-			var combined = GameHandler.instance.current_scene == GameHandler.main_menu_scene ? GameHandler.StatsData.Combined : GameHandler.State.run_stats;
-			Console.WriteLine($"\nStats ({GameHandler.StatsData.run_stats.Count} runs): {combined.lead_stats.Count} leads, {combined.cases_attempted_all} cases attempted, {combined.cases_solved_all} solved, {combined.cases_flawless_all} flawless, play time {combined.play_time:0.#} s");
-			string counts<T>(Dictionary<T, int> _counts) => string.Join(", ", _counts.Select(c => $"{c.Key} {c.Value}"));
-			void section(string _name, GameStats.CaseStats _stats) =>
-				Console.WriteLine($"  {_name}: investigated [{counts(_stats.investigated)}], arrested [{counts(_stats.arrested)}] by alignment [{counts(_stats.arrested_align)}], died [{counts(_stats.died)}], abilities [{counts(_stats.ability_used)}]");
-			section("Global", combined.combined_stats);
-			foreach (var type in combined.lead_stats.Select(l => l.case_type).Distinct())
-				section($"{type} ({combined.getCasesSolved(type)}/{combined.getCasesAttempted(type)} solved)", combined.getCaseStats(type));
+			if (_args.Length > 0) throw new UsageException("credits");
+			openMainMenu().openCredits();
+			Scenes.settle();
+			// its credit blocks, each a text
+			foreach (var block in Scenes.find<Credits.CreditsManager>().GetComponentsInChildren<CreditBlock>(true))
+				Console.WriteLine(System.Text.RegularExpressions.Regex.Replace(Board.read<TMPro.TMP_Text>(block, "block_text").text.Replace(" <indent=35%>", ", "), "<[^>]*>", "") + "\n");
 		}
 
 		[Job("boot", "   the boot scene wakes; prints the objects that stand after its wake, the current profile's meta and stats and the save files")]

@@ -168,26 +168,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aLostRunAddsItsStatsAndARunAttempt()
+		public void anAbandonedRunAddsItsStatsAndARunAttemptWhichTheStatsMenuShowsBesideTheCredits()
 		{
 			using var profile = new Profile();
-			int runs = GameHandler.StatsData.run_stats.Count, attempted = GameHandler.MetaData.region_progression[Regions.OFFICE].runs_attempted;
-			var moves = new List<string> { "clock" };
-			for (int a = 1; a < 25; a++) moves.AddRange(new[] { "arrest", a.ToString() });
-			Jobs.statsJob(moves.ToArray());
-			Assert.Equal(runs + 1, GameHandler.StatsData.run_stats.Count);
-			Assert.Equal(attempted + 1, GameHandler.MetaData.region_progression[Regions.OFFICE].runs_attempted);
-			var last = GameHandler.StatsData.run_stats.Last();
-			Assert.False(last.run_won);
-			Assert.Equal(1, last.lead_stats.Single().cases_attempted);
-			Assert.True(GameHandler.StatsData.Combined.combined_stats.arrested.Values.Sum() > 0);
+			string printed(Action _job)
+			{
+				var output = new StringWriter();
+				var console = Console.Out;
+				Console.SetOut(output);
+				try { _job(); }
+				finally { Console.SetOut(console); }
+				return output.ToString();
+			}
+			// no stats file: the main menu's Stats button is off
+			File.Delete(Path.Combine(Jobs.userFolder, "Stats.save"));
+			Assert.Throws<UsageException>(() => Jobs.statsJob(new string[0]));
+			Jobs.runNew(Regions.OFFICE);
+			Jobs.runPickLead(1);
+			Jobs.runAbandon();
 			Assert.Equal(GameHandler.main_menu_scene, GameHandler.instance.current_scene);
+			Assert.Equal(1, GameHandler.MetaData.region_progression[Regions.OFFICE].runs_attempted);
+			var last = GameHandler.StatsData.run_stats.Single();
+			Assert.False(last.run_won);
+			Assert.Equal(CaseType.CLOCK, last.lead_stats.Single().case_type);
+			Assert.Contains("Runs Played: 1\nRuns Won: 0", printed(() => Jobs.statsJob(new string[0])));
+			Assert.Contains("Nora Whitfield, Lead Artist", printed(() => Jobs.creditsJob(new string[0])));
 		}
 
 		[Fact]
 		public void aCustomLeadIsSavedAsAPresetLoadedAndStarted()
 		{
-			Boot.start();
+			using var profile = new Profile(2);
 			Jobs.customLeadJob(new[] { "length", "3", "board", "4", "save", "Flow test" });
 			var preset = JsonSaveHandler.LoadData<MainMenu.CustomLeadPreset>("CustomLeads/Flow test.lead");
 			Assert.True(preset.is_some);
@@ -204,7 +215,7 @@ namespace Game.Tests
 		[Fact]
 		public void aPresetSavedUnderItsNameAgainIsOverwrittenOnceConfirmedAndStartsAmongOthers()
 		{
-			Boot.start();
+			using var profile = new Profile(2);
 			Jobs.customLeadJob(new[] { "length", "3", "save", "Overwritten" });
 			Jobs.customLeadJob(new[] { "length", "9", "save", "Other preset" });
 			Jobs.customLeadJob(new[] { "length", "6", "board", "3", "save", "Overwritten" });
@@ -217,7 +228,7 @@ namespace Game.Tests
 		[Fact]
 		public void aPresetNameASliderValueOrPrimeSuspectsThatTheMenuRefusesIsAUsageError()
 		{
-			Boot.start();
+			using var profile = new Profile(2);
 			Assert.Contains("Invalid file name.", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "save", "a.b" })).Message);
 			Assert.Contains("goes from 2 to 15", Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "length", "16" })).Message);
 			Assert.Throws<UsageException>(() => Jobs.customLeadJob(new[] { "suspects", "99" }));
