@@ -68,42 +68,82 @@ namespace Start
 		static T parseEnum<T>(string _name) where T : struct, Enum =>
 			tryParseEnum(_name, out T value) ? value : throw new UsageException($"Unknown {typeof(T).Name} {_name}");
 
-		/// <summary>The codex's class tabs (CodexRoleMenu.openInnocent ... openTraitor).</summary>
-		static readonly RoleClassifications[] s_codex_tabs = { RoleClassifications.INNOCENT, RoleClassifications.MEDDLER, RoleClassifications.UNDERLING, RoleClassifications.TRAITOR };
+		/// <summary>The codex's class tabs, as the roles page's tab buttons open them (a roles page opens at its Innocent tab).</summary>
+		static readonly (RoleClassifications tab, Action<Codex.CodexRoleMenu> click)[] s_codex_tabs =
+		{
+			(RoleClassifications.INNOCENT, _m => _m.openInnocent()), (RoleClassifications.MEDDLER, _m => _m.openMeddler()),
+			(RoleClassifications.UNDERLING, _m => _m.openUnderling()), (RoleClassifications.TRAITOR, _m => _m.openTraitor()),
+		};
+
+		/// <summary>A class tab's button clicked, unless its tab is open (the page opens at Innocent).</summary>
+		static void openTab(Codex.CodexRoleMenu _menu, (RoleClassifications tab, Action<Codex.CodexRoleMenu> click) _tab)
+		{
+			if (_tab.tab == RoleClassifications.INNOCENT) return;
+			_tab.click(_menu);
+			Scenes.settle();
+		}
+
+		/// <summary>The page that the codex shows.</summary>
+		static Codex.CodexPage codexPageOf(Codex.CodexMenu _codex) =>
+			Board.read<GaldeRex.Maybe.Maybe<Codex.CodexPage>>(_codex, "open_page") is var page && page.is_some ? page.value : null;
+
+		/// <summary>The roles that a roles page's tab lists, each with whether it is shown discovered (else greyed, and its click opens nothing).</summary>
+		static List<(Codex.CodexSelection selection, Roles role, bool discovered)> codexListed(Codex.CodexRoleMenu _menu) =>
+			Board.read<List<Codex.CodexSelection>>(Board.read<Codex.CodexSelectionMenu>(_menu, "codex_role_selection"), "selections")
+				.Select(_s => (_s, (Roles)Board.read<int>(_s, "data"), Board.read<bool>(_s, "discovered"))).ToList();
 
 		/// <summary>
-		/// A role's codex page: the codex's role selection lists each class tab's roles (CodexSelectionMenu.setUpClass, out
-		/// of a region's lead: every role of the class), and the role's page is set up as CodexMenu.openPage sets it
-		/// (CodexRolePage.setUpPage). Returns what the page's texts hold: name, classification, description, the extra
-		/// descriptions and the credit (when shown). A role that no tab lists is refused.
+		/// A role's codex page, from the main menu's codex: its roles page opened (as the stats menu's codex button opens
+		/// it), the class tabs clicked until one lists the role, and the role clicked there: the codex picks the role's page
+		/// (CodexMenu.openPage). Returns what the page's texts hold: name, classification, description, the extra descriptions
+		/// and the credit (when shown). A role that no tab lists, or that it shows greyed (undiscovered), is refused.
 		/// </summary>
 		public static List<string> codexPage(Roles _role)
 		{
-			Boot.start();
-			var made = Scenes.make(typeof(Codex.CodexSelectionMenu), typeof(Codex.CodexRolePage), typeof(JiggleButton));
-			var (selection, page, close) = ((Codex.CodexSelectionMenu)made[0], (Codex.CodexRolePage)made[1], (JiggleButton)made[2]);
-			try
-			{
-				Scenes.settle();
-				selection.setUp(null, close, close, close, new GaldeRex.Maybe.Maybe<Regions>());
-				if (!s_codex_tabs.Any(_tab => selection.setUpClass(_tab, new List<(JiggleButton, GaldeRex.Maybe.Maybe<JiggleButton>)>()).Contains(_role)))
-					throw new UsageException($"The codex doesn't list {_role}");
-				page.setUpPage(_role, new GaldeRex.Maybe.Maybe<CaseSnapshot>());
-				Scenes.settle();
-				TMPro.TMP_Text text(Component _owner, string _field) => Board.read<TMPro.TMP_Text>(_owner, _field);
-				var texts = new List<string> { text(page, "name_text").text, text(page, "classification_text").text, Board.read<Codex.CodexPageText>(page, "main_description").getText().text };
-				texts.AddRange(Board.read<List<Codex.CodexPageText>>(page, "extra_texts").Select(_t => _t.getText().text));
-				if (text(page, "credit_text").gameObject.activeSelf) texts.Add(text(page, "credit_text").text);
-				return texts;
-			}
-			finally { made.ForEach(_m => UnityEngine.Object.Destroy(_m.gameObject)); }
+			openMainMenu();
+			var codex = Scenes.find<Codex.CodexMenu>();
+			codex.openRoleMenuPage(true, RoleClassifications.INNOCENT);
+			Scenes.settle();
+			var menu = (Codex.CodexRoleMenu)codexPageOf(codex);
+			var listed = s_codex_tabs.Select(_t => { openTab(menu, _t); return codexListed(menu).FirstOrDefault(_l => _l.role == _role); })
+				.FirstOrDefault(_l => _l.selection != null).selection ?? throw new UsageException($"The codex doesn't list {_role}");
+			listed.pressed();
+			Scenes.settle();
+			if (!(codexPageOf(codex) is Codex.CodexRolePage page)) throw new UsageException($"The codex shows {_role} greyed: this profile hasn't discovered it yet");
+			TMPro.TMP_Text text(Component _owner, string _field) => Board.read<TMPro.TMP_Text>(_owner, _field);
+			var texts = new List<string> { text(page, "name_text").text, text(page, "classification_text").text, Board.read<Codex.CodexPageText>(page, "main_description").getText().text };
+			texts.AddRange(Board.read<List<Codex.CodexPageText>>(page, "extra_texts").Select(_t => _t.getText().text));
+			if (text(page, "credit_text").gameObject.activeSelf) texts.Add(text(page, "credit_text").text);
+			return texts;
 		}
 
-		[Job("codex", "ROLE   a role's codex page (e.g. hitman), for a role that the codex lists: what its texts hold")]
+		/// <summary>
+		/// A region's codex page, as the map's polaroid of the region opens it (its check): each class tab clicked, what it
+		/// shows: its title, the class's description and discoveries, and the roles that it lists (greyed: undiscovered).
+		/// </summary>
+		public static List<string> codexRegionPage(Regions _region)
+		{
+			var map = mapFor("its regions' codex pages");
+			(polaroidOf(map, _region) as MapRegionPolaroid ?? throw new UsageException($"The {_region} polaroid has no codex page")).onCheckRegion();
+			Scenes.settle();
+			var menu = (Codex.CodexRoleMenu)codexPageOf(Board.read<Codex.CodexMenu>(map, "codex"));
+			var texts = new List<string>();
+			foreach (var tab in s_codex_tabs)
+			{
+				openTab(menu, tab);
+				var selection = Board.read<Codex.CodexSelectionMenu>(menu, "codex_role_selection");
+				texts.Add($"\n[{Board.read<TMPro.TMP_Text>(selection, "title").text}]");
+				texts.Add(Board.read<TMPro.TMP_Text>(Board.read<Codex.CodexClassInfo>(menu, "codex_class_info"), "description").text);
+				texts.Add(string.Join(", ", codexListed(menu).Select(_l => _l.discovered ? _l.role.ToString() : $"{_l.role} (greyed)")));
+			}
+			return texts;
+		}
+
+		[Job("codex", "ROLE|REGION   a role's codex page (e.g. hitman; a role that the codex lists and this profile has discovered), or a region's, as the map's polaroid of the region opens it (clock casino docks)")]
 		static void codex(string[] _args)
 		{
-			if (_args.Length != 1) throw new UsageException("codex ROLE");
-			codexPage(parseEnum<Roles>(_args[0])).ForEach(Console.WriteLine);
+			if (_args.Length != 1) throw new UsageException("codex ROLE|REGION");
+			(tryParseEnum(_args[0], out Roles role) ? codexPage(role) : codexRegionPage(parseRegion(_args[0]))).ForEach(Console.WriteLine);
 		}
 
 		/// <summary>The link a description writes for a keyword (Keywords, Alignments, RoleClassifications, LocationTypes or Roles), by the game's text.</summary>

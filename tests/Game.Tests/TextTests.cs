@@ -26,7 +26,8 @@ namespace Game.Tests
 		[Fact]
 		public void aCodexPageShowsWhatTheRoleWrites()
 		{
-			Boot.start();
+			using var profile = new Profile();
+			GameHandler.StatsData.roles_discovered.Add(Roles.RESEARCHER);
 			var researcher = CaseHelper.createEmptyRole(Roles.RESEARCHER);
 			var page = Jobs.codexPage(Roles.RESEARCHER);
 			Assert.Equal(researcher.name, page[0]);
@@ -38,9 +39,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aRoleThatTheCodexDoesNotListIsRefused()
+		public void aRoleThatTheCodexDoesNotListOrShowsGreyedIsRefused()
 		{
+			using var profile = new Profile();
 			Assert.Throws<UsageException>(() => Jobs.codexPage(Roles.S_LAWYER));
+			Assert.Contains("greyed", Assert.Throws<UsageException>(() => Jobs.codexPage(Roles.HITMAN)).Message);
+		}
+
+		[Fact]
+		public void theClocksPolaroidOpensItsRegionPageOfTheRolesOfItsTier()
+		{
+			using var profile = new Profile();
+			var innocents = GameHandler.instance.regions_data[Regions.OFFICE].getAvailableRoles(1).Where(_r => CaseHelper.getClassificationFromRoleType(_r) == RoleClassifications.INNOCENT).ToList();
+			GameHandler.StatsData.roles_discovered.Add(innocents[0]);
+			var page = Jobs.codexRegionPage(Regions.OFFICE);
+			Assert.EndsWith($"Discovered: 1/{innocents.Count}", page[1]);
+			Assert.Equal(string.Join(", ", innocents.Select(_r => _r == innocents[0] ? $"{_r}" : $"{_r} (greyed)")), page[2]);
 		}
 
 		[Fact]
