@@ -213,8 +213,7 @@ namespace Start
 		/// </summary>
 		static void dragItem(BackAlleysSlotVisual _from, BackAlleysSlotVisual _to)
 		{
-			if (Mouse.current == null) new Mouse().MakeCurrent();
-			Mouse.current.leftButton.setValue(1f);
+			plugMouse().leftButton.setValue(1f);
 			_from.onPointerDown();
 			Scenes.settle(0.5f);
 			_to.onHover();
@@ -223,6 +222,13 @@ namespace Start
 			Scenes.settle(1f);
 			_to.onUnhover();
 			Scenes.settle();
+		}
+
+		/// <summary>The player's mouse, plugged in once and made current (the Input System's pointer too).</summary>
+		public static Mouse plugMouse()
+		{
+			if (Mouse.current == null) new Mouse().MakeCurrent();
+			return Mouse.current;
 		}
 
 		/// <summary>Unity's input update: what the player's devices did reaches the Input System before a frame's scripts run.</summary>

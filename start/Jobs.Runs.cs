@@ -160,11 +160,14 @@ namespace Start
 			printEvents();
 			if (_choice < 1 || _choice > events.Count) throw new UsageException($"Pick an event from 1 to {events.Count}");
 			Console.WriteLine($"\n> event {_choice}");
+			var mouse = Board.plugMouse();
 			events[_choice - 1].onSelected();
 			Scenes.settle();
-			// the stamp follows the pointer over the lead until the player clicks (no pointer here: where it was made, on the lead)
+			// the stamp follows the pointer: the player moves the mouse over the lead and clicks
 			for (var stamps = Scenes.find<LeadStampManager>(); scene == GameHandler.events_scene && Board.read<bool>(stamps, "stamping");)
 			{
+				mouse.position.setValue(Board.read<Canvas>(stamps, "canvas").worldCamera.WorldToScreenPoint(stamps.transform.position));
+				Scenes.settle();
 				stamps.tryStamp();
 				Scenes.settle();
 			}

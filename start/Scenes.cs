@@ -118,10 +118,12 @@ namespace Start
 		{
 			var named = Boot.data.applyTo(_component);
 			DataLoader.createSerializedDefaults(_component);
-			for (var t = _component.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+			for (var t = _component.GetType(); t != null; t = t.BaseType)
 			{
+				// of a stand-in's own fields, only a reference to an object of the scene (a canvas's camera)
 				var fields = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(_f => (_f.IsPublic || _f.IsDefined(typeof(SerializeField))) && !_f.IsNotSerialized).OrderBy(_f => _f.MetadataToken).ToList();
+					.Where(_f => (_f.IsPublic || _f.IsDefined(typeof(SerializeField))) && !_f.IsNotSerialized && (t.Assembly != typeof(Component).Assembly || shared(_f.FieldType)))
+					.OrderBy(_f => _f.MetadataToken).ToList();
 				bool prefab_header = false;
 				foreach (var f in fields)
 				{

@@ -236,7 +236,9 @@ namespace UnityEngine
 {
 	public sealed class Canvas : Behaviour
 	{
-		public Camera worldCamera { get; set; }
+		// what a scene holds of a canvas: the camera it renders through (Screen Space - Camera)
+		[SerializeField] Camera m_Camera;
+		public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
 		public float referencePixelsPerUnit { get; set; } = 100f;
 	}
 

@@ -106,7 +106,13 @@ namespace Game.Tests
 			Assert.Equal(GameHandler.events_scene, GameHandler.instance.current_scene);
 			var offered = Board.read<LeadEvent>(Board.read<List<LeadEventFacade>>(Scenes.find<LeadEventManager>(), "event_facades")[0], "lead_event");
 			int stamps = GameHandler.State.current_lead.value.stamps.Count + offered.getStamps(GameHandler.State.current_lead.value).Count;
-			Jobs.runEvent(1);
+			// the stamp follows the player's pointer: nothing logged on the way
+			int logged = 0;
+			LogCallback count = (_message, _trace, _type) => { if (_type == LogType.Exception) logged++; };
+			Application.logMessageReceived += count;
+			try { Jobs.runEvent(1); }
+			finally { Application.logMessageReceived -= count; }
+			Assert.Equal(0, logged);
 			// its stamps are on the lead, the stasis scene went on, and the game scene holds the lead's second case
 			var lead = GameHandler.State.current_lead.value;
 			Assert.Equal(stamps, lead.stamps.Count);
