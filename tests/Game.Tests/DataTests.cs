@@ -64,6 +64,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void theUnlockNoticeNamesTheRegionOnceTheGamePutsTheBeforeIt()
+		{
+			Boot.start();
+			var notice = (Summary.UnlockNotification)Scenes.make(typeof(Summary.UnlockNotification))[0];
+			try
+			{
+				Scenes.settle();
+				notice.openWithNotification(Regions.OFFICE, Save.GameMetaData.casino_unlock_tier);
+				Assert.Equal("THE CASINO!", Board.read<TMPro.TMP_Text>(notice, "extra_text").text);
+			}
+			finally { UnityEngine.Object.Destroy(notice.gameObject); }
+		}
+
+		[Fact]
 		public void textHandlerColoursRoleKeywordAndQuirkNamesFromData()
 		{
 			Boot.start();
