@@ -102,10 +102,10 @@ namespace Start
 
 		#region [Run jobs]
 
-		[Job("run", "new REGION | lead N | play MOVE... | event N | lineup SEED [BLAME] | show   a run, step by step (REGION: clock casino docks syndicate)")]
+		[Job("run", "new REGION | lead N | play MOVE... | event N | show   a run, step by step (REGION: clock casino docks syndicate; at the lineup, which the game keeps no save of, play reads blame N from standard input)")]
 		static void run(string[] _args)
 		{
-			if (_args.Length == 0) throw new UsageException("run new REGION | lead N | play MOVE... | event N | lineup SEED [BLAME] | show");
+			if (_args.Length == 0) throw new UsageException("run new REGION | lead N | play MOVE... | event N | show");
 			int number(int _i) => _args.Length > _i && int.TryParse(_args[_i], out int n) ? n : throw new UsageException($"run {_args[0]} needs a number");
 			switch (_args[0])
 			{
@@ -113,7 +113,6 @@ namespace Start
 				case "lead": runPickLead(number(1)); break;
 				case "play": runPlay(_args.Skip(1).ToList()); break;
 				case "event": runEvent(number(1)); break;
-				case "lineup": runLineup(number(1), _args.Length > 2 ? number(2) : 0); break;
 				case "show": runShow(); break;
 				default: throw new UsageException($"Unknown run step {_args[0]}");
 			}
@@ -221,6 +220,7 @@ namespace Start
 						break;
 					case GameHandler.lineup_scene:
 						printLineup();
+						if (_click) lineupMoves();
 						break;
 					case GameHandler.summary_scene:
 						printSummary();
@@ -301,38 +301,27 @@ namespace Start
 
 		#region [Lineup]
 
-		/// <summary>The lineup at the end of a Syndicate run: SEED seeds the game's random before the scene makes its suspects.</summary>
-		public static bool? runLineup(int _seed, int _blame)
+		/// <summary>The player's next moves at a scene that the game keeps no save of: a line of standard input, its words (null at its end).</summary>
+		static string[] nextMoves()
 		{
-			UnityEngine.Random.InitState(_seed);
-			continueRun();
-			// nothing saves at the lineup: the run stands saved at its last case, won, whose end menu goes on to it
-			if (scene == GameHandler.game_scene && Board.snapshot != null && Board.snapshot.case_over) showScene();
-			expectScene(GameHandler.lineup_scene, "run lineup");
-			printLineup();
-			return _blame == 0 ? (bool?)null : blame(_blame);
+			string line;
+			do line = Console.ReadLine(); while (line != null && line.Trim() == "");
+			return line?.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		}
 
-		[Job("lineup", "SEED [BLAME]   the lineup scene of a Syndicate run with three clues, SEED seeding the game's random: its suspects, then blame one (1-8)")]
-		static void lineup(string[] _args)
+		/// <summary>
+		/// The lineup, which the game keeps no save of: the step goes on with the player's moves from standard input
+		/// (`blame N`) until the game leaves it; at the input's end with no blame the step ends there.
+		/// </summary>
+		public static void lineupMoves()
 		{
-			if (_args.Length < 1 || !int.TryParse(_args[0], out int seed)) throw new UsageException("lineup SEED [BLAME]");
-			int blamed = _args.Length > 1 ? (int.TryParse(_args[1], out int b) ? b : throw new UsageException("lineup SEED [BLAME]")) : 0;
-			openLineup(seed);
-			printLineup();
-			if (blamed != 0) blame(blamed);
-		}
-
-		/// <summary>A Syndicate run's state with its three clues (as its three leads end with them), and the game moved to the lineup scene.</summary>
-		public static LineupController openLineup(int _seed)
-		{
-			Boot.start();
-			UnityEngine.Random.InitState(_seed);
-			GameHandler.instance.startNewGame(Regions.SYNDICATE);
-			var rng = GaldeRex.Extensions.Random.RandomExtensions.freshRandom();
-			for (int i = 0; i < 3; i++) GameHandler.State.lineup_clues.Add(LineupClue.createClue(GameHandler.State.lineup_clues, rng));
-			moveToScene(GameHandler.lineup_scene);
-			return Scenes.find<LineupController>();
+			while (scene == GameHandler.lineup_scene)
+			{
+				var words = nextMoves();
+				if (words == null) { Console.WriteLine("\nNo blame on standard input: the step ends at the lineup (the game keeps no save of it)."); return; }
+				if (words.Length != 2 || words[0] != "blame" || !int.TryParse(words[1], out int suspect)) throw new UsageException($"At the lineup: blame N, not {string.Join(" ", words)}");
+				blame(suspect);
+			}
 		}
 
 		/// <summary>The lineup as its scene shows it: the clipboard's clues, each suspect's box and what is drawn of them.</summary>
@@ -351,7 +340,7 @@ namespace Start
 		}
 
 		/// <summary>The lineup's right arrow clicked up to the suspect, then Convict: the scene decides who wins and where the game goes.</summary>
-		public static bool blame(int _suspect)
+		static void blame(int _suspect)
 		{
 			var controller = Scenes.find<LineupController>();
 			int count = Board.read<List<LineupSuspect>>(controller, "suspects").Count;
@@ -363,8 +352,6 @@ namespace Start
 			controller.onBlame();
 			Scenes.settle();
 			Console.WriteLine(run_stats.run_won ? "The run is won." : "The run is lost.");
-			showScene();
-			return run_stats.run_won;
 		}
 
 		#endregion

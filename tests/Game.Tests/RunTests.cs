@@ -62,6 +62,17 @@ namespace Game.Tests
 		static List<LeadSelection.LeadSelection> choices =>
 			Board.read<List<LeadSelection.LeadSelection>>(Scenes.find<LeadSelection.LeadSelectionManager>(), "choices");
 
+		/// <summary>The exceptions that the engine logs while the step runs.</summary>
+		static int exceptionsLogged(Action _step)
+		{
+			int logged = 0;
+			LogCallback count = (_message, _trace, _type) => { if (_type == LogType.Exception) logged++; };
+			Application.logMessageReceived += count;
+			try { _step(); }
+			finally { Application.logMessageReceived -= count; }
+			return logged;
+		}
+
 		static List<string> arrestEvils(CaseSnapshot _snap) =>
 			_snap.address_occupents.Where(_r => _r.Value.getTrueAlignment() == Alignments.EVIL).SelectMany(_r => new[] { "arrest", _r.Key.ToString() }).ToList();
 
@@ -71,7 +82,13 @@ namespace Game.Tests
 		public void runNewStartsTheClockFromTheMapAndItsLeadSelectionOffersThreeLeads()
 		{
 			using var profile = new Profile();
-			Jobs.runNew(Regions.OFFICE);
+			var output = Console.Out;
+			var printed = new System.IO.StringWriter();
+			Console.SetOut(printed);
+			try { Jobs.runNew(Regions.OFFICE); }
+			finally { Console.SetOut(output); }
+			// the story clicked through (start -> dialogue -> end), then the lead selection
+			Assert.Contains("Another case closed. The rain keeps falling on the office window.", printed.ToString());
 			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
 			var leads = choices.Select(_c => _c.getLead()).ToList();
 			Assert.Equal(3, leads.Count);
@@ -107,12 +124,7 @@ namespace Game.Tests
 			var offered = Board.read<LeadEvent>(Board.read<List<LeadEventFacade>>(Scenes.find<LeadEventManager>(), "event_facades")[0], "lead_event");
 			int stamps = GameHandler.State.current_lead.value.stamps.Count + offered.getStamps(GameHandler.State.current_lead.value).Count;
 			// the stamp follows the player's pointer: nothing logged on the way
-			int logged = 0;
-			LogCallback count = (_message, _trace, _type) => { if (_type == LogType.Exception) logged++; };
-			Application.logMessageReceived += count;
-			try { Jobs.runEvent(1); }
-			finally { Application.logMessageReceived -= count; }
-			Assert.Equal(0, logged);
+			Assert.Equal(0, exceptionsLogged(() => Jobs.runEvent(1)));
 			// its stamps are on the lead, the stasis scene went on, and the game scene holds the lead's second case
 			var lead = GameHandler.State.current_lead.value;
 			Assert.Equal(stamps, lead.stamps.Count);
@@ -160,44 +172,76 @@ namespace Game.Tests
 			Assert.All(choices, _c => Assert.Equal(CaseType.CASINO, _c.getLead().case_type));
 		}
 
-		[Fact]
-		public void theLineupSceneMakesEightSuspectsAndBlamingTheMastermindWinsTheRun()
+		/// <summary>
+		/// A Syndicate run begun on the map of a profile that has opened it, at its third lead: the Clock's and the Casino's
+		/// clues found (as those leads end with them), a Docks lead picked, whose last case is on the board (the lead needs
+		/// this case's evils), saved as the game saves it. Returns the moves that solve it: the boat to each evil and its
+		/// arrest, back to the docks, finish.
+		/// </summary>
+		static List<string> syndicateLastCase()
 		{
-			using var profile = new Profile();
-			var lineup = Jobs.openLineup(3);
-			Assert.Equal(8, Board.read<List<LineupSuspect>>(lineup, "suspects").Count);
-			var stats = GameHandler.State.run_stats;
-			Assert.True(Jobs.blame(Board.read<int>(lineup, "correct_mastermind") + 1));
-			Assert.True(stats.run_won);
-		}
-
-		[Fact]
-		public void blamingAnotherSuspectLosesTheRun()
-		{
-			using var profile = new Profile();
-			var lineup = Jobs.openLineup(4);
-			var stats = GameHandler.State.run_stats;
-			Assert.False(Jobs.blame((Board.read<int>(lineup, "correct_mastermind") + 1) % 8 + 1));
-			Assert.False(stats.run_won);
-			Assert.Equal(GameHandler.summary_scene, GameHandler.instance.current_scene);
-		}
-
-		[Fact]
-		public void aSyndicateRunsThirdLeadWonGoesOnToTheLineupOfItsThreeClues()
-		{
-			using var profile = new Profile();
-			var lead = Jobs.leadChoices(Regions.OFFICE, 5)[0].getLead();
-			lead.setLeadLength(1);
-			// a Syndicate run at its third lead, two clues found, as its save holds it
-			GameHandler.instance.startNewGame(Regions.SYNDICATE);
+			foreach (var (region, tier) in new[] { (Regions.CASINO, 3), (Regions.DOCKS, 3), (Regions.SYNDICATE, 1) })
+				GameHandler.MetaData.region_progression[region] = new RegionProgressionSaveData(tier, 0);
+			SaveHandler.instance.saveMetaData();
+			UnityEngine.Random.InitState(7);
+			Jobs.startRegion(Regions.SYNDICATE);
 			var rng = new System.Random(5);
 			for (int i = 0; i < 2; i++) GameHandler.State.lineup_clues.Add(LineupClue.createClue(GameHandler.State.lineup_clues, rng));
-			GameHandler.State.startLead(lead);
-			Jobs.moveToScene(GameHandler.game_scene);
-			Assert.True(Board.play(arrestEvils(Board.snapshot), false).case_solved);
-			Assert.Null(Jobs.runLineup(11, 0));
-			Assert.Equal(GameHandler.lineup_scene, GameHandler.instance.current_scene);
-			Assert.Equal(3, GameHandler.State.lineup_clues.Count);
+			GameHandler.instance.saveGame();
+			Jobs.runPickLead(1);
+			var evils = Board.snapshot.address_occupents.Where(_r => _r.Value.getTrueAlignment() == Alignments.EVIL).ToList();
+			((DocksLead)GameHandler.State.current_lead.value).setNeededEvilArrested(evils.Count);
+			GameHandler.instance.saveGame();
+			var docks = Board.snapshot.board.getLocationsInPlay()[LocationTypes.DOCKS].getBoardPosition();
+			return evils.SelectMany(_r => new[] { "boat", _r.Value.getBoardPosition().x.ToString(), _r.Value.getBoardPosition().y.ToString(), "arrest", _r.Key.ToString() })
+				.Concat(new[] { "boat", docks.x.ToString(), docks.y.ToString(), "finish" }).ToList();
+		}
+
+		/// <summary>Standard input of one line, typed when the step reads it (once the lineup shows); then its end.</summary>
+		sealed class Typing : System.IO.TextReader
+		{
+			Func<string> m_line;
+			public Typing(Func<string> _line) { m_line = _line; }
+			public override string ReadLine() { var line = m_line?.Invoke(); m_line = null; return line; }
+		}
+
+		/// <summary>A step run with the player's line typed on standard input; the scene the game stands at after it.</summary>
+		static string typed(Func<string> _line, Action _step)
+		{
+			var input = Console.In;
+			Console.SetIn(new Typing(_line));
+			try { _step(); }
+			finally { Console.SetIn(input); }
+			return GameHandler.instance.current_scene;
+		}
+
+		static int mastermind => Board.read<int>(Scenes.find<LineupController>(), "correct_mastermind") + 1;
+
+		[Fact]
+		public void aSyndicateRunsLastCasePlayedGoesOnToTheLineupWhereTheMastermindBlamedWinsTheRun()
+		{
+			using var profile = new Profile(6);
+			var moves = syndicateLastCase();
+			// a first win plays the credits
+			Assert.Equal(GameHandler.credits_scene, typed(() => $"blame {mastermind}", () => Jobs.runPlay(moves)));
+			Assert.True(GameHandler.StatsData.previous_run.value.run_won);
+			Assert.Equal(1, GameHandler.MetaData.getProgressionUnserialized()[Regions.SYNDICATE].runs_succeeded);
+		}
+
+		[Fact]
+		public void atTheLineupAMoveThatIsntOneIsRefusedTheInputsEndLeavesItAndAnotherSuspectBlamedLosesTheRun()
+		{
+			using var profile = new Profile(6);
+			var moves = syndicateLastCase();
+			Assert.Throws<UsageException>(() => typed(() => "blame 9", () => Jobs.runPlay(moves)));
+			Assert.Throws<UsageException>(() => typed(() => "convict", Jobs.lineupMoves));
+			// the input's end: the lineup stands (the game keeps no save of it)
+			Assert.Equal(GameHandler.lineup_scene, typed(() => null, Jobs.lineupMoves));
+			Assert.Equal(0, exceptionsLogged(() => typed(() => $"blame {mastermind % 8 + 1}", Jobs.lineupMoves)));
+			// the summary of the run as the game recorded it
+			Assert.Equal(GameHandler.summary_scene, GameHandler.instance.current_scene);
+			Assert.False(GameHandler.StatsData.previous_run.value.run_won);
+			Assert.Equal(CaseType.DOCKS, GameHandler.StatsData.previous_run.value.lead_stats.Single().case_type);
 		}
 
 		#endregion
