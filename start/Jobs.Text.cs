@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Start
 {
-	/// <summary>Jobs on the game's text: the story between regions, the codex, keyword hovers.</summary>
+	/// <summary>Jobs on the game's text: the codex, keyword hovers; the story scene's text box.</summary>
 	public static partial class Jobs
 	{
 		#region [Story]
@@ -15,47 +15,6 @@ namespace Start
 		/// <summary>The text box of the transition scene.</summary>
 		public static Visual.TextBox textBoxOf(TransitionScene.TransitionSceneHandler _handler) =>
 			(Visual.TextBox)typeof(TransitionScene.TransitionSceneHandler).GetField("text_box", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_handler);
-
-		/// <summary>
-		/// Plays the story of a region before lead selection: each dialogue as the text box writes it, a click
-		/// on the continue button after each, until the story ends and the game moves on. Returns the dialogues.
-		/// </summary>
-		public static List<string> playStory(Regions _region, int _max_clicks = 20)
-		{
-			Boot.start();
-			GameHandler.instance.startNewGame(_region);
-			// as the map does: on to the transition scene, whose objects the scene load makes
-			moveToScene(GameHandler.transition_scene);
-			var handler = Scenes.find<TransitionScene.TransitionSceneHandler>();
-			var text_box = textBoxOf(handler);
-			var dialogues = new List<string>();
-			string last = null;
-			for (int click = 0; click <= _max_clicks; click++)
-			{
-				Scenes.settle(10f);
-				string written = text_box.getWrittenText();
-				if (written != last && !string.IsNullOrEmpty(written))
-				{
-					dialogues.Add(written);
-					Console.WriteLine($"[{dialogues.Count}] {written}");
-					last = written;
-				}
-				if (GameHandler.instance.current_scene == GameHandler.lead_selection_scene) break;
-				handler.onClickButton(0);
-			}
-			Console.WriteLine($"Scene: {GameHandler.instance.current_scene}");
-			return dialogues;
-		}
-
-		[Job("story", "REGION   the story before lead selection (office, casino, docks, backalleys), clicked through")]
-		static void story(string[] _args)
-		{
-			if (_args.Length < 1) throw new UsageException("story REGION");
-			playStory(parseRegion(_args[0]));
-			if (GameHandler.instance.current_scene == GameHandler.lead_selection_scene) return;
-			Console.WriteLine("The story did not reach the lead selection.");
-			Environment.ExitCode = 1;
-		}
 
 		#endregion
 

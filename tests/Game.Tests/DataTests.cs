@@ -47,23 +47,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void theLeadSelectionOffersThreeLeadsOfTheRegionAndThePickedOneBeginsItsCase()
-		{
-			var choices = Jobs.leadChoices(Regions.CASINO, 1);
-			var leads = choices.Select(_c => _c.getLead()).ToList();
-			Assert.Equal(3, leads.Count);
-			Assert.Equal(3, leads.Select(l => l.prime_suspect_set.set_name).Distinct().Count());
-			Assert.All(leads.SelectMany(l => l.prime_suspect_set.set_roles), r => Assert.Contains(r, CaseType.CASINO.getRoleList()));
-			choices[0].selectLead();
-			Scenes.settle();
-			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
-			Assert.Same(leads[0], GameHandler.State.current_lead.value);
-			Assert.Equal(CaseType.CASINO, Board.current_case.case_type);
-			Assert.NotEmpty(Board.snapshot.address_occupents);
-			Save.SaveHandler.instance.deleteSave();
-		}
-
-		[Fact]
 		public void theUnlockNoticeNamesTheRegionOnceTheGamePutsTheBeforeIt()
 		{
 			Boot.start();

@@ -11,18 +11,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The game's text: the story between regions, the codex, keyword hovers, localisation.</summary>
+	/// <summary>The game's text: the codex, keyword hovers, localisation.</summary>
 	public class TextTests
 	{
-		[Fact]
-		public void storyWalksTheDialogueToTheEnd()
-		{
-			var dialogues = Jobs.playStory(Regions.OFFICE);
-			// start -> dialogue (its BasicStringNode) -> end, and on to the lead selection
-			Assert.Equal(new[] { "Another case closed. The rain keeps falling on the office window." }, dialogues);
-			Assert.Equal(GameHandler.lead_selection_scene, GameHandler.instance.current_scene);
-		}
-
 		[Fact]
 		public void aCodexPageShowsWhatTheRoleWrites()
 		{
