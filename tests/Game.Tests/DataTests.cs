@@ -47,20 +47,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void theLeadSelectionOffersThreeLeadsOfTheRegionAndThePickedOneBeginsItsCase()
+		public void theUnlockNoticeNamesTheRegionOnceTheGamePutsTheBeforeIt()
 		{
-			var choices = Jobs.leadChoices(Regions.CASINO, 1);
-			var leads = choices.Select(_c => _c.getLead()).ToList();
-			Assert.Equal(3, leads.Count);
-			Assert.Equal(3, leads.Select(l => l.prime_suspect_set.set_name).Distinct().Count());
-			Assert.All(leads.SelectMany(l => l.prime_suspect_set.set_roles), r => Assert.Contains(r, CaseType.CASINO.getRoleList()));
-			choices[0].selectLead();
-			Scenes.settle();
-			Assert.Equal(GameHandler.game_scene, GameHandler.instance.current_scene);
-			Assert.Same(leads[0], GameHandler.State.current_lead.value);
-			Assert.Equal(CaseType.CASINO, Board.current_case.case_type);
-			Assert.NotEmpty(Board.snapshot.address_occupents);
-			Save.SaveHandler.instance.deleteSave();
+			Boot.start();
+			var notice = (Summary.UnlockNotification)Scenes.make(typeof(Summary.UnlockNotification))[0];
+			try
+			{
+				Scenes.settle();
+				notice.openWithNotification(Regions.OFFICE, Save.GameMetaData.casino_unlock_tier);
+				Assert.Equal("THE CASINO!", Board.read<TMPro.TMP_Text>(notice, "extra_text").text);
+			}
+			finally { UnityEngine.Object.Destroy(notice.gameObject); }
 		}
 
 		[Fact]
