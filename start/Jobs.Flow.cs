@@ -321,7 +321,12 @@ namespace Start
 			if (_args.Length > 0) throw new UsageException("credits");
 			openMainMenu().openCredits();
 			Scenes.settle();
-			// its credit blocks, each a text
+			printCredits();
+		}
+
+		/// <summary>The credits scene's credit blocks, each a text.</summary>
+		static void printCredits()
+		{
 			foreach (var block in Scenes.find<Credits.CreditsManager>().GetComponentsInChildren<CreditBlock>(true))
 				Console.WriteLine(System.Text.RegularExpressions.Regex.Replace(Board.read<TMPro.TMP_Text>(block, "block_text").text.Replace(" <indent=35%>", ", "), "<[^>]*>", "") + "\n");
 		}

@@ -333,11 +333,34 @@ namespace Start
 						printLineup();
 						if (_click) lineupMoves();
 						break;
+					case GameHandler.credits_scene:
+						printCredits();
+						if (_click) watchCredits();
+						break;
 					case GameHandler.summary_scene:
 						printSummary();
 						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The credits as the player starts and skips them: each of the three characters knocked on (the credits roll once
+		/// all three are), then the skip button held until its circle fills; the game moves on.
+		/// </summary>
+		static void watchCredits()
+		{
+			var credits = Scenes.find<Credits.CreditsManager>();
+			foreach (var name in new[] { "fenlanix_vis", "dalbedex_vis", "zenrodor_vis" })
+			{
+				var character = Board.read<Visual.CreditCharacterVisual>(credits, name);
+				character.onPress(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+				Scenes.settle(2f);
+				character.onButtonRelease();
+				Scenes.settle();
+			}
+			credits.onSkipStart();
+			Scenes.settle();
 		}
 
 		/// <summary>The story before the lead selection, its continue button clicked after each dialogue until the game moves on.</summary>

@@ -241,8 +241,8 @@ namespace Game.Tests
 		{
 			using var profile = new Profile(6);
 			var moves = syndicateLastCase();
-			// a first win plays the credits
-			Assert.Equal(GameHandler.credits_scene, typed(() => $"blame {mastermind}", () => Jobs.runPlay(moves)));
+			// a first win plays the credits, started and skipped, then the summary
+			Assert.Equal(GameHandler.summary_scene, typed(() => $"blame {mastermind}", () => Jobs.runPlay(moves)));
 			Assert.True(GameHandler.StatsData.previous_run.value.run_won);
 			Assert.Equal(1, GameHandler.MetaData.getProgressionUnserialized()[Regions.SYNDICATE].runs_succeeded);
 		}
