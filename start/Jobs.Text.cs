@@ -98,7 +98,7 @@ namespace Start
 			return texts;
 		}
 
-		[Job("codex", "ROLE|REGION   a role's codex page (e.g. hitman; a role that the codex lists and this profile has discovered), or a region's, as the map's polaroid of the region opens it (clock casino docks)")]
+		[Job("codex", "ROLE|REGION   a role's codex page (e.g. priest; a role that the codex lists and this profile has discovered), or a region's, as the map's polaroid of the region opens it (clock casino docks)")]
 		static void codex(string[] _args)
 		{
 			if (_args.Length != 1) throw new UsageException("codex ROLE|REGION");
