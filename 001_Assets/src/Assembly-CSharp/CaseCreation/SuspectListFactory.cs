@@ -306,7 +306,7 @@ namespace CaseCreation
         {
             if (!fillClassification(_class, attempted_role_list, _available))
             {
-                if (attempted_role_list.Count(_m => CaseHelper.getClassificationFromRoleType(_m.data) == RoleClassifications.INNOCENT) < ratio[_class] + _min_extra)
+                if (attempted_role_list.Count(_m => CaseHelper.getClassificationFromRoleType(_m.data) == _class) < ratio[_class] + _min_extra)
                 {
                     return false;
                 }
