@@ -38,6 +38,7 @@ public class BackAlleySlot
     {
         position = _position;
         item = _item.maybe();
+        _item.setSlotReference(this);
         on_item_use = _use_item;
     }
 
