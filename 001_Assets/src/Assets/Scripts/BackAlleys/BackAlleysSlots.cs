@@ -42,7 +42,17 @@ public class BackAlleysPouch
     {
         on_used = _use_item;
         try_add_item = _add_item;
-        item_slots = _pouch.item_slots.copy();
+        item_slots = new Dictionary<Vector2Int, BackAlleySlot>();
+        foreach(KeyValuePair<Vector2Int, BackAlleySlot> pair in _pouch.item_slots)
+        {
+            BackAlleySlot slot = new BackAlleySlot(pair.Key, on_used);
+            if(pair.Value.is_full)
+            {
+                slot.fillSlot(pair.Value.item.value);
+            }
+            item_slots[pair.Key] = slot;
+        }
+        item_info = _pouch.item_info.copy();
     }
 
     public BackAlleysPouch(
