@@ -55,7 +55,7 @@ namespace CaseSelection {
       
       chips_bet = Mathf.Max(Mathf.Min(10, max_bet_possible), 0);
 
-      can_bet = _available && !(_state.chips < max_bet_possible);
+      can_bet = _available && max_bet_possible > 0;
       chips_used = _chips_used;
       updateBetTextAndSymbolCount();
     }
