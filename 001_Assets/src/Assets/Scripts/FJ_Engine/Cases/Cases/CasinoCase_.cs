@@ -158,8 +158,6 @@ public class CasinoCase : Case {
     public CasinoCase(Vector2Int _size, int _chips, List<Roles> _suspect_list, List<RoleData> _board_roles, List<LocationData> _board_locations, Maybe<int> _tutorial, List<CaseQuirks> _case_quirks = null) : this(_size, _chips, 1, new Maybe<(CasinoCard, CasinoCard)>(), _suspect_list, _board_roles, _board_locations, _tutorial, _case_quirks) {
         chips = _chips;
         cost_multiplyer = 1;
-        drawNewCards(true, true);
-        startFromPresetBoard();
     }
 
     /// <summary>
