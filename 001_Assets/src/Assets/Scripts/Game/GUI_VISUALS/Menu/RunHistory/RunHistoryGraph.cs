@@ -52,7 +52,7 @@ public class RunHistoryGraph : MonoBehaviour
         float space_between_lines = (graph_parent.sizeDelta.x - graph_offset) / _data.Count;
 
         float position = graph_offset;
-        float height_ratio = (graph_parent.sizeDelta.y - graph_offset) / sum;
+        float height_ratio = sum != 0 ? (graph_parent.sizeDelta.y - graph_offset) / sum : 0f;
 
         int height = 0;
 
