@@ -88,7 +88,9 @@ namespace Leads
         {
             //Cannot raise reputation above 6
             OfficeLead _office = _lead as OfficeLead;
-            return _office != null && !(_office.reputation > 6 - rep_gain);
+            if (_office != null)
+                return !(_office.reputation > 6 - rep_gain);
+            return _lead is DocksLead _docks && !(_docks.reputation > 6 - rep_gain);
         }
 
         public override List<StampReference> getStamps(Lead _lead)
