@@ -454,6 +454,9 @@ namespace MainMenu
 
 		public void onStampChange(int _value)
 		{
+			if(_value >= stamp_options.Count)
+				return;
+
 			creating_progression_manager.clearOverrideEvents();
 
 			switch(stamp_options[_value])
