@@ -51,7 +51,7 @@ public class Submariner : DocksRoleData
 	public override bool hasInfo { get { return true; } }
 	protected override string generateDocksInfoString(DocksCaseSnapshot _snap) 
 	{
-		int count = CaseHelper.getRolesInPlay(_snap.board).Count( (_r) => { return _r.Value.getIsHidden() && _r.Value.getVisualAlignment() == (has_bad_info ? Alignments.EVIL : Alignments.GOOD); } );
+		int count = CaseHelper.getRolesInPlay(_snap.board).Count( (_r) => { return _r.Value.getIsHidden() && _r.Value.getVisualAlignment() == (has_bad_info ? Alignments.GOOD : Alignments.EVIL); } );
 		return checkTranslationWithPlural(englishInfo, count);
 	}
 	private string englishInfo( string _data ) { return _data + " anomal{#y/ies} spotted."; } 
