@@ -292,7 +292,7 @@ public static class StaticHelper
             if (_tags.Any(_t => _check_tag.StartsWith(_add_start + _t)))
             {
                 _r         = _r.Substring(0, _tag_index) + _r.Substring(_tag_end_index + _end_size);
-                _tag_index = 0;
+                _tag_index = -1;
             }
 
             _tag_index     = _r.IndexOf(_tag_start, _tag_index + 1);
@@ -346,7 +346,7 @@ public static class StaticHelper
                         _r = _r.Substring(0, _tag_index) + _replace_func(_replacement_text, _current_tag_text) + _r.Substring(_end_tag_end + _end_size);
                     }
                     
-                    _tag_index = 0;
+                    _tag_index = -1;
                 }
                 catch (Exception e)
                 {
