@@ -42,7 +42,7 @@ public class TimeExlusiveRoleDisplay : MonoBehaviour, IAmLocalised {
     }
 
     void Update() {
-        TimeSpan timespan = new DateTime(DateTime.UtcNow.Year, month, day, hour - 1, 0, 0) - DateTime.UtcNow;
+        TimeSpan timespan = new DateTime(DateTime.UtcNow.Year, month, day, hour, 0, 0).AddHours(-1) - DateTime.UtcNow;
         timer_text.text = base_next_text.Replace(LocalisationHelper.text_marker_1, timespan.Days.ToString())
                                         .Replace(LocalisationHelper.text_marker_2, timespan.Hours.ToString())
                                         .Replace(LocalisationHelper.text_marker_3, timespan.Minutes.ToString())
