@@ -678,7 +678,7 @@ public abstract class RoleData: IAmLocalised
 
     public bool isTempObscureBy(string _key)
     {
-        return role_info.temp_states.Contains(_key);
+        return (role_info.temp_states + "#").Contains($"#{obscure_temp_state_marker}_{_key}#");
     }
 
     public void setTempObscured(RoleData _sender, bool _true)
@@ -710,7 +710,7 @@ public abstract class RoleData: IAmLocalised
 
     public bool isTempTaintedBy(string _key)
     {
-        return role_info.temp_states.Contains(_key);
+        return (role_info.temp_states + "#").Contains($"#{taint_temp_state_marker}_{_key}#");
     }
 
     public void setTempTaint(RoleData _sender, bool _true)
