@@ -100,7 +100,7 @@ namespace Save
                 return false;
             }
 
-            if (_stats.run_region == Regions.SYNDICATE)
+            if (_stats.run_region == Regions.SYNDICATE && _stats.run_won)
             {
                 SteamHelper.tryAchieve(Achiements.BEAT_SYNDICATE);
                 if (difficulty == Difficulty.CHALLENGE && getSummedTiers() >= 28)
