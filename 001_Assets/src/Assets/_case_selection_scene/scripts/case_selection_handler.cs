@@ -154,7 +154,7 @@ namespace CaseSelection
 
 			_ratio_data.address_size = new MinMaxInt(Mathf.RoundToInt(Mathf.Lerp(6,10,_difficulty)), Mathf.RoundToInt(Mathf.Lerp(9,13,_difficulty)));
 
-			var _build_data = new CaseBuildData(GameHandler.State.current_lead.value.case_type, _board_size, new List<CaseQuirks>(), _new_quirk, _ratio_data, _difficulty, _rng);
+			var _build_data = new CaseBuildData(_case_type, _board_size, new List<CaseQuirks>(), _new_quirk, _ratio_data, _difficulty, _rng);
 
 			var _option = Instantiate(option_prefab, option_parents);
 			_option.setUpCase(_index+1, _build_data, _case_selected);
