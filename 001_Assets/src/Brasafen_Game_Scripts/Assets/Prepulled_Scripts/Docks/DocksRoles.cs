@@ -424,6 +424,8 @@ public class Diver : DocksRoleData
         
         int rip_count = CaseHelper.getRolesInPlay(_board).Count;
         target = random.Next(1, rip_count + 1);
+        claim_class = (RoleClassifications) (-1);
+        claim_role = (Roles) (-1);
         if (target == address)
         {
             target += address == rip_count ? -1 : 1;
