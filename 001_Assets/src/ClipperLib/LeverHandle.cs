@@ -60,7 +60,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (checkForClickSetting()) { return; }
+        if (!disabled && checkForClickSetting()) { return; }
 
         if (handle_active && !handle_state_changed) 
         {
@@ -85,7 +85,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (handle_selected is false || holding_shoulder_runner.is_running) { return; }
         if (_context.canceled)
         {
-            if (checkForClickSetting()) { return; }
+            if (!disabled && checkForClickSetting()) { return; }
             if (handle_active is false) { return; }
             handle_active = false;
             holding_a_runner.stop();
@@ -94,7 +94,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         }
         else if (_context.performed)
         {
-            if (SettingsHandler.docks_boat_lever == (int)InteractableSettings.CLICK) { return; }
+            if (disabled || SettingsHandler.docks_boat_lever == (int)InteractableSettings.CLICK) { return; }
             handle_active = true;
             auto_lerp_runner.stop();
             holding_a_runner.run(holdA(handle_engaged ? 0 : 1, handle_engaged ? 0.3f : 0.5f));
@@ -107,7 +107,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     {
         if (_context.canceled)
         {
-            if (checkForClickSetting()) { return; }
+            if (!disabled && checkForClickSetting()) { return; }
             using_space_bar = false;
             if (handle_active is false) { return; }
             handle_active = false;
@@ -117,7 +117,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         }
         else if (_context.performed)
         {
-            if (SettingsHandler.docks_boat_lever == (int)InteractableSettings.CLICK) { return; }
+            if (disabled || SettingsHandler.docks_boat_lever == (int)InteractableSettings.CLICK) { return; }
             handle_active = true;
             using_space_bar = true;
             auto_lerp_runner.stop();
@@ -130,7 +130,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         if (holding_a_runner.is_running) { return; }
         if (_context.canceled)
         {
-            if (checkForClickSetting()) { return; }
+            if (!disabled && checkForClickSetting()) { return; }
             if (handle_active is false) { return; }
             handle_active = false;
             holding_shoulder_runner.stop();
@@ -139,7 +139,7 @@ public class LeverHandle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         }
         else if (_context.performed)
         {
-            if (SettingsHandler.docks_boat_lever == (int)InteractableSettings.CLICK) { return; }
+            if (disabled || SettingsHandler.docks_boat_lever == (int)InteractableSettings.CLICK) { return; }
             handle_active = true;
             auto_lerp_runner.stop();
             holding_shoulder_runner.run(holdA(handle_engaged ? 0 : 1, 0.5f));
