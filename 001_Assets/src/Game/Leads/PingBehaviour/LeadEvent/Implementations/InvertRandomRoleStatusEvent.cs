@@ -35,6 +35,7 @@ namespace Leads {
     }
 
     public InvertRandomRoleStatusEvent(System.Random _rng, Lead _lead, List<LeadEvent> _events, bool _show_exact) : base(_rng, _lead, _show_exact) {
+      valid_event = true;
       if (!isValidForCurrentLead(_lead)) {
         return;
       }
@@ -44,6 +45,7 @@ namespace Leads {
 
       if (valid_clues.Count == 0) {
         valid_event = false;
+        return;
       }
 
       var clue_to_change = valid_clues.getRandomElementFromList(_rng);
