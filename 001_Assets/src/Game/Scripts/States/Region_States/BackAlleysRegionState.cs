@@ -17,6 +17,13 @@ public class _dep_BackAlleysRegionState : _dep_RegionState {
     public _dep_BackAlleysRegionState(Nodes.Logic.RegionDataGraph _graph) : base(_graph) {
         health  = starting_health;
         credits = starting_credits;
+        pouch   = new BackAlleysPouch(
+                _i => {
+                    UnityEngine.Debug.LogError("Trying to use item not in case?");
+                }, (_i, _f, _c) => {
+                    UnityEngine.Debug.LogError("Trying to use item not in case?");
+                }
+        );
     }
     
     public _dep_BackAlleysRegionState(Save._dep_RegionSaveData _save) : base(_save) {
