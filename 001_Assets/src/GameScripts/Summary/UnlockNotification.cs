@@ -49,6 +49,8 @@ namespace Summary {
                 PrimeSuspectVisual visual = Instantiate(unlocked_roles_prefab, unlocked_roles_layout.transform);
                 visual.setUp(new_roles[i],roles_data);
             }
+            notification_text.text = LocalisationHelper.checkTranslation(localisation_asset,loc_roles_unlocked_key,englishRolesUnlocked);
+            extra_text.text = string.Empty;
             
             openMenu();
         }
