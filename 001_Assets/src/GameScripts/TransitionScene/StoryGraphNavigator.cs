@@ -29,8 +29,9 @@ namespace TransitionScene {
 
         public bool onClick() {
             if (on_click.is_some) {
-                on_click.value();
+                System.Action click_callback = on_click.value;
                 on_click = new Maybe<System.Action>();
+                click_callback();
                 return true;
             }
 
