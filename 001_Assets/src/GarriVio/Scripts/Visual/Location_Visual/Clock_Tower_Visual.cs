@@ -38,6 +38,8 @@ namespace Visual
         /// <param name="_replace_location"></param>
         public override void renew(LocationData _data, CaseSnapshot _snap, Action<LocationData, Vector3> _replace_location)
         {
+            base.renew(_data, _snap, _replace_location);
+
             if (_data is not ClockTower _clock || _snap is not ClockCaseSnapshot _clock_snap) { Debug.LogError("No clocktower/snapshot is not a clock case snapshot!! this is not allowed for the CLOCK tower!"); return; }
 
             if (_clock.recorded_rings.Count == 0) { return; }
