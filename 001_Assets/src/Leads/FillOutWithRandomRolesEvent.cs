@@ -47,7 +47,7 @@ namespace Leads {
         
         public FillOutWithRandomRolesEvent(LeadEventSaveData _save, Lead _lead, System.Random _rng) : base(_save, _lead, _rng) {
             try {
-                clues_to_add = JsonUtility.FromJson<List<ClueSaveData>>(_save.data).Select(_c => Clue.load(_c)).ToList();
+                clues_to_add = JsonUtility.FromJson<ClueListSaveData>(_save.data).clues.Select(_c => Clue.load(_c)).ToList();
             } catch(Exception _ex) {
                 Debug.LogError($"Failed to load lead event {event_type}!\nData: {_save.data}\nError: {_ex}");
             }
@@ -89,7 +89,12 @@ namespace Leads {
         }
 
         protected override string getSaveData() {
-            return JsonUtility.ToJson(clues_to_add.Select(_c => new ClueSaveData(_c)).ToList());
+            return JsonUtility.ToJson(new ClueListSaveData { clues = clues_to_add.Select(_c => new ClueSaveData(_c)).ToList() });
+        }
+
+        [Serializable]
+        private class ClueListSaveData {
+            public List<ClueSaveData> clues = new List<ClueSaveData>();
         }
 
         #endregion
