@@ -107,7 +107,7 @@ namespace LevelEditor
                 }
                 else
                 {
-                    RoleClassifications new_class = (RoleClassifications)(_option - 1);
+                    RoleClassifications new_class = allowed_class[_option - 1];
                     if (classification.is_some && (classification.value == new_class))
                         return;
                     classification = new_class.maybe();
