@@ -244,7 +244,7 @@ namespace LevelEditor
                 role.closeError();
             }
 
-            return (alibi_errors.Count == 0) && (pos_errors.Count == 0);
+            return (alibi_errors.Count == 0) && (pos_errors.Count == 0) && (disguise_errors.Count == 0);
         }
     }
 }
