@@ -89,6 +89,7 @@ public class MagnifyingGlassManager : MonoBehaviour, IPointerExitHandler, IPoint
     /// <returns></returns>
     public bool explain(SuspectVisual _suspect, string _description)
     {
+        string _raw_description = _description;
         _description = _description + "\n" + (codex_input.getText(player_input, true) + " for more information.").italics();
         if (is_closing) { return false; }
 
@@ -112,7 +113,7 @@ public class MagnifyingGlassManager : MonoBehaviour, IPointerExitHandler, IPoint
 
                 close(() =>
                 {
-                    explain(_suspect, _description);
+                    explain(_suspect, _raw_description);
                 });
                 return true; 
             }
