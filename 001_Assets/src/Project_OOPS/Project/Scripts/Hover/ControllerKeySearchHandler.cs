@@ -51,7 +51,10 @@ namespace Hover
                 existing_keywords.addRange(_keywords);
             }
             setUpAdditionalNavigation(_keywords_by_text);
-            selectKeyword(existing_keywords[0]);
+            if (existing_keywords.Count > 0)
+            {
+                selectKeyword(existing_keywords[0]);
+            }
         }
 
         private List<ControllerPageKeywords> getTextKeywords(TMP_Text _text, ControllerPageKeywords _previous)
