@@ -62,7 +62,7 @@ namespace CaseCreation
 
         public List<ChainMarker<Roles>> getAllAdded(List<ChainMarker<Roles>> _start)
         {
-            return added.Aggregate(_start.addRange(added), (_a, _cm) => _a.addRange(_cm.getAllAdded(_a)));
+            return added.Aggregate(_start.addRange(added), (_a, _cm) => _cm.getAllAdded(_a));
         }
     }
 
