@@ -121,7 +121,7 @@ namespace CaseCreation
             remaining_ratio = ratio.copy();
             List<Roles> remaining_forced = forced_in_play.copy();
 
-            while (remaining_ratio.Any(_r => _r.Value > 0))
+            while (remaining_ratio.Any(_r => _r.Value > 0) || remaining_forced.Count > 0)
             {
                 //First add all the forced roles.
                 if (remaining_forced.Count > 0)
