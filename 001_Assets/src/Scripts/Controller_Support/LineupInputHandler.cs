@@ -42,7 +42,9 @@ namespace ControllerSupport{
 		}
 
 		protected override void onWestButton(InputAction.CallbackContext _context){
-			lineup_controller.onBlame();
+			if(_context.performed){
+				lineup_controller.onBlame();
+			}
 		}
 
 		protected override void onLeftJoystick(InputAction.CallbackContext _context){
