@@ -105,6 +105,7 @@ namespace GameStats
             current_lead.value.lead_completed = _lead.is_lead_completed;
 
             lead_stats.Add(current_lead.value);
+            m_combined_stats = new();
             current_lead = new();
         }
 
