@@ -168,6 +168,7 @@ namespace Hover {
                 }
             }
 
+            current_hover = new Maybe<LinkIDInfo>();
             clearTextHovers();
         }
 
@@ -277,15 +278,17 @@ namespace Hover {
                 return;
             }
 
-            if (!current_hover.is_some || !((locked_hover.value as TextLinkHover)?.lockedOnto(current_hover.value) == true)) {
-                hoverers.Remove(locked_hover.value);
-                locked_hover.value.destroySelf();
-            }
+            bool should_close = !current_hover.is_some || !((locked_hover.value as TextLinkHover)?.lockedOnto(current_hover.value) == true);
 
             if (locked_hover.value is TextLinkHover text_hover) {
                 text_hover.unlockSelf();
             } else if (locked_hover.value is ImageHover image_hover) {
                 image_hover.unlockSelf();
+            }
+
+            if (should_close) {
+                hoverers.Remove(locked_hover.value);
+                locked_hover.value.destroySelf();
             }
 
             locked_hover = new Maybe<BaseHover>();
