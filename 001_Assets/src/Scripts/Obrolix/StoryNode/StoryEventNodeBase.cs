@@ -36,7 +36,7 @@ namespace Nodes {
 
 		public override void immidiateEvent(IEventsRunner _controller)
 		{
-			this.getInputValues<StoryEventNodeBase>("callback_events").ForEach(_e => _e.doEvent(_controller));
+			this.getInputValues<StoryEventNodeBase>("callback_events").ForEach(_e => _e.immidiateEvent(_controller));
 		}
 	}
 
