@@ -30,7 +30,7 @@ public class CasinoLead : Lead
     public CasinoLead(Save.LeadSaveData _save) : base(_save)
     {
         try {
-            var data = JsonUtility.FromJson<(int, float)>(_save.unique_data);
+            var data = JsonUtility.FromJson<ChipsSaveData>(_save.unique_data);
             chips = data.Item1;
             cost_multi = data.Item2;
         } catch (Exception e) {
@@ -94,9 +94,16 @@ public class CasinoLead : Lead
     ////////////////////////////////////////////////
     //                   Save                     //
     ////////////////////////////////////////////////
+    [Serializable]
+    private struct ChipsSaveData
+    {
+        public int Item1;
+        public float Item2;
+    }
+
     public override string uniqueSaveData()
     {
-        return JsonUtility.ToJson((chips, cost_multi));
+        return JsonUtility.ToJson(new ChipsSaveData { Item1 = chips, Item2 = cost_multi });
     }
 }
 }
