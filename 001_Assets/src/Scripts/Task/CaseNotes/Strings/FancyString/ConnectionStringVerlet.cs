@@ -97,9 +97,9 @@ public class ConnectionStringVerlet : ConnectionStringBase {
 			Vector2 changeDir = (temp_string_segment1.current_pos - temp_string_segment2.current_pos).normalized;
 			Vector2 changeAmount = changeDir * error;
 			
-			if (i == 0 || i == string_segment_count - 1) {
+			if (i == 0 || i == string_segment_count - 2) {
 				if (i == string_segment_count - 2) {
-					temp_string_segment1.current_pos += changeAmount;
+					temp_string_segment1.current_pos -= changeAmount;
 				} else {
 					temp_string_segment2.current_pos += changeAmount;
 				}
