@@ -159,7 +159,7 @@ public class ModifiedUILineRenderer : Graphic {
 		Vector2 uv_1 = new Vector2(0f, 0f), uv_2 = new Vector2(0f, max_uv.y);
 		// Add initial points.
 		int point_count = 0;
-		Vector2 upper = addPointVertices(points[0], new Maybe<Vector2>(), calculateAngle(points[1], points[0]), _vh, uv_1, uv_2, getPointColour(0, 0f));
+		Vector2 upper = addPointVertices(points[0], new Maybe<Vector2>(), calculateAngle(points[Mathf.Min(1, points.Count - 1)], points[0]), _vh, uv_1, uv_2, getPointColour(0, 0f));
 		for (int i = 1; i < points.Count; i++) {
 			// Calculate UV points.
 			distance += (points[i] - points[i - 1]).magnitude;
@@ -212,7 +212,7 @@ public class ModifiedUILineRenderer : Graphic {
 
 	// Save functions
 	public bool tryGetSaveData(out LineSaveData _data) {
-		if (points.Count < LineSaveData.max_points_save) {
+		if (points.Count <= LineSaveData.max_points_save) {
 			_data = new LineSaveData(points.copy(), invisible_points.toListSafe(), color);
 			return true;
 		}
