@@ -81,6 +81,7 @@ namespace Visual
                     hidden_previously = true;
 
                 text_runner.stop();
+                pointer_runner.stop();
                 fuel_number.text = "?";
                 previous_fuel = _fuel;
 
@@ -176,6 +177,14 @@ namespace Visual
                 float strength = random.nextFloat(0f, shake_strength) * (inverse ? -1 : 1);
                 float diff = _angle + strength - last;
                 float time = strength / shake_speed;
+
+                if (time <= 0f)
+                {
+                    e += Time.deltaTime;
+                    moving_angle = _angle + strength;
+                    yield return null;
+                    continue;
+                }
 
                 float starting_e = e;
 
