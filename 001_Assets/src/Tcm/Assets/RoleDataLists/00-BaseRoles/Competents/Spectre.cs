@@ -95,7 +95,7 @@ public class Spectre : RoleData
         }
         if(forced)
         {
-            CaseHelper.getRolesInPlay(_board)[target_address].setObscured(true);
+            CaseHelper.getRolesInPlay(_board)[target_address].getVisualRole().setObscured(true);
             return _board;
         }
         List<RoleData> eligable_targets = CaseHelper.getRolesInPlay(_board).Values.Where(_e => CaseHelper.getClassificationFromRoleType(_e.role) != RoleClassifications.MEDDLER).ToList();
