@@ -130,14 +130,14 @@ public class MapRegionPolaroid : MapPolaroid
     {
         if (!discovered) { return; }
 
-        quick_case(region);
+        quick_case?.Invoke(region);
     }
 
     public void onReplayTutorial()
     {
         if (!discovered) { return; }
 
-        tutorial(region);
+        tutorial?.Invoke(region);
     }
 
     public void onTierHover(bool _in)
