@@ -27,6 +27,7 @@ public class IntroCutsceneManager : MonoBehaviour
     [SerializeField] private Image skip_circle;
 
     private bool paused;
+    private bool moved_on;
 
     private CoroutineRunner skip_runner;
 
@@ -78,6 +79,9 @@ public class IntroCutsceneManager : MonoBehaviour
 
     private void moveOn()
     {
+        if (moved_on) { return; }
+        moved_on = true;
+
         AudioHelper.play(Audio.Music.D);
 
         GameHandler.instance.moveToScene("GameScene", false);
