@@ -85,6 +85,8 @@ namespace Visual.Drawing
                 _last_pos = _points[_points.Count - 1];
 
                 lines.Add(current_line.value);
+                if (GameHandler.instance.current_scene == "GameScene")
+                    GameHandler.State.getCaseNotes().lines_data.tryAddLine(current_line.value);
                 makeNewLine();
                 current_line.value.setPoints(new List<Vector2>() { _last_pos, _last_pos});
                 current_line.value.setDotImage(_last_pos, brush_colour);
@@ -320,6 +322,7 @@ namespace Visual.Drawing
                 _t += Time.deltaTime;
                 yield return null;
             }
+            for (int _i = _last_point; _i < _total_points; _i++) _line.makePointVisible(_i);
         }
        
         public void addNewFullyDrawnLine(List<Vector2> _points)
