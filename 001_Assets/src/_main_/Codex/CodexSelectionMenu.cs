@@ -208,16 +208,22 @@ namespace Codex
                 {
                     button.Item1.addLeftSelectable(button.Item2.value);
                 }
-                button.Item1.addLeftSelectable(selections[^1].getSelectable());
+                if (selections.Count > 0)
+                {
+                    button.Item1.addLeftSelectable(selections[^1].getSelectable());
+                }
             }
 
-            close_selectable.setNavigationLeft(selections[roles_per_row <= selections.Count ? roles_per_row - 1 : selections.Count - 1].getSelectable());
+            if (selections.Count > 0)
+            {
+                close_selectable.setNavigationLeft(selections[roles_per_row <= selections.Count ? roles_per_row - 1 : selections.Count - 1].getSelectable());
+            }
 
             CoroutineLibrary.start(CoroutineLibrary.wait(0.01f, () =>
             {
                 layout_group.forceUpdate(selections.Count, false);
             }), this);
-            if (GameHandler.instance.using_gamepad)
+            if (GameHandler.instance.using_gamepad && selections.Count > 0)
             {
                 selections[0].getSelectable().Select();
             }
