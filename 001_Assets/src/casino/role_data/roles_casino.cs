@@ -69,6 +69,7 @@ public class Devil : CasinoRoleData, IHaveRoleAbility
     protected override System.Collections.Generic.Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> onRoundStartAction(System.Collections.Generic.Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, CaseActionPayload _payload, System.Collections.Generic.List<RoleData> _suspects)
     {
         if (tainted || ((case_ref.hasMarkerQuirk(CaseQuirks.HAUNTED) == false) && dead)) { return _board; }
+        if (made_evil > 0) { return base.onRoundStartAction(_board, _payload, _suspects); }//only ever make 1 evil
 
         RoleData picked_role = CaseHelper.getRolesInPlayOfClass(_board, RoleClassifications.INNOCENT).getRandomElementFromList(random);
         made_evil = picked_role.getAddress();
@@ -478,7 +479,7 @@ public class Cashier : CasinoRoleData
 
     protected override System.Collections.Generic.Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> onRoundStartAction(System.Collections.Generic.Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, CaseActionPayload _payload, System.Collections.Generic.List<RoleData> _suspects)
     {
-        if (tainted) { return _board; }
+        if (tainted || arrested || dead) { return _board; }
 
         casino_case.hideChips(hide_id);
 
