@@ -194,7 +194,7 @@ namespace Lineup {
 				case ClueElementTypes.GENDER:
 					_clues.male = !data;
 					// if someone doesn't have a male clue, they're shown as female. if they have facial hair then this is a problem so change that here too
-					if(_clues.has_facial_hair && !data) {		
+					if(_clues.has_facial_hair && data) {		
 						_clues.has_facial_hair = false;
 					}
 					return true;
@@ -339,7 +339,7 @@ namespace Lineup {
 		}
 		private int getRandomWrongAge(System.Random _rng) { 
 			int age = _rng.Next(21, 46);		// randomly picks a new age
-			if(age.between(valid_ages.min, valid_ages.max, false)) {
+			if(age.between(valid_ages.min, valid_ages.max, true)) {
 				age = valid_ages.max >= 40 ? valid_ages.min - _rng.Next(1, 5) : valid_ages.max + _rng.Next(1, 5);
 			}
 			return age;
