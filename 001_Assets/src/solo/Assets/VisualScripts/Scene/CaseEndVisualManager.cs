@@ -97,7 +97,7 @@ namespace Visual
             continue_button_text.text = getContinueButtonText(_tutorial,_solved);
 
             //Do not show continue button under these conditions
-            if (!_solved && !unique_level && !case_handler.is_quick_case)
+            if (!_solved && !_tutorial && !unique_level && !case_handler.is_quick_case)
                 continue_button.gameObject.SetActive(false);
 
             openMenu();
