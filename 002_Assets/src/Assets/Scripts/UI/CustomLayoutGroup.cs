@@ -122,7 +122,7 @@ namespace GaldeRex.UI {
                 }
                 ++i;
             }
-            return true;
+            return i == child_order.Count;
         }
 
         protected int updateChildOrder() {
@@ -171,6 +171,8 @@ namespace GaldeRex.UI {
         }
 
         protected virtual void setLayoutSequential(bool _change_z_position, float _time_between_movement = 0.1f) {
+            CoroutineLibrary.stopCoroutineIfSome(sequential_layout_coroutine, this);
+            sequential_layout_coroutine = new Maybe<Coroutine>();
             List<Child_Move_Info> wanted_children_position = getWantedChildrenPosition();
             if (!_change_z_position) {
                 wanted_children_position = wanted_children_position.Select((_c) => new Child_Move_Info(_c.Item1, _c.Item2.setZ(_c.Item1.localPosition.z))).toListSafe();
@@ -199,6 +201,7 @@ namespace GaldeRex.UI {
             int per_row_column = start_horizontal ? (force_per_row >= 0 ? force_per_row : Mathf.FloorToInt((Max.x - Min.x) / Distance.x))
                                                   : (force_per_column >= 0 ? force_per_column : Mathf.FloorToInt((Max.y - Min.y) / Distance.y));
 
+            per_row_column = Mathf.Max(per_row_column, 1);
             int other_row_column = Mathf.CeilToInt(((float) child_count) / ((float) per_row_column));
             per_row_column = Mathf.Min(per_row_column, child_count);
 
@@ -255,7 +258,7 @@ namespace GaldeRex.UI {
                     case LayoutMove.RESET:
                         if (isMid(alignment) && i + per_row_column > child_count) {  //special case if last column
                             int col = child_count - i;
-                            new_pos.y = mid_pos.y - (col - 1) * Distance.y * 0.5f;
+                            new_pos.y = mid_pos.y + (col - 1) * Distance.y * 0.5f;
                         } else {
                             new_pos.y = po.y;
                         }
