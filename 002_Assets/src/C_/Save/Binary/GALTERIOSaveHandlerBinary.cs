@@ -85,8 +85,10 @@ namespace GaldeRex.Save.Binary
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 FileStream file_stream = File.Open(_file_path_and_name, FileMode.Open);
-                SaveFile<T> save_file = (SaveFile<T>)bf.Deserialize(file_stream);
+                object loaded = bf.Deserialize(file_stream);
                 file_stream.Close();
+                if (!_used_save_file) { return MaybeExtensions.maybe((T)loaded); }
+                SaveFile<T> save_file = (SaveFile<T>)loaded;
                 return MaybeExtensions.maybe(save_file.data);
             }
             catch (Exception e)
