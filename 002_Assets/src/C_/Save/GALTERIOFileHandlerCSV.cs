@@ -101,7 +101,7 @@ namespace GaldeRex.Save
                 bool first = true;
                 int index = -1;
                 List<List<string>> result = new List<List<string>>();
-                while (to_read.Length > 1)
+                while (to_read.Length > 0)
                 {
                     if (first)
                     {
@@ -272,7 +272,7 @@ namespace GaldeRex.Save
                 string row_name = "";
 
                 Dictionary<string, List<string>> result = new Dictionary<string, List<string>>();
-                while (to_read.Length > 1)
+                while (to_read.Length > 0)
                 {
                     if (to_read[0] == '\"')
                     {
