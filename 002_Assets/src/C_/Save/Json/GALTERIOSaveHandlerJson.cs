@@ -123,17 +123,24 @@ namespace GaldeRex.Save.Json
         {
             if (!Directory.Exists(_path)) { return new List<T>(); }
 
+            List<T> result = new List<T>();
             try
             {
-                List<T> result = new List<T>();
                 string[] files = Directory.GetFiles(_path, "*" + _extension);
                 foreach (string file in files)
                 {
-                    using (StreamReader reader = new StreamReader(file))
+                    try
                     {
-                        string json = reader.ReadToEnd();
-                        T loaded_file = _used_save_file ? JsonUtility.FromJson<SaveFile<T>>(json).data : JsonUtility.FromJson<T>(json);
-                        result.Add(loaded_file);
+                        using (StreamReader reader = new StreamReader(file))
+                        {
+                            string json = reader.ReadToEnd();
+                            T loaded_file = _used_save_file ? JsonUtility.FromJson<SaveFile<T>>(json).data : JsonUtility.FromJson<T>(json);
+                            result.Add(loaded_file);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError($"Failed to load save file: {file} due to error: {e}");
                     }
                 }
                 return result;
@@ -141,7 +148,7 @@ namespace GaldeRex.Save.Json
             catch (Exception e)
             {
                 Debug.LogError($"Failed to load save file: {_path} due to error: {e}");
-                return new List<T>();
+                return result;
             }
         }
 
