@@ -34,6 +34,7 @@ namespace GaldeRex.Mono
         private void Awake()
         {
             resetAffected();
+            alpha = starting_alpha;
         }
 
         private void setAlpha(float _value)
