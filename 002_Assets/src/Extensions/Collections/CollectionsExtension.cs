@@ -302,7 +302,8 @@ namespace GaldeRex.Extensions.Collections
 		/// <summary> Method to destroy all the item in a transform list. </summary>
 		public static void destroyAllSafe(this List<Transform> _list)
 		{
-			_list.destroyAll();
+			_list.ForEach(_el => { if (_el != null) { GameObject.Destroy(_el.gameObject); } });
+			_list.Clear();
 		}
 
         /// <summary> Method to destroy all the item in a gameobject list. </summary>
@@ -314,7 +315,8 @@ namespace GaldeRex.Extensions.Collections
 		/// <summary> Method to destroy all the item in a monobehavior list. </summary>
 		public static void destroyAllSafe<T>(this List<T> _list) where T : MonoBehaviour
 		{
-			_list.destroyAll();
+			_list.ForEach(_el => { if (_el != null) { GameObject.Destroy(_el.gameObject); } });
+			_list.Clear();
 		}
 
         /// <summary> Method to destroy all the item in a T list, skipping null elements. </summary>
