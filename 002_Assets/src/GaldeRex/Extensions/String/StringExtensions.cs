@@ -86,7 +86,7 @@ namespace GaldeRex.Extensions.String {
 				while (first < parts.Count - 1 && parts[first].value == 0)
 					first++;
 			else
-				first = Math.Max(0, parts.Count - Math.Max(1, _units));
+				first = 0;
 
 			List<string> shown = new List<string>();
 			for (int i = first; i < parts.Count && shown.Count < Math.Max(1, _units); i++) {
