@@ -21,8 +21,9 @@ namespace GaldeRex.Extensions.Unity {
         public static T getFirstOccurenceInParents<T>(this Transform _start, int _max_depth = 10) {
             Transform focus = _start;
             for (int i = 0; i < _max_depth && focus != null; i++) {
-                if (focus.GetComponent<T>() != null)
-                    return focus.GetComponent<T>();
+                Component comp = focus.GetComponent(typeof(T));
+                if (comp != null)
+                    return (T)(object)comp;
                 focus = focus.parent;
             }
 
