@@ -506,7 +506,7 @@ namespace GaldeRex.Coroutines {
 		while(starting_angle < -180)
 			starting_angle += 360;
 
-		float diff = _target - starting_angle;
+		float diff = Mathf.DeltaAngle(starting_angle, _target);
 
 		float e = 0f;
 		while(e < _duration) {
@@ -520,13 +520,13 @@ namespace GaldeRex.Coroutines {
 	public static IEnumerator rotateTransformSmartGlobal(this Transform _trans, float _target, float _duration, Func<float, float> _ease) => rotateTransformSmartGlobal(_trans, _target, _duration, _ease, getDeltaTime);
 
 	public static IEnumerator rotateTransformSmartGlobal(this Transform _trans, float _target, float _duration, Func<float, float> _ease, Func<float> _delta_time) {
-		float starting_angle = _trans.localEulerAngles.z;
+		float starting_angle = _trans.eulerAngles.z;
 		while(starting_angle > 180)
 			starting_angle -= 360;
 		while(starting_angle < -180)
 			starting_angle += 360;
 
-		float diff = _target - starting_angle;
+		float diff = Mathf.DeltaAngle(starting_angle, _target);
 
 		float e = 0f;
 		while(e < _duration) {
