@@ -171,9 +171,10 @@ public class AdvancedCoroutineRunner : CoroutineRunner {
 
     /// <summary> Forces this coroutine runner to stop playing any coroutines boolean parameter on whether to do callback before stopping. </summary>
     public void stopAndContinue(bool _do_callback = false) {
-        stop();
-        if (_do_callback && callback.is_some) {
-            callback.value();
+        base.stop();
+        if (callback.is_some) {
+            if (_do_callback)
+                callback.value();
             if (unique_callback) {
                 callback = new Maybe<Action>();
             }
