@@ -36,6 +36,7 @@ namespace GaldeRex.UI {
         protected override void Start() {
             base.Start();
 
+            if(state == starting_state) rect_trans.anchoredPosition = getStatePosition(starting_state);
             moveToState(starting_state);
             locked = lock_starting_state;
         }
