@@ -90,6 +90,7 @@ namespace GaldeRex.UI {
             _vh.Clear();
 
             if (points.Count == 0) points = new List<Vector2> { Vector2.zero, Vector2.one };
+            if (points.Count < 2) return;
 
             float total_distance = points.Aggregate((_p1: points[0], _dist: 0f), (_a, _p) =>
                                              (_p, _a._dist + (_p - _a._p1).magnitude))._dist;
