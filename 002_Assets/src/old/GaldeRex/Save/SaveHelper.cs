@@ -120,6 +120,10 @@ namespace Save
 			while (read != -1 && ret.Length < after_length) {
 				ret += (char)read;
 
+				if (ret == _read_until) {
+					return ret;
+				}
+
 				read = _reader.Read ();
 			}
 
