@@ -133,7 +133,7 @@ namespace Start
 					// that a dictionary holds ({"keys": [..], "values": [null, ..]}): each a child
 					foreach (var parts in partLists(f.GetValue(_component)))
 						for (int i = 0; i < parts.Count; i++)
-							if (parts[i] == null && (parts[i] = part(Boot.data.kindOfPart(_component, f.Name, i) ?? parts.GetType().GetGenericArguments()[0], _component, _making, _depth)) != null)
+							if (parts[i] == null && (parts[i] = part(Boot.data.kindOfPart(_component, f.Name, i) ?? kindOf(parts.GetType().GetGenericArguments()[0]), _component, _making, _depth)) != null)
 								Boot.data.applyToPart(_component, f.Name, i, (Component)parts[i]);
 					// the parts that the serialized values of such lists hold in their own fields (a tab's button and its text): each a child
 					foreach (var held in lists(f.GetValue(_component)).Where(_l => _l.GetType().GetGenericArguments()[0] is var t && t.IsClass && t != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(t)).SelectMany(_l => _l.Cast<object>()))
