@@ -170,7 +170,7 @@ public static class StaticHelper
                                    
         while(_time < _duration)
         {
-            float _a = _target() - _start_angle;
+            float _a = Mathf.DeltaAngle(_start_angle, _target());
             _trans.localRotation = Quaternion.Euler(0, 0, _start_angle + _a * _ease(_time / _duration));
                         
             _time += _delta_time();
