@@ -132,25 +132,32 @@ namespace GaldeRex.Save.Binary
         {
             if (!Directory.Exists(_path)) { return new List<T>(); }
 
+            List<T> result = new List<T>();
             try
             {
-                List<T> result = new List<T>();
                 string[] files = Directory.GetFiles(_path, "*" + _extension);
                 BinaryFormatter bf = new BinaryFormatter();
 
                 foreach (string file in files)
                 {
-                    FileStream file_stream = File.Open(file, FileMode.Open);
-                    SaveFile<T> save_file = (SaveFile<T>)bf.Deserialize(file_stream);
-                    file_stream.Close();
-                    result.Add(save_file.data);
+                    try
+                    {
+                        FileStream file_stream = File.Open(file, FileMode.Open);
+                        SaveFile<T> save_file = (SaveFile<T>)bf.Deserialize(file_stream);
+                        file_stream.Close();
+                        result.Add(save_file.data);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError($"Failed to load save file: {file} due to error: {e}");
+                    }
                 }
                 return result;
             }
             catch (Exception e)
             {
                 Debug.LogError($"Failed to load save file: {_path} due to error: {e}");
-                return new List<T>();
+                return result;
             }
         }
 
