@@ -380,7 +380,7 @@ namespace MainMenu
 			creating_lead.setBoardSize(new Vector2Int(value, value));
 			if(value == 5)
 			{
-				StampsDropdownOptions selected_option = stamp_options[stamps_dropdown.value];
+				StampsDropdownOptions selected_option = stamps_dropdown.value < stamp_options.Count ? stamp_options[stamps_dropdown.value] : StampsDropdownOptions.NONE;
 				stamp_options.Remove(StampsDropdownOptions.DEFAULT_EXPAND);
 				setStampDropdownText();
 				if(selected_option == StampsDropdownOptions.DEFAULT_EXPAND)
