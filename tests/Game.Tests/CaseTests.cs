@@ -221,6 +221,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void submarinerCountsTheHiddenEvilRoles()
+		{
+			var rng = new System.Random(1);
+			var the_case = new DocksCase(new Vector2Int(3, 3), 5, 12, new List<Roles> { Roles.SUBMARINE, Roles.SCOUNDREL },
+				new List<RoleData> { CaseHelper.createRole(Roles.SUBMARINE, 1, new Vector2Int(2, 0), rng), CaseHelper.createRole(Roles.SCOUNDREL, 2, new Vector2Int(2, 2), rng) },
+				new List<LocationData> { new Docks(rng, new Vector2Int(0, 0)) }, new Maybe<int>());
+			var snap = the_case.begin();
+			snap.address_occupents[2].setHidden(true);
+			Assert.StartsWith("1 ", snap.address_occupents[1].getVisualRole().generateInfoString(snap));
+		}
+
+		[Fact]
+		public void everyRoleThatAClueForcesIsPutInPlayEvenPastItsClassesShare()
+		{
+			var ratio = new Dictionary<RoleClassifications, int> { { RoleClassifications.INNOCENT, 1 }, { RoleClassifications.MEDDLER, 0 }, { RoleClassifications.UNDERLING, 0 }, { RoleClassifications.TRAITOR, 0 } };
+			var forced = new List<Roles> { Roles.PRIEST, Roles.MAILMAN };
+			var factory = new CaseCreation.InPlayListFactory(new List<Roles> { Roles.PRIEST, Roles.MAILMAN, Roles.REPORTER }, new List<Quirks.CaseQuirkData>(), ratio, forced, 0.5f, new List<LocationTypes>(), 9, new System.Random(1), CaseHelper.createEmptyRole, _ => { });
+			// a board that cannot hold them all fails, to be made again; none is left out
+			Assert.True(factory.result.is_a || forced.All(factory.result.maybe_b.value.in_play_roles.Contains));
+		}
+
+		[Fact]
 		public void hitmanKillsAnUninvestigatedRoleEveryFourHours()
 		{
 			var rng = new System.Random(1);

@@ -281,6 +281,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aDecoyMatchesNoAgeClueEvenAtItsBoundsAndTheGenderClueForcedWrongLeavesNoBeard()
+		{
+			var age = new AgeLineupClue("35,3,30"); // 30 to 40
+			for (int seed = 0; seed < 100; seed++)
+				Assert.False(age.conforms(new LineupSuspectInfo(new System.Random(seed), new List<LineupClue> { age }, LineupSuspectInfo.ClueConformType.CONFORM_NONE)));
+			var male = new SimpleLineupClue($"{(int)ClueElementTypes.GENDER},t,0");
+			var suspect = new LineupSuspectInfo(new System.Random(1), new List<LineupClue> { new SimpleLineupClue($"{(int)ClueElementTypes.FACIAL_HAIR},t,0"), male }, LineupSuspectInfo.ClueConformType.CONFORM_ALL);
+			male.forceError(suspect, new System.Random(1));
+			Assert.False(suspect.male);
+			Assert.False(suspect.has_facial_hair);
+		}
+
+		[Fact]
 		public void anAppliedEventChangesTheLead()
 		{
 			Boot.start();
@@ -301,12 +314,37 @@ namespace Game.Tests
 				Assert.DoesNotContain(manager.getEventChoices(lead, new System.Random(i)), _e => _e.event_type == LeadEventType.PLUS_ONE_CASE || _e.event_type == LeadEventType.INVERT_RANDOM_ROLE_CLUE);
 		}
 
+		[Fact]
+		public void anOfferedEventKeepsTheStampsItAddsThroughItsSave()
+		{
+			Boot.start();
+			var lead = LeadHelper.getLeadProgressionManager(Regions.OFFICE, GameHandler.instance.regions_data).createRegionLeads(new System.Random(1), false, 1)[0];
+			var fill_out = new FillOutWithRandomRolesEvent(new System.Random(1), lead, new List<LeadEvent>());
+			var loaded = LeadEvent.load(JsonUtility.FromJson<LeadEventSaveData>(JsonUtility.ToJson(fill_out.toSave())), lead, new System.Random(2));
+			Assert.NotEmpty(fill_out.getStamps(lead));
+			Assert.Equal(fill_out.getStamps(lead).Count, loaded.getStamps(lead).Count);
+		}
+
+		[Fact]
+		public void anEventIsOfferedOnlyWhereItCanApply()
+		{
+			Boot.start();
+			var invert = new WeightedOfficeManager(new List<(LeadEventBuilderData, int)> { (new LeadEventBuilderData(LeadEventType.INVERT_RANDOM_ROLE_CLUE), 100) });
+			Assert.Contains(invert.afterTheFirstCase(officeLead(new List<Clue> { new RoleClue(false, Roles.PRIEST, ClueTypes.ROLE_IN_PLAY) }), new System.Random(1)), _e => _e.event_type == LeadEventType.INVERT_RANDOM_ROLE_CLUE);
+			Assert.DoesNotContain(invert.afterTheFirstCase(officeLead(new List<Clue> { new RoleClue(false, Roles.ROMANTIC, ClueTypes.ROLE_NOT_IN_PLAY) }), new System.Random(1)), _e => _e.event_type == LeadEventType.INVERT_RANDOM_ROLE_CLUE);
+			var docks = new DocksLead(new List<Roles>(), new Vector2Int(3, 3), new MinMaxFloat(0.2f, 0.7f), 20, new RoleSetInfoStruct("set", "", new List<Roles>(), default));
+			Assert.True(ReputationGainEvent.tryCreateEvent(new System.Random(1), docks, 1).is_some); // 5 + 1
+			Assert.False(ReputationGainEvent.tryCreateEvent(new System.Random(1), docks, 2).is_some); // past 6
+		}
+
 		/// <summary>The Clock manager offering its events from a weighted list of ours, one at a time, as getEventChoices does.</summary>
 		class WeightedOfficeManager : OfficeLeadProgressionManager
 		{
 			readonly List<(LeadEventBuilderData, int)> m_weights;
 			public WeightedOfficeManager(List<(LeadEventBuilderData, int)> _weights) : base(GameHandler.instance.regions_data, 1) { m_weights = _weights; }
 			protected override List<LeadEvent> tryGetWantedChoices(Lead _lead, System.Random _rng) => getEventChoicesFromWeightedList(m_weights.ToList(), _lead, _rng, true, 1);
+			/// <summary>The choices after a lead's first case, when its clues no longer start it.</summary>
+			public List<LeadEvent> afterTheFirstCase(Lead _lead, System.Random _rng) => tryGetWantedChoices(_lead, _rng);
 		}
 
 		[Fact]
