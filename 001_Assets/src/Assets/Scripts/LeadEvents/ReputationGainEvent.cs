@@ -90,7 +90,7 @@ namespace Leads
             OfficeLead _office = _lead as OfficeLead;
             if (_office != null)
                 return !(_office.reputation > 6 - rep_gain);
-            return _lead is DocksLead _docks && !(_docks.reputation > 6 - rep_gain);
+            return _lead is DocksLead _docks && !(_docks.reputation > DocksLead.max_reputation - rep_gain);
         }
 
         public override List<StampReference> getStamps(Lead _lead)
