@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using UnityEngine;
@@ -20,7 +23,7 @@ namespace GaldeRex.Save.Binary
 
             try
             {
-                BinaryFormatter bf = new BinaryFormatter();
+                BinaryFormatter bf = saveFormatter(typeof(SaveFile<T>));
                 FileStream file_stream = File.Open(_file_path_and_name, FileMode.Open);
                 SaveFile<T> save_file = (SaveFile<T>)bf.Deserialize(file_stream);
                 file_stream.Close();
@@ -83,7 +86,7 @@ namespace GaldeRex.Save.Binary
 
             try
             {
-                BinaryFormatter bf = new BinaryFormatter();
+                BinaryFormatter bf = saveFormatter(_used_save_file ? typeof(SaveFile<T>) : typeof(T));
                 FileStream file_stream = File.Open(_file_path_and_name, FileMode.Open);
                 object loaded = bf.Deserialize(file_stream);
                 file_stream.Close();
@@ -109,7 +112,7 @@ namespace GaldeRex.Save.Binary
 
             try
             {
-                BinaryFormatter bf = new BinaryFormatter();
+                BinaryFormatter bf = saveFormatter(typeof(SaveFile<T>));
                 FileStream file_stream = File.Open(_file_path_and_name, FileMode.Open);
                 SaveFile<T> save_file = (SaveFile<T>)bf.Deserialize(file_stream);
                 file_stream.Close();
@@ -136,7 +139,7 @@ namespace GaldeRex.Save.Binary
             try
             {
                 string[] files = Directory.GetFiles(_path, "*" + _extension);
-                BinaryFormatter bf = new BinaryFormatter();
+                BinaryFormatter bf = saveFormatter(typeof(SaveFile<T>));
 
                 foreach (string file in files)
                 {
@@ -183,7 +186,47 @@ namespace GaldeRex.Save.Binary
         {
             using (MemoryStream stream = new MemoryStream(_data))
             {
-                return (T)(new BinaryFormatter().Deserialize(stream));
+                return (T)(saveFormatter(typeof(T)).Deserialize(stream));
+            }
+        }
+
+        /// <summary> A formatter that makes only the types that a save of <paramref name="_root"/> can hold, so that a changed file can't make any other object. </summary>
+        private static BinaryFormatter saveFormatter(Type _root)
+        {
+            return new BinaryFormatter { Binder = new SaveTypesBinder(_root) };
+        }
+
+        private sealed class SaveTypesBinder : SerializationBinder
+        {
+            private readonly HashSet<Type> allowed = new HashSet<Type>();
+
+            public SaveTypesBinder(Type _root) { allow(_root); }
+
+            private void allow(Type _type)
+            {
+                if (_type == null || _type.IsGenericParameter || !allowed.Add(_type)) { return; }
+                if (_type.HasElementType) { allow(_type.GetElementType()); }
+                if (_type.IsGenericType)
+                {
+                    Type[] args = _type.GetGenericArguments();
+                    foreach (Type arg in args) { allow(arg); }
+                    // a dictionary writes its pairs too
+                    if (args.Length == 2) { allow(typeof(KeyValuePair<,>).MakeGenericType(args)); }
+                }
+                foreach (FieldInfo field in _type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) { allow(field.FieldType); }
+                allow(_type.BaseType);
+            }
+
+            public override Type BindToType(string _assembly_name, string _type_name)
+            {
+                Type type = Type.GetType($"{_type_name}, {_assembly_name}");
+                // a field of a save's own base type may hold a subclass from the same assembly, outside the system's
+                if (type != null && type.Assembly != typeof(object).Assembly && allowed.Any(_a => _a.Assembly == type.Assembly && _a.IsAssignableFrom(type))) { allow(type); }
+                // a dictionary or a set writes the system's equality comparer of its keys
+                if (type != null && type.IsGenericType && type.Namespace == "System.Collections.Generic" && type.Assembly == typeof(object).Assembly
+                    && allowed.Contains(type.GetGenericArguments()[0]) && typeof(IEqualityComparer<>).MakeGenericType(type.GetGenericArguments()[0]).IsAssignableFrom(type)) { allow(type); }
+                if (type == null || !allowed.Contains(type)) { throw new SerializationException($"The type {_type_name} is not part of this save."); }
+                return type;
             }
         }
     }
