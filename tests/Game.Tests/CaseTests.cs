@@ -294,6 +294,21 @@ namespace Game.Tests
 			Assert.Equal(12 - 3, played_on.boat.fuel); // 1 + 1 step, 1 more while the Helmsman is alive and free
 		}
 
+		static List<RoleData> placed(System.Random _rng, params Roles[] _roles) => _roles.Select((_r, _i) => CaseHelper.createRole(_r, _i + 1, new Vector2Int(_i % 3, _i / 3), _rng)).ToList();
+
+		[Fact]
+		public void aTaciturnInvestigatedLetsTwoMoreHoursPass()
+		{
+			var rng = new System.Random(1);
+			var the_case = new ClockCase(new Vector2Int(3, 3), 5, new List<Roles> { Roles.PRIEST, Roles.TACITURN }, placed(rng, Roles.PRIEST, Roles.TACITURN),
+				new List<LocationData> { new CrimeScene(rng, new Vector2Int(2, 2)) }, new Maybe<int>());
+			the_case.begin();
+			the_case.investigateAddress(1);
+			int one = the_case.getTrueHoursPassed();
+			the_case.investigateAddress(2); // an investigation's hours and 2 more
+			Assert.Equal(one + 2, the_case.getTrueHoursPassed() - one);
+		}
+
 		[Fact]
 		public void mistakesTheCaseChecksChangeNothing()
 		{

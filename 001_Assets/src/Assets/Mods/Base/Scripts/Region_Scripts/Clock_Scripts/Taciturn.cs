@@ -33,6 +33,7 @@ public class Taciturn : ClockRoleData
             return _board;
         }
 
+        _board = clock_case.waitTime(extra_hours).board;
         return base.onInvestigationAction(_board, _payload, _investigated_address);
     }
 
