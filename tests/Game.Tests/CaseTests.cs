@@ -310,6 +310,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void theCostumeMakerDisguisesOnlyInnocentsAndATaintedHipsterStaysGood()
+		{
+			for (int seed = 1; seed <= 8; seed++)
+			{
+				var rng = new System.Random(seed);
+				// the Costume Maker in the middle: cardinally a Priest and three others, diagonally a Mailman, a Reporter and two others
+				var board = placed(rng, Roles.REPORTER, Roles.MOBSTER, Roles.MAILMAN, Roles.CRITIC, Roles.COSTUME_MAKER, Roles.PRIEST, Roles.SCOUNDREL, Roles.BARISTA, Roles.HITMAN);
+				var maker = new ClockCase(new Vector2Int(3, 3), 5, board.Select(_r => _r.role).Append(Roles.THERAPIST).ToList(), board, new List<LocationData>(), new Maybe<int>());
+				Assert.All(((CostumeMaker)maker.begin().address_occupents[5]).targets, _a => Assert.True(board[_a - 1].role.isInnocent()));
+			}
+			var rng_h = new System.Random(1);
+			var hipster = placed(rng_h, Roles.PRIEST, Roles.MAILMAN, Roles.REPORTER, Roles.HIPSTER);
+			hipster[3].setTainted(true);
+			var the_case = new ClockCase(new Vector2Int(3, 3), 5, hipster.Select(_r => _r.role).ToList(), hipster, new List<LocationData>(), new Maybe<int>());
+			Assert.Equal(Alignments.GOOD, the_case.begin().address_occupents[4].getTrueAlignment());
+		}
+
+		[Fact]
 		public void mistakesTheCaseChecksChangeNothing()
 		{
 			// Docks: a role can only be arrested from the boat

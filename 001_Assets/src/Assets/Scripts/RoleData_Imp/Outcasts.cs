@@ -73,13 +73,13 @@ public class CostumeMaker : RoleData
     {
         if (tainted)
             return _board;
-        List<RoleData> adjacent_roles = CaseHelper.getAdjacentRolesFromGridPos(_board, board_position, case_ref.board_size);
+        List<RoleData> adjacent_roles = CaseHelper.getAdjacentRolesFromGridPos(_board, board_position, case_ref.board_size).Where(_r => _r.getVisualClassification() == RoleClassifications.INNOCENT).ToList();
         if (adjacent_roles.Count == 0)
         {
             Debug.LogError($"{role}: No adjacent roles?");
             return _board;
         }
-        List<RoleData> surrounding_roles = CaseHelper.getSurroundingRolesFromGridPos(_board, board_position, case_ref.board_size);
+        List<RoleData> surrounding_roles = CaseHelper.getSurroundingRolesFromGridPos(_board, board_position, case_ref.board_size).Where(_r => _r.getVisualClassification() == RoleClassifications.INNOCENT).ToList();
         RoleData target = adjacent_roles.getRandomElementFromList(random);
         target.setDisguise(target.createDisguise(CaseHelper.getInnocentDisguise(DisguiseTarget.NOT_IN_PLAY), _board, _suspects), false);
         targets.Add(target.getAddress());

@@ -69,7 +69,7 @@ public class Hipster : RoleData
             return _board;
         }
 
-        if (_neighbours.Count(_r => _r.getVisualAlignment() == Alignments.GOOD) * 2 > _neighbours.Count)
+        if (!tainted && _neighbours.Count(_r => _r.getVisualAlignment() == Alignments.GOOD) * 2 > _neighbours.Count)
         {
             setAlignment(Alignments.EVIL);
         }
