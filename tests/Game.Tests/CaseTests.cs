@@ -328,6 +328,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aCasinoAbilitySpendsTheChipsThatItsDescriptionShows()
+		{
+			var rng = new System.Random(1);
+			var roles = new[] { Roles.WAITER, Roles.CARDIOLOGIST, Roles.RECEPTIONIST, Roles.PSYCHIC, Roles.MOBSTER };
+			var the_case = new CasinoCase(new Vector2Int(3, 3), 80, 2f, new Maybe<(CasinoCard, CasinoCard)>(), roles.ToList(), placed(rng, roles),
+				new List<LocationData> { new CrimeScene(rng, new Vector2Int(2, 2)) }, new Maybe<int>());
+			var snap = the_case.begin();
+			AbilityData card() => new CasinoCardAbilityData(the_case.left_card);
+			var uses = new Dictionary<int, Func<List<AbilityData>>> { [1] = () => new() { card() }, [2] = () => new() { card() },
+				[3] = () => new() { new SuspectAbilityData(Roles.MOBSTER) }, [4] = () => new() { card(), new AddressAbilityData(1), new AddressAbilityData(5) } };
+			foreach (var use in uses)
+			{
+				int shown = int.Parse(System.Text.RegularExpressions.Regex.Match(snap.address_occupents[use.Key].getCaseDescription(snap), @"Cost: (\d+)").Groups[1].Value);
+				int chips = the_case.chips;
+				snap = the_case.useSpecialAbility(use.Key, use.Value());
+				Assert.Equal(shown, chips - the_case.chips);
+			}
+		}
+
+		[Fact]
 		public void mistakesTheCaseChecksChangeNothing()
 		{
 			// Docks: a role can only be arrested from the boat

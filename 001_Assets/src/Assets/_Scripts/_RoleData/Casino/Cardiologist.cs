@@ -73,7 +73,7 @@ public class Cardiologist : CasinoRoleData, IHaveSpecialAbility
             return;
         }
 
-        casino_case.spendChips(ability_cost);
+        casino_case.spendChips(Mathf.FloorToInt(ability_cost * casino_case.cost_multiplyer));
 
         if (_data.Count > 0 && _data[0] is CasinoCardAbilityData card_data)
         {

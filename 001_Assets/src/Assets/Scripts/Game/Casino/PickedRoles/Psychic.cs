@@ -127,6 +127,7 @@ public class Psychic : CasinoRoleData, IHaveMultiAbility
         AddressAbilityData _picked_role_1 = _data[1] as AddressAbilityData;
         AddressAbilityData _picked_role_2 = _data[2] as AddressAbilityData;
 
+        casino_case.spendChips(ability_cost);
         casino_case.replaceCard(_card_data.card_picked);
         selection = (_picked_role_1.address, _picked_role_2.address, _card_data.card_picked).maybe();
     }

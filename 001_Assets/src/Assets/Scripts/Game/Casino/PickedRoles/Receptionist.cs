@@ -63,7 +63,7 @@ public class Receptionist : CasinoRoleData, IHaveSpecialAbility
     {
         if (_user_address != address) return;
 
-        casino_case.spendChips(ability_cost);
+        casino_case.spendChips(Mathf.FloorToInt((float)ability_cost * casino_case.cost_multiplyer));
 
         if (_data.Count > 0 && _data[0] is SuspectAbilityData) 
         {

@@ -77,7 +77,7 @@ public class Waiter : CasinoRoleData, IHaveSpecialAbility, IHaveAbility
         if(_user_address != address){
             return;
         }
-        casino_case.spendChips(ability_cost);
+        casino_case.spendChips(Mathf.FloorToInt((float)ability_cost * casino_case.cost_multiplyer));
         if(_data.Count > 0){
             CasinoCardAbilityData data_card_picked = _data[0] as CasinoCardAbilityData;
             if(data_card_picked != null){
