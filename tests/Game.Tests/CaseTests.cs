@@ -348,6 +348,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aCasinoRolesAnswerAndWhomItTaintedAreKeptThroughASave()
+		{
+			var rng = new System.Random(1);
+			var roles = new[] { Roles.BARISTA, Roles.CARD_PSYCHIC, Roles.PRIEST, Roles.VIP, Roles.REPORTER };
+			var cards = (new CasinoCard(new CasinoCardInfo(3, CasinoCardInfo.Suit.CLUBS)), new CasinoCard(new CasinoCardInfo(5, CasinoCardInfo.Suit.CLUBS))).maybe();
+			var the_case = new CasinoCase(new Vector2Int(3, 3), 80, 1f, cards, roles.ToList(), placed(rng, roles), new List<LocationData> { new CrimeScene(rng, new Vector2Int(2, 2)) }, new Maybe<int>());
+			the_case.begin();
+			the_case.useAbility(1, new List<int> { 5 });
+			var snap = the_case.useAbility(2, new List<int> { 3 });
+			var after = Save.CaseSave.toCase(the_case.toSave(), new Maybe<Leads.Lead>()).beginFromSave();
+			foreach (int address in new[] { 1, 2 })
+				Assert.Equal(snap.address_occupents[address].getVisualRole().getInfoString(snap), after.address_occupents[address].getVisualRole().getInfoString(after));
+			Assert.Contains("#3", after.address_occupents[4].getTruthString());
+			Assert.Equal(snap.address_occupents[4].getTruthString(), after.address_occupents[4].getTruthString());
+		}
+
+		[Fact]
 		public void mistakesTheCaseChecksChangeNothing()
 		{
 			// Docks: a role can only be arrested from the boat

@@ -18,6 +18,7 @@ using Save;
             System.Random _random, Func<RoleDataSave, RoleData> _from_save) : base(_save, _info, _disguise, _random,
             _from_save)
         {
+            target = RoleHelper.tryLoadSingleValueFromUniqueData(role, _save, -1);
         }
 
         public override Roles role => Roles.CARD_PSYCHIC;
@@ -122,6 +123,6 @@ using Save;
         
         public override string getUniqueSaveData()
         {
-            return "";
+            return target.ToString();
         }
     }

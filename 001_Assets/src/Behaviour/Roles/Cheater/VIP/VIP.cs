@@ -16,7 +16,9 @@ public class VIP : CasinoRoleData {
         _address, _board_position, _random, _true_self) { }
 
     public VIP(RoleDataSave _save, Maybe<RoleInfoSave> _info, Maybe<RoleDataSave> _disguise, System.Random _random,
-        Func<RoleDataSave, RoleData> _from_save) : base(_save, _info, _disguise, _random, _from_save) { }
+        Func<RoleDataSave, RoleData> _from_save) : base(_save, _info, _disguise, _random, _from_save) {
+        tainted_targets = RoleHelper.tryLoadListFromUniqueData(role, _save);
+    }
 
     public override Roles role => Roles.VIP;
     public override string english_name => "VIP";

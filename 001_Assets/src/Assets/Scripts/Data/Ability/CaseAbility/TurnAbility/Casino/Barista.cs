@@ -22,7 +22,16 @@ public class Barista : CasinoRoleData, IHaveRoleAbility, IHaveAbility
 
     public Barista(RoleDataSave _save, Maybe<RoleInfoSave> _info, Maybe<RoleDataSave> _disguise, System.Random _random, Func<RoleDataSave, RoleData> _from_save) : base(_save, _info, _disguise, _random, _from_save)
     {
-        tainted_target = RoleHelper.tryLoadSingleValueFromUniqueData(role, _save, -1);
+        try
+        {
+            string[] args = _save.unique_data.Split(',');
+            tainted_target = int.Parse(args[0]);
+            abil_choice = int.Parse(args[1]);
+        }
+        catch (Exception _e)
+        {
+            Debug.LogError($"Failed to load {role}!\nSave: {_save.unique_data}\nError: {_e}");
+        }
     }
 
     public override Roles role => Roles.BARISTA;
@@ -138,7 +147,7 @@ public class Barista : CasinoRoleData, IHaveRoleAbility, IHaveAbility
 
     public override string getUniqueSaveData()
     {
-        return tainted_target.ToString();
+        return $"{tainted_target},{abil_choice}";
     }
 
     private string loc_no_taint_key => $"{role} [info_nt]";
