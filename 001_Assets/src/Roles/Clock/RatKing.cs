@@ -59,9 +59,9 @@ public class RatKing : ClockRoleData
         return RoleClassifications.TRAITOR;
     }
 
-    private Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> increaseTheRatArmy(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board)
+    private Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> increaseTheRatArmy(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, bool _innocent_only = false)
     {
-        List<RoleData> targets = CaseHelper.getRolesInPlay(_board).Values.Where(_e => _e.getAddress() != address && !_e.getIsInvestigated() && _e.role != Roles.RAT).ToList();
+        List<RoleData> targets = CaseHelper.getRolesInPlay(_board).Values.Where(_e => _e.getAddress() != address && !_e.getIsInvestigated() && _e.role != Roles.RAT && (!_innocent_only || _e.getVisualClassification() == RoleClassifications.INNOCENT)).ToList();
         if (targets.Count == 0) { return _board; }
 
         RoleData target = targets.getRandomElementFromList(random);
@@ -78,7 +78,7 @@ public class RatKing : ClockRoleData
 
     protected override Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> onRoundStartAction(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, CaseActionPayload _payload, List<RoleData> _suspects)
     {
-        return increaseTheRatArmy(_board);
+        return increaseTheRatArmy(_board, true);
     }
 
     protected override Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> onTimePassedAction(Dictionary<Vector2Int, Maybe<Either<RoleData, LocationData>>> _board, int _rep, int _new_time)
