@@ -58,9 +58,9 @@ namespace Visual
         {
             if (board_pos == _position)
                 return;
-            board_pos = _position;
 
             Vector3[] points = getCurveMovementToPosition(_position);
+            board_pos = _position;
             base_position = get_true_pos(_position) + offset;
 
             moving_boat = true;
