@@ -58,6 +58,7 @@ namespace MainMenu
             this.range_input.interactable = false;
 
             this.vetoed = _vetoed;
+            this.stamp_odds.destroyAllSafe();
 
             for (int i = 0; i < 3; i++)
             {
