@@ -23,6 +23,7 @@ namespace GaldeRex.UI {
             float spline_length = getSplineDistance(points);
             float total_checked_distance = 0;
             int wanted_spline_index = 1;
+            float max_t = 0;
 
             float min = text.bounds.min.x;
             float max = text.bounds.max.x;
@@ -39,8 +40,6 @@ namespace GaldeRex.UI {
                 
                 float percentage = (middle.x - min) / (max - min);
                 float wanted_distance = percentage * spline_length;
-
-                float max_t = 0;
 
                 for (; total_checked_distance < wanted_distance && wanted_spline_index < points.Count; wanted_spline_index++) {
                     float dist = (points[wanted_spline_index - 1] - points[wanted_spline_index]).magnitude;
