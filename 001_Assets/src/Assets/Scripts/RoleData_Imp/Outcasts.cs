@@ -76,7 +76,7 @@ public class CostumeMaker : RoleData
         List<RoleData> adjacent_roles = CaseHelper.getAdjacentRolesFromGridPos(_board, board_position, case_ref.board_size).Where(_r => _r.getVisualClassification() == RoleClassifications.INNOCENT).ToList();
         if (adjacent_roles.Count == 0)
         {
-            Debug.LogError($"{role}: No adjacent roles?");
+            Debug.LogError($"{role}: No adjacent innocent roles?");
             return _board;
         }
         List<RoleData> surrounding_roles = CaseHelper.getSurroundingRolesFromGridPos(_board, board_position, case_ref.board_size).Where(_r => _r.getVisualClassification() == RoleClassifications.INNOCENT).ToList();
